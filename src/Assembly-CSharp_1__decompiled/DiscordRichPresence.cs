@@ -1,0 +1,6 @@
+public class DiscordRichPresence : MySingletonPersistent<DiscordRichPresence>
+{
+	public long clientId;
+
+	public Discord.Discord discord;
+}

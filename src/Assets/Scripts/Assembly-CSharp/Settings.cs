@@ -1,0 +1,120 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class Settings
+{
+    public static bool fullVersion = false;
+
+    public enum InitState
+    {
+        PlayEmptyMap,
+        PlaySave,
+        PlayScenario,
+        EditScenario
+    }
+
+    public static InitState initState = InitState.PlayEmptyMap;
+    public static int randomNationsToSpawn = -1;
+    public static int randomCitiesToSpawn = 0;
+
+    /// <summary>
+    /// The start day of the game, if not 0. Can be negative
+    /// </summary>
+    public static float dayZeroTime = 0;
+
+    public static bool gameOpened = false;
+    public static bool workshopRulesAccepted = false;
+
+    public static List<Texture2D> customMaps = new List<Texture2D>();
+
+    // Debug Settings
+    public static bool performanceBoost;
+    public static bool mobile60fps;
+    public static bool usePixelFont;
+    public static bool safeZone;
+    public static bool flagOverlay;
+
+    // Map Settings
+    public static List<RandomNameCulture> randomNameCultures = new List<RandomNameCulture> { RandomNameCulture.AnyName };
+    public static bool randomCityNames = true; // False = default names
+
+    public enum NationDisplay
+    {
+        Mixed,
+        Large,
+        Small
+    }
+
+    public static NationDisplay displayNameLook = NationDisplay.Mixed;
+    public static bool displayNationNames = true;
+    public static bool displayCityNames = true;
+    public static bool displayCrossings = true;
+    public static bool displayTerrain = false;
+    public static bool displayIcons = true;
+    public static bool displayGold = false;
+    public static bool displaySpritePopups = true;
+    public static bool displayPuppetColors = true;
+    public static bool displayFaintBorders;
+    public static bool autoHideBottomRow = true;
+    public static bool diploView = false;
+    public static bool popupWars = true;
+    public static bool popupPeaceDeals = true;
+    public static bool popupDefeats = true;
+    public static bool popupRevolts = true;
+    public static bool popupAlliances = true;
+    public static bool popupPuppets = true;
+    public static bool popupCities = true;
+    public static bool popupDonations = true;
+
+    public static TimeScale timeScale = TimeScale.SlowestWithPause;
+
+    /*
+     * This is really useful to create presets
+     */
+    public static bool presetDiplomacyAlliances = true;
+    public static bool presetDiplomacyPuppets = true;
+    public static bool presetDiplomacyWars = true;
+
+    public static float scrollSensitivity = 1f;
+    public static float uiScale = 1f;
+    public static ColorScheme colorScheme = ColorScheme.Blue;
+
+    /// <summary>
+    /// If true, the misc state of the map is saved every 1 min while playing
+    /// </summary>
+    public static bool saveHistory = true;
+
+    public static bool richPresence = true;
+
+    /// <summary>
+    /// Should a small name be displayed
+    /// </summary>
+    public static bool ShowSmallNationName(bool nationWouldHaveLargeName)
+    {
+        return displayNameLook != NationDisplay.Large && (displayNameLook == NationDisplay.Small || !nationWouldHaveLargeName);
+    }
+
+    // only call this if nation knows about it!
+    public static bool ShowSmallNationName(Nation nation)
+    {
+        return ShowSmallNationName(nation.HasLargeName());
+    }
+
+    /// <summary>
+    /// Should a large name be displayed
+    /// </summary>
+    public static bool ShowLargeNationName(bool nationWouldHaveLargeName)
+    {
+        return displayNameLook != NationDisplay.Small && (displayNameLook == NationDisplay.Large || nationWouldHaveLargeName);
+    }
+
+    public static bool ShowLargeNationName(Nation nation)
+    {
+        return ShowLargeNationName(nation.HasLargeName());
+    }
+
+    public static bool LargeNamesCanBeShown()
+    {
+        return displayNameLook != NationDisplay.Small;
+    }
+}

@@ -1,0 +1,118 @@
+using System.Collections.Generic;
+using UnityEngine;
+using System;
+
+/// <summary>An Alliance in Nations</summary>
+[Serializable]
+public partial class Alliance
+{
+    public string name;
+    public List<int> ids = new List<int>();
+    public bool unified = false;
+    public float unity = 0;
+    public bool ne = false;
+	public float Unity
+	{
+		get
+		{
+            unity = Mathf.Clamp(unity, 0f, 100f);
+			if (GetNationCount() <= 1)
+			{
+				return 0f;
+			}
+			else
+			{
+                return unity;
+            }
+		}
+		set
+		{
+			unity = value;
+		}
+	}
+
+	public void FormUnion()
+    {
+        unified = true;
+        unity = 10f;
+        EventManager.Instance.InvokeOnAllianceNameChanged(this);
+        EventManager.Instance.InvokeOnAllianceUnityChanged(this);
+    }
+
+    public void RemoveFromAlliance(Nation nation)
+    {
+        ids.Remove(nation.id);
+        if (unified == false)
+        {
+            GameManager.Instance.alliances.Remove(this);
+        }
+        else if (ids.Count < 2)
+        {
+            Disband();
+        }
+        if (GetNationCount() <= 1)
+        {
+            unity = 0f;
+        }
+        EventManager.Instance.InvokeOnAllianceUnityChanged(this);
+    }
+
+    public void Disband()
+    {
+        for (int i = GameManager.Instance.cores.capitalCities.Count - 1; i >= 0; i--)
+        {
+            var capital = GameManager.Instance.cores.capitalCities[i];
+            if (capital.owner == null)
+            {
+                continue;
+            }
+            if (ids.Contains(capital.owner.id))
+            {
+                TerrainChanger.ChangeCity(capital, City.CityType.Political);
+            }
+        }
+        GameManager.Instance.alliances.Remove(this);
+        EventManager.Instance.InvokeOnAllianceDissolved();
+    }
+
+    public int GetArea()
+    {
+        int area = 0;
+        foreach (Land land in GameManager.Instance.lands.Values)
+        {
+            if (land.owner == null)
+            {
+                continue;
+            }
+            if (ids.Contains(land.owner.id))
+            {
+                area += land.tiles.Count;
+            }
+        }
+        return area;
+    }
+
+    public Color GetColor()
+    {
+        return GetNationOfType(NationClass.Main).color;
+    }
+
+    public Alliance DeepCopy(){
+        Alliance copiedAlliance = new Alliance();
+        foreach (var p in this.GetType().GetFields())
+        {
+            p.SetValue(copiedAlliance, p.GetValue((this)));
+        }
+        return copiedAlliance;
+    }
+
+    public Color GetTextColor()
+    {
+        return GetColor().ColorToHSV().v < 0.5f ? Color.white : Color.black;
+    }
+
+    public bool HasNation(Nation owner)
+    {
+        return ids.Contains(owner.id);
+    }
+}

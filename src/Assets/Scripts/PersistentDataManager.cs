@@ -1,0 +1,71 @@
+using UnityEngine;
+
+public class PersistentDataManager : MySingletonPersistent<PersistentDataManager>
+{
+    public DataCollection dataCollection;
+    public FileDataHandler dataHandler;
+
+    public override void Awake()
+    {
+        base.Awake();
+        dataHandler = new FileDataHandler();
+    }
+
+    public void LoadFlagsForCollection(DataCollection collection)
+    {
+        if (collection == null) return;
+        if (collection.empires == null) return;
+        foreach (DataCollection.EmpireData empire in collection.empires)
+        {
+            if (empire.special)
+            {
+                empire.color = Color.black;
+            }
+            else
+            {
+                empire.color = Color.white;
+                empire.flag = FlagGenerator.Instance.GetRandomFlag();
+            }
+        }
+    }
+
+    public void PlayEditDataFromMenu(DataCollection collection)
+    {
+        dataCollection = collection;
+    }
+
+    public void ClearAnyData()
+    {
+        dataCollection = null;
+    }
+
+    public bool IsThereAnyData()
+    {
+        return dataCollection != null;
+    }
+
+    public DataCollection GetDataCollection()
+    {
+        return dataCollection;
+    }
+
+    public void SetFilename(string filename)
+    {
+        dataCollection.name = filename;
+    }
+
+    public void SaveGame(bool isScenario)
+    {
+        dataHandler.SaveCollection(dataCollection, isScenario);
+    }
+
+    public bool DoesCustomFileExist(string filename, bool isScenario)
+    {
+        return dataHandler.DoesSaveOrScenarioExist(filename, isScenario);
+    }
+
+    public bool DoesCustomMapExist(string filename)
+    {
+        return dataHandler.DoesSaveOrScenarioExist(filename, false);
+    }
+}

@@ -1,0 +1,17 @@
+using TMPro;
+using UnityEngine;
+
+public class BigNationName : MonoBehaviour
+{
+    [SerializeField]
+    public AnimationCurve curve;
+    [SerializeField]
+    public TextMeshProUGUI text;
+    [SerializeField]
+    public FontSwitcher fontSwitcher;
+
+    public Nation nation;
+    public int cachedCityCount;
+    public int cachedAreaCount;
+    public Color textColor;
+}

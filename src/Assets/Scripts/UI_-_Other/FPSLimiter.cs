@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class FPSLimiter : MonoBehaviour
+{
+    public void Awake()
+    {
+        Application.targetFrameRate = FindAnyObjectByType<FPSPanel>().GetCurrentTargetFPS();
+    }
+}

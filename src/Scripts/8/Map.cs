@@ -1,0 +1,832 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+public class Map : MySingleton<Map>
+{
+    public static SimpleGrid<LandTile> grid;
+    public static Vector3 mapCenter;
+    [SerializeField] public Texture2D defaultTexture;
+    [SerializeField] public SO_ScenarioPackage.DefaultScenario defaultScenario;
+    [SerializeField] public GameObject mapBorber;
+    [SerializeField] public GameObject water;
+    [SerializeField] public Gradient gradient;
+
+    public Mesh mesh;
+    public Texture2D mainTexture;
+    public Color[] mainColorMap;
+
+    public bool updateWholeMap;
+
+    public List<LandTile> tilesToUpdate = new List<LandTile>();
+
+    public uint landArea;
+    public uint landValue;
+
+    public MapMode targetMapMode = MapMode.Political;
+
+    public FrameSituation frameSituation;
+
+    public override void Awake()
+    {
+        base.Awake();
+        mapCenter = new Vector3((TerrainEditor.grid.MAX_POS - 1) / 2, 0, (TerrainEditor.grid.MAX_POS - 1) / 2);
+    }
+
+    public void SaveData(GameData data)
+    {
+        ////Save data to Gamedata file
+        data.mapMaxCoords = TerrainEditor.grid.MAX_POS / 2;
+        data.targetMapMode = targetMapMode;
+        data.mapTexture = mainTexture.EncodeToPNG();
+
+        data.landArea = landArea;
+        data.landValue = landValue;
+
+        if (ScreenResolution.Inst.isHorizontal)
+            data.hMapCenterX = MovementManager.Inst.transform.position.x;
+        else data.vMapCenterX = MovementManager.Inst.transform.position.x;
+    }
+
+    public void CreateMapFromGameData()
+    {
+        //Map texture and mesh
+        mainTexture = new Texture2D(TerrainEditor.Inst.drawTexture.width, TerrainEditor.Inst.drawTexture.height);
+        SetupMeshAndTexture();
+
+        //Set Index and Ids
+        landArea = 0;
+        landValue = 0;
+        MapToUpdate mtu = new MapToUpdate();
+        foreach (LandTile tile in grid.allTheList)
+        {
+            tile.index = landArea;
+            landArea++;
+            tile.id = GameData.Inst.tileIDS;
+            GameData.Inst.tileIDS++;
+
+            mainColorMap[(tile.z * 100) + tile.x] = tile.tileRendering.color;
+            if (tile.levelOfDevelopment >= 2 || tile.eraOwned > 0)
+                mtu.updateMap.Add(tile.index, tile.tileRendering.color);
+        }
+        //Apply
+        mainTexture.SetPixels(mainColorMap);
+        mainTexture.Apply();
+
+        //Update Max Coords
+        Grid.UpdateMapMaxCoords(GameData.Inst.mapMaxCoords);
+
+        SetupWaterAndBorder();
+        LateUpdateMap();
+
+        SetupRanks();
+    }
+
+    public void CreateEmptyMap()
+    {
+        mainTexture = new Texture2D(TerrainEditor.Inst.drawTexture.width, TerrainEditor.Inst.drawTexture.height);
+        SetupMeshAndTexture();
+    }
+
+    public void SetupMeshAndTexture()
+    {
+        mainColorMap = new Color[10000];
+        Color nearlyClear = Color.white.WithAlpha(0);
+
+        for (int i = 0; i < mainColorMap.Length; i++)
+        {
+            mainColorMap[i] = nearlyClear;
+        }
+
+        mainTexture.SetPixels(mainColorMap);
+        mainTexture.Apply();
+
+
+        ////FOR MODDERS
+        if (defaultTexture != null)
+        {
+            mainTexture = defaultTexture;
+            mainTexture.ApplyEdits();
+        }
+    }
+
+    public void SetupWaterAndBorder()
+    {
+        Grid.UpdateMapMaxCoordsAlone(GameData.Inst.mapMaxCoords);
+
+        int size = TerrainEditor.grid.MAX_POS / 2;
+
+        Vector3[] scaleBases = new Vector3[4]
+        {
+            new Vector3(size, 1, 0.2f), //Edge ones
+            new Vector3(0.2f, 1,size), //Edge ones
+            new Vector3(size * 4 - 4, 1, 0.2f), //Intermediate
+            new Vector3(0.2f, 1, size * 4 - 4) //Intermediate
+        };
+        Vector3[] rotations = new Vector3[4]
+        {
+            new Vector3(0, 90, 0),
+            new Vector3(0, 0, 0),
+            new Vector3(0, 90, 0),
+            new Vector3(0, 0, 0)
+        };
+
+        int sum = MAX_COORDS;
+        for (int i = 0; i < size * 4; i++)
+        {
+            float x, y, z;
+            GameObject newBorder;
+            //Bottom
+            if (i < size)
+            {
+                x = sum - (size - i);
+                z = -MAX_COORDS;
+                newBorder = Instantiate(mapBorber, transform);
+                newBorder.transform.localPosition = new Vector3(x, 0, z);
+
+                newBorder.transform.localScale = scaleBases[0];
+                newBorder.transform.rotation = Quaternion.Euler(rotations[0]);
+            }
+            //Right
+            else if (i >= size && i < size * 2)
+            {
+                x = MAX_COORDS;
+                z = sum - (size * 1 - (i - size * 1));
+                newBorder = Instantiate(mapBorber, transform);
+                newBorder.transform.localPosition = new Vector3(x, 0, z);
+
+                newBorder.transform.localScale = scaleBases[1];
+                newBorder.transform.rotation = Quaternion.Euler(rotations[1]);
+            }
+            //Left
+            else if (i >= size * 2 && i < size * 3)
+            {
+                x = -MAX_COORDS;
+                z = sum - (size * 3 - (i - size * 2));
+                newBorder = Instantiate(mapBorber, transform);
+                newBorder.transform.localPosition = new Vector3(x, 0, z);
+
+                newBorder.transform.localScale = scaleBases[1];
+                newBorder.transform.rotation = Quaternion.Euler(rotations[1]);
+            }
+            //Up
+            else if (i >= size * 3 && i < size * 4)
+            {
+                x = sum - (size * 4 - (i - size * 3));
+                z = MAX_COORDS;
+                newBorder = Instantiate(mapBorber, transform);
+                newBorder.transform.localPosition = new Vector3(x, 0, z);
+
+                newBorder.transform.localScale = scaleBases[0];
+                newBorder.transform.rotation = Quaternion.Euler(rotations[0]);
+            }
+        }
+
+        size = MAX_COORDS * 2 - 2;
+        for (int i = 0; i < size * 8; i++)
+        {
+            float x, y, z, scaleFloat = 1;
+            if (i >= 0 && i < size)
+            {
+                x = sum - i;
+                y = 0;
+                z = 50;
+            }
+            else if (i >= size && i < size * 2)
+            {
+                x = -50;
+                y = 0;
+                z = sum - (i - size);
+            }
+            else if (i >= size * 2 && i < size * 3)
+            {
+                x = sum - (size * 4 - i);
+                y = 0;
+                z = -50;
+            }
+            else if (i >= size * 3 && i < size * 4)
+            {
+                x = 50;
+                y = 0;
+                z = sum - (size * 8 - i);
+            }
+            else if (i >= size * 4 && i < size * 5)
+            {
+                x = sum - i + size * 4;
+                y = -scaleFloat;
+                z = 51;
+            }
+            else if (i >= size * 5 && i < size * 6)
+            {
+                x = -51;
+                y = -scaleFloat;
+                z = sum - (i - size * 5);
+            }
+            else if (i >= size * 6 && i < size * 7)
+            {
+                x = sum - (size * 4 - i + size * 4);
+                y = -scaleFloat;
+                z = -51;
+            }
+            else if (i >= size * 7 && i < size * 8)
+            {
+                x = 51;
+                y = -scaleFloat;
+                z = sum - (size * 8 - i);
+            }
+            else continue;
+
+            GameObject newWater = Instantiate(water, transform);
+
+            newWater.transform.localPosition = new Vector3(x, y, z);
+
+            if (i < size * 4)
+                newWater.transform.localScale = new Vector3(scaleFloat * (size + 1), 1, scaleFloat);
+            else
+                newWater.transform.localScale = new Vector3(scaleFloat, 1, scaleFloat * (size));
+
+            newWater.transform.rotation = Quaternion.Euler(new Vector3(0, i >= 0 && i < size * 4 - 2 || i < size * 8 && i >= size * 4 - 2 ? 90 : 0, 0));
+        }
+    }
+
+    public void SetupRanks()
+    {
+        ////Setup Territorial Rank indexes
+        foreach (var res in OS.Inst.allLRCountries)
+        {
+            if (res == OS.Inst.country || !res.IsLivingNation()) continue;
+
+            res.UpdateTerritorialRank(true);
+        }
+        OS.Inst.country.UpdateTerritorialRank(true);
+        foreach (var res in OS.Inst.allLRCountries)
+        {
+            if (res == OS.Inst.country || !res.IsLivingNation()) continue;
+
+            res.UpdateEconomyRank(true);
+        }
+    }
+
+    public void OnDrawGizmosSelected()
+    {
+        Grid Grid = FindObjectOfType<Grid>();
+        if (Grid == null) return;
+
+        foreach (var land in Grid.landTiles)
+        {
+            Gizmos.DrawSphere(land.transform.position, 0.1f);
+        }
+    }
+
+    public void UpdateWholeMap()
+    {
+        updateWholeMap = true;
+    }
+
+    public void AddToUpdateTiles(LandTile tile)
+    {
+        tilesToUpdate.Add(tile);
+    }
+
+    public void UpdateNationTilesOnMap(Nation n)
+    {
+        tilesToUpdate.AddRange(n.GetTiles());
+    }
+
+    public void UpdateNationTilesOnMap(Nation n, MapMode required)
+    {
+        if (targetMapMode == required)
+            UpdateNationTilesOnMap(n);
+    }
+
+    public void LateUpdateMap()
+    {
+        if (updateWholeMap || GM.isYeah || GM.outcomeWar)
+        {
+            foreach (LandTile tile in grid.allTheList)
+                tile.AbnormalMapUpdate();
+
+            updateWholeMap = false;
+        }
+        else
+        {
+            foreach (LandTile tile in tilesToUpdate)
+                tile.AbnormalMapUpdate();
+        }
+
+        tilesToUpdate.Clear();
+    }
+
+    public void CreateMesh()
+    {
+        mesh = new Mesh();
+        int vertexCount = 0;
+        List<Vector3> verticesTemp = new List<Vector3>();
+        List<int> indexTemp = new List<int>();
+        List<Color> colorsTemp = new List<Color>();
+
+        int x = TerrainEditor.grid.MAX_POS;
+        int y = TerrainEditor.grid.MAX_POS;
+        for (int i = 0; i <= y; i++)
+        {
+            for (int j = 0; j <= x; j++)
+            {
+                Vector3[] quad = new Vector3[]
+                {
+                new Vector3(j - 0.5f, 0, i - 0.5f),
+                new Vector3(j + 0.5f,0,i - 0.5f),
+                new Vector3(j + 0.5f,0,i + 0.5f),
+                new Vector3(j - 0.5f,0,i + 0.5f),
+                };
+
+                int[] indexes = new int[]
+                {
+                    0, 2, 1, //face front
+                    0, 3, 2,
+                };
+                for (int k = 0; k < indexes.Length; k++)
+                {
+                    colorsTemp.Add(Color.white);
+                    verticesTemp.Add(quad[indexes[k]]);
+                    indexTemp.Add(vertexCount);
+                    vertexCount += 1;
+
+                }
+            }
+        }
+
+        mesh.vertices = verticesTemp.ToArray();
+        mesh.colors = colorsTemp.ToArray();
+        mesh.SetTriangles(indexTemp.ToArray(), 0);
+
+        GetComponent<MeshFilter>().mesh = mesh;
+    }
+
+    public void UpdateMapTexture()
+    {
+        mainTexture.SetPixels(mainColorMap);
+        mainTexture.Apply();
+    }
+
+    public MapMode GetTrueMapMode()
+    {
+        return GameData.Inst.displayPuppetMap ? GameData.Inst.trueMapMode : GameData.Inst.targetMapMode;
+    }
+
+    public void EconomiesUpdated()
+    {
+        // Update map
+        UpdateWholeMap();
+    }
+
+    public bool isAllianceView()
+    {
+        return frameSituation.trueMapMode == MapMode.Alliances;
+    }
+
+    public bool isPuppetView()
+    {
+        return frameSituation.trueMapMode == MapMode.Puppets;
+    }
+
+    public bool isTerrainView()
+    {
+        return frameSituation.trueMapMode == MapMode.Terrain;
+    }
+
+    public bool isWarsView()
+    {
+        return frameSituation.trueMapMode == MapMode.Wars;
+    }
+
+    public void setTargetMapMode(MapMode mapMode)
+    {
+        targetMapMode = mapMode;
+        if (targetMapMode == MapMode.Geography) targetMapMode = MapMode.Political;
+
+        if (mapMode == MapMode.Wars)
+        {
+            targetMapMode = MapMode.Wars;
+        }
+
+        UpdateWholeMap();
+    }
+
+    public Color GetColor(LandTile t, Nation selectedNation)
+    {
+        Color color;
+        MapMode trueMapMode = GetTrueMapMode();
+
+        // Non-terrain maps
+        if (trueMapMode == MapMode.Puppets && GameData.Inst.selectedCountry != null)
+        {
+            color = t.GetTrueTileColor();
+
+            if (t.hostNation != null && (t.hostNation == selectedNation || t.eraOwned >= 10))
+            {
+                Color selectedCountryColor = selectedNation.color;
+                string selectedCountryRelation = selectedNation.relations[t.hostNation].relationName;
+                Color relationColor;
+                switch (selectedCountryRelation)
+                {
+                    case "Puppet":
+                        relationColor = t.eraOwned > 0 ? new Color(0.37f, 0.66f, 0.42f) : new Color(0.7f, 0.42f, 0.74f);
+                        break;
+                    default:
+                        relationColor = t.eraOwned > 0 ? new Color(0.37f, 0.66f, 0.42f) : new Color(0.75f, 0.55f, 0.45f);
+                        break;
+                }
+
+                color = Color.Lerp(selectedCountryColor, relationColor, 0.5f);
+            }
+            else
+            {
+                // Fade color towards gray
+                float luminance = (0.299f * color.r + 0.587f * color.g + 0.114f * color.b);
+                color = new Color(luminance, luminance, luminance, 0.3f);
+            }
+        }
+        else if (trueMapMode == MapMode.Terrain)
+        {
+            return GetBeautifulTerrain(t);
+        }
+        else if (trueMapMode == MapMode.TerrainFading)
+        {
+            return GetBeautifulTerrain(t, true);
+        }
+        else if (trueMapMode == MapMode.Income)
+        {
+            return GetIncome(t);
+        }
+        // Default
+        else
+        {
+            color = t.GetTrueTileColor();
+            if (selectedNation != null && (t.InSelectedCountry(selectedNation) || t.eraOwned >= 10))
+            {
+                color = selectedNation.color;
+            }
+            // Show nations not selected in default map mode as white
+            else if (trueMapMode == MapMode.Political || trueMapMode == MapMode.Wars || trueMapMode == MapMode.PoliticalTerrainFading)
+            {
+                // None selected
+                if (selectedNation == null)
+                {
+                    // Nation has an owner
+                    if (t.hostNation != null)
+                    {
+                        // Nation unclaimed
+                        if (t.eraOwned == 5)
+                        {
+                            // Fade color towards gray
+                            float luminance = (0.299f * color.r + 0.587f * color.g + 0.114f * color.b);
+                            color = new Color(luminance, luminance, luminance, 0.3f);
+                        }
+                        // Nation owned, make it white
+                        else if (t.hostNation.Terrain != Terrain.Empty) color = Color.white;
+                    }
+                }
+            }
+            else if (trueMapMode == MapMode.Alliances && GameData.Inst.selectedCountry != null)
+            {
+                Color selectedCountryColor = GameData.Inst.selectedCountry.color;
+                string selectedCountryRelation = GameData.Inst.selectedCountry.relations[t.hostNation].relationName;
+                Color relationColor;
+                switch (selectedCountryRelation)
+                {
+                    case "Ally":
+                        relationColor = t.eraOwned > 0 ? new Color(0.37f, 0.66f, 0.42f) : new Color(0.57f, 0.67f, 0.91f);
+                        break;
+                    default:
+                        relationColor = t.eraOwned > 0 ? new Color(0.37f, 0.66f, 0.42f) : new Color(0.75f, 0.55f, 0.45f);
+                        break;
+                }
+                color = Color.Lerp(selectedCountryColor, relationColor, 0.5f);
+            }
+        }
+
+        return color;
+    }
+
+    public Color ApplyTerrainShading(LandTile t, Color color)
+    {
+        // only apply shading on empires' land 
+        if (t.eraOwned > 0 || t.levelOfDevelopment < 2)
+        {
+            float red = (t.elevation / 40f) - 1 + 1;
+            float green = red;
+            float blue = t.terrain.isMountains ? red - 0.15f : red;
+
+            color.r *= red;
+            color.g *= green;
+            color.b *= blue;
+        }
+        // Tinge shadow colour with terrain colour for plains etc.
+        else
+        {
+            float redMultiplier = (t.elevation / 100f) + 1;
+            float greenMultiplier = redMultiplier;
+            float blueMultiplier = redMultiplier;
+
+            if (t.terrain.isForest)
+            {
+                redMultiplier = (t.elevation / 34f) - 1 + 1;
+                greenMultiplier = (t.elevation / 99f) - 1 + 1;
+                blueMultiplier = (t.elevation / 34f) - 1 + 1;
+            }
+
+            color.r *= redMultiplier;
+            color.g *= greenMultiplier;
+            color.b *= blueMultiplier;
+        }
+
+        return color;
+    }
+
+    public Color GetBeautifulTerrain(LandTile t, bool fadeCrossings = false)
+    {
+        Color color = t.tileRendering.terrainColor;
+
+        // Shadow colour
+        Color shadow1 = t.terrain.terrainQualityColor.WithLoss(0.7f).WithHue(t.terrain.terrainQualityColor.GetHue() + 0.083333333f);
+
+        Color grassShadows = t.terrain.terrainQualityColor2.Mix(t.terrain.terrainQualityColor.WithGain(0.7f), 15f);
+        Color shadow2 = grassShadows.WithHue(grassShadows.GetHue() - 0.083333333f);
+
+        color = color.Mix(shadow1, t.terrain.terrainQualityColor.A());
+
+        float red = t.elevation / 30f;
+        float green = red + 8f / 255f;
+        float blue = red + 54f / 255f;
+        color.r -= red;
+        color.g -= green;
+        color.b -= blue;
+        Color shadows = color.Mix(shadow2, red * grassShadows.A() * (t.terrain.terrainQualityColor.A() + grassShadows.A()));
+
+        // Snow shadow colour
+        Color snowShadows;
+        if (t.terrain.isMountains)
+        {
+            red = t.elevation / 25f;
+            green = red;
+            blue = red;
+            snowShadows = new Color(1f - red, 1f - green, 1f - blue - 8f / 255f, (1f - blue) / 2f);
+        }
+        // other shadows
+        else
+        {
+            // shadows on cliffs are a bit brighter, making them stand out
+            red = t.elevation / 45f;
+            green = red + 8f / 255f;
+            blue = t.elevation / 32f;
+            snowShadows = new Color(red, green, blue, t.elevation / 50f);
+        }
+
+        color = shadows.Mix(snowShadows, snowShadows.A());
+
+        // If standard crossings, just make it white
+        if (t.crossingHost < 2)
+        {
+            return Color.white;
+        }
+        else
+        {
+            // Colours tuned to look good when desaturated, and different crossings are discernible
+            Color crossingColor;
+            switch (t.crossingHost)
+            {
+                case 2:
+                    crossingColor = new Color(0.85f, 0.8f, 0.75f); // Neutral
+                    break;
+                case 3:
+                    crossingColor = new Color(1f, 0.8f, 0f); // Yellow
+                    break;
+                case 4:
+                    crossingColor = new Color(0.7f, 0f, 1f); // Purple
+                    break;
+                case 5:
+                    crossingColor = new Color(1f, 0f, 0.6f); // Pink
+                    break;
+                case 6:
+                    crossingColor = new Color(0f, 0.9f, 1f); // Blue
+                    break;
+                case 7:
+                    crossingColor = new Color(5f / 255f, 32f / 255f, 170f / 255f); // Dark blue
+                    break;
+                case 8:
+                    crossingColor = new Color(0f, 0.9f, 0.5f); // Teal
+                    break;
+                default:
+                    crossingColor = Color.white; // White, for unknown crossings
+                    break;
+            }
+
+            if (fadeCrossings)
+            {
+                return color.Mix(crossingColor, 0.5f);
+            }
+            else
+            {
+                return crossingColor;
+            }
+        }
+    }
+
+    public Color GetIncome(LandTile t)
+    {
+        // Land reform = black
+        if (t.eraOwned == 5) return Color.black;
+
+        // Get terrain multiplier
+        Color color;
+        color = t.GetTrueTileColor();
+
+        float terrainMultiplier = 0.4f;
+        float forestMultiplier = 0.2f;
+        float hillsMultiplier = 0.3f;
+        float grasslandMultiplier = 0.4f;
+        float desertMultiplier = 0.7f;
+        float tundraMultiplier = 0.7f;
+        float mountainsMultiplier = 0.5f;
+        float waterMultiplier = 0.2f;
+
+        switch (t.terrain.terrainQualityColor.name)
+        {
+            case "Forest":
+                terrainMultiplier = forestMultiplier;
+                break;
+            case "Hills":
+                terrainMultiplier = hillsMultiplier;
+                break;
+            case "Grassland":
+                terrainMultiplier = grasslandMultiplier;
+                break;
+            case "Desert":
+                terrainMultiplier = desertMultiplier;
+                break;
+            case "Tundra":
+                terrainMultiplier = tundraMultiplier;
+                break;
+            case "Mountains":
+                terrainMultiplier = mountainsMultiplier;
+                break;
+            case "Water":
+                terrainMultiplier = waterMultiplier;
+                break;
+            default:
+                terrainMultiplier = 0.4f;
+                break;
+        }
+
+        // Apply
+        float income = (t.baseTax + t.ruralPop / 5.5f + 2f * t.rgoSize) * terrainMultiplier;
+        float luminance = Mathf.Clamp01(income / (t.era == 0 ? 0.25f : t.era == 1 ? 0.5f : t.era == 2 ? 5.5f : 50.5f));
+        return new Color(luminance, luminance, luminance, 1);
+    }
+
+    public bool HasStripe(LandTile t)
+    {
+        return t.eraOwned > 0 && t.eraOwned < 5;
+    }
+
+    public static bool DrawDiploMap()
+    {
+        SelectionInformation selection = OS.Inst.selectionInformation;
+
+        Color black = Color.black;
+        Color red = Color.red.WithTargetValue(0.4f);
+        Color lightRed = Color.red.WithTargetValue(0.7f);
+        Color desperateRed = Color.red.WithValue(0.3f);
+
+        foreach (LandTile tile in grid.allTheList)
+        {
+            if (tile.isNearBlackList.Contains(selection.huiColoLandTile))
+            {
+                tile.tileRendering.zoom3Color = black;
+                continue;
+            }
+
+            if (tile.isNearList.Contains(selection.huiColoLandTile))
+            {
+                if (tile.hostNation.isWarWith(selection.country))
+                {
+                    tile.tileRendering.zoom3Color = red;
+                }
+                else if (tile.hostNation.IsVoluntarySubjectOf(selection.country))
+                {
+                    tile.tileRendering.zoom3Color = black;
+                }
+                else
+                {
+                    if (tile.hostNation.GetRelationsWith(selection.country).isLessThanPassive())
+                        tile.tileRendering.zoom3Color = lightRed;
+                    else if (tile.hostNation.IsInSubjectHierarchyWith(selection.country))
+                        tile.tileRendering.zoom3Color = desperateRed;
+                    else
+                        tile.tileRendering.zoom3Color = black;
+                }
+            }
+        }
+
+        return false;
+    }
+
+    public static List<LandTile> GetOwnableLandTiles()
+    {
+        return grid.allTheList.Where(item => item.era < 10 && item.hostNation == OS.Inst.country && item.rgo2 != RGOType.None).ToList();
+    }
+
+    public static Texture2D GetMapTerrainTexture()
+    {
+        Grid Grid = FindObjectOfType<Grid>();
+
+        Texture2D tex = new Texture2D(Map.Inst.mainTexture.width, Map.Inst.mainTexture.height);
+        for (int i = 0; i < TerrainEditor.grid.MAX_POS; i++)
+        {
+            for (int j = 0; j < TerrainEditor.grid.MAX_POS; j++)
+            {
+                LandTile land = Grid.FindByPostion(i, 2, j).GetComponent<LandTile>();
+                Terrain terrain = TerrainEditor.grid[j, i];
+                float hue = terrain.GetHue();
+                Color color = terrain.GetColor();
+
+                if (terrain == Terrain.Empty)
+                {
+                    color = Color.white;
+                }
+                else if (terrain == Terrain.Forest)
+                {
+                    if (land.strategicLocation == 1) color = Color.white;
+                    else if (land.strategicLocation == 2)
+                        color = color.WithValue(0.38f);
+                }
+                else if (land.strategicLocation == 2)
+                    color = color.WithValue(0.38f);
+                else if (land.strategicLocation == 1)
+                {
+                    if (terrain == Terrain.CrossingTile)
+                    {
+                        if (land.crossingHost == 0)
+                            color = Color.white;
+                        else if (land.crossingHost == 1)
+                            color = color.WithValue(0.24f);
+                        else
+                        {
+                            color = Map.Inst.GetBeautifulTerrain(land);
+                        }
+                    }
+                    else if (hue == 0.481f || hue == 0.329f || hue == 0.438f || hue == 0.628f || hue == 0.543f)
+                        color = color.WithValue(0.24f);
+                }
+
+                tex.SetPixel(j, i, color);
+            }
+        }
+        tex.Apply();
+        return tex;
+    }
+
+    public void SaveMapScreenshot()
+    {
+        Texture2D tex = Map.GetMapTerrainTexture();
+
+        // generate a file name from current scenario
+        string fileName = PlayerData.Inst.currentPackage.getSafeName() + " - ";
+        if (!isRandom())
+        {
+            fileName += getSelectedNationChar() + ".png";
+        }
+        else
+        {
+            fileName += "Random.png";
+        }
+
+        DownloadManager.Inst.SavePNG(fileName, tex);
+
+        bool isRandom()
+        {
+            return PlayerData.Inst.lobbyIsRandom;
+        }
+
+        string getSelectedNationChar()
+        {
+            return PlayerData.Inst.currentPackage.scens[PlayerData.Inst.lobbyScenarioIndex].nations[PlayerData.Inst.inputLobbySelection].character.Name;
+        }
+    }
+
+    public struct FrameSituation
+    {
+        public MapMode trueMapMode;
+        public bool displayCrossings;
+        public bool displayTerrain;
+        public bool isPaintingTerritory;
+
+        public FrameSituation(MapMode _trueMapMode, bool crossings, bool terrain, bool paintingTerritory)
+        {
+            trueMapMode = _trueMapMode;
+            displayCrossings = crossings;
+            displayTerrain = terrain;
+            isPaintingTerritory = paintingTerritory;
+        }
+    }
+}

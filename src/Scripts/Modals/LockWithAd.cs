@@ -1,0 +1,14 @@
+using DLCV2.Modals;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public class LockWithAd : MonoBehaviour, IPointerClickHandler
+{
+    [SerializeField] public string titleLoc;
+
+    public void OnPointerClick(PointerEventData eventData)
+    {
+        ModalCreator.Instance.Create(ModalType.BUTTON_IS_LOCKED);
+    }
+}

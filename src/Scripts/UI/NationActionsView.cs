@@ -1,0 +1,420 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using DG.Tweening;
+using TMPro;
+using System;
+using System.Linq;
+
+public class NationActionsView : MySingleton<NationActionsView> {
+  [SerializeField]
+  public GameObject panelObject;
+
+  [SerializeField]
+  public Button turnOnBtn;
+
+  [SerializeField]
+  public Button turnOffBtn;
+  
+  [Header("Action Buttons")]
+  [SerializeField]
+  public Toggle _wars_attack;
+
+  [SerializeField]
+  public Toggle _wars_toDeath;
+
+  [SerializeField]
+  public Toggle _wars_peace;
+
+  [SerializeField]
+  public Toggle _wars_annex;
+
+  [SerializeField] 
+  public Toggle _alliance_ally;
+
+  [SerializeField] 
+  public Button _alliance_leave;
+
+  [SerializeField]
+  public Toggle _alliance_donate;
+
+  [SerializeField]
+  public Toggle nuke;
+
+  [SerializeField] 
+  public Toggle _puppet_control;
+
+  [SerializeField]
+  public Toggle _puppet_release;
+
+  [SerializeField]
+  public Button _self_name;
+
+  [SerializeField]
+  public Toggle _self_color;
+
+  [SerializeField]
+  public Toggle _self_revolt;
+
+  [SerializeField]
+  public Button _self_die;
+
+  [SerializeField]
+  public Toggle _self_disableAI;
+
+  [Header("Color Change")]
+  [SerializeField] 
+  public ColorPicker colorPicker;
+
+  [Header("Revolt Stuff")]
+  [SerializeField]
+  public GameObject revoltScreen;
+
+  [SerializeField] 
+  public Button randomRevoltButton;
+
+  [SerializeField]
+  public Transform revoltList;
+
+  [SerializeField] 
+  public GameObject rowPrefab;
+
+  [SerializeField] 
+  public Image trophy;
+
+  //-------
+
+  public bool expanded;
+
+  public Nation selectedNation
+  {
+    get => TempManager.Instance.clickedNation;
+  }
+
+  public bool isAllying => selectedNation == null ? false : selectedNation.IsAlignedWith(Player.current);
+  public bool isAttacking => selectedNation == null ? false : selectedNation.IsAtWarWith(Player.current);
+
+
+  public void Start() {	
+    selectedNation?.onDiplomacyChanges.AddListener(FollowNationChanges);
+    selectedNation?.onRevolt.AddListener(OnSelectedNationChanged);
+  }	
+
+  public void OnDisable() {
+    selectedNation?.onDiplomacyChanges.RemoveListener(FollowNationChanges);
+    selectedNation?.onRevolt.RemoveListener(OnSelectedNationChanged);
+  }
+
+  public void FollowNationChanges() {
+    OnSelectedNationChanged(selectedNation);
+  }
+
+  public void PerformOrCancelAction(LandTile clickedTile) {
+    //do action
+    if (TempManager.Instance.canAttackAnyNation) {
+      Nation otherNation = clickedTile.owner;
+      if (!clickedTile.isWater && TempManager.Instance.CanManualAction() && TempManager.Instance.CanIAttack(selectedNation, clickedTile)) {
+        TempManager.Instance.PayToManualAction();
+        IncrementActionAchievement();
+
+        if (isAttacking) {
+          GameManager.Instance.SmallConquerLand(clickedTile);
+        } else {
+          if (TempManager.Instance.isAttrition) {
+            selectedNation.StartWarWithoutPeace(otherNation);
+          } else {
+            selectedNation.StartWar(otherNation);
+          }
+        }
+      } else {
+        Toast.current.Show(Loc.t("toast_conquer_error"));
+      }
+      TempManager.Instance.canAttackAnyNation = false;
+      CancelManualAction();
+    }
+  }
+
+  public void IncrementActionAchievement() {
+    Loc achievement = new Loc("achievement_attack");
+    AchievementsManager.Instance.IncrementAchievementLocalized(achievement, 1);
+  }
+
+  public void CancelManualAction() {
+    TempManager.Instance.canAttackAnyNation = false;
+  }
+
+  public void OverallShowView(bool makeViewVisible) {
+    if (makeViewVisible) {
+      OnSelectedNationChanged(selectedNation);
+    }
+
+    gameObject.SetActive(makeViewVisible);
+  }
+
+  public void OnSelectedNationChanged(Nation nation) {
+    if (nation != this?.selectedNation) {
+      return;
+    }
+
+    TempManager.Instance.savedColor = nation.color;
+    _self_name.GetComponentInChildren<TextMeshProUGUI>().text = nation.SelectedTransliteratedName;
+
+    _wars_attack.isOn = TempManager.Instance.canAttackAnyNation;
+
+    _wars_toDeath.gameObject.SetActive(false);
+
+    _puppet_control.interactable = (
+      selectedNation.isReleasable &&
+      selectedNation.owner == null &&
+      Player.current.isReleased
+    );
+
+    _puppet_release.gameObject.SetActive(false);
+
+    if (AchievementsManager.Instance.HasAchievement("don_diego")) {
+      _wars_toDeath.gameObject.SetActive(true);
+      _wars_toDeath.isOn = TempManager.Instance.isDeathsToAll;
+      _puppet_release.gameObject.SetActive(true);
+      _puppet_control.gameObject.SetActive(false);
+    }
+
+    _alliance_ally.isOn = false;
+    _alliance_donate.isOn = TempManager.Instance.canPlayAnyNation;
+    _self_color.isOn = TempManager.Instance.canColorAnyNation;
+    _self_revolt.isOn = TempManager.Instance.canRevoltAnyNation;
+
+    _alliance_ally.gameObject.SetActive(!AchievementsManager.Instance.HasAchievement("new_word"));
+
+    //kingpin badge
+    if (selectedNation.isKingpinOf.Count == 0 && selectedNation.tiles.Exists((LandTile t) => !selectedNation.isKingpinOf.Contains(t.city))) {
+      selectedNation.isKingpinOf.Add(
+        selectedNation.GetCapital()
+      );
+    }
+
+    bool capitalOnly = selectedNation.tiles.Exists((LandTile t) => t.isCityCenter == false && t.city != null && t.city.isCapital == false);
+
+    turnOnBtn.GetComponent<Image>().color = capitalOnly ? 
+      (Player.current.realCurrency >= 50 ? Color.Lerp(Color.yellow, Color.white, 1f) : Color.Lerp(Color.yellow, Color.white, 0.5f))
+      : (Player.current.realCurrency >= 10 ? Color.Lerp(Color.yellow, Color.white, 1f) : Color.Lerp(Color.yellow, Color.white, 0.5f));
+    turnOnBtn.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = (capitalOnly ? ("50 " + Loc.t("admin info_gold")) : ("10 " + Loc.t("admin info_gold"))) + "\n" + Loc.t("turn_on");
+    turnOffBtn.GetComponent<Image>().color = capitalOnly ? 
+      (Player.current.realCurrency >= 50 ? Color.Lerp(Color.blue, Color.white, 1f) : Color.Lerp(Color.blue, Color.white, 0.5f)) 
+      : (Player.current.realCurrency >= 10 ? Color.Lerp(Color.blue, Color.white, 1f) : Color.Lerp(Color.blue, Color.white, 0.5f));
+    turnOffBtn.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = (capitalOnly ? ("50 " + Loc.t("admin info_gold")) : ("10 " + Loc.t("admin info_gold"))) + "\n" + Loc.t("turn_off");
+
+    _alliance_donate.isOn = TempManager.Instance.canPlayAnyNation;
+    _alliance_donate.onValueChanged.RemoveAllListeners();
+    _alliance_donate.onValueChanged.AddListener((on) => {
+      TempManager.Instance.canPlayAnyNation = on;
+    });
+
+    nuke.gameObject.SetActive(!AchievementsManager.Instance.HasAchievement("new_word") && selectedNation.definition != null &&  selectedNation.definition.name == "Poland");
+
+    bool revoltReady = TempManager.Instance.canRevoltAnyNation && revoltScreen.activeSelf;
+    _self_revolt.isOn = revoltReady;
+    _self_revolt.onValueChanged.RemoveAllListeners();
+    _self_revolt.onValueChanged.AddListener((isOn) => {
+      RevoltButtonClicked(revoltScreen.activeSelf);
+      _self_revolt.isOn = revoltReady;
+    });
+  }
+
+  public void ExpandActions(bool expand) {
+    expanded = expand;
+  }
+
+  public void LeaveAlliance() {
+    MainPanelView.current.dontListenToNationChanges = true;
+    MainPanelView.current.OpenView(false);
+
+    Player.current.StopBeingAlly(selectedNation);
+    MainPanelView.current.dontListenToNationChanges = false;
+  }
+
+  public void Rename() {
+    SelectNationHighlight.current.MakeNationHighlightSelectable(selectedNation, selectedNation);
+
+    Mod.current.audioSource.PlayOneShot(AudioManager.Instance.clickSound);
+    TempManager.Instance.savedNation = selectedNation;
+    donatingPopup.current.AssignDonatingNation(selectedNation);
+    ModalWindowPanel.current.Show(
+        Loc.t("admin_rename_title"),
+        null,
+        Loc.t("admin_rename_description"),
+        null,
+        null,
+        null,
+        () => {
+          donatingPopup.current.AskDonation(() => {});
+        },
+        () => {
+          ModalWindowTrigger trigger = GameObject.Find("Windows").GetComponent<ModalWindowTrigger>();
+          trigger.title = Loc.t("admin_rename_custom_title");
+          trigger.triggerOnEnable = false;
+          trigger.onConfirmCallback = new UnityEngine.Events.UnityEvent();
+          trigger.onConfirmCallback.AddListener(() => { 
+              RandomNameButton clickedRandomNameButton = UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.GetComponent<RandomNameButton>();
+              if (clickedRandomNameButton) {
+                clickedRandomNameButton.OnClick();
+              }
+              if(InputField_IME.current.displayIME){
+                ClosedCity.current.rename = true;
+                ClosedCity.current.ChangeParametres();
+              }
+          });
+          ModalNationSelect.current.Show(Loc.t("admin_rename_title_custom"), null, (newNation) => {
+            ClosedCity.current.nation = newNation;
+            ClosedCity.current.anotherNation=null;
+            if (newNation?.preventRenamingInGame != true) {
+              DefaultNationNamePopup.current.Show(Loc.t("admin_rename_title_custom_new"), Loc.t("admin_rename_title_custom_new_label"), (newDemonymName, newFullName) => {
+              }, ClosedCity.current.transliterationOnCurrentOwnerNames);
+            }
+            ModalWindowPanel.current.Show(Loc.t("admin_rename_title_custom_confirm"), null, Loc.t("admin_rename_title_custom_confirm_description"), "admin_general_yes", "admin_general_no", null, () => {
+              trigger.onConfirmCallback.Invoke();
+            }, null);
+          });
+          
+        },
+        null,
+        true
+    );
+  }
+
+  public void Recolor(bool on) {
+    if (on) {
+      TempManager.Instance.savedColor = selectedNation.color;
+    } else {
+      selectedNation.color = TempManager.Instance.savedColor;
+    }
+
+    ColoringWindow.current.SetColoringWindow(TempManager.Instance.savedNation);
+    TempManager.Instance.clickedNation.Paint(TempManager.Instance.savedColor);
+    TempManager.Instance.clickedNation.UpdateAfterChange();
+  }
+
+  public void Package(bool isOn) {
+    colorPicker.gameObject.SetActive(isOn);
+    if (isOn) {
+      colorPicker.currentNation = TempManager.Instance.clickedNation;
+      colorPicker.Recolor(TempManager.Instance.clickedNation.color);
+    }
+  }
+
+  public void Die() {
+    int killableCities = 0;
+    foreach(City city in selectedNation.capital.nation.cities) {
+      if(city.province.isLand) {
+        killableCities++;
+      }
+    }
+
+    if (selectedNation.cities.Exists((city) => !city.province.isLand)) {
+      killableCities += 1;
+    }
+
+
+    donatingPopup.current.AssignDonatingNation(selectedNation);
+    int cost = 1 + killableCities/4;
+
+    donatingPopup.current.AssignCostToEachMegaCity(cost, 10, () => {
+      selectedNation.DieRiseAndFightAgain(true);
+
+      List<SnowingParticles> particleDispensers = new List<SnowingParticles>();
+      
+      foreach (LandTile tile in Mod.current.landTiles) {
+        if(tile.isCityCenter) {
+          particleDispensers.Add(tile.GetComponentInChildren<SnowingParticles>());
+        }	
+      }
+
+      foreach(SnowingParticles snowingParticles in particleDispensers) {
+        if(!snowingParticles.IsPlaying()) {
+          snowingParticles.Play(8f);
+        }
+      }
+      
+      GameAchievementCollection.Instance.IncrementAchievement("nation_released", 1);
+    });
+  }
+
+  public void RevoltButtonClicked(bool showView) {
+    OverallShowView(!showView);
+    revoltScreen.SetActive(!showView);
+    
+    revoltList.DestroyAllChildren();
+
+    List<Nation> candidatesToRevolt = Nation.GenerateRevoltNationCandidates(selectedNation, 5);
+    
+    randomRevoltButton.gameObject.SetActive(candidatesToRevolt.Count > 0);
+    trophy.gameObject.SetActive(candidatesToRevolt.Count == 0);
+    if (candidatesToRevolt.Count > 0) {
+      randomRevoltButton.onClick.RemoveAllListeners();
+      randomRevoltButton.onClick.AddListener(RandomRevolt);
+    }
+
+    foreach (Nation candidate in candidatesToRevolt) {
+        GameObject newRow = Instantiate(rowPrefab, revoltList);
+        newRow.GetComponent<RevoltNationRow>().SetData(candidate, (_nation) => {
+          Nation selectedNation = TempManager.Instance.clickedNation;
+
+          selectedNation.StartRevolting(candidate, revoltedNation => {
+            GameAchievementCollection.Instance.IncrementAchievement("nation_revolted", 1);
+            AchievementsManager.Instance.IncrementAchievementLocalized(new Loc("des_liberte"), 1);
+            AchievementsManager.Instance.IncrementAchievementLocalized(new Loc("it_can_be"), 1);
+            CharacterManager.Instance.YouLoseAchievement(revoltedNation);
+            if (!CharacterManager.Instance.customNationsCheck) {
+              if (Loc.t("admin_rename_revolt_status") != "0") {
+                AchievementsManager.Instance.IncrementAchievementLocalized(
+                new Loc("admin_rename_revolt_status"),
+                1
+                );
+              }
+            }
+            if (AchievementsManager.Instance.HasAchievement("united_nations") == false) {
+              AchievementsManager.Instance.IncrementAchievementLocalized(new Loc("new_order_step_1"), 1);
+            }
+            else {
+              AchievementsManager.Instance.IncrementAchievementLocalized(new Loc("new_order_step_3"), 1);
+            }
+
+            revoltList.DestroyAllChildren();
+            OverallShowView(showView); 
+          }, ownerNation => ModalNationSelect.current.Show("select", ownerNation, _selectedNation => {
+            selectedNation.CreateNewNation(_selectedNation?.definition, TempManager.Instance.savedColor);
+          }));
+        }, selectedNation);
+    }
+  }
+
+  public void RandomRevolt() {
+    if(TempManager.Instance.canRevoltAnyNation == false) {
+      if(donatingPopup.current.gameObject.activeSelf && ProposeWindow.current.gameObject.activeSelf) {
+        donatingPopup.current.TryingTocloseWindow();
+      }
+    } else {
+      selectedNation.ChangeIdeology();
+      OverallShowView(revoltScreen);
+      TempManager.Instance.canRevoltAnyNation=false;
+    }
+  }
+
+  public void Update(){
+    if(selectedNation != null) {
+      if(panelObject.activeSelf == false) {
+        OnSelectedNationChanged(selectedNation);
+      }
+
+      panelObject.SetActive(true);
+    } else {
+      panelObject.SetActive(false);
+    }
+
+    if(trophy.gameObject.activeSelf == true) {
+      revoltList.gameObject.SetActive(false);
+    } else {
+      revoltList.gameObject.SetActive(true);
+    }
+
+  }
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+using DG.Tweening;
+
+public class NationHighlight: MonoBehaviour {
+  public CanvasGroup self;
+
+  [SerializeField] 
+  public GameObject blackCircle;
+
+  public void Start() {
+    self = GetComponent<CanvasGroup>();
+  }
+  public void Update() {
+    blackCircle.SetActive(!AchievementsManager.Instance.HasAchievement("new_word"));
+  }
+}

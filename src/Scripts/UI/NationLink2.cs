@@ -1,0 +1,63 @@
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+using System;
+
+public class NationLink2 : MonoBehaviour {
+  public bool initialized = false;
+
+  public FlagImage flagImage;
+
+  public Image nationBackground;
+
+  public RectTransform backgroundRect;
+
+  public TextMeshProUGUI nationName;
+
+  public Button button;
+
+  public Nation nation;
+
+
+  public Action onClickAction = null;
+
+  public void Initialize() {
+    flagImage = GetComponent<FlagImage>();
+    if (flagImage == null)
+    {
+        flagImage = gameObject.AddComponent<FlagImage>();
+    }
+
+    flagImage.Initialize(nation, false, false, false, 0, 0, false, true);
+
+    flagImage.gameObject.SetActive(false);
+
+    if (onClickAction != null) {
+      button.interactable = true;
+    } else
+    {
+        button.interactable = false;
+    }
+
+    initialized = true;
+  }
+
+  public void OnClick() {
+    if (onClickAction != null) {
+      onClickAction();
+    }
+  }
+
+  public void SetNation(Nation n, Action onClick = null) {
+    nation = n;
+    onClickAction = onClick;
+    if (initialized == false)
+    {
+        Initialize();
+    } else
+    {
+        flagImage.SetMyNation(nation);
+        initialized = true;
+    }
+  }
+}

@@ -1,0 +1,431 @@
+using UnityEngine.UI;
+using UnityEngine;
+using TMPro;
+using System.Collections.Generic;
+using System.Linq;
+using System;
+using System.Runtime.CompilerServices;
+
+public class SettingsMenu : MonoBehaviour
+{
+    [SerializeField]
+    public RectTransform scrollView;
+    [SerializeField]
+    public RectTransform scrollBar;
+    [SerializeField]
+    public Button closeButton;
+
+    [Header("Gameplay Settings")]
+    [SerializeField]
+    public Slider zoomSensitivity;
+    [SerializeField]
+    public TMP_Dropdown timescaleDropdown;
+    [SerializeField]
+    public Toggle richPresence;
+    [SerializeField]
+    public Toggle randomCityNames;
+    [SerializeField]
+    public Toggle rnCustom;
+    [SerializeField]
+    public Button rnCustomEdit;
+    [SerializeField]
+    public Toggle rn0;
+    [SerializeField]
+    public Toggle rn1;
+    [SerializeField]
+    public Toggle rn2;
+    [SerializeField]
+    public Toggle rn3;
+    [SerializeField]
+    public Toggle rn4;
+    [SerializeField]
+    public Toggle rn5;
+    [SerializeField]
+    public Toggle rn6;
+    [SerializeField]
+    public Toggle rn7;
+    [SerializeField]
+    public Toggle rn8;
+
+    [Header("Display Settings")]
+    [SerializeField]
+    public TMP_Dropdown resolutionDropdown;
+    [SerializeField]
+    public Toggle fullscreen;
+    [SerializeField]
+    public Slider uiScale;
+    [SerializeField]
+    public Toggle screenSafeZone;
+    [SerializeField]
+    public Toggle fps60;
+    [SerializeField]
+    public Toggle performanceBoost;
+    [SerializeField]
+    public TMP_Dropdown colorSchemeDropdown;
+    [SerializeField]
+    public Toggle pixelFont;
+    [SerializeField]
+    public Toggle flagOverlay;
+
+    public List<Resolution> resolutions;
+
+    [Header("Audio Settings")]
+    [SerializeField]
+    public Slider gameVolume;
+    [SerializeField]
+    public Slider uiVolume;
+    [SerializeField]
+    public Slider musicVolume;
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void Start()
+    {
+        this.richPresence.isOn = General.doRichPresence;
+        this.richPresence.onValueChanged.AddListener(delegate
+        {
+            General.doRichPresence = this.richPresence.isOn;
+
+            if (D.isV()) { ModalAlertPanel.Instance.ShowLoc("notice", $"Updates will not be pushed to discord untill reattempt", false); }
+
+        });
+
+        this.randomCityNames.isOn = General.useNewRandomNameGenerator;
+        this.randomCityNames.onValueChanged.AddListener(delegate
+        {
+            UpdateRandomNameCultureSetting(randomCityNames.isOn, -1);
+        });
+        this.rnCustomEdit.onClick.AddListener(delegate
+        {
+            if (General.useNewRandomNameGenerator && General.rngCultureCustomConfig != null)
+            {
+
+                CustomRNGModal.Instance.Refresh(General.rngCultureCustomConfig);
+                CustomRNGModal.Instance.gameObject.SetActive(true);
+            }
+            else if (General.useNewRandomNameGenerator)
+            {
+                General.rngCultureCustomConfig = new CustomCulture
+                {
+                    metadata = new CustomCulture.Metadata(new String[]{"üñúüñúüñúüñúüñúüñúüñúüñú",
+                                "99999999999999999999999999999999"}),
+                    aggressiveness = 1,
+                    expansiveness = 0,
+                    information = 0,
+                    lore = 1,
+                    lengthMin = 4,
+                    lengthMax = 15,
+                    characterRules = new List<CustomCulture.CharacterRule>
+                    {
+                        new CustomCulture.CharacterRule(new char[] {'V'}, new int[]{0}, CustomCulture.CharacterRuleType.CHARACTER)
+                    },
+                    valueDictionary = new Dictionary<string, string[]>
+                    {
+                        {"C", new string[] {"q", "w", "r", "t", "p", "s", "d", "f", "g", "h", "j", "k", "l", "z", "x", "c", "v", "b", "n", "m"}},
+                        {"V", new string[] {"a", "e", "i", "o", "u", "y"}},
+                    }
+                };
+
+                UpdateRandomNameCultureSetting(rnCustom.isOn, 3);
+                CustomRNGModal.Instance.Load();
+                CustomRNGModal.Instance.Refresh(General.rngCultureCustomConfig);
+                CustomRNGModal.Instance.gameObject.SetActive(true);
+            }
+
+        });
+
+        this.rn0.onValueChanged.AddListener(delegate
+        {
+            if (rn0.isOn)
+            {
+                UpdateRandomNameCultureSetting(rn0.isOn, 0);
+            }
+        });
+
+        this.rn1.onValueChanged.AddListener(delegate
+        {
+            if (rn1.isOn)
+            {
+                UpdateRandomNameCultureSetting(rn1.isOn, 1);
+            }
+        });
+
+        this.rn2.onValueChanged.AddListener(delegate
+        {
+            if (rn2.isOn)
+            {
+                UpdateRandomNameCultureSetting(rn2.isOn, 2);
+            }
+        });
+
+        this.timescaleDropdown.SetValueWithoutNotify(DayCycles.cachedScale);
+        this.timescaleDropdown.onValueChanged.AddListener(delegate
+        {
+            SetTimeScale(timescaleDropdown.value);
+        });
+
+        this.resolutions = new List<Resolution>();
+        this.resolutions.AddRange(Screen.resolutions);
+        this.resolutions.Reverse();
+        this.resolutionDropdown.options.Clear();
+        var currentResolutionIdx = 0;
+        for (var i = 0; i < this.resolutions.Count; i++)
+        {
+            if (this.resolutions[i].width == Screen.width && this.resolutions[i].height == Screen.height)
+            {
+                currentResolutionIdx = i;
+            }
+
+            var newOption = new TMP_Dropdown.OptionData();
+            newOption.text =
+                this.resolutions[i].width == this.resolutions[i].height
+                    ? $"{this.resolutions[i].width} x {this.resolutions[i].height}"
+                    : $"{this.resolutions[i].width} x {this.resolutions[i].height}";
+            this.resolutionDropdown.options.Add(newOption);
+        }
+
+
+        this.resolutionDropdown.SetValueWithoutNotify(currentResolutionIdx);
+        this.fps60.SetIsOnWithoutNotify(General.Is60fpsActive ? true : false);
+
+        this.resolutionDropdown.value = currentResolutionIdx;
+
+        this.zoomSensitivity.value = FindObjectOfType<MouseController>().zoomSensitivity;
+        this.uiScale.value = FindObjectOfType<CanvasScaler>().scaleFactor;
+        this.gameVolume.value = FindObjectOfType<AudioManager>().volumeSFX;
+        this.uiVolume.value = FindObjectOfType<AudioManager>().volumeUI;
+        this.musicVolume.value = FindObjectOfType<AudioManager>().volumeMusic;
+
+        SetScreenSafeZone(GUIManager.uiScreenSafeZone);
+        SetHideMobileJoysticks(GUIManager.hideMobileJoysticks);
+        SetPixelFont(GUIManager.useAltFont);
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void UpdateRandomNameCultureSetting(bool isOn, int index)
+    {
+        General.useNewRandomNameGenerator = isOn;
+        rn0.interactable = isOn;
+        rn1.interactable = isOn;
+        rn2.interactable = isOn;
+        rn3.interactable = isOn;
+        rn4.interactable = isOn;
+        rn5.interactable = isOn;
+        rn6.interactable = isOn;
+        rn7.interactable = isOn;
+        rn8.interactable = isOn;
+        rnCustom.interactable = isOn;
+        rnCustomEdit.interactable = isOn && General.useNewRandomNameGenerator;
+
+        if (General.useNewRandomNameGenerator)
+        {
+            if (index != -1) General.rngCulture = index;
+            switch (index)
+            {
+                case 0:
+                    rn0.isOn = true;
+                    break;
+                case 1:
+                    rn1.isOn = true;
+                    break;
+                case 2:
+                    rn2.isOn = true;
+                    break;
+                case 3:
+                    rnCustom.isOn = true;
+                    break;
+                case -1:
+                    switch (General.rngCulture)
+                    {
+                        case 0:
+                            rn0.isOn = true;
+                            break;
+                        case 1:
+                            rn1.isOn = true;
+                            break;
+                        case 2:
+                            rn2.isOn = true;
+                            break;
+                        case 3:
+                            rnCustom.isOn = true;
+                            break;
+                        default:
+                            rn1.isOn = true;
+                            General.rngCulture = 1;
+                            break;
+                    }
+                    break;
+                default:
+                    General.rngCulture = -1;
+                    break;
+            }
+        }
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void SetColorScheme(int value)
+    {
+        GUIManager.Instance.LoadColorScheme(value);
+        ColorCache.colorScheme = value;
+        colorSchemeDropdown.SetValueWithoutNotify(ColorCache.colorScheme);
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void SetTimeScale(int value)
+    {
+        DayCycles.cachedScale = value;
+        timescaleDropdown.SetValueWithoutNotify(DayCycles.cachedScale);
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void Set60fps(bool isOn)
+    {
+        General.Is60fpsActive = isOn;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void SetUIScale(float value)
+    {
+        FindObjectOfType<CanvasScaler>().scaleFactor = value;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void SetScrollSensitivity(float value)
+    {
+        FindObjectOfType<MouseController>().zoomSensitivity = value;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void SetMusicVolume(float value)
+    {
+        FindObjectOfType<AudioManager>().volumeMusic = value;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void SetUIVolume(float value)
+    {
+        FindObjectOfType<AudioManager>().volumeUI = value;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void SetGameVolume(float value)
+    {
+        FindObjectOfType<AudioManager>().volumeSFX = value;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void OnCancel()
+    {
+        GameObject.FindObjectOfType<LevelManager>().LoadMenu();
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void SetFullScreen(bool isOn)
+    {
+        Screen.fullScreen = isOn;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void SetResolution(int resolutionIndex)
+    {
+        Resolution resolution = this.resolutions[resolutionIndex];
+        Screen.SetResolution(resolution.width, resolution.height, Screen.fullScreen);
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void SetFullScreenToggle(bool isOn)
+    {
+        Screen.fullScreen = isOn;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void Enable60fps(bool isOn)
+    {
+        if (isOn)
+        {
+            General.Is60fpsActive = true;
+            Application.targetFrameRate = 60;
+        }
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void SetScreenSafeZone(bool isOn)
+    {
+        GUIManager.uiScreenSafeZone = isOn;
+
+        if (isOn)
+        {
+            scrollView.offsetMin = new Vector2(scrollView.offsetMin.x, 0f);
+            scrollBar.offsetMin = new Vector2(scrollBar.offsetMin.x, 0f);
+            closeButton.transform.Find("Debug  Menu Open Button Collider").GetComponent<RectTransform>().offsetMax = new Vector2(closeButton.transform.Find("Debug  Menu Open Button Collider").GetComponent<RectTransform>().offsetMax.x, -GUIManager.SafeZoneHeight - 16f);
+
+            if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor)
+            {
+                closeButton.transform.Find("Debug  Menu Open Button Collider").GetComponent<RectTransform>().offsetMax = new Vector2(closeButton.transform.Find("Debug  Menu Open Button Collider").GetComponent<RectTransform>().offsetMax.x, 0);
+            }
+        }
+        else
+        {
+            scrollView.offsetMin = new Vector2(scrollView.offsetMin.x, 16f);
+            scrollBar.offsetMin = new Vector2(scrollBar.offsetMin.x, 16f);
+            closeButton.transform.Find("Debug  Menu Open Button Collider").GetComponent<RectTransform>().offsetMax = new Vector2(closeButton.transform.Find("Debug  Menu Open Button Collider").GetComponent<RectTransform>().offsetMax.x, 0f);
+        }
+
+        GUIManager.Instance.RefreshScreenSafeZone();
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void SetHideMobileJoysticks(bool isOn)
+    {
+        GUIManager.hideMobileJoysticks = isOn;
+
+        if (GUIManager.Instance != null)
+        {
+            GUIManager.Instance.mobileJoysticks.SetActive(GUIManager.hideMobileJoysticks);
+        }
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void SetPerformanceBoost(bool isOn)
+    {
+        GUIManager.usePerformanceBoost = isOn;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void SetColorSchemeEnabled(bool isOn)
+    {
+        if (isOn)
+        {
+            colorSchemeDropdown.interactable = true;
+        }
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void SetPixelFont(bool isOn)
+    {
+        GUIManager.useAltFont = isOn;
+        GUIManager.Instance.LoadStandardFont();
+
+        var v = Resources.FindObjectsOfTypeAll(typeof(TextMeshProUGUI));
+        for (var i = 0; i < v.Length; i++)
+        {
+            ((TextMeshProUGUI)v[i]).font = GUIManager.fontStandard;
+        }
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void SetFlagOverlay(bool isOn)
+    {
+        GUIManager.showFlagOverlay = isOn;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void SetRandomCityNames(bool isOn)
+    {
+        General.useNewRandomNameGenerator = isOn;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void SetOldRandomNameGenerator(bool isOn)
+    {
+    }
+}

@@ -1,0 +1,389 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.CompilerServices;
+using Steamworks;
+using UnityEngine;
+using Newtonsoft.Json;
+
+public static class SteamWorkshop
+{
+    public static event Action<List<SteamUGCDetails_t>> createdItemsListUpdated = delegate { };
+    // Workshop tags
+    public const string TAG_M_HISTORICAL = "Maps - Historical";
+    public const string TAG_M_ALT_HISTORY = "Maps - Alternative History";
+    public const string TAG_M_FANTASY = "Maps - Fantasy";
+    public const string TAG_M_MODERN = "Maps - Modern Day";
+
+    public const string TAG_S_HISTORICAL = "Scenarios - Historical";
+    public const string TAG_S_ALT_HISTORY = "Scenarios - Alternative History";
+    public const string TAG_S_FANTASY = "Scenarios - Fantasy";
+    public const string TAG_S_MODERN = "Scenarios - Modern Day";
+
+    public const string TAG_F_FLAGPACKS = "Flag Packs";
+
+    public static Steamworks.CallResult<CreateItemResult_t> itemCreatedResult = new Steamworks.CallResult<CreateItemResult_t>();
+    public static Steamworks.CallResult<SubmitItemUpdateResult_t> itemSubmittedResult = new Steamworks.CallResult<SubmitItemUpdateResult_t>();
+    public static Steamworks.CallResult<SteamUGCQueryCompleted_t> loadCreatedItemsResult = new Steamworks.CallResult<SteamUGCQueryCompleted_t>();
+    public static Steamworks.CallResult<SteamUGCQueryCompleted_t> metadataLoadResult = new Steamworks.CallResult<SteamUGCQueryCompleted_t>();
+
+    public static UGCUpdateHandle_t itemUpdateHandle;
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static void LoadCreatedItems()
+    {
+        UGCQueryHandle_t handle = SteamUGC.CreateQueryUserUGCRequest(SteamUser.GetSteamID().GetAccountID(), EUserUGCList.k_EUserUGCList_Published, EUGCMatchingUGCType.k_EUGCMatchingUGCType_All, EUserUGCListSortOrder.k_EUserUGCListSortOrder_TitleAsc, SteamUtils.GetAppID(), SteamUtils.GetAppID(), 1);
+        SteamAPICall_t call = SteamUGC.SendQueryUGCRequest(handle);
+        Steamworks.CallResult<SteamUGCQueryCompleted_t>.Create(OnQueryCompleted).Set(call);
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static void OnQueryCompleted(SteamUGCQueryCompleted_t pCallback, bool bIOFailure)
+    {
+
+        publishedWorkshopItems = new List<SteamUGCDetails_t>();
+        subscribedWorkshopItems = new List<SteamUGCDetails_t>();
+        // May fail if user is not logged on, has not accepted latest Steam Subscriber Agreement, or must verify age
+        Debug.Log(pCallback.m_eResult);
+        if (pCallback.m_eResult == EResult.k_EResultOK)
+        {
+            for (uint i = 0; i < pCallback.m_unNumResultsReturned; i++)
+            {
+                SteamUGCDetails_t details;
+
+
+                if (SteamUGC.GetQueryUGCResult(pCallback.m_handle, i, out details))
+                {
+                    publishedWorkshopItems.Add(details);
+                }
+            }
+            SteamUGC.ReleaseQueryUGCRequest(pCallback.m_handle);
+            createdItemsListUpdated.Invoke(publishedWorkshopItems);
+        }
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static void UpdateWorkshopItem(PublishedFileId_t itemId)
+    {
+        UGCQueryHandle_t handle = SteamUGC.CreateQueryUGCDetailsRequest(new PublishedFileId_t[1] { itemId }, 1);
+        SteamAPICall_t call = SteamUGC.SendQueryUGCRequest(handle);
+        Steamworks.CallResult<SteamUGCQueryCompleted_t>.Create(OnQueryCompleted).Set(call);
+    }
+
+    public static WorkshopItemContent itemToSubmit;
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static void SubmitToWorkshop(WorkshopItemContent item, bool update, int itemIndex)
+    {
+        if (!HasRequiredFiles(item)) return;
+
+        if (update)
+        {
+            Debug.Log(itemUpdateHandle);
+            itemUpdateHandle = SteamUGC.StartItemUpdate(SteamUtils.GetAppID(), item.itemId);
+        }
+        SteamUGC.SetItemTitle(itemUpdateHandle, item.itemTitle);
+        SteamUGC.SetItemDescription(itemUpdateHandle, item.itemDescription);
+        if (item.itemContentFolder != null) SteamUGC.SetItemContent(itemUpdateHandle, item.itemContentFolder);
+        if (item.itemPreviewFile != null) SteamUGC.SetItemPreview(itemUpdateHandle, item.itemPreviewFile);
+
+        if (update)
+        {
+            Debug.Log("Updating " + item.itemTitle);
+            SteamAPICall_t call = SteamUGC.SubmitItemUpdate(itemUpdateHandle, null);
+            SteamWorkshopController.Instance.ui.SetStatusMessage("Uploading...");
+            itemSubmittedResult.Set(call);
+        }
+        else
+        {
+            Debug.Log("Submitting " + item.itemTitle);
+            SteamUGC.SetItemVisibility(itemUpdateHandle, item.visibility);
+            SteamUGC.SetItemTags(itemUpdateHandle, item.itemTags);
+            SteamAPICall_t call = SteamUGC.SubmitItemUpdate(itemUpdateHandle, null);
+            SteamWorkshopController.Instance.ui.SetStatusMessage("Uploading...");
+            itemSubmittedResult.Set(call);
+        }
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static bool HasRequiredFiles(WorkshopItemContent item)
+    {
+        return true;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static void OnCreateItem(CreateItemResult_t pCallback, bool bIOFailure)
+    {
+        if (pCallback.m_eResult == EResult.k_EResultOK)
+        {
+            itemUpdateHandle = SteamUGC.StartItemUpdate(SteamUtils.GetAppID(), pCallback.m_nPublishedFileId);
+            Debug.Log("Submit data: " + itemUpdateHandle);
+            #region Additional Tags
+
+            List<string> stringList = new List<string>();
+            // Always
+            if (itemToSubmit.contentType == ContentType.Map)
+                stringList.Add("Map");
+            else
+                stringList.Add("Scenario");
+
+            // Optional
+            if (itemToSubmit.dateCreated >= 0)
+                stringList.Add(DateTime.Now.Year + "");
+            if (itemToSubmit.denyAscendantContent)
+                stringList.Add("No Ascendants");
+            if (itemToSubmit.mapMode == 1)
+                stringList.Add("Region Mode");
+            else
+                stringList.Add("World Mode");
+
+            bool hasStartingArea = false;
+            bool hasUnclaimedArea = false;
+            bool hasClaimedArea = false;
+            foreach (string s in itemToSubmit.tags)
+            {
+                if (s.ToLower() == "starting area")
+                {
+                    hasStartingArea = true;
+                    continue;
+                }
+
+                if (s.ToLower() == "unclaimed area")
+                {
+                    hasUnclaimedArea = true;
+                    continue;
+                }
+
+                if (s.ToLower() == "claimed area")
+                {
+                    hasClaimedArea = true;
+                    continue;
+                }
+
+                stringList.Add(s);
+            }
+
+            if (itemToSubmit.contentType == ContentType.Map && !itemToSubmit.denyAscendantContent)
+            {
+                stringList.Add("Starting Area " + (hasStartingArea ? "yes" : "no"));
+                stringList.Add("Unclaimed Area " + (hasUnclaimedArea ? "yes" : "no"));
+                stringList.Add("Claimed Area " + (hasClaimedArea ? "yes" : "no"));
+            }
+            SteamWorkshopController.Instance.ui.SetStatusMessage("Gathering information...");
+            Debug.Log("What the shit");
+            #endregion
+            #region Thumbnail
+
+            // First Check Thumbnail for Jpg Support
+            if (Path.GetExtension(itemToSubmit.itemPreviewFile)
+                .Contains(".png"))
+            {
+                Debug.Log("Texture Code ");
+                Texture2D thumbnailTexture;
+
+                {
+                    byte[] bytes = System.IO.File.ReadAllBytes(itemToSubmit.itemPreviewFile);
+                    thumbnailTexture = new Texture2D(4, 4);
+                    thumbnailTexture.LoadImage(bytes);
+                    if (thumbnailTexture.width > 512 ||
+                        thumbnailTexture.height > 512) //resize to below max if set at 512px x 512px
+                    {
+                        Debug.Log(itemToSubmit.itemTitle + " thumbnail size too large: " + thumbnailTexture.width + "px x " +
+                                  thumbnailTexture.height +
+                                  "px > 512px x 512px. Resizing to Max Width\nSave Path: " + Application.persistentDataPath +
+                                  "/temp_thumbnail.jpg");
+                        thumbnailTexture = Texture2DExtensions.ResizedByWidth(thumbnailTexture, 512);
+                        File.Delete(Application.persistentDataPath +
+                                    "/temp_thumbnail.jpg"); // remove temporary resized jpg elsewhere
+                        byte[] bytesJPG = thumbnailTexture.EncodeToJPG();
+                        File.WriteAllBytes(Application.persistentDataPath + "/temp_thumbnail.jpg", bytesJPG);
+                        itemToSubmit.itemPreviewFile = Application.persistentDataPath + "/temp_thumbnail.jpg";
+                    }
+                    else //or just convert it
+                    {
+                        byte[] bytesJPG = thumbnailTexture.EncodeToJPG();
+                        File.WriteAllBytes(Application.persistentDataPath + "/" + itemToSubmit.itemTitle + "_thumbnail.jpg",
+                            bytesJPG);
+                        itemToSubmit.itemPreviewFile = Application.persistentDataPath + "/" + itemToSubmit.itemTitle + "_thumbnail.jpg";
+                    }
+                }
+            }
+
+            else
+            {
+
+                Texture2D thumbnailTexture;
+                byte[] bytes = System.IO.File.ReadAllBytes(itemToSubmit.itemPreviewFile);
+                thumbnailTexture = new Texture2D(4, 4);
+                thumbnailTexture.LoadImage(bytes);
+                string type = Path.GetExtension(itemToSubmit.itemPreviewFile);
+                if (thumbnailTexture.width > 512 || thumbnailTexture.height > 512) //resize to below max if set at 512px x 512px
+                {
+                    Debug.Log(itemToSubmit.itemTitle + " thumbnail size too large: " + thumbnailTexture.width + "px x " + thumbnailTexture.height +
+                   "px > 512px x 512px. Resizing to Max Width\nSave Path: " + Application.persistentDataPath +
+                   "/temp_thumbnail" + (type.Contains(".png") ? ".png" : ".jpg"));
+                    thumbnailTexture = Texture2DExtensions.ResizedByWidth(thumbnailTexture, 512);
+                    File.Delete(Application.persistentDataPath +
+                                "/temp_thumbnail" + (type.Contains(".png") ? ".png" : ".jpg")); // remove temporary resized jpg elsewhere
+                    byte[] bytesJPG = thumbnailTexture.EncodeToJPG();
+                    byte[] bytesPNG = thumbnailTexture.EncodeToPNG();
+                    File.WriteAllBytes(Application.persistentDataPath + "/temp_thumbnail" + (type.Contains(".png") ? ".png" : ".jpg"), type.Contains(".png") ? bytesPNG : bytesJPG);
+                    itemToSubmit.itemPreviewFile = Application.persistentDataPath + "/temp_thumbnail" + (type.Contains(".png") ? ".png" : ".jpg");
+                }
+                else //or just convert it
+                {
+                    byte[] bytesJPG = thumbnailTexture.EncodeToJPG();
+                    byte[] bytesPNG = thumbnailTexture.EncodeToPNG();
+                    File.WriteAllBytes(Application.persistentDataPath + "/" + itemToSubmit.itemTitle + "_thumbnail" + (type.Contains(".png") ? ".png" : ".jpg"), type.Contains(".png") ? bytesPNG : bytesJPG);
+                    itemToSubmit.itemPreviewFile = Application.persistentDataPath + "/" + itemToSubmit.itemTitle + "_thumbnail" + (type.Contains(".png") ? ".png" : ".jpg");
+                }
+            }
+            #endregion
+            SteamAPICall_t call = SteamUGC.SubmitItemUpdate(itemUpdateHandle, null);
+            itemSubmittedResult.Set(call);
+        }
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static void OnSubmitItem(SubmitItemUpdateResult_t pCallback, bool bIOFailure)
+    {
+        if (pCallback.m_eResult == EResult.k_EResultOK)
+        {
+            Debug.Log("Item Updated or Created");
+            SteamWorkshopController.Instance.ui.SetStatusMessage("Your submission is now being reviewed!");
+        }
+        else
+        {
+            Debug.LogWarning("Something went wrong when trying to submit an item! Result: " + pCallback.m_eResult);
+            SteamWorkshopController.Instance.ui.SetStatusMessage("Submission has failed!");
+        }
+        LoadCreatedItems();
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static List<string> GetDownloadedItemPaths(DataType dataType)
+    {
+        string metaPath;
+        List<string> paths = new List<string>();
+
+        switch (dataType)
+        {
+            case DataType.SteamMap:
+                foreach (DataCollection map in GameScenes.SteamMaps.All)
+                {
+                    metaPath = map.path.Replace("Map.json", Globalization.METAFILE_NAME);
+
+                    if (File.Exists(metaPath)) paths.Add(map.path);
+                }
+                return paths;
+
+            case DataType.SteamScenario:
+                foreach (DataCollection scenario in GameScenes.SteamMaps.All)
+                {
+                    metaPath = scenario.path.Replace("Map.json", "_metadata.txt");
+
+                    if (File.Exists(metaPath)) paths.Add(scenario.path);
+                }
+                return paths;
+
+            default:
+                return paths;
+        }
+    }
+
+    public static List<SteamUGCDetails_t> publishedWorkshopItems;
+    public static List<SteamUGCDetails_t> subscribedWorkshopItems;
+
+    private static Action<List<SteamUGCDetails_t>> onItemRequestComplete;
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static void OnItemQueryCompleted(SteamUGCQueryCompleted_t pCallback, bool bIOFailure)
+    {
+
+        publishedWorkshopItems = new List<SteamUGCDetails_t>();
+        subscribedWorkshopItems = new List<SteamUGCDetails_t>();
+        // May fail if user is not logged on, has not accepted latest Steam Subscriber Agreement, or must verify age
+        Debug.Log(pCallback.m_eResult);
+        if (pCallback.m_eResult == EResult.k_EResultOK)
+        {
+            for (uint i = 0; i < pCallback.m_unNumResultsReturned; i++)
+            {
+                SteamUGCDetails_t details;
+
+
+                if (SteamUGC.GetQueryUGCResult(pCallback.m_handle, i, out details))
+                {
+                    subscribedWorkshopItems.Add(details);
+                }
+            }
+            SteamUGC.ReleaseQueryUGCRequest(pCallback.m_handle);
+            onItemRequestComplete?.Invoke(subscribedWorkshopItems);
+        }
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static string GetCreatedByUser(ulong workshopItemId)
+    {
+
+        if (SteamAPI.IsSteamRunning())
+        {
+            SteamAPICall_t detailsCall = SteamUGC.RequestUGCDetails((PublishedFileId_t)workshopItemId, 333);
+            SteamUGC.GetItemInstallInfo((PublishedFileId_t)workshopItemId, out ulong size, out string path, 256, out uint timeStamp);
+            if (path != null)
+            {
+                Steamworks.CallResult<SteamUGCRequestUGCDetailsResult_t>.Create(delegate (SteamUGCRequestUGCDetailsResult_t result, bool ioFailure)
+                {
+                    try
+                    {
+                        if (ioFailure) { Debug.LogWarning("SteamWorkshop.getWorkshopItemCreator - request failed, avatar is NULL"); return; }
+
+                        Debug.LogWarning(SteamFriends.GetSmallFriendAvatar(new CSteamID(result.m_details.m_ulSteamIDOwner)));
+                    }
+                    catch (Exception ex)
+                    {
+                        UnityEngine.Debug.LogException(ex);
+                    }
+                }).Set(detailsCall);
+            }
+        }
+        return "";
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static bool GetItemName(ulong workshopItemId, out string name)
+    {
+        SteamUGC.RequestUGCDetails((PublishedFileId_t)workshopItemId, 333);
+        SteamUGC.GetItemInstallInfo((PublishedFileId_t)workshopItemId, out ulong size, out string path, 256, out uint timeStamp);
+        Debug.Log($"Path- {path}");
+        if (path != null)
+        {
+            name = Path.GetFileNameWithoutExtension(path);
+            Debug.Log($"Path- {path} Found");
+            return true;
+        }
+        else
+        {
+            Debug.Log($"Path- {path} Null");
+        }
+        name = "";
+        return false;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static string GetLastEdited(ulong workshopItemId)
+    {
+        bool installed = SteamUGC.GetItemInstallInfo((PublishedFileId_t)workshopItemId, out ulong size, out string path, 256, out uint timeStamp);
+
+        if (installed)
+            return DateTimeOffset.FromUnixTimeSeconds(timeStamp).UtcDateTime.ToString("yyyy/MM/dd-HH:mm");
+        return "";
+    }
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static string GetLongDescription(ulong workshopItemId)
+    {
+        bool installed = SteamUGC.GetItemInstallInfo((PublishedFileId_t)workshopItemId, out ulong size, out string path, 256, out uint timeStamp);
+
+        if (installed)
+            return path;
+        return "";
+    }
+}

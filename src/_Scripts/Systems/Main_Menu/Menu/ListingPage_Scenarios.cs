@@ -1,0 +1,284 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using Newtonsoft.Json;
+using Notifications;
+using Steamworks;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Debug = UnityEngine.Debug;
+
+/// <summary>
+/// Controls the information show on the left portion of the Menu screen - Loading data in from Scenarios
+/// </summary>
+public class ListingPage_Scenarios : ListingPage
+{
+    [Space]
+    [SerializeField] public Toggle newGameMainTgl;
+    [SerializeField] public Toggle scenariosMainTgl;
+    
+    public void OnDisable()
+    {
+        Main.instance.saveManager.eventOnFilesLoaded -= OnScenariosLoaded;
+    }
+
+    public override void SetupUIComponents()
+    {
+        base.SetupUIComponents();
+        switch (Main.instance.saveManager.scenarioFilesState)
+        {
+            case DataState.None:
+                dataCollections.Clear();
+                Main.instance.saveManager.eventOnFilesLoaded += OnScenariosLoaded;
+                Main.instance.saveManager.FindScenariosIn(Main.instance.saveManager.mainPath);
+                break;
+            case DataState.Found:
+                OnScenariosLoaded(dataCollections);
+                loadingBall.gameObject.SetActive(false);
+                break;
+            case DataState.InQueue:
+                break;
+            case DataState.Fetching:
+                break;
+        }
+    }
+
+    /// <summary>
+    /// Called when the Save Manager is done sorting scenarios files
+    /// </summary>
+    /// <param name="list"></param>
+    public void OnScenariosLoaded(List<DataCollection> list)
+    {
+        dataCollections = list;
+
+        listType = ListType.Scenarios;
+    }
+
+    public override void CreateNewItem()
+    {
+        showcase.editButton.onClick.RemoveAllListeners();
+    }
+
+    public override void EditItem()
+    {
+        var modalManager = Main.instance.modalManager;
+        if (!GameManager.isSinglePlayer)
+        {
+            modalManager.NewModal(showcase.editButton.gameObject, ModalManager.ModalType.BigNotificationWithNoElements, "[Debug] No Multiplayer editing.");
+            return;
+        }
+        
+        Main.instance.dataLibrary.loadedData = ES3.Load<ScenarioData>("loadedData:shouldEdit", selectedRow.GetDataCollection().file);
+        string file = selectedRow.GetDataCollection().file;
+        if (file.StartsWith("steam_")) file = file.Substring("steam_".Length); // remove steam prefix
+        Main.instance.dataLibrary.source = selectedRow.GetDataCollection().source;
+        Main.instance.dataLibrary.loadedData.id = "";
+        Main.instance.dataLibrary.loadedData.gameName = file;
+        Main.instance.dataLibrary.currentlyLoadedData = selectedRow.GetDataCollection();
+        GameManager.isPlaying = false;
+        GameManager.gameOver = false;
+        GameManager.sceneToLoad = "SampleScene";
+        SceneManager.LoadScene("Game_LoadingScreen");
+    }
+
+    public override void DeleteItem()
+    {
+        var modalManager = Main.instance.modalManager;
+        if (Main.playtest)
+        {
+            modalManager.NewModal(showcase.deleteButton.gameObject, ModalManager.ModalType.BigNotificationWithNoElements, "Playtests can't delete scenarios.");
+            return;
+        }
+        else if (selectedRow.GetDataCollection().source == Source.Stock)
+        {
+            // Are you sure you want to unsubscribe from this collection or scenario?
+            modalManager.NewModal(showcase.deleteButton.gameObject, ModalManager.ModalType.BigNotification, new Notification { blurb = "Are you sure you want to unsubscribe from this <b>stock</b> collection or scenario?", buttonMod = ModalButton.PopButtonColor.Neutral });
+            ModalButton modalButtonCancel = modalManager.modalButtons[0].GetComponent<ModalButton>();
+            modalButtonCancel.gameObject.SetActive(true);
+            modalButtonCancel.onClickFunction = delegate { modalManager.DestroyModal(); };
+            modalButtonCancel.popButtonColor = ModalButton.PopButtonColor.Good;
+            modalButtonCancel.buttonText.text = "No";
+
+            DataCollection fileData = selectedRow.GetDataCollection();
+
+            ModalButton modalButtonDelete = modalManager.modalButtons[1].GetComponent<ModalButton>();
+            modalButtonDelete.gameObject.SetActive(true);
+            modalButtonDelete.onClickFunction = delegate
+            {
+                Main.instance.steamManager.UnsubscribeFromAndDeleteWorkshopItem(fileData);
+
+                // Refresh the subscribed items
+                loadingBall.gameObject.SetActive(true);
+                Main.instance.steamManager.StartSubscribedItemsQuery();
+            };
+            modalButtonDelete.popButtonColor = ModalButton.PopButtonColor.Neutral;
+            modalButtonDelete.buttonText.text = "Yes";
+
+            modalManager.modalLayouts[2].SetActive(true);
+        }
+        else
+        {
+            modalManager.NewModal(showcase.deleteButton.gameObject, ModalManager.ModalType.BigNotification, new Notification() { blurb = "I delete the scenario file", buttonMod = ModalButton.PopButtonColor.Bad });
+            ModalButton modalButtonCancel = modalManager.modalButtons[0].GetComponent<ModalButton>();
+            modalButtonCancel.gameObject.SetActive(true);
+            modalButtonCancel.onClickFunction = delegate { modalManager.DestroyModal(); };
+            modalButtonCancel.popButtonColor = ModalButton.PopButtonColor.Good;
+            modalButtonCancel.buttonText.text = "Cancel";
+
+            DataCollection fileData = selectedRow.GetDataCollection();
+
+            ModalButton modalButtonDelete = modalManager.modalButtons[1].GetComponent<ModalButton>();
+            modalButtonDelete.gameObject.SetActive(true);
+            modalButtonDelete.onClickFunction = delegate
+            {
+                SaveManager.DeleteFile(fileData.file);
+                Debug.Log("File was deleted: " + fileData.file);
+
+                // if workshop, delete workshop too
+                if (fileData.workshopID == 0) return;
+
+                // Unsubscribe from the item.
+                Main.instance.steamManager.UnsubscribeFromAndDeleteWorkshopItem(fileData);
+
+                // Refresh the subscribed items
+                loadingBall.gameObject.SetActive(true);
+                Main.instance.steamManager.StartSubscribedItemsQuery();
+            };
+            modalButtonDelete.popButtonColor = ModalButton.PopButtonColor.Neutral;
+            modalButtonDelete.buttonText.text = "Delete";
+
+            modalManager.modalLayouts[2].SetActive(true);
+        }
+    }
+
+    public override void PublishToWorkshop()
+    {
+        //get selected map for scenarioData
+        DataContainer_CustomSettings customSettings = ES3.Load<DataContainer_CustomSettings>("data", Main.instance.dataLibrary.currentlyLoadedData.file + "_customsettings");
+        string customMapFile = customSettings.mapFile.ToString();
+        string metadata = File.ReadAllText(customMapFile + "_metadata");
+        Hashtable loadedMeta = JsonConvert.DeserializeObject<Hashtable>(metadata);
+        var spawnOptions = (MapGenerationOption.SpawnOptions) int.Parse(loadedMeta["SpawnOption"].ToString());
+        ScenarioData selectedData;
+        switch (spawnOptions)
+        {
+            case MapGenerationOption.SpawnOptions.Default:
+                var scenario = ES3.Load<ScenarioData>("loadedData", Main.instance.dataLibrary.currentlyLoadedData.file);
+                var customMapData = new MapData();
+                customMapData.title = scenario.title;
+                customMapData.largestCity = scenario.largestCityCoordinate;
+                customMapData.smallestCity = scenario.smallestCityCoordinate;
+                customMapData.gameName = scenario.gameName;
+                customMapData.citiesCoordinates = scenario.dataForCitiesCoordinates;
+                customMapData.amountOfCitiesPercent = float.Parse(loadedMeta["AmountOfCities"].ToString());
+                customMapData.amountOfCapitalsPercent = float.Parse(loadedMeta["AmountOfCitizensPercent"].ToString());
+                customMapData.amountOfLocalities = (int) scenario.localityCoordinates.Count;
+                File.WriteAllText(customMapFile, JsonConvert.SerializeObject(customMapData));
+                if (!Main.instance.dataLibrary.currentlyLoadedData.loaded) // loaded i mark as true for anything I don't want copied from the _upload file
+                {
+                    File.Copy(customMapFile, customMapFile + "_upload", true);
+                }
+                selectedData = scenario;
+                break;
+            case MapGenerationOption.SpawnOptions.Coordinates:
+                selectedData = ES3.Load<ScenarioData>("loadedData:shouldEdit", Main.instance.dataLibrary.currentlyLoadedData.file);
+                if (!Main.instance.dataLibrary.currentlyLoadedData.loaded)
+                {
+                    customMapFile = customSettings.mapFile.ToString() + "_upload";
+                    metadata = File.ReadAllText(customMapFile + "_metadata");
+                    loadedMeta = JsonConvert.DeserializeObject<Hashtable>(metadata);
+                }
+                break;
+            default:
+                return;
+        }
+        
+        
+        if (!ModalManager.isLoading)
+        {
+            ModalManager.isLoading = true;
+            
+            // Fill out tags list
+            var tagsList = new List<string>
+            {
+                "Scenario", (string)loadedMeta["SelectedMapSize"]
+            };
+            
+            switch (Main.instance.dataLibrary.currentlyLoadedData.type)
+            {
+                case ScenarioManager.ScenarioType.Fantasy:
+                    tagsList.Add("Fantasy");
+                    break;
+                case ScenarioManager.ScenarioType.Historical:
+                    tagsList.Add("Historical");
+                    break;
+                case ScenarioManager.ScenarioType.Alt_History:
+                    tagsList.Add("Alt-History");
+                    break;
+                case ScenarioManager.ScenarioType.Modern:
+                    tagsList.Add("Modern");
+                    break;
+                case ScenarioManager.ScenarioType.Custom:
+                    break;
+            }
+
+            
+            var scenarioTitle = (string)loadedMeta["Title"];
+            var description = (string)loadedMeta["Description"];
+            
+            // Change object to triggering upload.
+            if (scenarioTitle != "empty") showcase.itemTitleInput.text = scenarioTitle;
+            if (description != "empty") showcase.itemDescriptionInput.text = description;
+            ApplyTags(string.Join(",", tagsList));
+            Main.instance.loadGameManager.workshopPreviewImage = Instantiate(Main.instance.dataLibrary.currentlyLoadedData.mapThumbnailBase);
+
+            var mods = ES3.Load<List<ModDetails.ModData>>("mods", Main.instance.dataLibrary.currentlyLoadedData.file);
+            
+            if (!ModalManager.isLoading)
+            {
+                Main.instance.loadGameManager.CreateWorkshopItem((string)loadedMeta["Title"], (string)loadedMeta["Description"], selectedData, mods);
+            }
+            else
+            {
+                ModalManager.isLoading = false;
+            }
+        }
+    }
+
+    public override void ApplyTags(string tagsList)
+    {
+        string currentSelectedItem = selectedRow.GetDataCollection().workshopID.ToString();
+            
+        if (currentSelectedItem != "null")
+            Main.instance.steamManager.UpdateTagsOnWorkshopItem(new PublishedFileId_t(ulong.Parse(currentSelectedItem)), tagsList);
+    }
+    
+    public List<string> GetTags() // currently not being used
+    {
+        List<string> tags = new List<string>();
+        tags.Add("Scenario");
+        tags.Add(Main.instance.menu.scenarios.scenarioMapSize);
+        switch (Main.instance.dataLibrary.loadedData.scenarioType)
+        {
+            case ScenarioManager.ScenarioType.Fantasy:
+                tags.Add("Fantasy");
+                break;
+            case ScenarioManager.ScenarioType.Historical:
+                tags.Add("Historical");
+                break;
+            case ScenarioManager.ScenarioType.Alt_History:
+                tags.Add("Alt-History");
+                break;
+            case ScenarioManager.ScenarioType.Modern:
+                tags.Add("Modern");
+                break;
+            case ScenarioManager.ScenarioType.Custom:
+                break;
+        }
+        
+        return tags;
+    }
+}
