@@ -35,6 +35,7 @@ public class ImageScalerEditor : MonoBehaviour
 
     public void UpdateMap(int width, int height)
     {
+        CalculateSize();
         mapTextureLongSide = width;
         // Let us make it such that the width will dominate over the possible size. 
         // The scale is compared to the size of the map texture right now. 

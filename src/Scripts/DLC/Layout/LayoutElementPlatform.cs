@@ -1,4 +1,3 @@
-using DLCV2;
 using UnityEngine;
 using UnityEngine.UI;
 

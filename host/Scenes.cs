@@ -1,0 +1,63 @@
+// The host's scene builders: each makes what the Unity scene of that name holds, with the values the
+// scene would have set. Unassigned references are then filled by the engine stand-in.
+using StandIn;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Scenes
+{
+    public const string First = "MainMenu";
+
+    /// <summary>A fresh engine with every scene registered, in build order.</summary>
+    public static void Register()
+    {
+        Engine.Reset();
+        Engine.RegisterScene("MainMenu", MainMenu);
+    }
+
+    /// <summary>Registers the scenes and loads the first one (or the one named).</summary>
+    public static void Start(string scene = null)
+    {
+        Register();
+        Engine.LoadScene(scene ?? First);
+    }
+
+    static T Child<T>(GameObject parent, string name, Vector2 size = default) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        ((RectTransform)go.transform).sizeDelta = size;
+        return go.AddComponent<T>();
+    }
+
+    static void MainMenu()
+    {
+        new GameObject("Discord", typeof(DiscordRichPresence));
+
+        var canvas = new GameObject("Canvas", typeof(Canvas), typeof(CanvasScaler));
+        ((RectTransform)canvas.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
+        var canvasSize = canvas.AddComponent<CanvasSize>();
+        canvasSize.canvasScaler = canvas.GetComponent<CanvasScaler>();
+        canvasSize.scaleLimit = true;
+        canvasSize.limitValues = new Vector2(0.5f, 1.25f);
+        canvas.AddComponent<CanvasMatchModeManager>();
+
+        Child<CanvasPanelAutoCenter>(canvas, "Centered Panel", new Vector2(800, 600));
+        var row = Child<LayoutElementPlatform>(canvas, "Row");
+        row.minHeightDesktop = 40;
+        row.minHeightMobile = 80;
+
+        var scroll = Child<ScrollViewAutoSizer>(canvas, "Scroll View", new Vector2(300, 0));
+        scroll.minHeight = 100;
+        scroll.maxHeight = 400;
+        scroll.content = Child<RectTransform>(scroll.gameObject, "Content", new Vector2(300, 250));
+
+        Child<FPSCounter>(canvas, "FPS Counter");
+        Child<LoadingBall>(canvas, "Loading Ball");
+        Child<SimpleSuicide>(canvas, "Intro Splash").destroyTime = 2f;
+        Child<DestroyIfPlatform>(canvas, "Steam Only").destroyIfDesktop = false;
+
+        var preview = Child<ImageScalerEditor>(canvas, "Map Preview");
+        preview.maskTransform = Child<RectTransform>(preview.gameObject, "Mask", new Vector2(300, 200));
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class GameManager : MySingleton<GameManager>
+{
+    public static bool IsMobile() => Application.isMobilePlatform;
+}

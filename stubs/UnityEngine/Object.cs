@@ -1,0 +1,399 @@
+// Stand-in for UnityEngine's object model: Object, GameObject, Component, Transform/RectTransform,
+// Behaviour, MonoBehaviour and coroutines. Lifecycle timing lives in StandIn.Engine.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using StandIn;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        [NonSerialized] internal bool destroyed;
+        [NonSerialized] string objectName;
+        static int nextId;
+        [NonSerialized] readonly int id = ++nextId;
+
+        public virtual string name { get => objectName; set => objectName = value; }
+
+        public int GetInstanceID() => id;
+
+        public static bool operator ==(Object a, Object b)
+        {
+            bool aNull = a is null || a.destroyed, bNull = b is null || b.destroyed;
+            if (aNull || bNull) return aNull && bNull;
+            return ReferenceEquals(a, b);
+        }
+
+        public static bool operator !=(Object a, Object b) => !(a == b);
+
+        public static implicit operator bool(Object o) => !(o is null) && !o.destroyed;
+
+        public override bool Equals(object other) => other is Object o ? this == o : other == null && destroyed;
+
+        public override int GetHashCode() => id;
+
+        public override string ToString() => name;
+
+        public static void Destroy(Object obj, float t = 0f) => Engine.Destroy(obj, t);
+
+        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
+
+        public static void DontDestroyOnLoad(Object target)
+        {
+            GameObject go = target is Component c ? c.gameObject : target as GameObject;
+            go.transform.root.gameObject.dontDestroy = true;
+        }
+
+        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null);
+
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent);
+
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Cloner.Clone(original, parent);
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+            => Placed(Instantiate(original), position, rotation);
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
+            => Placed(Instantiate(original, parent), position, rotation);
+
+        static T Placed<T>(T clone, Vector3 position, Quaternion rotation) where T : Object
+        {
+            Transform t = clone is Component c ? c.transform : (clone as GameObject).transform;
+            t.position = position;
+            t.rotation = rotation;
+            return clone;
+        }
+
+        internal static IEnumerable<T> Live<T>(bool includeInactive)
+        {
+            foreach (var c in Engine.components)
+                if (c is T t && !c.destroyed && (includeInactive || c.gameObject.activeInHierarchy)) yield return t;
+        }
+
+        public static T FindObjectOfType<T>() where T : Object => Live<T>(false).FirstOrDefault();
+
+        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => Live<T>(includeInactive).FirstOrDefault();
+
+        public static T FindAnyObjectByType<T>() where T : Object => Live<T>(false).FirstOrDefault();
+
+        public static T FindFirstObjectByType<T>() where T : Object => Live<T>(false).FirstOrDefault();
+
+        public static T[] FindObjectsOfType<T>() where T : Object => Live<T>(false).ToArray();
+
+        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => Live<T>(includeInactive).ToArray();
+
+        public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object => Live<T>(false).ToArray();
+    }
+
+    public enum FindObjectsSortMode { None, InstanceID }
+
+    public sealed class GameObject : Object
+    {
+        [NonSerialized] internal readonly List<Component> components = new List<Component>();
+        [NonSerialized] internal bool dontDestroy;
+        [NonSerialized] internal bool isPrefab;
+        [NonSerialized] internal SceneManagement.Scene sceneHandle;
+        [NonSerialized] bool active = true;
+        public int layer;
+        public string tag = "Untagged";
+
+        public GameObject() : this("New Game Object") { }
+
+        public GameObject(string name, params Type[] components)
+        {
+            this.name = name;
+            Engine.Register(this);
+            transform = new RectTransform();
+            Attach(transform);
+            foreach (var t in components) AddComponent(t);
+        }
+
+        public Transform transform { get; private set; }
+        public GameObject gameObject => this;
+        public SceneManagement.Scene scene => dontDestroy ? new SceneManagement.Scene("DontDestroyOnLoad", -1, 0) : transform.root.gameObject.sceneHandle;
+        public bool activeSelf => active;
+        public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+
+        public bool CompareTag(string value) => tag == value;
+
+        public void SetActive(bool value)
+        {
+            if (active == value) return;
+            bool before = activeInHierarchy;
+            if (!value) Walk(Engine.Deactivate);
+            active = value;
+            if (value && !before) Walk(Engine.Activate);
+        }
+
+        // Runs over the components of this object and its children that are active in the hierarchy.
+        void Walk(Action<Component> action)
+        {
+            if (!activeInHierarchy) return;
+            foreach (var c in components.ToList()) action(c);
+            foreach (Transform child in transform.children.ToList()) child.gameObject.Walk(action);
+        }
+
+        internal void Attach(Component c, bool wake = true)
+        {
+            c.gameObject = this;
+            components.Add(c);
+            if (wake) Engine.Added(c);
+            else if (!isPrefab) Engine.components.Add(c);
+        }
+
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+
+        public Component AddComponent(Type type)
+        {
+            foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
+                foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+                    if (t != null && GetComponent(t) == null) AddComponent(t);
+            if (typeof(Transform).IsAssignableFrom(type)) return transform;
+            var c = (Component)Activator.CreateInstance(type, true);
+            Attach(c);
+            return c;
+        }
+
+        public T GetComponent<T>() => components.Where(c => !c.destroyed).OfType<T>().FirstOrDefault();
+
+        public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
+
+        public bool TryGetComponent<T>(out T component) => (component = GetComponent<T>()) != null;
+
+        public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
+
+        public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            var found = new List<T>();
+            Collect(this, found, includeInactive);
+            return found.ToArray();
+        }
+
+        static void Collect<T>(GameObject go, List<T> found, bool includeInactive)
+        {
+            if (!includeInactive && !go.activeInHierarchy) return;
+            found.AddRange(go.GetComponents<T>());
+            foreach (Transform child in go.transform.children) Collect(child.gameObject, found, includeInactive);
+        }
+
+        public T GetComponentInParent<T>()
+        {
+            for (Transform t = transform; t != null; t = t.parent)
+                if (t.gameObject.GetComponent<T>() is T found && found != null) return found;
+            return default;
+        }
+
+        public static GameObject Find(string name)
+        {
+            foreach (var go in Engine.Objects)
+                if (go.activeInHierarchy && (go.name == name || Path(go) == name.TrimStart('/'))) return go;
+            return null;
+        }
+
+        static string Path(GameObject go) => go.transform.parent == null ? go.name : Path(go.transform.parent.gameObject) + "/" + go.name;
+
+        public static GameObject FindWithTag(string tag) => Engine.Objects.FirstOrDefault(go => go.activeInHierarchy && go.tag == tag);
+
+        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.Objects.Where(go => go.activeInHierarchy && go.tag == tag).ToArray();
+    }
+
+    public class Component : Object
+    {
+        [NonSerialized] GameObject owner;
+        [NonSerialized] internal bool awakened;
+
+        public GameObject gameObject { get => owner; internal set => owner = value; }
+        public Transform transform => owner.transform;
+        public override string name { get => owner?.name; set => owner.name = value; }
+        public string tag { get => owner.tag; set => owner.tag = value; }
+
+        public bool CompareTag(string value) => owner.tag == value;
+        public T GetComponent<T>() => owner.GetComponent<T>();
+        public Component GetComponent(Type type) => owner.GetComponent(type);
+        public bool TryGetComponent<T>(out T component) => owner.TryGetComponent(out component);
+        public T[] GetComponents<T>() => owner.GetComponents<T>();
+        public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
+        public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
+    }
+
+    public class Behaviour : Component
+    {
+        [NonSerialized] internal bool enableCalled;
+        bool isEnabled = true;
+
+        public bool enabled
+        {
+            get => isEnabled;
+            set
+            {
+                if (isEnabled == value) return;
+                isEnabled = value;
+                if (gameObject == null || !gameObject.activeInHierarchy || Engine.Building(this)) return;
+                if (value) Engine.Activate(this);
+                else if (enableCalled) { enableCalled = false; Engine.Call(this, "OnDisable"); }
+            }
+        }
+
+        public bool isActiveAndEnabled => isEnabled && gameObject.activeInHierarchy && !destroyed;
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        [NonSerialized] internal bool started;
+
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            var co = new Coroutine(this, routine);
+            Engine.coroutines.Add(co);
+            co.Resume();
+            return co;
+        }
+
+        public Coroutine StartCoroutine(string methodName)
+        {
+            var m = Engine.Find(GetType(), methodName);
+            return StartCoroutine((IEnumerator)m.Invoke(this, null));
+        }
+
+        public void StopCoroutine(Coroutine routine)
+        {
+            if (routine != null) routine.done = true;
+        }
+
+        public void StopCoroutine(IEnumerator routine)
+        {
+            foreach (var co in Engine.coroutines)
+                if (co.owner == this && co.Holds(routine)) co.done = true;
+        }
+
+        public void StopAllCoroutines()
+        {
+            foreach (var co in Engine.coroutines)
+                if (ReferenceEquals(co.owner, this)) co.done = true;
+        }
+
+        public void Invoke(string methodName, float time)
+        {
+            StartCoroutine(Later());
+            IEnumerator Later()
+            {
+                yield return new WaitForSeconds(time);
+                Engine.Find(GetType(), methodName)?.Invoke(this, null);
+            }
+        }
+
+        public static void print(object message) => Debug.Log(message);
+    }
+
+    public class YieldInstruction { }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal readonly MonoBehaviour owner;
+        readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal bool done;
+        internal bool endOfFrame;
+        object waitingOn;
+        int resumeFrame;
+        float resumeTime;
+
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            this.owner = owner;
+            stack.Push(routine);
+        }
+
+        internal bool Holds(IEnumerator routine) => stack.Contains(routine);
+
+        internal bool Ready()
+        {
+            if (owner is not null && (owner.destroyed || !owner.gameObject.activeInHierarchy)) { done = true; return false; }
+            switch (waitingOn)
+            {
+                case Coroutine other: return other.done;
+                case WaitForSecondsRealtime real: return Time.realtimeSinceStartup >= resumeTime;
+                case WaitForSeconds: return Time.time >= resumeTime;
+                case CustomYieldInstruction custom: return !custom.keepWaiting;
+                case AsyncOperation op: return op.isDone;
+                default: return Time.frameCount >= resumeFrame;
+            }
+        }
+
+        internal void Resume()
+        {
+            while (stack.Count > 0 && !done)
+            {
+                IEnumerator top = stack.Peek();
+                bool more = false;
+                Engine.Guard(() => more = top.MoveNext());
+                if (!more) { stack.Pop(); continue; }
+                object y = top.Current;
+                waitingOn = y;
+                switch (y)
+                {
+                    case IEnumerator nested: stack.Push(nested); continue;
+                    case WaitForSecondsRealtime real: resumeTime = Time.realtimeSinceStartup + real.seconds; break;
+                    case WaitForSeconds wait: resumeTime = Time.time + wait.seconds; break;
+                    case WaitForEndOfFrame: endOfFrame = true; break;
+                    default: resumeFrame = Time.frameCount + 1; break;
+                }
+                return;
+            }
+            done = true;
+        }
+    }
+
+    public class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float seconds;
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    }
+
+    public class WaitForSecondsRealtime : WaitForSeconds
+    {
+        public WaitForSecondsRealtime(float time) : base(time) { }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current => null;
+        public bool MoveNext() => keepWaiting;
+        public void Reset() { }
+    }
+
+    public class WaitUntil : CustomYieldInstruction
+    {
+        readonly Func<bool> predicate;
+        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
+        public override bool keepWaiting => !predicate();
+    }
+
+    public class WaitWhile : CustomYieldInstruction
+    {
+        readonly Func<bool> predicate;
+        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
+        public override bool keepWaiting => predicate();
+    }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone { get; private set; }
+        public float progress => isDone ? 1f : 0.9f;
+        public bool allowSceneActivation { get; set; } = true;
+        public event Action<AsyncOperation> completed;
+
+        internal void Complete()
+        {
+            isDone = true;
+            completed?.Invoke(this);
+        }
+    }
+}

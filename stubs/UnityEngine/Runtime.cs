@@ -1,0 +1,149 @@
+// Stand-in for UnityEngine's runtime services: Time (fixed 1/60 s frames), Screen, Application, Debug,
+// PlayerPrefs (one JSON file under persistentDataPath), Resources (src/Assets/Resources), JsonUtility
+// (through Newtonsoft.Json), QualitySettings and the inspector attributes.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
+using StandIn;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float timeScale = 1f;
+        public static int frameCount { get; private set; }
+        public static float deltaTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float time { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float fixedTime => time;
+        public static float realtimeSinceStartup => unscaledTime;
+        public static float timeSinceLevelLoad => time;
+
+        internal static void Advance()
+        {
+            frameCount++;
+            unscaledDeltaTime = Engine.FrameTime;
+            deltaTime = Engine.FrameTime * timeScale;
+            time += deltaTime;
+            unscaledTime += unscaledDeltaTime;
+        }
+
+        internal static void Reset()
+        {
+            timeScale = 1f; frameCount = 0; deltaTime = unscaledDeltaTime = time = unscaledTime = 0f;
+        }
+    }
+
+    public static class Screen
+    {
+        public static int width { get; internal set; } = 1920;
+        public static int height { get; internal set; } = 1080;
+
+        /// <summary>The host's window size (not in Unity, where the player sets it).</summary>
+        public static void SetSize(int w, int h) { width = w; height = h; }
+    }
+
+    public enum RuntimePlatform { WindowsPlayer, WindowsEditor, LinuxPlayer, OSXPlayer, Android, IPhonePlayer }
+
+    public static class Application
+    {
+        public static int targetFrameRate = -1;
+        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        public static bool isMobilePlatform => false;
+        public static string persistentDataPath
+        {
+            get
+            {
+                string path = Path.GetFullPath(Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH") ?? "data");
+                Directory.CreateDirectory(path);
+                return path;
+            }
+        }
+    }
+
+    public enum LogType { Error, Assert, Warning, Log, Exception }
+
+    public static class Debug
+    {
+        /// <summary>Every line logged, for the host's output and the tests.</summary>
+        public static event Action<string, LogType> logged;
+
+        static void Write(object message, LogType type)
+        {
+            string line = type switch
+            {
+                LogType.Warning => "Warning: " + message,
+                LogType.Error or LogType.Exception => "Error: " + message,
+                _ => message?.ToString()
+            };
+            Console.WriteLine(line);
+            logged?.Invoke(message?.ToString(), type);
+        }
+
+        public static void Log(object message) => Write(message, LogType.Log);
+        public static void LogWarning(object message) => Write(message, LogType.Warning);
+        public static void LogError(object message) => Write(message, LogType.Error);
+        public static void LogException(Exception exception) => Write(exception, LogType.Exception);
+    }
+
+    public static class PlayerPrefs
+    {
+        static Dictionary<string, object> values;
+
+        static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
+
+        static Dictionary<string, object> Values
+        {
+            get
+            {
+                if (values != null) return values;
+                values = File.Exists(FilePath)
+                    ? JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(FilePath))
+                    : new Dictionary<string, object>();
+                return values;
+            }
+        }
+
+        internal static void Reload() => values = null;
+
+        public static bool HasKey(string key) => Values.ContainsKey(key);
+        public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) ? Convert.ToInt32(v) : defaultValue;
+        public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out var v) ? Convert.ToSingle(v) : defaultValue;
+        public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) ? Convert.ToString(v) : defaultValue;
+        public static void SetInt(string key, int value) { Values[key] = value; Save(); }
+        public static void SetFloat(string key, float value) { Values[key] = value; Save(); }
+        public static void SetString(string key, string value) { Values[key] = value; Save(); }
+        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
+        public static void DeleteAll() { Values.Clear(); Save(); }
+        public static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values, Formatting.Indented));
+    }
+
+    public static class QualitySettings
+    {
+        public static int vSyncCount = 1;
+    }
+
+    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class RangeAttribute : Attribute
+    {
+        public readonly float min, max;
+        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class RequireComponent : Attribute
+    {
+        public Type m_Type0, m_Type1, m_Type2;
+        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
+    }
+}

@@ -1,0 +1,122 @@
+// Stand-in for UnityEngine's Texture2D (real pixels, row 0 at the bottom as in Unity; PNG through
+// BigGustave) and Sprite (a rectangle of a texture).
+using System;
+using System.IO;
+using BigGustave;
+
+namespace UnityEngine
+{
+    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
+    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; protected set; }
+        public virtual int height { get; protected set; }
+        public FilterMode filterMode;
+        public TextureWrapMode wrapMode;
+    }
+
+    public class Texture2D : Texture
+    {
+        Color32[] pixels;
+
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false) { }
+
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
+        {
+            Reinitialize(width, height);
+            name = "";
+        }
+
+        public bool Reinitialize(int width, int height)
+        {
+            this.width = width;
+            this.height = height;
+            pixels = new Color32[width * height];
+            return true;
+        }
+
+        int Index(int x, int y)
+        {
+            x = wrapMode == TextureWrapMode.Repeat ? ((x % width) + width) % width : Mathf.Clamp(x, 0, width - 1);
+            y = wrapMode == TextureWrapMode.Repeat ? ((y % height) + height) % height : Mathf.Clamp(y, 0, height - 1);
+            return y * width + x;
+        }
+
+        public Color GetPixel(int x, int y) => pixels[Index(x, y)];
+        public void SetPixel(int x, int y, Color color)
+        {
+            if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = color;
+        }
+
+        public Color[] GetPixels() => Array.ConvertAll(pixels, c => (Color)c);
+        public void SetPixels(Color[] colors)
+        {
+            if (colors.Length != pixels.Length) throw new ArgumentException("Array size must be at least width*height");
+            pixels = Array.ConvertAll(colors, c => (Color32)c);
+        }
+
+        public Color32[] GetPixels32() => (Color32[])pixels.Clone();
+        public void SetPixels32(Color32[] colors)
+        {
+            if (colors.Length != pixels.Length) throw new ArgumentException("Array size must be at least width*height");
+            pixels = (Color32[])colors.Clone();
+        }
+
+        /// <summary>Uploads to the GPU in Unity; pixels are already live here.</summary>
+        public void Apply() { }
+
+        public byte[] EncodeToPNG()
+        {
+            var builder = PngBuilder.Create(width, height, true);
+            for (int y = 0; y < height; y++)
+                for (int x = 0; x < width; x++)
+                {
+                    Color32 c = pixels[y * width + x];
+                    builder.SetPixel(new Pixel(c.r, c.g, c.b, c.a, false), x, height - 1 - y);
+                }
+            using var stream = new MemoryStream();
+            builder.Save(stream);
+            return stream.ToArray();
+        }
+
+        public bool LoadImage(byte[] data)
+        {
+            Png png;
+            try { png = Png.Open(data); }
+            catch (Exception) { return false; }
+            Reinitialize(png.Width, png.Height);
+            for (int y = 0; y < height; y++)
+                for (int x = 0; x < width; x++)
+                {
+                    Pixel p = png.GetPixel(x, height - 1 - y);
+                    pixels[y * width + x] = new Color32(p.R, p.G, p.B, png.HasAlphaChannel ? p.A : (byte)255);
+                }
+            return true;
+        }
+    }
+
+    public static class ImageConversion
+    {
+        public static byte[] EncodeToPNG(this Texture2D tex) => tex.EncodeToPNG();
+        public static bool LoadImage(this Texture2D tex, byte[] data) => tex.LoadImage(data);
+    }
+
+    public class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+        public Vector2 pivot { get; private set; }
+        public float pixelsPerUnit { get; private set; }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
+            => new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture.name };
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType)
+            => Create(texture, rect, pivot, pixelsPerUnit);
+    }
+
+    public enum SpriteMeshType { FullRect, Tight }
+}

@@ -1,0 +1,153 @@
+// Stand-in for UnityEngine.Transform and RectTransform: a parent/child tree with local position,
+// rotation (Euler angles) and scale. Every GameObject carries a RectTransform, as UI objects do.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Transform : Component, IEnumerable
+    {
+        [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
+        [NonSerialized] Transform parentTransform;
+        public Vector3 localPosition;
+        public Vector3 localScale = Vector3.one;
+        Vector3 euler;
+
+        public Transform parent { get => parentTransform; set => SetParent(value, true); }
+        public Transform root => parentTransform == null ? this : parentTransform.root;
+        public int childCount => children.Count;
+
+        public void SetParent(Transform newParent) => SetParent(newParent, true);
+
+        public void SetParent(Transform newParent, bool worldPositionStays)
+        {
+            if (ReferenceEquals(newParent, parentTransform)) return;
+            Vector3 world = position;
+            parentTransform?.children.Remove(this);
+            parentTransform = newParent;
+            newParent?.children.Add(this);
+            if (worldPositionStays) position = world;
+        }
+
+        public Transform GetChild(int index) => children[index];
+
+        public int GetSiblingIndex() => parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
+
+        public void SetSiblingIndex(int index)
+        {
+            if (parentTransform == null) return;
+            parentTransform.children.Remove(this);
+            parentTransform.children.Insert(Mathf.Clamp(index, 0, parentTransform.children.Count), this);
+        }
+
+        public void SetAsFirstSibling() => SetSiblingIndex(0);
+
+        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
+
+        public Transform Find(string path)
+        {
+            Transform current = this;
+            foreach (var part in path.Split('/'))
+            {
+                current = current.children.Find(c => c.name == part);
+                if (current == null) return null;
+            }
+            return current;
+        }
+
+        public bool IsChildOf(Transform other)
+        {
+            for (Transform t = this; t != null; t = t.parentTransform)
+                if (ReferenceEquals(t, other)) return true;
+            return false;
+        }
+
+        public IEnumerator GetEnumerator() => new List<Transform>(children).GetEnumerator();
+
+        public Vector3 lossyScale => parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
+
+        public Vector3 position
+        {
+            get => parentTransform == null ? localPosition : parentTransform.position + Vector3.Scale(parentTransform.lossyScale, localPosition);
+            set
+            {
+                if (parentTransform == null) { localPosition = value; return; }
+                Vector3 s = parentTransform.lossyScale, d = value - parentTransform.position;
+                localPosition = new Vector3(s.x == 0 ? 0 : d.x / s.x, s.y == 0 ? 0 : d.y / s.y, s.z == 0 ? 0 : d.z / s.z);
+            }
+        }
+
+        public Vector3 localEulerAngles { get => Normalize(euler); set => euler = value; }
+        public Vector3 eulerAngles
+        {
+            get => Normalize(parentTransform == null ? euler : parentTransform.eulerAngles + euler);
+            set => euler = parentTransform == null ? value : value - parentTransform.eulerAngles;
+        }
+        public Quaternion localRotation { get => Quaternion.Euler(euler); set => euler = value.eulerAngles; }
+        public Quaternion rotation { get => Quaternion.Euler(eulerAngles); set => eulerAngles = value.eulerAngles; }
+
+        static Vector3 Normalize(Vector3 v) => new Vector3(Wrap(v.x), Wrap(v.y), Wrap(v.z));
+        static float Wrap(float a) => ((a % 360f) + 360f) % 360f;
+
+        public void Rotate(Vector3 eulers) => euler += eulers;
+
+        public void Translate(Vector3 translation) => localPosition += translation;
+    }
+
+    public sealed class RectTransform : Transform
+    {
+        public Vector2 sizeDelta;
+        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
+        public Vector2 pivot = new Vector2(0.5f, 0.5f);
+
+        public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
+
+        /// <summary>The size: sizeDelta plus the stretch of the anchors over the parent's rect.</summary>
+        public Rect rect
+        {
+            get
+            {
+                Vector2 size = sizeDelta;
+                if (parent is RectTransform p)
+                {
+                    Rect pr = p.rect;
+                    size += new Vector2((anchorMax.x - anchorMin.x) * pr.width, (anchorMax.y - anchorMin.y) * pr.height);
+                }
+                return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
+            }
+        }
+
+        public Vector2 offsetMin
+        {
+            get => anchoredPosition - Vector2.Scale(sizeDelta, pivot);
+            set
+            {
+                Vector2 offset = value - offsetMin;
+                sizeDelta -= offset;
+                anchoredPosition += Vector2.Scale(offset, Vector2.one - pivot);
+            }
+        }
+
+        public Vector2 offsetMax
+        {
+            get => anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot);
+            set
+            {
+                Vector2 offset = value - offsetMax;
+                sizeDelta += offset;
+                anchoredPosition += Vector2.Scale(offset, pivot);
+            }
+        }
+
+        public void SetSizeWithCurrentAnchors(Axis axis, float size)
+        {
+            Rect pr = parent is RectTransform p ? p.rect : default;
+            if (axis == Axis.Horizontal) sizeDelta.x = size - (anchorMax.x - anchorMin.x) * pr.width;
+            else sizeDelta.y = size - (anchorMax.y - anchorMin.y) * pr.height;
+        }
+
+        public enum Axis { Horizontal, Vertical }
+    }
+}
