@@ -52,6 +52,8 @@ public static class Scenes
         scroll.maxHeight = 400;
         scroll.content = Child<RectTransform>(scroll.gameObject, "Content", new Vector2(300, 250));
 
+        Child<FPSPanel>(canvas, "FPS Panel");
+        Child<FPSLimiter>(canvas, "FPS Limiter");
         Child<FPSCounter>(canvas, "FPS Counter");
         Child<LoadingBall>(canvas, "Loading Ball");
         Child<SimpleSuicide>(canvas, "Intro Splash").destroyTime = 2f;

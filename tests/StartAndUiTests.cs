@@ -64,9 +64,13 @@ public class StartAndUiTests
     }
 
     [Fact]
-    public void A4_FpsCounterShowsFramesPerSecond()
+    public void A4_FpsCounterShowsFramesPerSecondAndTheLimitComesFromTheSavedTarget()
     {
         Play.Start();
+        Assert.Equal(60, Application.targetFrameRate);                    // nothing saved yet
+        PlayerPrefs.SetInt(FPSPanel.TARGET_FPS_KEY, 30);
+        UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
+        Assert.Equal(30, Application.targetFrameRate);
         var counter = Play.Find<FPSCounter>();
         Play.Frames(70);
         Assert.Equal("FPS: 60", counter.fpsText.text);
