@@ -13,6 +13,7 @@ public static class Scenes
     {
         Engine.Reset();
         Engine.RegisterScene("MainMenu", MainMenu);
+        Engine.RegisterScene("SampleScene", SampleScene);
     }
 
     /// <summary>Registers the scenes and loads the first one (or the one named).</summary>
@@ -61,5 +62,14 @@ public static class Scenes
 
         var preview = Child<ImageScalerEditor>(canvas, "Map Preview");
         preview.maskTransform = Child<RectTransform>(preview.gameObject, "Mask", new Vector2(300, 200));
+    }
+
+    static void SampleScene()
+    {
+        var noise = new GameObject("Noise Overlay", typeof(SpriteRenderer), typeof(BriveTor.RotateAutomatically));
+        noise.GetComponent<BriveTor.RotateAutomatically>().enabled = false;
+        var perlin = noise.AddComponent<PerlinNoiseGen>();
+        perlin.textureWidth = perlin.textureHeight = 64;
+        perlin.scale = 4f;
     }
 }

@@ -1,14 +1,16 @@
-// Stand-in for DOTween (DG.Tweening): tweens advance on the engine's frame clock, land on their end
-// values, then run their callbacks. Linear easing.
+// Stand-in for DOTween (DG.Tweening): tweens and sequences advance on the engine's frame clock, land on
+// their end values, then run their callbacks.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace DG.Tweening
 {
     public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
     public enum LoopType { Restart, Yoyo, Incremental }
     public enum UpdateType { Normal, Late, Fixed, Manual }
+    public enum Ease { Unset, Linear, InCubic, OutBounce }
 
     public delegate void TweenCallback();
 
@@ -17,74 +19,126 @@ namespace DG.Tweening
         internal float duration, elapsed;
         internal int loops = 1;
         internal LoopType loopType;
+        internal Ease ease = Ease.Linear;
         internal bool independentUpdate, killed, begun;
         public TweenCallback onComplete;
 
-        /// <summary>Sets the value for a position inside loop number <paramref name="loop"/> (0..1).</summary>
-        internal abstract void Apply(float t, int loop);
         internal abstract void Begin();
+        /// <summary>Sets the value for an eased position (0..1) inside loop number <paramref name="loop"/>.</summary>
+        internal abstract void Apply(float t, int loop);
 
-        public bool IsActive() => !killed;
-
-        public void Kill(bool complete = false)
+        internal float Eased(float t) => ease switch
         {
-            if (killed) return;
-            killed = true;
-            if (complete)
-            {
-                Apply(1f, Math.Max(loops, 1) - 1);
-                onComplete?.Invoke();
-            }
+            Ease.InCubic => t * t * t,
+            Ease.OutBounce => Bounce(t),
+            _ => t,
+        };
+
+        static float Bounce(float t)
+        {
+            const float n = 7.5625f, d = 2.75f;
+            if (t < 1 / d) return n * t * t;
+            if (t < 2 / d) return n * (t -= 1.5f / d) * t + 0.75f;
+            if (t < 2.5 / d) return n * (t -= 2.25f / d) * t + 0.9375f;
+            return n * (t -= 2.625f / d) * t + 0.984375f;
         }
 
-        internal void Advance(float dt)
+        internal void Finish()
         {
+            if (killed) return;
             if (!begun) { begun = true; Begin(); }
-            elapsed += dt;
+            killed = true;
+            Apply(1f, Math.Max(loops, 1) - 1);
+            onComplete?.Invoke();
+        }
+
+        /// <summary>Moves the clock to <paramref name="time"/> seconds since the start.</summary>
+        internal void Seek(float time)
+        {
+            if (killed) return;
+            if (!begun) { begun = true; Begin(); }
+            elapsed = time;
             int loop = duration <= 0 ? int.MaxValue : (int)(elapsed / duration);
-            if (loops >= 0 && loop >= loops)
-            {
-                killed = true;
-                Apply(1f, loops - 1);
-                onComplete?.Invoke();
-                return;
-            }
+            if (loops >= 0 && loop >= loops) { Finish(); return; }
             float t = elapsed / duration - loop;
-            Apply(loopType == LoopType.Yoyo && loop % 2 == 1 ? 1f - t : t, loop);
+            if (loopType == LoopType.Yoyo && loop % 2 == 1) t = 1f - t;
+            Apply(Eased(t), loop);
         }
     }
 
     public sealed class Tweener : Tween
     {
-        readonly Func<Vector3> getter;
-        readonly Action<Vector3> setter;
-        readonly Vector3 endValue;
-        readonly bool beyond360;
-        Vector3 start, change;
+        readonly Func<TweenValue> getter;
+        readonly Action<TweenValue> setter;
+        readonly TweenValue endValue;
+        readonly Func<TweenValue, TweenValue, TweenValue> change;
+        TweenValue start, delta;
 
-        internal Tweener(Func<Vector3> getter, Action<Vector3> setter, Vector3 endValue, float duration, bool beyond360)
+        internal Tweener(Func<TweenValue> getter, Action<TweenValue> setter, TweenValue endValue, float duration, Func<TweenValue, TweenValue, TweenValue> change = null)
         {
             this.getter = getter;
             this.setter = setter;
             this.endValue = endValue;
             this.duration = duration;
-            this.beyond360 = beyond360;
+            this.change = change ?? ((from, to) => to - from);
         }
 
         internal override void Begin()
         {
             start = getter();
-            change = endValue - start;
-            if (!beyond360) change = new Vector3(Shortest(change.x), Shortest(change.y), Shortest(change.z));
+            delta = change(start, endValue);
         }
-
-        static float Shortest(float a) => ((a % 360f) + 540f) % 360f - 180f;
 
         internal override void Apply(float t, int loop)
         {
-            Vector3 from = loopType == LoopType.Incremental ? start + change * loop : start;
-            setter(from + change * t);
+            TweenValue from = loopType == LoopType.Incremental ? start + delta * loop : start;
+            setter(from + delta * t);
         }
+    }
+
+    public sealed class Sequence : Tween
+    {
+        readonly List<(float at, Tween tween)> items = new List<(float, Tween)>();
+        float lastStart;
+
+        public Sequence Append(Tween t)
+        {
+            lastStart = duration;
+            return Insert(lastStart, t);
+        }
+
+        public Sequence Join(Tween t) => Insert(lastStart, t);
+
+        Sequence Insert(float at, Tween t)
+        {
+            DOTween.Remove(t);
+            items.Add((at, t));
+            duration = Math.Max(duration, at + t.duration * Math.Max(t.loops, 1));
+            return this;
+        }
+
+        internal override void Begin() { }
+
+        internal override void Apply(float t, int loop)
+        {
+            float time = t * duration;
+            foreach (var (at, tween) in items)
+                if (time >= at) tween.Seek(time - at);
+        }
+    }
+
+    /// <summary>A TweenValue carries every tweened value: positions, scales, colours.</summary>
+    internal struct TweenValue
+    {
+        public float x, y, z, w;
+        public TweenValue(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+        public static TweenValue operator +(TweenValue a, TweenValue b) => new TweenValue(a.x + b.x, a.y + b.y, a.z + b.z, a.w + b.w);
+        public static TweenValue operator -(TweenValue a, TweenValue b) => new TweenValue(a.x - b.x, a.y - b.y, a.z - b.z, a.w - b.w);
+        public static TweenValue operator *(TweenValue a, float d) => new TweenValue(a.x * d, a.y * d, a.z * d, a.w * d);
+        public static implicit operator TweenValue(Vector3 v) => new TweenValue(v.x, v.y, v.z, 0);
+        public static implicit operator Vector3(TweenValue v) => new Vector3(v.x, v.y, v.z);
+        public static implicit operator TweenValue(Color c) => new TweenValue(c.r, c.g, c.b, c.a);
+        public static implicit operator Color(TweenValue v) => new Color(v.x, v.y, v.z, v.w);
     }
 
     public static class DOTween
@@ -97,10 +151,15 @@ namespace DG.Tweening
             return tween;
         }
 
+        internal static void Remove(Tween tween) => tweens.Remove(tween);
+
+        public static Sequence Sequence() => Add(new Sequence());
+
         public static int KillAll(bool complete = false)
         {
             int count = tweens.Count;
-            foreach (var t in tweens.ToArray()) t.Kill(complete);
+            foreach (var t in tweens.ToArray())
+                if (complete) t.Finish(); else t.killed = true;
             tweens.Clear();
             return count;
         }
@@ -109,7 +168,7 @@ namespace DG.Tweening
         public static void Update(float deltaTime, float unscaledDeltaTime)
         {
             foreach (var t in tweens.ToArray())
-                if (!t.killed) t.Advance(t.independentUpdate ? unscaledDeltaTime : deltaTime);
+                if (!t.killed) t.Seek(t.elapsed + (t.independentUpdate ? unscaledDeltaTime : deltaTime));
             tweens.RemoveAll(t => t.killed);
         }
     }
@@ -129,6 +188,12 @@ namespace DG.Tweening
             return t;
         }
 
+        public static T SetEase<T>(this T t, Ease ease) where T : Tween
+        {
+            t.ease = ease;
+            return t;
+        }
+
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
         {
             t.onComplete = action;
@@ -136,9 +201,31 @@ namespace DG.Tweening
         }
     }
 
+    public static class TweenExtensions
+    {
+        public static bool IsActive(this Tween t) => t != null && !t.killed;
+
+        public static void Complete(this Tween t) => t.Finish();
+
+        /// <summary>Tweens play as soon as they are made; this keeps DOTween's call form.</summary>
+        public static T Play<T>(this T t) where T : Tween => t;
+    }
+
     public static class ShortcutExtensions
     {
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
-            => DOTween.Add(new Tweener(() => target.eulerAngles, v => target.eulerAngles = v, endValue, duration, mode == RotateMode.FastBeyond360));
+            => DOTween.Add(new Tweener(() => target.eulerAngles, v => target.eulerAngles = v, endValue, duration,
+                mode == RotateMode.FastBeyond360 ? null : (from, to) => new TweenValue(Shortest(to.x - from.x), Shortest(to.y - from.y), Shortest(to.z - from.z), 0)));
+
+        static float Shortest(float a) => ((a % 360f) + 540f) % 360f - 180f;
+
+        public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
+            => DOTween.Add(new Tweener(() => target.localScale, v => target.localScale = v, endValue, duration));
+
+        public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration)
+            => DOTween.Add(new Tweener(() => (Vector3)target.anchoredPosition, v => target.anchoredPosition = (Vector3)v, (Vector3)endValue, duration));
+
+        public static Tweener DOColor(this Graphic target, Color endValue, float duration)
+            => DOTween.Add(new Tweener(() => target.color, v => target.color = v, endValue, duration));
     }
 }

@@ -1,13 +1,38 @@
-// Stand-in for TextMeshPro (TMPro): text components keep their text and colour; nothing is drawn.
+// Stand-in for TextMeshPro (TMPro): text components keep their text and style; the input field keeps
+// its text and raises onValueChanged. Nothing is drawn.
+using System;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace TMPro
 {
+    public enum FontStyles { Normal = 0, Bold = 1, Italic = 2 }
+
     public class TMP_Text : Graphic
     {
         public string text = "";
+        public FontStyles fontStyle;
     }
 
     public class TextMeshProUGUI : TMP_Text { }
+
+    public class TMP_InputField : Selectable
+    {
+        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
+        public OnChangeEvent onValueChanged = new OnChangeEvent();
+        string current = "";
+
+        public string text
+        {
+            get => current;
+            set
+            {
+                value ??= "";
+                if (current == value) return;
+                current = value;
+                onValueChanged.Invoke(value);
+            }
+        }
+    }
 }

@@ -179,6 +179,34 @@ namespace UnityEngine
         public static Color yellow => new Color(1, 0.92156863f, 0.015686275f, 1);
         public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1);
         public static Color grey => gray;
+        public static Color cyan => new Color(0, 1, 1, 1);
+
+        public static void RGBToHSV(Color rgb, out float H, out float S, out float V)
+        {
+            float max = MathF.Max(rgb.r, MathF.Max(rgb.g, rgb.b)), min = MathF.Min(rgb.r, MathF.Min(rgb.g, rgb.b));
+            float d = max - min;
+            V = max;
+            S = max > 0 ? d / max : 0;
+            if (d <= 0) { H = 0; return; }
+            float h = max == rgb.r ? (rgb.g - rgb.b) / d : max == rgb.g ? 2 + (rgb.b - rgb.r) / d : 4 + (rgb.r - rgb.g) / d;
+            H = ((h / 6f) % 1f + 1f) % 1f;
+        }
+
+        public static Color HSVToRGB(float H, float S, float V)
+        {
+            float h = (H % 1f + 1f) % 1f * 6f;
+            int i = (int)MathF.Floor(h);
+            float f = h - i, p = V * (1 - S), q = V * (1 - S * f), t = V * (1 - S * (1 - f));
+            return (i % 6) switch
+            {
+                0 => new Color(V, t, p),
+                1 => new Color(q, V, p),
+                2 => new Color(p, V, t),
+                3 => new Color(p, q, V),
+                4 => new Color(t, p, V),
+                _ => new Color(V, p, q),
+            };
+        }
 
         public static Color Lerp(Color a, Color b, float t)
         {
@@ -214,6 +242,15 @@ namespace UnityEngine
         public override string ToString() => $"RGBA({r}, {g}, {b}, {a})";
     }
 
+    public static class ColorUtility
+    {
+        public static string ToHtmlStringRGB(Color color)
+        {
+            Color32 c = color;
+            return $"{c.r:X2}{c.g:X2}{c.b:X2}";
+        }
+    }
+
     public static class Mathf
     {
         public const float PI = MathF.PI;
@@ -231,6 +268,7 @@ namespace UnityEngine
         public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => Clamp(v, 0f, 1f);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
+        public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
         public static float InverseLerp(float a, float b, float v) => a == b ? 0f : Clamp01((v - a) / (b - a));
         public static float Sqrt(float f) => MathF.Sqrt(f);
         public static float Pow(float f, float p) => MathF.Pow(f, p);

@@ -45,6 +45,8 @@ namespace UnityEngine
         public static void SetSize(int w, int h) { width = w; height = h; }
     }
 
+    public enum SystemLanguage { English, French, German, Spanish, Russian, Japanese, ChineseSimplified, ChineseTraditional, Unknown }
+
     public enum RuntimePlatform { WindowsPlayer, WindowsEditor, LinuxPlayer, OSXPlayer, Android, IPhonePlayer }
 
     public static class Application
@@ -52,6 +54,18 @@ namespace UnityEngine
         public static int targetFrameRate = -1;
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static bool isMobilePlatform => false;
+        /// <summary>From the LANGUAGE setting of the environment (e.g. "fr_FR.UTF-8"), English when unset.</summary>
+        public static SystemLanguage systemLanguage => (Environment.GetEnvironmentVariable("LANGUAGE") ?? Environment.GetEnvironmentVariable("LANG") ?? "en") switch
+        {
+            var l when l.StartsWith("zh_TW") || l.StartsWith("zh_HK") => SystemLanguage.ChineseTraditional,
+            var l when l.StartsWith("zh") => SystemLanguage.ChineseSimplified,
+            var l when l.StartsWith("fr") => SystemLanguage.French,
+            var l when l.StartsWith("de") => SystemLanguage.German,
+            var l when l.StartsWith("es") => SystemLanguage.Spanish,
+            var l when l.StartsWith("ru") => SystemLanguage.Russian,
+            var l when l.StartsWith("ja") => SystemLanguage.Japanese,
+            _ => SystemLanguage.English,
+        };
         public static string persistentDataPath
         {
             get
@@ -118,6 +132,22 @@ namespace UnityEngine
         public static void DeleteKey(string key) { Values.Remove(key); Save(); }
         public static void DeleteAll() { Values.Clear(); Save(); }
         public static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values, Formatting.Indented));
+    }
+
+    /// <summary>The legacy input manager: mouse buttons pressed this frame, as the host or a test presses them.</summary>
+    public static class Input
+    {
+        static readonly HashSet<int> pressed = new HashSet<int>();
+        static int pressFrame = -1;
+
+        public static void PressMouseButton(int button)
+        {
+            if (pressFrame != Time.frameCount + 1) pressed.Clear();
+            pressFrame = Time.frameCount + 1;
+            pressed.Add(button);
+        }
+
+        public static bool GetMouseButtonDown(int button) => pressFrame == Time.frameCount && pressed.Contains(button);
     }
 
     public static class QualitySettings

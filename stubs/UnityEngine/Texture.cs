@@ -65,6 +65,15 @@ namespace UnityEngine
             pixels = (Color32[])colors.Clone();
         }
 
+        /// <summary>Reads a rectangle of the active RenderTexture into this texture at (destX, destY).</summary>
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            var from = RenderTexture.active.pixels;
+            for (int y = 0; y < (int)source.height; y++)
+                for (int x = 0; x < (int)source.width; x++)
+                    SetPixel(destX + x, destY + y, from.GetPixel((int)source.x + x, (int)source.y + y));
+        }
+
         /// <summary>Uploads to the GPU in Unity; pixels are already live here.</summary>
         public void Apply() { }
 
@@ -96,12 +105,6 @@ namespace UnityEngine
                 }
             return true;
         }
-    }
-
-    public static class ImageConversion
-    {
-        public static byte[] EncodeToPNG(this Texture2D tex) => tex.EncodeToPNG();
-        public static bool LoadImage(this Texture2D tex, byte[] data) => tex.LoadImage(data);
     }
 
     public class Sprite : Object

@@ -1,0 +1,90 @@
+// Stand-in for UnityEngine's rendering types. Nothing is drawn: meshes, materials and renderers keep what
+// the game sets on them, a RenderTexture keeps pixels so Graphics.Blit and ReadPixels copy real data,
+// and Gizmos (editor drawing) draw nothing.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Shader : Object
+    {
+        public static Shader Find(string name) => new Shader { name = name };
+    }
+
+    public class Material : Object
+    {
+        readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
+        readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
+        public Shader shader;
+
+        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
+        public void SetColor(string name, Color value) => colors[name] = value;
+        public Color GetColor(string name) => colors.TryGetValue(name, out var c) ? c : Color.white;
+        public void SetTexture(string name, Texture value) => textures[name] = value;
+        public Texture GetTexture(string name) => textures.TryGetValue(name, out var t) ? t : null;
+    }
+
+    public class Renderer : Component
+    {
+        Material[] shared = { new Material() };
+        public Material material { get => shared[0]; set => shared[0] = value; }
+        public Material[] materials { get => shared; set => shared = value; }
+    }
+
+    public class MeshRenderer : Renderer { }
+
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite;
+        public Color color = Color.white;
+    }
+
+    public class Mesh : Object
+    {
+        public Vector3[] vertices = new Vector3[0];
+        public Color[] colors = new Color[0];
+        int[] triangles = new int[0];
+
+        public int vertexCount => vertices.Length;
+        public void SetTriangles(int[] triangles, int submesh) => this.triangles = triangles;
+        public int[] GetTriangles(int submesh) => triangles;
+        public void SetColors(List<Color> inColors) => colors = inColors.ToArray();
+    }
+
+    public class MeshFilter : Component
+    {
+        public Mesh mesh = new Mesh();
+    }
+
+    public class Gradient { }
+
+    public class RenderTexture : Texture
+    {
+        public static RenderTexture active;
+        internal readonly Texture2D pixels;
+
+        public RenderTexture(int width, int height, int depth)
+        {
+            this.width = width;
+            this.height = height;
+            pixels = new Texture2D(width, height);
+        }
+    }
+
+    public static class Graphics
+    {
+        /// <summary>Copies the source into the target, scaled to its size (nearest pixel).</summary>
+        public static void Blit(Texture source, RenderTexture dest)
+        {
+            if (source is not Texture2D src) return;
+            for (int y = 0; y < dest.height; y++)
+                for (int x = 0; x < dest.width; x++)
+                    dest.pixels.SetPixel(x, y, src.GetPixel(x * src.width / dest.width, y * src.height / dest.height));
+        }
+    }
+
+    public static class Gizmos
+    {
+        /// <summary>Editor scene-view drawing: there is no scene view here.</summary>
+        public static void DrawSphere(Vector3 center, float radius) { }
+    }
+}
