@@ -66,6 +66,16 @@ public static class Scenes
 
     static void SampleScene()
     {
+        new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+        new GameObject("Managers", typeof(GameManager), typeof(GameLogic), typeof(NationManager), typeof(TileManager), typeof(Events));
+
+        var terrainEditor = new GameObject("Terrain Editor").AddComponent<TerrainEditor>();
+        terrainEditor.map = new GameObject("Map Mesh", typeof(MeshRenderer), typeof(MeshFilter));
+        terrainEditor.map.transform.SetParent(terrainEditor.transform, false);
+
+        var map = new GameObject("Map").AddComponent<Map>();
+        Engine.LeaveUnassigned(map, nameof(Map.defaultTexture));
+
         var noise = new GameObject("Noise Overlay", typeof(SpriteRenderer), typeof(BriveTor.RotateAutomatically));
         noise.GetComponent<BriveTor.RotateAutomatically>().enabled = false;
         var perlin = noise.AddComponent<PerlinNoiseGen>();

@@ -61,7 +61,7 @@ public class LandTile : ILandTileListener {
                 SetType(Terrain.water);
                 break;
             default:
-                if (Color.Lerp(new Color(1f, 0.75294117647f, 0.79607843137f, 1f), Color.white, 0.42f) == (Color)color) {
+                if (((Color32)Color.Lerp(new Color(1f, 0.75294117647f, 0.79607843137f, 1f), Color.white, 0.42f)).Equals((Color32)color)) {
                     SetType(Terrain.crossing);
                 } else {
                     SetType(Terrain.neutral);
@@ -123,8 +123,10 @@ public class LandTile : ILandTileListener {
 
     public void UpdateInTileLists(Nation newNation) {
         lock (Map.instance) {
-            previousOwner?.tiles.RemoveAll(x => x == this);
-            previousOwner?.RemoveFromTileCount(this);
+            owner?.tiles.RemoveAll(x => x == this);
+            owner?.RemoveFromTileCount(this);
+            newNation.tiles.Add(this);
+            newNation.AddToTileCount(this);
         }
     }
 
@@ -211,7 +213,7 @@ public class LandTile : ILandTileListener {
             owner = newOner;
             owner.toRemove.Add(this);
             city?.UpdateLandValue();
-            if (updateMap) MapCreator.FastMapUpdate(position, newOner);
+            if (updateMap) Map.instance.AddToUpdateTiles(this);
             if (updateCallbacks) UpdateCallbacks(newOner, onlyAddCallbackIfUnsafe);
             if (alertSurroundings) AlertSurroundingOwnedTiles();
         }
@@ -299,7 +301,7 @@ public class LandTile : ILandTileListener {
     public void SetupTile(Nation nation, bool currentOccupation) {
         lock (Map.instance) {
             if (nation.tiles.Count == 0)
-                nation = nation.GetCoreCount() == 0 ? MapCreator.freeCities.GetRandom().nation : (GameManager.instance.allCities.Where(x => x.nation.GetCoreCount() > 1).Count() == 0 ? MapCreator.freeCities : GameManager.instance.allCities.Where(x => x.nation.GetCoreCount() > 1)).ToList().GetRandom().nation;
+                nation = nation.GetCoreCount() == 0 ? MapCreator.freeCities.GetRandom().nation : (Events.allCities.Where(x => x.nation.GetCoreCount() > 1).Count() == 0 ? MapCreator.freeCities : Events.allCities.Where(x => x.nation.GetCoreCount() > 1)).ToList().GetRandom().nation;
             NewNationOnTile(nation);
             occupied = currentOccupation;
             if (currentOccupation)
@@ -337,13 +339,13 @@ public class LandTile : ILandTileListener {
             } else if (isLand && owner == null) {
                 owner = nation;
                 safe = false;
-                MapCreator.FastMapUpdate(new(x, y), nation);
+                Map.instance.AddToUpdateTiles(this);
             }
             if (nation.cities.Count == 0) {
                 if (nation.neighbours.Count == 0) {
                     NewNationOnTile(nation);
                 } else {
-                    NewNationOnTile(GameManager.instance.allCities.Where(x => x.nation.GetCoreCount() > 1).Count() == 0 ? MapCreator.freeCities.GetRandom().nation : nation.neighbours.Where(x => x.GetCoreCount() > 1).ToList().GetRandom());
+                    NewNationOnTile(Events.allCities.Where(x => x.nation.GetCoreCount() > 1).Count() == 0 ? MapCreator.freeCities.GetRandom().nation : nation.neighbours.Where(x => x.GetCoreCount() > 1).ToList().GetRandom());
                 }
             }
             if (!Map.IsPathToAnyCap(this)) return false;
@@ -462,10 +464,10 @@ public class LandTile : ILandTileListener {
             {
                 int penalty = ConquestWouldCauseStealing(attacker) ? 30 : 20;
                 if (attacker.GetCityCount() == 0)
-                    if (GameManager.instance.allCities.Where(x => x.nation.GetCoreCount() > 1).Count() == 0)
-                        AchievementsManager.Instance.Unlock(Achievement.TOGETHER);
+                    if (Events.allCities.Where(x => x.nation.GetCoreCount() > 1).Count() == 0)
+                        Events.instance.achievementData.Unlock(Achievement.TOGETHER);
                     else
-                        AchievementsManager.Instance.Unlock(Achievement.OUTCAST);
+                        Events.instance.achievementData.Unlock(Achievement.OUTCAST);
                 attacker.stress += penalty;
                 if (attacker == GameManager.instance.playerNation) NotificationOverlay.Instance.AddStressGained(penalty);
                 if (attacker == GameManager.instance.playerNation && OBSOLETE_NationTransfer.instance.gameObject.activeSelf) {
@@ -493,9 +495,9 @@ public class LandTile : ILandTileListener {
                                 0f, 0.95f);
                         owner.stress += 8;
                         foreach (int i in owner.GetWarEnemies()) {
-                            Nation n = GameManager.instance.allCities[i].nation;
+                            Nation n = Events.GetN(i);
                             if (n == GameManager.instance.playerNation) continue;
-                            if (!n.CheckWar(attacker)) {
+                            if (!n.IsWarEnemyOf(attacker)) {
                                 if (n.getCE01() > 0.4f) n.stress += Mathf.RoundToInt(Mathf.LerpUnclamped(2f, 0f, (n.getCE01() - 0.4f) / 0.6f) * 50f);
                                 if (Vector2.Distance(n.capital.position, owner.capital.position) < RaidCargoAbility.RequiredDistance) {
                                     InteractablePopup.AddPopup(new(
@@ -586,7 +588,7 @@ public class LandTile : ILandTileListener {
                         if (previousOwner.GetCityCount() == 0 && !previousOwner.isUnion) { // This is nation death
                             if (attacker == GameManager.instance.playerNation) {
                                 PlayerInventory.Add(Item.KILL);
-                                if (GameManager.instance.allCities.Count < 30) AchievementsManager.Instance.Unlock(Achievement.OWN_OVERLORD);
+                                if (Events.allCities.Count < 30) Events.instance.achievementData.Unlock(Achievement.OWN_OVERLORD);
                                 NotificationOverlay.Instance.AddKill(previousOwner);
                                 foreach(var selected in Map.instance.selected.ToList()) {
                                     selected.SpawnFlagBurn(attacker.color);
@@ -697,5 +699,83 @@ public class LandTile : ILandTileListener {
 
     public bool IsWithinCity(City city) {
         return city.tilesWithin.Contains(this);
+    }
+
+    public LandTile(int x, int y) {
+        this.x = x;
+        this.y = y;
+    }
+
+    // Other names for this tile's facts
+    public Terrain terrain { get => type; set => type = value; }
+    public Nation hostNation { get => owner; set => owner = value; }
+    public int z => y;
+
+    /// <summary>The terrain as the editor's development code: 0 forest, 1 hills, 2 grassland, 3 desert, 4 mountains, 5 crossing, 6 ice, 7 congo; -1 for others.</summary>
+    public int levelOfDevelopment {
+        get => type switch {
+            Terrain.Forest => 0, Terrain.Hills => 1, Terrain.Grassland => 2, Terrain.Desert => 3,
+            Terrain.Mountains => 4, Terrain.CrossingTile => 5, Terrain.Ice => 6, Terrain.Congo => 7, _ => -1,
+        };
+        set => type = value switch {
+            0 => Terrain.Forest, 1 => Terrain.Hills, 2 => Terrain.Grassland, 3 => Terrain.Desert,
+            4 => Terrain.Mountains, 5 => Terrain.CrossingTile, 6 => Terrain.Ice, 7 => Terrain.Congo, _ => Terrain.Empty,
+        };
+    }
+
+    public uint index;
+    public int id;
+    /// <summary>"City" on a city's tile.</summary>
+    public string name;
+    public TileRendering tileRendering = new TileRendering();
+    /// <summary>0 unowned, 5 given back by land reform, 10 and more always shown.</summary>
+    public int eraOwned;
+    public int era;
+    public float elevation;
+    /// <summary>Which crossing this is: below 2 a standard one.</summary>
+    public int crossingHost;
+    public int strategicLocation;
+    public HashSet<LandTile> isNearList = new HashSet<LandTile>();
+    public HashSet<LandTile> isNearBlackList = new HashSet<LandTile>();
+    public bool highlighted;
+
+    public Color GetTrueTileColor() {
+        return owner != null ? owner.DisplayColor : type.GetColor();
+    }
+
+    public bool InSelectedCountry(Nation selected) {
+        return owner == selected;
+    }
+
+    /// <summary>Draws the tile on the map in the current map mode.</summary>
+    public void AbnormalMapUpdate() {
+        Map map = Map.instance;
+        tileRendering.terrainColor = type.GetColor();
+        tileRendering.color = map.GetColor(this, GameLogic.instance?.selectedNation);
+        map.mainColorMap[y * map.mainTexture.width + x] = tileRendering.color;
+        map.mainTexture.SetPixel(x, y, tileRendering.color);
+    }
+
+    public void HighlightRow(bool on, Vector3 center) {
+        highlighted = on;
+    }
+
+    public void Highlight() {
+        highlighted = true;
+    }
+
+    public void UnHighlight() {
+        highlighted = false;
+    }
+
+    /// <summary>The tile shows the colour of the nation that burned its flag until it is drawn again.</summary>
+    public void SpawnFlagBurn(Color color) {
+        Map.instance.mainTexture.SetPixel(x, y, color);
+    }
+
+    /// <summary>The tile's owner goes to war with <paramref name="enemy"/> over its land.</summary>
+    public void DeclareWarOn(Nation enemy, bool declare) {
+        if (!declare || owner == null) return;
+        owner.wars.Add(new War(enemy, war => war.dIntiArea - enemy.tiles.Count, 4, 30f));
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Steamworks;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
@@ -180,10 +179,10 @@ public class Nation : NationBase {
     }
 
     public void UpdateColor(Color color) {
-        TileManager.instance.MapUpdate((i, j) => color, tiles.ToList(), GetUnionColor());
+        Map.instance.UpdateNationTilesOnMap(this);
         this.color = color;
 
-        if (alliance != null && alliance.leader == this && alliance.pactLevel == PactLevel.UNION) {
+        if (alliance != null && alliance.leader == this && alliance.unified) {
             foreach (LandTile tile in Map.instance.FindLandTilesWithoutOwner()) {
                 if (tile.traversal > 5) continue;
                 if (tile.pup?.owner == this && tile.pup?.traversal < 5) tile.pup.UpdateCallbacks(this, true);
@@ -302,7 +301,7 @@ public class Nation : NationBase {
                 if (city.isCapital && city.GetTileCitiesWithin()[0] == capital) {
                     Map.instance.fillAmount--;
                     if (GetCoreCount() == 1)
-                        AchievementsManager.Instance.Unlock(Achievement.COME_HOME);
+                        Events.instance.achievementData.Unlock(Achievement.COME_HOME);
                     city.isCapital = false;
                     Map.instance.GetTile(capital.position).city.isCapital = true;
                     lock (NationManager.instance)
@@ -364,7 +363,7 @@ public class Nation : NationBase {
 
     public bool IsPuppetOf(Nation n) {
         if (!IsPuppet()) return false;
-        return GameManager.instance.allCities[liegeId].nation == n;
+        return Events.GetN(liegeId) == n;
     }
 
     public bool IsPuppetOrMasterTo(Nation b) {
@@ -375,25 +374,25 @@ public class Nation : NationBase {
 
         List<Nation> unionPuppets = new List<Nation>();
         if (isUnion)
-            foreach (Nation nation in NationManager.instance.nations)
+            foreach (Nation nation in Events.allNations)
                 if (nation.isUnion && nation.IsPuppetOf(this) && !unionPuppets.Contains(nation))
                     unionPuppets.Add(nation);
 
         List<Nation> puppets = new List<Nation>();
         if (liegeId != -1)
-            foreach (int pId in GameManager.instance.allCities[liegeId].nation.puppetIds)
-                if (!puppets.Contains(GameManager.instance.allCities[pId].nation)) {
-                    puppets.Add(GameManager.instance.allCities[pId].nation);
+            foreach (int pId in Events.GetN(liegeId).puppetIds)
+                if (!puppets.Contains(Events.GetN(pId))) {
+                    puppets.Add(Events.GetN(pId));
                 }
         lock (NationManager.instance)
-            if (b.isUnion && NationManager.instance.nations.Contains(b))
-                foreach (Nation nation in NationManager.instance.nations)
+            if (b.isUnion && Events.allNations.Contains(b))
+                foreach (Nation nation in Events.allNations)
                     if (nation.isUnion && nation.IsPuppetOf(b) && !unionPuppets.Contains(nation))
                         unionPuppets.Add(nation);
         if (b.puppetIds != null)
             foreach (int id in b.puppetIds)
-                if (!puppets.Contains(GameManager.instance.allCities[id].nation)) {
-                    puppets.Add(GameManager.instance.allCities[id].nation);
+                if (!puppets.Contains(Events.GetN(id))) {
+                    puppets.Add(Events.GetN(id));
                 }
 
 
@@ -458,7 +457,7 @@ public class Nation : NationBase {
     }
 
     public bool IsInUnion() {
-        return alliance != null && alliance.leader != null && alliance.pactLevel == PactLevel.UNION;
+        return alliance != null && alliance.leader != null && alliance.unified;
     }
 
     public bool IsPuppetOfUnion() {
@@ -489,4 +488,116 @@ public class Nation : NationBase {
         Debug.Log($"{name} is being extra patriotic.");
         return true;
     }
+
+    /// <summary>The terrain this entry paints in god mode; Empty for a people.</summary>
+    public Terrain Terrain;
+
+    public int territorialRank;
+    public int economyRank;
+    public float income;
+
+    public bool HasLargeName() {
+        return largeName;
+    }
+
+    public IEnumerable<LandTile> GetTiles() {
+        return tiles;
+    }
+
+    public bool IsLivingNation() {
+        return !destroyed;
+    }
+
+    /// <summary>1 for the living nation with the most land.</summary>
+    public void UpdateTerritorialRank(bool recount) {
+        if (recount) area = tiles.Count;
+        territorialRank = 1 + Events.activeNations.Count(n => n != this && n.IsLivingNation() && n.area > area);
+    }
+
+    /// <summary>1 for the living nation with the largest income.</summary>
+    public void UpdateEconomyRank(bool recount) {
+        if (recount) income = GoldFromCities() + GoldFromLandScaled();
+        economyRank = 1 + Events.activeNations.Count(n => n != this && n.IsLivingNation() && n.income > income);
+    }
+
+    public void IncreaseLandCountBy1() {
+        area++;
+    }
+
+    public void DecreaseLandCountBy1() {
+        area--;
+    }
+
+    public void DecreaseCrossingLandCountBy1() {
+        tiles_crossings--;
+    }
+
+    /// <summary>Applies the queued changes to the tiles that answer this nation's attacks.</summary>
+    public void InsertAIPaths(bool raising, bool rebuild) {
+        raisingAttack = raising;
+        if (rebuild) listeners.Clear();
+        foreach (var t in toAdd)
+            if (!listeners.Contains(t)) listeners.Add(t);
+        foreach (var t in toRemove)
+            listeners.Remove(t);
+        toAdd.Clear();
+        toRemove.Clear();
+    }
+
+    /// <summary>The tile stops answering this nation's attacks and moves.</summary>
+    public void RemoveCB(LandTile tile) {
+        nationAttack -= tile.OnNationAttack;
+        nationMove -= tile.OnNationAttack;
+        listeners.Remove(tile);
+    }
+
+    public void RemoveCB(LandTile tile, Func<LandTile, bool> when) {
+        if (when(tile)) RemoveCB(tile);
+    }
+
+    /// <summary>A conquered tile answers this nation's attacks and moves.</summary>
+    public void AddConquestCB(LandTile tile) {
+        nationAttack += tile.OnNationAttack;
+        nationMove += tile.OnNationAttack;
+        if (!listeners.Contains(tile)) listeners.Add(tile);
+    }
+
+    public void AddStartingUnits() {
+        foreach (City city in cities) city.AddStartingUnits();
+    }
+
+    /// <summary>What this nation is to each other nation, read off the alliances, puppets, wars and truces.</summary>
+    public RelationsView relations => new RelationsView(this);
+
+    public Relation GetRelationsWith(Nation other) {
+        if (IsAlliedTo(other)) return new Relation("Ally");
+        if (other.IsPuppetOf(this)) return new Relation("Puppet");
+        if (IsPuppetOf(other)) return new Relation("Liege");
+        if (IsWarEnemyOf(other)) return new Relation("Enemy");
+        if (HasTruceWith(other, out _)) return new Relation("Truce");
+        return new Relation("Neutral");
+    }
+}
+
+public class Relation {
+    public readonly string relationName;
+
+    public Relation(string relationName) {
+        this.relationName = relationName;
+    }
+
+    /// <summary>At war, or only held back by a truce.</summary>
+    public bool isLessThanPassive() {
+        return relationName == "Enemy" || relationName == "Truce";
+    }
+}
+
+public class RelationsView {
+    readonly Nation nation;
+
+    public RelationsView(Nation nation) {
+        this.nation = nation;
+    }
+
+    public Relation this[Nation other] => nation.GetRelationsWith(other);
 }

@@ -49,4 +49,13 @@ using UnityEngine;
             liegeId = liegeId, puppetIds = puppetIds == null ? null : new(puppetIds), puppetIntegration = puppetIntegration
         };
     }
+
+    public NationClass type;
+    /// <summary>The land a scenario generator gave the nation.</summary>
+    public List<Vector2Int> landTiles;
+
+    /// <summary>The name in the player's language.</summary>
+    public void Translate() {
+        name = Localization.Get(name);
+    }
 }

@@ -31,6 +31,11 @@ namespace StandIn
 
         public static void RegisterScene(string name, Action build) => scenes.Add((name, build));
 
+        internal static readonly HashSet<(UnityEngine.Object, string)> unassigned = new HashSet<(UnityEngine.Object, string)>();
+
+        /// <summary>A builder's word that the scene leaves this reference empty (an optional override).</summary>
+        public static void LeaveUnassigned(Component component, string field) => unassigned.Add((component, field));
+
         public static int SceneIndex(string name) => scenes.FindIndex(s => s.name == name);
 
         public static string SceneName(int index) => index >= 0 && index < scenes.Count ? scenes[index].name : null;
@@ -42,7 +47,7 @@ namespace StandIn
         {
             foreach (var go in objects.ToList()) go.destroyed = true;
             foreach (var c in components) c.destroyed = true;
-            objects.Clear(); components.Clear(); destroyQueue.Clear(); coroutines.Clear(); exceptions.Clear();
+            objects.Clear(); components.Clear(); unassigned.Clear(); destroyQueue.Clear(); coroutines.Clear(); exceptions.Clear();
             scenes.Clear(); pendingScene = -1; pendingOperations.Clear(); building = null; inFrame = false;
             activeScene = default;
             Time.Reset();

@@ -34,7 +34,7 @@ namespace StandIn
                 Component c = built[i];
                 if (c.destroyed || !Serialized.IsGameType(c.GetType())) continue;
                 foreach (var f in Serialized.Fields(c.GetType()))
-                    if (f.GetValue(c) == null) f.SetValue(c, Make(f.FieldType, f.Name, c, 0));
+                    if (f.GetValue(c) == null && !Engine.unassigned.Contains((c, f.Name))) f.SetValue(c, Make(f.FieldType, f.Name, c, 0));
             }
         }
 

@@ -1,9 +1,99 @@
+using System.IO;
 using BriveTor;
+using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;
 
 public class WorldTests
 {
+    static void Shows(Color expected, Color actual) => Assert.Equal((Color32)expected, (Color32)actual);
+
+    [Fact]
+    public void B1_AWorldIsBuiltFromATerrainImage()
+    {
+        Play.Start("SampleScene");
+        Map.instance.CreateMapFromTexture(World.Image("Isles", "LFHDTWC.", "LLLLLLLL"));
+        Play.Frames(1);
+
+        Terrain[] expected = { Terrain.Land, Terrain.Forest, Terrain.Hills, Terrain.Desert, Terrain.Tundra, Terrain.Water, Terrain.CrossingTile, Terrain.Empty };
+        for (int x = 0; x < expected.Length; x++)
+        {
+            LandTile tile = Map.grid[x, 1];
+            Assert.Equal(expected[x], tile.type);
+            Assert.Equal(expected[x], TerrainEditor.grid[x, 1]);
+            Assert.Equal((Color32)expected[x].GetColor(), (Color32)Map.instance.mainTexture.GetPixel(x, 1)); // the map shows the terrain
+        }
+        Assert.True(Map.grid[0, 0].isLand && !Map.grid[5, 1].isLand && !Map.grid[7, 1].isLand);
+        Assert.Same(Map.grid[1, 1], Map.grid[0, 1].pright);
+        Assert.Same(Map.grid[0, 0], Map.grid[0, 1].pdown);
+    }
+
+    [Fact]
+    public void B1_AnEmptyMapHasACrossingBorderAroundNothing()
+    {
+        Play.Start("SampleScene");
+        TerrainEditor.Inst.CreateEmptyMap(60, 40);
+        Map.instance.CreateEmptyMap();
+
+        Assert.Equal(60, TerrainEditor.grid.MAX_POS);
+        foreach (var (x, y) in new[] { (0, 20), (59, 20), (30, 0), (30, 39) })
+            Assert.Equal(Terrain.CrossingTile, TerrainEditor.grid[x, y]);
+        Assert.Equal(Terrain.Empty, TerrainEditor.grid[30, 20]);
+        Texture2D drawing = TerrainEditor.Inst.drawTexture;
+        Assert.Equal((Color32)Terrain.CrossingTile.GetColor(), (Color32)drawing.GetPixel(59, 39));
+        Assert.Equal((Color32)Terrain.Empty.GetColor(), (Color32)drawing.GetPixel(30, 20));
+        Assert.Equal((60, 40), (Map.instance.mainTexture.width, Map.instance.mainTexture.height));
+        Assert.Equal(0f, Map.instance.mainTexture.GetPixel(30, 20).a);   // nothing drawn on the map yet
+    }
+
+    [Fact]
+    public void B6_MapModesRecolourTheTilesOfTwoNations()
+    {
+        Play.Start("SampleScene");
+        Map.instance.CreateMapFromTexture(World.Image("Two", "LLLLLL", "FFFFFF"));
+        Nation red = World.Nation("Red", Color.red), blue = World.Nation("Blue", Color.blue);
+        World.Give(red, 0, 2);
+        World.Give(blue, 3, 5);
+        Map.grid[4, 0].landValue = 1;
+        Texture2D map = Map.instance.mainTexture;
+        Color Shown(MapMode mode)
+        {
+            Map.instance.setTargetMapMode(mode);
+            Play.Frames(1);
+            return map.GetPixel(4, 0);
+        }
+
+        Shows(Color.blue, Shown(MapMode.Political));
+        Shows(Color.red, map.GetPixel(1, 1));
+        Assert.NotEqual((Color32)Color.blue, (Color32)Shown(MapMode.Terrain));
+        Shows(Color.blue, Shown(MapMode.Wars));
+        Shows(new Color(0.8f, 0.8f, 0.8f), Shown(MapMode.Income));             // land value 1 on forest: 0.2 of 0.25
+        Shows(Color.black, map.GetPixel(3, 0));                               // no land value
+
+        GameLogic.instance.selectedNation = red;
+        Color brownMix = Color.Lerp(Color.red, new Color(0.75f, 0.55f, 0.45f), 0.5f);
+        Shows(brownMix, Shown(MapMode.Alliances));
+        red.alliance = blue.alliance = new Alliance(red, new() { blue }, false);
+        Shows(Color.Lerp(Color.red, new Color(0.57f, 0.67f, 0.91f), 0.5f), Shown(MapMode.Alliances));
+        Assert.Equal(0.3f, Shown(MapMode.Puppets).a, 2);                      // others fade to grey
+        Shows(brownMix, map.GetPixel(1, 1));
+    }
+
+    [Fact]
+    public void B7_MapScreenshotIsAPngOfTheTerrain()
+    {
+        Play.Start("SampleScene");
+        Map.instance.CreateMapFromTexture(World.Image("Shot.1", "LW", "FD"));
+        Map.instance.SaveMapScreenshot();
+
+        string file = Path.Combine(Application.persistentDataPath, "Screenshots", "Shot1 - Random.png");
+        var png = new Texture2D(1, 1);
+        Assert.True(png.LoadImage(File.ReadAllBytes(file)));
+        Assert.Equal((2, 2), (png.width, png.height));
+        Assert.Equal((Color32)Terrain.Water.GetColor(), (Color32)png.GetPixel(1, 1));
+        Assert.Equal((Color32)Terrain.Forest.GetColor(), (Color32)png.GetPixel(0, 0));
+    }
+
     [Fact]
     public void B7_PerlinNoiseGenShadesItsOverlayAndStartsTurningIt()
     {
@@ -17,5 +107,25 @@ public class WorldTests
         Assert.Equal(a.r, Mathf.PerlinNoise(5f / 64 * 4, 9f / 64 * 4), 2); // black to white by the noise
         Assert.True(perlin.GetComponent<RotateAutomatically>().enabled);
         Assert.NotEqual(0f, perlin.transform.eulerAngles.z);
+    }
+
+    [Fact]
+    public void B8_ScenarioGeneratorWritesJsonThatLoadsBackIntoGameData()
+    {
+        Play.Start("SampleScene");
+        var generator = new GameObject("Generator").AddComponent<ScenarioGenerator>();
+        generator.mapName = "Twins";
+        Color sea = Color.blue;
+        generator.terrainMap = new Texture2D(4, 2);                       // bottom row first: land is white
+        generator.terrainMap.SetPixels(new[] { sea, sea, sea, sea, Color.white, Color.white, sea, sea });
+        generator.nationsMap = new Texture2D(4, 2);
+        generator.nationsMap.SetPixels(new[] { sea, sea, sea, sea, Color.red, Color.green, sea, sea });
+        generator.GenerateGameData();
+
+        var data = JsonConvert.DeserializeObject<GameData>(File.ReadAllText(Path.Combine(Constants.SAVE_PATH, "mods", "Twins.json")));
+        Assert.Equal(new[] { Color.red, Color.green, Color.blue }, data.nations.ConvertAll(n => n.color));
+        Assert.Equal(2, data.cities.Count);                                // a city on each land tile
+        Assert.Equal((1, 1, 1), (data.cities[1].x, data.cities[1].y, data.cities[1].rp));
+        Assert.Equal(new Rect(3, 1, 0.99f, 0.99f).width, data.atlas[3, 1].width);
     }
 }

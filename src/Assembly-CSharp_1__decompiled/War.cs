@@ -28,11 +28,11 @@ public class War
 		List<Nation> list = new List<Nation>();
 		foreach (int attacker in this.attackers)
 		{
-			list.Add(NationManager.instance.nations[attacker]);
+			list.Add(Events.GetN(attacker));
 		}
 		foreach (int defender in this.defenders)
 		{
-			list.Add(NationManager.instance.nations[defender]);
+			list.Add(Events.GetN(defender));
 		}
 		return list;
 	}
@@ -40,13 +40,13 @@ public class War
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public IEnumerable<Nation> GetAttackers()
 	{
-		return attackers.Select(id => NationManager.instance.nations[id]);
+		return attackers.Select(id => Events.GetN(id));
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public IEnumerable<Nation> GetDefenders()
 	{
-		return defenders.Select(id => NationManager.instance.nations[id]);
+		return defenders.Select(id => Events.GetN(id));
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -64,4 +64,31 @@ public class War
 			dIntiArea = dIntiArea
 		};
 	}
+
+	public War()
+	{
+	}
+
+	/// <summary>A war on <paramref name="target"/>, won when <paramref name="progress"/> reaches <paramref name="goal"/> within <paramref name="duration"/>.</summary>
+	public War(Nation target, Func<War, int> progress, int goal, float duration)
+	{
+		attackers = new List<int>();
+		attackersLeft = new List<int>();
+		defenders = new List<int> { target.id };
+		defendersLeft = new List<int> { target.id };
+		this.progress = progress;
+		this.goal = goal;
+		targetLength = duration;
+		startTime = Timeline.year;
+		dIntiArea = target.tiles.Count;
+	}
+
+	[NonSerialized, Newtonsoft.Json.JsonIgnore]
+	public Func<War, int> progress;
+
+	public int goal;
+
+	/// <summary>The enemy: the nation this war is against.</summary>
+	[Newtonsoft.Json.JsonIgnore]
+	public Nation war => Events.GetN(defenders[0]);
 }

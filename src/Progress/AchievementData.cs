@@ -19,4 +19,13 @@ public class AchievementData
         }
         return copiedData;
     }
+
+    public List<Achievement> unlocked = new List<Achievement>();
+
+    public void Unlock(Achievement achievement)
+    {
+        if (unlocked.Contains(achievement)) return;
+        unlocked.Add(achievement);
+        Logger.Log($"Achievement unlocked: {achievement}", Logger.Category.GameEvents);
+    }
 }

@@ -1,9 +1,10 @@
 // Stand-in for UnityEngine's value types and math: vectors, Quaternion, Rect, Color/Color32, Mathf, Random.
 using System;
+using Newtonsoft.Json;
 
 namespace UnityEngine
 {
-    [Serializable]
+    [Serializable, JsonObject(MemberSerialization.Fields)]
     public struct Vector2 : IEquatable<Vector2>
     {
         public float x, y;
@@ -41,7 +42,7 @@ namespace UnityEngine
         public override string ToString() => $"({x:F2}, {y:F2})";
     }
 
-    [Serializable]
+    [Serializable, JsonObject(MemberSerialization.Fields)]
     public struct Vector3 : IEquatable<Vector3>
     {
         public float x, y, z;
@@ -80,7 +81,7 @@ namespace UnityEngine
         public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
     }
 
-    [Serializable]
+    [Serializable, JsonObject(MemberSerialization.Fields)]
     public struct Vector2Int : IEquatable<Vector2Int>
     {
         public int x, y;
@@ -112,7 +113,7 @@ namespace UnityEngine
         public override string ToString() => $"({x}, {y})";
     }
 
-    [Serializable]
+    [Serializable, JsonObject(MemberSerialization.Fields)]
     public struct Quaternion
     {
         public float x, y, z, w;
@@ -147,7 +148,7 @@ namespace UnityEngine
         }
     }
 
-    [Serializable]
+    [Serializable, JsonObject(MemberSerialization.Fields)]
     public struct Rect
     {
         public float x, y, width, height;
@@ -164,7 +165,7 @@ namespace UnityEngine
         public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
     }
 
-    [Serializable]
+    [Serializable, JsonObject(MemberSerialization.Fields)]
     public struct Color : IEquatable<Color>
     {
         public float r, g, b, a;
@@ -226,7 +227,7 @@ namespace UnityEngine
         public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
     }
 
-    [Serializable]
+    [Serializable, JsonObject(MemberSerialization.Fields)]
     public struct Color32 : IEquatable<Color32>
     {
         public byte r, g, b, a;

@@ -5,6 +5,20 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    /// <summary>An orthographic camera: main is the first enabled one tagged MainCamera.</summary>
+    public class Camera : Behaviour
+    {
+        public static Camera main
+        {
+            get
+            {
+                foreach (var c in Object.Live<Camera>(false))
+                    if (c.enabled && c.CompareTag("MainCamera")) return c;
+                return null;
+            }
+        }
+    }
+
     public class Shader : Object
     {
         public static Shader Find(string name) => new Shader { name = name };

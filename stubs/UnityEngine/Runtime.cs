@@ -177,3 +177,46 @@ namespace UnityEngine
         public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
     }
 }
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        public string text { get; }
+        public byte[] bytes { get; }
+
+        internal TextAsset(byte[] bytes)
+        {
+            this.bytes = bytes;
+            text = System.Text.Encoding.UTF8.GetString(bytes);
+        }
+    }
+
+    /// <summary>Loads from src/Assets/Resources, found from the working folder or the program's folder upwards.</summary>
+    public static class Resources
+    {
+        static string Root()
+        {
+            foreach (var start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+                for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+                {
+                    string candidate = Path.Combine(dir.FullName, "src", "Assets", "Resources");
+                    if (Directory.Exists(candidate)) return candidate;
+                }
+            return null;
+        }
+
+        public static T Load<T>(string path) where T : Object
+        {
+            string root = Root();
+            if (root == null) return null;
+            string folder = Path.Combine(root, Path.GetDirectoryName(path) ?? "");
+            if (!Directory.Exists(folder)) return null;
+            foreach (var file in Directory.GetFiles(folder, Path.GetFileName(path) + ".*"))
+            {
+                if (typeof(T) == typeof(TextAsset)) return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) } as T;
+            }
+            return null;
+        }
+    }
+}

@@ -28,31 +28,16 @@ public partial class Events : MySingleton<Events>
     [SerializeField] public Transform nationLogicParent;
 
 
-    public static List<Nation> allNations;       // KEEP TRACK of number
-    public static List<Nation> activeNations;
-    public static List<War> activeWars;
-    public static List<Alliance> alliances;
-    public static List<City> allCities;
     [NonSerialized] public float inGameTime = 0;
     [NonSerialized] public int startYear;
     [NonSerialized] public int startMonth;
     public float monthScaleStartTime = 0;
 
-    public AchievementData achievementData;
 
     // ========================
     // INIT
     // ========================  
 
-    public static Nation GetN(int id)
-    {
-        if (id >= allNations.Count)
-        {
-            Debug.Log("COULdNT GET NATION with id " + id);
-            return null;
-        }
-        return allNations[id];
-    }
 
     public bool smallToBigAchGotten = false;
     public float startWarTimer = 0;

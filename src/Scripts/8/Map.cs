@@ -7,7 +7,6 @@ public class Map : MySingleton<Map>
     public static SimpleGrid<LandTile> grid;
     public static Vector3 mapCenter;
     [SerializeField] public Texture2D defaultTexture;
-    [SerializeField] public SO_ScenarioPackage.DefaultScenario defaultScenario;
     [SerializeField] public GameObject mapBorber;
     [SerializeField] public GameObject water;
     [SerializeField] public Gradient gradient;
@@ -30,7 +29,8 @@ public class Map : MySingleton<Map>
     public override void Awake()
     {
         base.Awake();
-        mapCenter = new Vector3((TerrainEditor.grid.MAX_POS - 1) / 2, 0, (TerrainEditor.grid.MAX_POS - 1) / 2);
+        mapCenter = new Vector3(MAX_COORDS - 1, 0, MAX_COORDS - 1);
+        grid = new SimpleGrid<LandTile>(-MAX_COORDS, MAX_COORDS);
     }
 
     public void SaveData(GameData data)
@@ -43,9 +43,9 @@ public class Map : MySingleton<Map>
         data.landArea = landArea;
         data.landValue = landValue;
 
-        if (ScreenResolution.Inst.isHorizontal)
-            data.hMapCenterX = MovementManager.Inst.transform.position.x;
-        else data.vMapCenterX = MovementManager.Inst.transform.position.x;
+        if (Screen.width >= Screen.height)
+            data.hMapCenterX = Camera.main.transform.position.x;
+        else data.vMapCenterX = Camera.main.transform.position.x;
     }
 
     public void CreateMapFromGameData()
@@ -65,7 +65,7 @@ public class Map : MySingleton<Map>
             tile.id = GameData.Inst.tileIDS;
             GameData.Inst.tileIDS++;
 
-            mainColorMap[(tile.z * 100) + tile.x] = tile.tileRendering.color;
+            mainColorMap[(tile.z * mainTexture.width) + tile.x] = tile.tileRendering.color;
             if (tile.levelOfDevelopment >= 2 || tile.eraOwned > 0)
                 mtu.updateMap.Add(tile.index, tile.tileRendering.color);
         }
@@ -74,7 +74,7 @@ public class Map : MySingleton<Map>
         mainTexture.Apply();
 
         //Update Max Coords
-        Grid.UpdateMapMaxCoords(GameData.Inst.mapMaxCoords);
+        MAX_COORDS = GameData.Inst.mapMaxCoords;
 
         SetupWaterAndBorder();
         LateUpdateMap();
@@ -90,7 +90,7 @@ public class Map : MySingleton<Map>
 
     public void SetupMeshAndTexture()
     {
-        mainColorMap = new Color[10000];
+        mainColorMap = new Color[mainTexture.width * mainTexture.height];
         Color nearlyClear = Color.white.WithAlpha(0);
 
         for (int i = 0; i < mainColorMap.Length; i++)
@@ -112,7 +112,7 @@ public class Map : MySingleton<Map>
 
     public void SetupWaterAndBorder()
     {
-        Grid.UpdateMapMaxCoordsAlone(GameData.Inst.mapMaxCoords);
+        MAX_COORDS = GameData.Inst.mapMaxCoords;
 
         int size = TerrainEditor.grid.MAX_POS / 2;
 
@@ -258,7 +258,7 @@ public class Map : MySingleton<Map>
 
             res.UpdateTerritorialRank(true);
         }
-        OS.Inst.country.UpdateTerritorialRank(true);
+        OS.Inst.country?.UpdateTerritorialRank(true);
         foreach (var res in OS.Inst.allLRCountries)
         {
             if (res == OS.Inst.country || !res.IsLivingNation()) continue;
@@ -269,12 +269,11 @@ public class Map : MySingleton<Map>
 
     public void OnDrawGizmosSelected()
     {
-        Grid Grid = FindObjectOfType<Grid>();
-        if (Grid == null) return;
+        if (grid == null) return;
 
-        foreach (var land in Grid.landTiles)
+        foreach (var land in grid.allTheList)
         {
-            Gizmos.DrawSphere(land.transform.position, 0.1f);
+            Gizmos.DrawSphere(new Vector3(land.x, 0, land.y), 0.1f);
         }
     }
 
@@ -370,7 +369,7 @@ public class Map : MySingleton<Map>
 
     public MapMode GetTrueMapMode()
     {
-        return GameData.Inst.displayPuppetMap ? GameData.Inst.trueMapMode : GameData.Inst.targetMapMode;
+        return targetMapMode;
     }
 
     public void EconomiesUpdated()
@@ -418,7 +417,7 @@ public class Map : MySingleton<Map>
         MapMode trueMapMode = GetTrueMapMode();
 
         // Non-terrain maps
-        if (trueMapMode == MapMode.Puppets && GameData.Inst.selectedCountry != null)
+        if (trueMapMode == MapMode.Puppets && selectedNation != null)
         {
             color = t.GetTrueTileColor();
 
@@ -487,10 +486,10 @@ public class Map : MySingleton<Map>
                     }
                 }
             }
-            else if (trueMapMode == MapMode.Alliances && GameData.Inst.selectedCountry != null)
+            else if (trueMapMode == MapMode.Alliances && selectedNation != null)
             {
-                Color selectedCountryColor = GameData.Inst.selectedCountry.color;
-                string selectedCountryRelation = GameData.Inst.selectedCountry.relations[t.hostNation].relationName;
+                Color selectedCountryColor = selectedNation.color;
+                string selectedCountryRelation = t.hostNation == null ? "" : selectedNation.relations[t.hostNation].relationName;
                 Color relationColor;
                 switch (selectedCountryRelation)
                 {
@@ -515,7 +514,7 @@ public class Map : MySingleton<Map>
         {
             float red = (t.elevation / 40f) - 1 + 1;
             float green = red;
-            float blue = t.terrain.isMountains ? red - 0.15f : red;
+            float blue = t.terrain == Terrain.Mountains ? red - 0.15f : red;
 
             color.r *= red;
             color.g *= green;
@@ -528,7 +527,7 @@ public class Map : MySingleton<Map>
             float greenMultiplier = redMultiplier;
             float blueMultiplier = redMultiplier;
 
-            if (t.terrain.isForest)
+            if (t.terrain == Terrain.Forest)
             {
                 redMultiplier = (t.elevation / 34f) - 1 + 1;
                 greenMultiplier = (t.elevation / 99f) - 1 + 1;
@@ -548,12 +547,12 @@ public class Map : MySingleton<Map>
         Color color = t.tileRendering.terrainColor;
 
         // Shadow colour
-        Color shadow1 = t.terrain.terrainQualityColor.WithLoss(0.7f).WithHue(t.terrain.terrainQualityColor.GetHue() + 0.083333333f);
+        Color shadow1 = t.terrain.GetColor().WithLoss(0.7f).WithHue(t.terrain.GetColor().GetHue() + 0.083333333f);
 
-        Color grassShadows = t.terrain.terrainQualityColor2.Mix(t.terrain.terrainQualityColor.WithGain(0.7f), 15f);
+        Color grassShadows = t.terrain.GetBeautifulColor().Mix(t.terrain.GetColor().WithGain(0.7f), 15f);
         Color shadow2 = grassShadows.WithHue(grassShadows.GetHue() - 0.083333333f);
 
-        color = color.Mix(shadow1, t.terrain.terrainQualityColor.A());
+        color = color.Mix(shadow1, t.terrain.GetColor().A());
 
         float red = t.elevation / 30f;
         float green = red + 8f / 255f;
@@ -561,11 +560,11 @@ public class Map : MySingleton<Map>
         color.r -= red;
         color.g -= green;
         color.b -= blue;
-        Color shadows = color.Mix(shadow2, red * grassShadows.A() * (t.terrain.terrainQualityColor.A() + grassShadows.A()));
+        Color shadows = color.Mix(shadow2, red * grassShadows.A() * (t.terrain.GetColor().A() + grassShadows.A()));
 
         // Snow shadow colour
         Color snowShadows;
-        if (t.terrain.isMountains)
+        if (t.terrain == Terrain.Mountains)
         {
             red = t.elevation / 25f;
             green = red;
@@ -583,6 +582,8 @@ public class Map : MySingleton<Map>
         }
 
         color = shadows.Mix(snowShadows, snowShadows.A());
+
+        if (t.terrain != Terrain.CrossingTile) return color;
 
         // If standard crossings, just make it white
         if (t.crossingHost < 2)
@@ -650,27 +651,27 @@ public class Map : MySingleton<Map>
         float mountainsMultiplier = 0.5f;
         float waterMultiplier = 0.2f;
 
-        switch (t.terrain.terrainQualityColor.name)
+        switch (t.terrain)
         {
-            case "Forest":
+            case Terrain.Forest:
                 terrainMultiplier = forestMultiplier;
                 break;
-            case "Hills":
+            case Terrain.Hills:
                 terrainMultiplier = hillsMultiplier;
                 break;
-            case "Grassland":
+            case Terrain.Grassland:
                 terrainMultiplier = grasslandMultiplier;
                 break;
-            case "Desert":
+            case Terrain.Desert:
                 terrainMultiplier = desertMultiplier;
                 break;
-            case "Tundra":
+            case Terrain.Tundra:
                 terrainMultiplier = tundraMultiplier;
                 break;
-            case "Mountains":
+            case Terrain.Mountains:
                 terrainMultiplier = mountainsMultiplier;
                 break;
-            case "Water":
+            case Terrain.Water:
                 terrainMultiplier = waterMultiplier;
                 break;
             default:
@@ -679,7 +680,7 @@ public class Map : MySingleton<Map>
         }
 
         // Apply
-        float income = (t.baseTax + t.ruralPop / 5.5f + 2f * t.rgoSize) * terrainMultiplier;
+        float income = t.landValue * terrainMultiplier;
         float luminance = Mathf.Clamp01(income / (t.era == 0 ? 0.25f : t.era == 1 ? 0.5f : t.era == 2 ? 5.5f : 50.5f));
         return new Color(luminance, luminance, luminance, 1);
     }
@@ -708,11 +709,11 @@ public class Map : MySingleton<Map>
 
             if (tile.isNearList.Contains(selection.huiColoLandTile))
             {
-                if (tile.hostNation.isWarWith(selection.country))
+                if (tile.hostNation.IsWarEnemyOf(selection.country))
                 {
                     tile.tileRendering.zoom3Color = red;
                 }
-                else if (tile.hostNation.IsVoluntarySubjectOf(selection.country))
+                else if (tile.hostNation.IsPuppetOf(selection.country))
                 {
                     tile.tileRendering.zoom3Color = black;
                 }
@@ -720,7 +721,7 @@ public class Map : MySingleton<Map>
                 {
                     if (tile.hostNation.GetRelationsWith(selection.country).isLessThanPassive())
                         tile.tileRendering.zoom3Color = lightRed;
-                    else if (tile.hostNation.IsInSubjectHierarchyWith(selection.country))
+                    else if (tile.hostNation.IsPuppetOrMasterTo(selection.country))
                         tile.tileRendering.zoom3Color = desperateRed;
                     else
                         tile.tileRendering.zoom3Color = black;
@@ -733,19 +734,18 @@ public class Map : MySingleton<Map>
 
     public static List<LandTile> GetOwnableLandTiles()
     {
-        return grid.allTheList.Where(item => item.era < 10 && item.hostNation == OS.Inst.country && item.rgo2 != RGOType.None).ToList();
+        return grid.allTheList.Where(item => item.era < 10 && item.hostNation == OS.Inst.country && item.isOwnable).ToList();
     }
 
     public static Texture2D GetMapTerrainTexture()
     {
-        Grid Grid = FindObjectOfType<Grid>();
 
         Texture2D tex = new Texture2D(Map.Inst.mainTexture.width, Map.Inst.mainTexture.height);
         for (int i = 0; i < TerrainEditor.grid.MAX_POS; i++)
         {
             for (int j = 0; j < TerrainEditor.grid.MAX_POS; j++)
             {
-                LandTile land = Grid.FindByPostion(i, 2, j).GetComponent<LandTile>();
+                LandTile land = grid[j, i];
                 Terrain terrain = TerrainEditor.grid[j, i];
                 float hue = terrain.GetHue();
                 Color color = terrain.GetColor();
@@ -791,7 +791,7 @@ public class Map : MySingleton<Map>
         Texture2D tex = Map.GetMapTerrainTexture();
 
         // generate a file name from current scenario
-        string fileName = PlayerData.Inst.currentPackage.getSafeName() + " - ";
+        string fileName = string.Concat(mapName.Where(c => !Constants.PATH_CHARS.Contains(c))) + " - ";
         if (!isRandom())
         {
             fileName += getSelectedNationChar() + ".png";
@@ -805,12 +805,12 @@ public class Map : MySingleton<Map>
 
         bool isRandom()
         {
-            return PlayerData.Inst.lobbyIsRandom;
+            return OS.Inst.country == null;
         }
 
         string getSelectedNationChar()
         {
-            return PlayerData.Inst.currentPackage.scens[PlayerData.Inst.lobbyScenarioIndex].nations[PlayerData.Inst.inputLobbySelection].character.Name;
+            return OS.Inst.country.name;
         }
     }
 
@@ -828,5 +828,113 @@ public class Map : MySingleton<Map>
             displayTerrain = terrain;
             isPaintingTerritory = paintingTerritory;
         }
+    }
+
+    /// <summary>Half the side of the map: cells run from -MAX_COORDS to MAX_COORDS.</summary>
+    public static int MAX_COORDS = 50;
+    public string mapName = "";
+
+    public LandTile selectedLand;
+    public List<LandTile> selected = new List<LandTile>();
+    public List<LandTile> settlingTiles = new List<LandTile>();
+    public LinkedList<LandTile> _settleQueue;
+    public int fillAmount;
+
+    public void LateUpdate()
+    {
+        if (mainTexture == null) return;
+        LateUpdateMap();
+        mainTexture.Apply();
+    }
+
+    /// <summary>
+    /// A new world from a terrain image: a tile for each pixel, its terrain read from the colour
+    /// (LandTile.SetType), the editor's grid and drawing beside it, then the map coloured.
+    /// </summary>
+    public void CreateMapFromTexture(Texture2D terrainImage)
+    {
+        int width = terrainImage.width, height = terrainImage.height;
+        Events.NewWorld();
+        MAX_COORDS = (Mathf.Max(width, height) + 1) / 2;
+        GameData.Inst = new GameData { width = width, height = height, mapMaxCoords = MAX_COORDS };
+        mapName = terrainImage.name;
+
+        grid = new SimpleGrid<LandTile>(-MAX_COORDS, MAX_COORDS);
+        TerrainEditor.grid = new SimpleGrid<Terrain>(-MAX_COORDS, MAX_COORDS);
+        TerrainEditor.Inst.InitializeMapMeshAndTexture(width, height);
+        for (int y = 0; y < height; y++)
+            for (int x = 0; x < width; x++)
+            {
+                var tile = new LandTile(x, y);
+                tile.SetType(terrainImage.GetPixel(x, y));
+                tile.isLand = tile.isOwnable = tile.type != Terrain.Empty && tile.type < Terrain.CrossingTile;
+                grid[x, y] = tile;
+                TerrainEditor.grid[x, y] = tile.type;
+                TerrainEditor.Inst.drawTexture.SetPixel(x, y, TerrainEditor.Inst.GetTileColor(tile.type));
+            }
+        foreach (LandTile tile in grid.allTheList)
+        {
+            tile.pright = grid[tile.x + 1, tile.y];
+            tile.pleft = grid[tile.x - 1, tile.y];
+            tile.pup = grid[tile.x, tile.y + 1];
+            tile.pdown = grid[tile.x, tile.y - 1];
+        }
+        TerrainEditor.Inst.drawTexture.Apply();
+
+        UpdateWholeMap();
+        CreateMapFromGameData();
+    }
+
+    public List<LandTile> FindLandTilesWithOwner(Nation owner)
+    {
+        return grid.allTheList.Where(t => t.owner == owner).ToList();
+    }
+
+    public IEnumerable<LandTile> FindLandTilesWithoutOwner()
+    {
+        return grid.allTheList.Where(t => t.isLand && t.owner == null);
+    }
+
+    /// <summary>Land next to the nation's land that the nation does not hold.</summary>
+    public List<LandTile> FindNeighbouringLandTilesWithoutOwner(Nation nation)
+    {
+        return nation.tiles
+            .SelectMany(t => new[] { t.pright, t.pleft, t.pup, t.pdown })
+            .Where(t => t != null && t.isLand && t.owner != nation)
+            .Distinct().ToList();
+    }
+
+    public LandTile GetTile(Vector2Int position)
+    {
+        return grid[position.x, position.y];
+    }
+
+    public static bool IsNeighbour(LandTile a, LandTile b)
+    {
+        return Mathf.Abs(a.x - b.x) + Mathf.Abs(a.y - b.y) == 1;
+    }
+
+    /// <summary>The tile's owner can walk from it to one of its capitals over its own land.</summary>
+    public static bool IsPathToAnyCap(LandTile start)
+    {
+        var seen = new HashSet<LandTile> { start };
+        var open = new Queue<LandTile>();
+        open.Enqueue(start);
+        while (open.Count > 0)
+        {
+            LandTile t = open.Dequeue();
+            if (t.city != null && t.city.isCapital && t.city.nation == start.owner) return true;
+            foreach (LandTile n in new[] { t.pright, t.pleft, t.pup, t.pdown })
+                if (n != null && n.owner == start.owner && seen.Add(n)) open.Enqueue(n);
+        }
+        return false;
+    }
+
+    /// <summary>Stops filling in the settling nation's land.</summary>
+    public void CancelFill()
+    {
+        _settleQueue = null;
+        settlingTiles.Clear();
+        fillAmount = 0;
     }
 }

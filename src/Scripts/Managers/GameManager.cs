@@ -1,6 +1,25 @@
+using System;
+using System.Collections;
 using UnityEngine;
 
 public class GameManager : MySingleton<GameManager>
 {
+    /// <summary>The nation the player plays; null while only watching.</summary>
+    public Nation playerNation;
+
+    /// <summary>While true no tile can be conquered.</summary>
+    public bool peace;
+
     public static bool IsMobile() => Application.isMobilePlatform;
+
+    /// <summary>Runs <paramref name="action"/> after <paramref name="seconds"/> of game time.</summary>
+    public void DelayAction(Action action, float seconds)
+    {
+        StartCoroutine(Delayed());
+        IEnumerator Delayed()
+        {
+            yield return new WaitForSeconds(seconds);
+            action();
+        }
+    }
 }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Newtonsoft.Json;
 using UnityEngine;
 
 public class ScenarioGenerator : MonoBehaviour
@@ -15,7 +16,7 @@ public class ScenarioGenerator : MonoBehaviour
     {
         idCounter = 0;
 
-        var data = new GameData { allNations = new List<NationBase>(), allCities = new List<CityBase>() };
+        var data = new GameData { nations = new List<NationBase>(), cities = new List<SaveCity>() };
 
         // Create Atlas
         data.atlas = new Rect[terrainMap.width, terrainMap.height];
@@ -23,7 +24,7 @@ public class ScenarioGenerator : MonoBehaviour
         {
             for (int y = 0; y < terrainMap.height; y++)
             {
-                data.atlas[x, y] = new Rect(x, y, x+0.99f, y+0.99f);
+                data.atlas[x, y] = new Rect(x, y, 0.99f, 0.99f);
             }
         }
 
@@ -36,82 +37,74 @@ public class ScenarioGenerator : MonoBehaviour
 
                 if (nationTile == Color.white) // Land
                 {
-                    CheckExistingNation(terrainMap.GetPixel(x, y, 1), x, y, data, out NationBase nation);
+                    CheckExistingNation(nationsMap.GetPixel(x, y), x, y, data, out NationBase nation);
                     nation.landTiles.Add(new Vector2Int(x, y));
 
                     // Check neighbours
                     if (y + 1 <= terrainMap.height - 1)
-                        CheckExistingNation(terrainMap.GetPixel(x, y + 1, 1), x, y + 1, data, out _);
+                        CheckExistingNation(nationsMap.GetPixel(x, y + 1), x, y + 1, data, out _);
                     if (x + 1 <= terrainMap.width - 1)
-                        CheckExistingNation(terrainMap.GetPixel(x + 1, y, 1), x + 1, y, data, out _);
+                        CheckExistingNation(nationsMap.GetPixel(x + 1, y), x + 1, y, data, out _);
                     if (x + 1 <= terrainMap.width - 1 && y + 1 <= terrainMap.height - 1)
-                        CheckExistingNation(terrainMap.GetPixel(x + 1, y + 1, 1), x + 1, y + 1, data, out _);
+                        CheckExistingNation(nationsMap.GetPixel(x + 1, y + 1), x + 1, y + 1, data, out _);
                     if (x - 1 >= 0 && y + 1 <= terrainMap.height - 1)
-                        CheckExistingNation(terrainMap.GetPixel(x - 1, y + 1, 1), x - 1, y + 1, data, out _);
+                        CheckExistingNation(nationsMap.GetPixel(x - 1, y + 1), x - 1, y + 1, data, out _);
                     if (x - 1 >= 0)
-                        CheckExistingNation(terrainMap.GetPixel(x - 1, y, 1), x - 1, y, data, out _);
+                        CheckExistingNation(nationsMap.GetPixel(x - 1, y), x - 1, y, data, out _);
                     if (x - 1 >= 0 && y - 1 >= 0)
-                        CheckExistingNation(terrainMap.GetPixel(x - 1, y - 1, 1), x - 1, y - 1, data, out _);
+                        CheckExistingNation(nationsMap.GetPixel(x - 1, y - 1), x - 1, y - 1, data, out _);
                     if (y - 1 >= 0)
-                        CheckExistingNation(terrainMap.GetPixel(x, y - 1, 1), x, y - 1, data, out _);
+                        CheckExistingNation(nationsMap.GetPixel(x, y - 1), x, y - 1, data, out _);
                     if (x + 1 <= terrainMap.width - 1 && y - 1 >= 0)
-                        CheckExistingNation(terrainMap.GetPixel(x + 1, y - 1, 1), x + 1, y - 1, data, out _);
+                        CheckExistingNation(nationsMap.GetPixel(x + 1, y - 1), x + 1, y - 1, data, out _);
                 }
             }
         }
 
         // Setup allies
-        data.allNations.ForEach(_ => { _.stat = new Dictionary<int, NationStat>(); });
+        data.alliances = new List<Alliance>();
 
         // Setup war
-        data.allNations.ForEach(_ => { _.forceGoals = new List<ForceGoal>(0); });
+        data.wars = new List<War>();
 
         // Setup puppets
-        data.allNations.ForEach(_ => { _.puppets = new List<int>(0); });
+        data.nations.ForEach(_ => { _.puppetIds = new List<int>(0); });
 
-        // Setup indexes
-        data.allNations.ForEach(_ => { _.nationAlert = new int[data.allNations.Count]; });
 
         // Setup cities
         int i = 0;
-        foreach (var nationBase in data.allNations)
+        foreach (var nationBase in data.nations)
         {
             foreach (var tile in nationBase.landTiles)
             {
-                CityBase city = new CityBase
+                SaveCity city = new SaveCity
                 {
-                    id = i,
                     x = tile.x,
                     y = tile.y,
-                    level = 5,
-                    cityType = (CityType)Random.Range(0, 5),
-                    owner = nationBase.id,
-                    previousOwner = nationBase.id,
-                    fortLevel = 1,
-                    port = terrainMap.GetPixel(tile.x + 1, tile.y).b == 1 || terrainMap.GetPixel(tile.x - 1, tile.y).b == 1 || terrainMap.GetPixel(tile.x, tile.y + 1).b == 1 || terrainMap.GetPixel(tile.x, tile.y - 1).b == 1 || 
-                           terrainMap.GetPixel(tile.x + 1, tile.y - 1).b == 1 || terrainMap.GetPixel(tile.x + 1, tile.y + 1).b == 1 || terrainMap.GetPixel(tile.x - 1, tile.y - 1).b == 1 || terrainMap.GetPixel(tile.x - 1, tile.y + 1).b == 1 
+                    r = Random.Range(0, 3),
+                    rp = nationBase.id,
                 };
                 i++;
-                data.allCities.Add(city);
-                nationBase.cities.Add(city.id);
+                data.cities.Add(city);
             }
         }
 
-        string path = Path.Combine(GlobalSettings.saveFolderPath, "mods", mapName + ".json");
-        GlobalSettings.SaveJSONToFile(data, path);
+        string path = Path.Combine(Constants.SAVE_PATH, "mods", mapName + ".json");
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        File.WriteAllText(path, JsonConvert.SerializeObject(data));
     }
 
     public void CheckExistingNation(Color color, int x, int y, GameData data, out NationBase nation)
     {
-        var nat = data.allNations.FirstOrDefault(o => o.color == color);
+        var nat = data.nations.FirstOrDefault(o => ColorsAreSimilarEnough(o.color, color));
         if (nat != null)
         {
             nation = nat;
         }
         else
         {
-            var newNation = new NationBase { color = color, id = data.allNations.Count, cities = new List<int>(0), landTiles = new List<Vector2Int>(0) };
-            data.allNations.Add(newNation);
+            var newNation = new NationBase { color = color, id = data.nations.Count, landTiles = new List<Vector2Int>(0) };
+            data.nations.Add(newNation);
             nation = newNation;
         }
     }

@@ -117,4 +117,9 @@ public static class Settings
     {
         return displayNameLook != NationDisplay.Small;
     }
+
+    // Window Settings
+    public static bool rememberWindowPositions;
+    public static Dictionary<string, Vector2> windowPivots = new Dictionary<string, Vector2>();
+    public static Dictionary<string, Vector2> windowPositions = new Dictionary<string, Vector2>();
 }

@@ -44,7 +44,7 @@ public partial class Alliance
         ids.Remove(nation.id);
         if (unified == false)
         {
-            GameManager.Instance.alliances.Remove(this);
+            Events.alliances.Remove(this);
         }
         else if (ids.Count < 2)
         {
@@ -59,32 +59,32 @@ public partial class Alliance
 
     public void Disband()
     {
-        for (int i = GameManager.Instance.cores.capitalCities.Count - 1; i >= 0; i--)
+        for (int i = capitalCities.Count - 1; i >= 0; i--)
         {
-            var capital = GameManager.Instance.cores.capitalCities[i];
-            if (capital.owner == null)
+            var capital = capitalCities[i];
+            if (capital.nation == null)
             {
                 continue;
             }
-            if (ids.Contains(capital.owner.id))
+            if (ids.Contains(capital.nation.id))
             {
                 TerrainChanger.ChangeCity(capital, City.CityType.Political);
             }
         }
-        GameManager.Instance.alliances.Remove(this);
+        Events.alliances.Remove(this);
         EventManager.Instance.InvokeOnAllianceDissolved();
     }
 
     public int GetArea()
     {
         int area = 0;
-        foreach (Land land in GameManager.Instance.lands.Values)
+        foreach (Nation land in Events.activeNations)
         {
-            if (land.owner == null)
+            if (land.destroyed)
             {
                 continue;
             }
-            if (ids.Contains(land.owner.id))
+            if (ids.Contains(land.id))
             {
                 area += land.tiles.Count;
             }

@@ -1,9 +1,10 @@
 using System;
+using System.Collections.Generic;
 
 
 public class City
 {
-    public Nation owner;
+    public Nation nation;
     public Nation rightfulNation;
     public Nation rightfulOwner
     {
@@ -66,5 +67,39 @@ public class City
     public override string ToString()
     {
         return $"{name}";
+    }
+
+    public bool isCapital;
+    public bool safe;
+    public int landValue;
+    /// <summary>The city's own tile first, then the tiles around it that it counts.</summary>
+    public List<LandTile> tilesWithin;
+    public List<string> buildings = new List<string>();
+
+    public List<LandTile> GetTileCitiesWithin() => tilesWithin;
+
+    /// <summary>What the tiles within the city that its nation holds are worth, by their terrain.</summary>
+    public void UpdateLandValue()
+    {
+        landValue = 0;
+        foreach (LandTile t in tilesWithin)
+            if (t.owner == nation) landValue += LandValue(t.type);
+    }
+
+    static int LandValue(Terrain terrain) => terrain switch
+    {
+        Terrain.Forest => Constants.FOREST_LAND_VALUE,
+        Terrain.Grassland => Constants.GRASSLAND_LAND_VALUE,
+        Terrain.Hills => Constants.HILL_LAND_VALUE,
+        Terrain.Desert => Constants.DESERT_LAND_VALUE,
+        Terrain.Tundra => Constants.TUNDRA_LAND_VALUE,
+        Terrain.CrossingTile => Constants.CROSSING_LAND_VALUE,
+        _ => Constants.BASE_LAND_VALUE,
+    };
+
+    /// <summary>Garrisons the city's tiles at full strength.</summary>
+    public void AddStartingUnits()
+    {
+        foreach (LandTile t in tilesWithin) t.health = 2;
     }
 }

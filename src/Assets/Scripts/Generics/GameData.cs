@@ -138,4 +138,18 @@ public class GameData
             Debug.LogError($"Incorrect alliance data: {e.Message}");
         }
     }
+
+    /// <summary>The game being played.</summary>
+    public static GameData Inst;
+
+    public int tileIDS;
+    public int mapMaxCoords;
+    public MapMode targetMapMode;
+    public byte[] mapTexture;
+    public uint landArea;
+    public uint landValue;
+    public float hMapCenterX;
+    public float vMapCenterX;
+    /// <summary>Each tile's rectangle on the map image.</summary>
+    public Rect[,] atlas;
 }

@@ -20,4 +20,10 @@ public class SaveCity
         }
         return copiedCity;
     }
+
+    /// <summary>The name in the player's language.</summary>
+    public void Translate()
+    {
+        n = Localization.Get(n);
+    }
 }

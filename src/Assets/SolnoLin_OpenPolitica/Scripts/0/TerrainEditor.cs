@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SFB;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -144,13 +143,13 @@ public class TerrainEditor : MySingleton<TerrainEditor>
             foreach (var land in grid.grid)
             {
                 Terrain currentT = land.Value;
-                land.Value.landComponent.HighlightRow(currentT == chosenTerrain, center);
+                Map.grid[land.Key.x, land.Key.y]?.HighlightRow(currentT == chosenTerrain, center);
             }
             foreach (var land in grid.borderGrid)
             {
                 Terrain currentT = land.Value;
-                if (currentT == chosenTerrain) land.Value.landComponent.Highlight();
-                else land.Value.landComponent.UnHighlight();
+                if (currentT == chosenTerrain) Map.grid[land.Key.x, land.Key.y]?.Highlight();
+                else Map.grid[land.Key.x, land.Key.y]?.UnHighlight();
             }
 
             MeshRenderer brushM = brush.GetChild(0).GetComponent<MeshRenderer>();
@@ -256,12 +255,13 @@ public class TerrainEditor : MySingleton<TerrainEditor>
         InitializeMapMeshAndTexture(width, height);
 
         ////Define the MAX_POS number
-        grid = new SimpleGrid<Terrain>(-MAX_COORDS, MAX_COORDS);
+        Map.MAX_COORDS = (Mathf.Max(width, height) + 1) / 2;
+        grid = new SimpleGrid<Terrain>(-Map.MAX_COORDS, Map.MAX_COORDS);
 
         ////Add cells and land accordingly to it's type
-        for (int i = 0; i < grid.MAX_POS; i++)
+        for (int i = 0; i < height; i++)
         {
-            for (int j = 0; j < grid.MAX_POS; j++)
+            for (int j = 0; j < width; j++)
             {
                 float y = 5;
                 Color color;
@@ -274,7 +274,7 @@ public class TerrainEditor : MySingleton<TerrainEditor>
                     color = GetTileColor(Terrain.CrossingTile);
                 }
                 //// Right
-                else if (j == grid.MAX_POS - 1)
+                else if (j == width - 1)
                 {
                     if (IsMapTileTaken(j, i)) continue;
                     grid[j, i] = Terrain.CrossingTile;
@@ -290,7 +290,7 @@ public class TerrainEditor : MySingleton<TerrainEditor>
                     color = GetTileColor(Terrain.CrossingTile);
                 }
                 //// Up
-                else if (i == grid.MAX_POS - 1)
+                else if (i == height - 1)
                 {
                     if (IsMapTileTaken(j, i)) continue;
                     grid[j, i] = Terrain.CrossingTile;
@@ -368,13 +368,13 @@ public class TerrainEditor : MySingleton<TerrainEditor>
         foreach (var land in grid.grid)
         {
             Terrain currentT = land.Value;
-            land.Value.landComponent.HighlightRow(currentT == chosenTerrain, center);
+            Map.grid[land.Key.x, land.Key.y]?.HighlightRow(currentT == chosenTerrain, center);
         }
         foreach (var land in grid.borderGrid)
         {
             Terrain currentT = land.Value;
-            if (currentT == chosenTerrain) land.Value.landComponent.Highlight();
-            else land.Value.landComponent.UnHighlight();
+            if (currentT == chosenTerrain) Map.grid[land.Key.x, land.Key.y]?.Highlight();
+            else Map.grid[land.Key.x, land.Key.y]?.UnHighlight();
         }
     }
 
@@ -519,7 +519,7 @@ public class TerrainEditor : MySingleton<TerrainEditor>
         }
 
         drawTexture.Apply();
-        MapBuilder.Inst.MapUpdate();
+        Map.instance.UpdateWholeMap();
         GUIManager.Inst.TryToUpdateString();
         GUIManager.Inst.UpdateTopBarInfo();
 
@@ -576,13 +576,13 @@ public class TerrainEditor : MySingleton<TerrainEditor>
                 //If it was land before
                 if (ter != Terrain.Empty && previousTer == Terrain.Empty)
                 {
-                    foreach (var country in GameData.Inst.countries.ToArray())
+                    foreach (var country in Events.activeNations.ToArray())
                     {
                         if (country == OS.Inst.country) continue;
                         if (country.Terrain >= Terrain.CrossingTile) continue;
-                        if (country.grid[item.Key.x, item.Key.y] == null) continue;
+                        if (Map.grid[item.Key.x, item.Key.y]?.owner != country) continue;
 
-                        country.grid[item.Key.x, item.Key.y].DeclareWarOn(OS.Inst.country, !GM.game.cheatsOn);
+                        Map.grid[item.Key.x, item.Key.y].DeclareWarOn(OS.Inst.country, !GM.game.cheatsOn);
                         country.DecreaseLandCountBy1();
 
                         break;
@@ -639,7 +639,7 @@ public class TerrainEditor : MySingleton<TerrainEditor>
         LandCount = undoLandCounts[^2];
         undoLandCounts.Remove(undoLandCounts[^1]);
 
-        MapBuilder.Inst.MapUpdate();
+        Map.instance.UpdateWholeMap();
         GUIManager.Inst.TryToUpdateString();
         GUIManager.Inst.UpdateTopBarInfo();
     }

@@ -127,7 +127,7 @@ public class HistoryLogManager : MySingleton<HistoryLogManager> {
             type = logType,
             parameters = parameters,
             strings = parameters?.Select(param => param?.ToString()).ToArray(),
-            time = TimeManager.Instance.currentDateInMinutes(),
+            time = Timeline.year,
         };
 
         logItems.Add(newItem);
@@ -156,8 +156,8 @@ public class HistoryLogManager : MySingleton<HistoryLogManager> {
     public void ShowView() {
 
         // go to main map
-        if (MapModeManager.Instance.currentMapState != MapModeManager.MapState.Surface) {
-            MapModeManager.Instance.StartCoroutine(MapController.Instance.ToggleBetweenSurfaceAndTerrainOverrideAndReloadTerritoryTexture());
+        if (Map.instance.targetMapMode != MapMode.Political) {
+            Map.instance.setTargetMapMode(MapMode.Political);
         }
         
         Close();
@@ -210,9 +210,9 @@ public class HistoryLogManager : MySingleton<HistoryLogManager> {
         var pivotPosition = new Vector2(0, 1);
         var anchoredPosition = new Vector2(0,0);
         
-        if (GlobalSettings.settingsData.rememberWindowPositions) {
-            pivotPosition = GlobalSettings.settingsData.windowPivots[modalWindow.gameObject.name];
-            anchoredPosition = GlobalSettings.settingsData.windowPositions[modalWindow.gameObject.name];
+        if (Settings.rememberWindowPositions) {
+            pivotPosition = Settings.windowPivots[modalWindow.gameObject.name];
+            anchoredPosition = Settings.windowPositions[modalWindow.gameObject.name];
         }
         
         Vector2[] startPositions = {
@@ -305,7 +305,7 @@ public class HistoryLogManager : MySingleton<HistoryLogManager> {
 
         // don't save data if we're editing a scenario
         if (!scenario) {
-            data.historyLog = logItems;
+            data.history = logItems;
         }
     }
 
@@ -344,17 +344,17 @@ public class HistoryLogItem {
 
     public int GetMonthScaleYear() {
 
-        return (int)BookmarkedTimeController.GetMonthYearData(time).Item1;
+        return (int)Timeline.GetMonthYearData(time).Item1;
     }
 
     public int GetDayScaleYear() {
 
-        return (int)BookmarkedTimeController.GetDayYearData(time).Item1;
+        return (int)Timeline.GetDayYearData(time).Item1;
     }
 
     public string GetMonthText() {
 
-        var dateData = BookmarkedTimeController.GetMonthYearData(time);
+        var dateData = Timeline.GetMonthYearData(time);
         
         if (dateData.Item1 >= 0) {
             return (((int)dateData.Item2 + 1).ToString("00") + "/" + dateData.Item1.ToString()).ToUpper();

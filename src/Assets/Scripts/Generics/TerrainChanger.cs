@@ -1,0 +1,9 @@
+public static class TerrainChanger
+{
+    /// <summary>Turns a city into another kind (a political city is no core).</summary>
+    public static void ChangeCity(City city, City.CityType type)
+    {
+        city.type = type;
+        EventManager.Instance.InvokeOnCityDataChanged(city);
+    }
+}

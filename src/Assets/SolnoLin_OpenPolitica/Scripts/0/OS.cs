@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+
+/// <summary>Older names for the player's nation, the living nations and the current selection.</summary>
+public class OS
+{
+    public static readonly OS Inst = new OS();
+
+    public Nation country => GameManager.instance.playerNation;
+    public List<Nation> allLRCountries => Events.activeNations;
+    public SelectionInformation selectionInformation => new SelectionInformation();
+}
+
+/// <summary>The clicked tile and the selected nation.</summary>
+public class SelectionInformation
+{
+    public LandTile huiColoLandTile => Map.instance.selectedLand;
+    public Nation country => GameLogic.instance.selectedNation;
+}

@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using UnityEngine;
+
+/// <summary>
+/// The game's texts in the chosen language, by key, from Resources/Localization/&lt;language&gt;.json.
+/// A key with no text in that language falls back to English, then to the key itself.
+/// </summary>
+public static class Localization
+{
+    public const string DEFAULT_LANGUAGE = "English";
+    public static string language = DEFAULT_LANGUAGE;
+
+    static readonly Dictionary<string, Dictionary<string, string>> tables = new Dictionary<string, Dictionary<string, string>>();
+
+    static Dictionary<string, string> Table(string name)
+    {
+        if (!tables.TryGetValue(name, out var table))
+        {
+            TextAsset asset = Resources.Load<TextAsset>("Localization/" + name);
+            table = asset == null ? new Dictionary<string, string>() : JsonConvert.DeserializeObject<Dictionary<string, string>>(asset.text);
+            tables[name] = table;
+        }
+        return table;
+    }
+
+    public static string Get(string key)
+    {
+        if (Table(language).TryGetValue(key, out string text)) return text;
+        return Table(DEFAULT_LANGUAGE).TryGetValue(key, out text) ? text : key;
+    }
+}
+
+/// <summary>The older name for Localization: a table name, a key, and values for its {0}, {1}...</summary>
+public class LocalisationSystem
+{
+    public static readonly LocalisationSystem Instance = new LocalisationSystem();
+    public readonly string nationHistory = "nationHistory";
+    public readonly string interfaceStrings = "interfaceStrings";
+
+    public static string GetLocalisedValue(string table, string key, params string[] values) => string.Format(Localization.Get(key), values);
+}
