@@ -21,7 +21,6 @@ namespace StandIn
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static List<Component> building;
         static int pendingScene = -1;
-        internal static readonly List<AsyncOperation> pendingOperations = new List<AsyncOperation>();
         internal static Scene activeScene;
         internal static bool inFrame;
         static int nextSceneHandle = 1;
@@ -38,22 +37,17 @@ namespace StandIn
 
         public static int SceneIndex(string name) => scenes.FindIndex(s => s.name == name);
 
-        public static string SceneName(int index) => index >= 0 && index < scenes.Count ? scenes[index].name : null;
-
-        public static int SceneCount => scenes.Count;
-
         /// <summary>Clears every object, scene and clock: a fresh start for the host or a test.</summary>
         public static void Reset()
         {
             foreach (var go in objects.ToList()) go.destroyed = true;
             foreach (var c in components) c.destroyed = true;
             objects.Clear(); components.Clear(); unassigned.Clear(); destroyQueue.Clear(); coroutines.Clear(); exceptions.Clear();
-            scenes.Clear(); pendingScene = -1; pendingOperations.Clear(); building = null; inFrame = false;
+            scenes.Clear(); pendingScene = -1; building = null; inFrame = false;
             activeScene = default;
             Time.Reset();
             DG.Tweening.DOTween.KillAll();
             PlayerPrefs.Reload();
-            SceneManager.ClearEvents();
         }
 
         /// <summary>Loads a scene now, outside a frame (the start), or at the end of the frame when called inside one.</summary>
@@ -78,10 +72,9 @@ namespace StandIn
             if (pendingScene < 0) return;
             int index = pendingScene;
             pendingScene = -1;
-            Scene old = activeScene;
             foreach (var go in objects.ToList())
                 if (go.transform.parent == null && !go.dontDestroy) DestroyNow(go);
-            activeScene = new Scene(scenes[index].name, index, nextSceneHandle++);
+            activeScene = new Scene(scenes[index].name, nextSceneHandle++);
             building = new List<Component>();
             try { scenes[index].build(); }
             finally
@@ -92,30 +85,11 @@ namespace StandIn
                 foreach (var c in built.ToList())
                     if (!c.destroyed && c.gameObject.activeInHierarchy) Activate(c);
             }
-            foreach (var op in pendingOperations) op.Complete();
-            pendingOperations.Clear();
-            SceneManager.RaiseLoaded(old, activeScene);
         }
 
-        /// <summary>Builds an object outside any scene, as a prefab asset: never woken, never found, only instantiated.</summary>
-        public static GameObject Prefab(string name, params Type[] types)
-        {
-            var go = new GameObject(name);
-            go.isPrefab = true;
-            objects.Remove(go);
-            foreach (var t in types) go.AddComponent(t);
-            return go;
-        }
-
-        internal static void Register(GameObject go)
-        {
-            go.sceneHandle = activeScene;
-            objects.Add(go);
-        }
 
         internal static void Added(Component c)
         {
-            if (c.gameObject.isPrefab) return;
             components.Add(c);
             if (building != null) { building.Add(c); return; }
             if (c.gameObject.activeInHierarchy) Activate(c);

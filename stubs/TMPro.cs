@@ -17,7 +17,7 @@ namespace TMPro
 
     public class TextMeshProUGUI : TMP_Text { }
 
-    public class TMP_InputField : Selectable
+    public class TMP_InputField : MonoBehaviour
     {
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         public OnChangeEvent onValueChanged = new OnChangeEvent();

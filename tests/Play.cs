@@ -10,10 +10,19 @@ using Xunit;
 /// <summary>Starts the game as the host does, in a fresh data folder, and steps frames like a player waiting.</summary>
 public static class Play
 {
+    static string data;
+
+    /// <summary>A new, empty data folder (saves, PlayerPrefs) for the next start.</summary>
+    public static void FreshData()
+    {
+        if (data != null && Directory.Exists(data)) Directory.Delete(data, true);
+        data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", data);
+    }
+
     public static void Start(string scene = null)
     {
-        string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", data);
+        FreshData();
         Scenes.Start(scene);
         NoErrors();
     }

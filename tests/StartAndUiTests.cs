@@ -10,7 +10,7 @@ public class StartAndUiTests
     [Fact]
     public void A1_TheStartRunsTheFirstSceneAndItsObjectsWakeStartAndUpdate()
     {
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", System.IO.Path.GetTempPath());
+        Play.FreshData();
         Assert.Equal(0, Program.Main(new[] { "MainMenu", "3" }));
         Assert.Equal("MainMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         var scroll = Play.Find<ScrollViewAutoSizer>();

@@ -17,8 +17,6 @@ namespace UnityEngine
 
         public virtual string name { get => objectName; set => objectName = value; }
 
-        public int GetInstanceID() => id;
-
         public static bool operator ==(Object a, Object b)
         {
             bool aNull = a is null || a.destroyed, bNull = b is null || b.destroyed;
@@ -37,8 +35,6 @@ namespace UnityEngine
         public override string ToString() => name;
 
         public static void Destroy(Object obj, float t = 0f) => Engine.Destroy(obj, t);
-
-        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -78,23 +74,12 @@ namespace UnityEngine
 
         public static T FindAnyObjectByType<T>() where T : Object => Live<T>(false).FirstOrDefault();
 
-        public static T FindFirstObjectByType<T>() where T : Object => Live<T>(false).FirstOrDefault();
-
-        public static T[] FindObjectsOfType<T>() where T : Object => Live<T>(false).ToArray();
-
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => Live<T>(includeInactive).ToArray();
-
-        public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object => Live<T>(false).ToArray();
     }
-
-    public enum FindObjectsSortMode { None, InstanceID }
 
     public sealed class GameObject : Object
     {
         [NonSerialized] internal readonly List<Component> components = new List<Component>();
         [NonSerialized] internal bool dontDestroy;
-        [NonSerialized] internal bool isPrefab;
-        [NonSerialized] internal SceneManagement.Scene sceneHandle;
         [NonSerialized] bool active = true;
         public int layer;
         public string tag = "Untagged";
@@ -104,7 +89,7 @@ namespace UnityEngine
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
-            Engine.Register(this);
+            Engine.objects.Add(this);
             transform = new RectTransform();
             Attach(transform);
             foreach (var t in components) AddComponent(t);
@@ -112,7 +97,6 @@ namespace UnityEngine
 
         public Transform transform { get; private set; }
         public GameObject gameObject => this;
-        public SceneManagement.Scene scene => dontDestroy ? new SceneManagement.Scene("DontDestroyOnLoad", -1, 0) : transform.root.gameObject.sceneHandle;
         public bool activeSelf => active;
         public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
@@ -140,7 +124,7 @@ namespace UnityEngine
             c.gameObject = this;
             components.Add(c);
             if (wake) Engine.Added(c);
-            else if (!isPrefab) Engine.components.Add(c);
+            else Engine.components.Add(c);
         }
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
@@ -148,8 +132,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
+                if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             if (typeof(Transform).IsAssignableFrom(type)) return transform;
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
@@ -159,8 +142,6 @@ namespace UnityEngine
         public T GetComponent<T>() => components.Where(c => !c.destroyed).OfType<T>().FirstOrDefault();
 
         public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
-
-        public bool TryGetComponent<T>(out T component) => (component = GetComponent<T>()) != null;
 
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
 
@@ -180,13 +161,6 @@ namespace UnityEngine
             foreach (Transform child in go.transform.children) Collect(child.gameObject, found, includeInactive);
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-                if (t.gameObject.GetComponent<T>() is T found && found != null) return found;
-            return default;
-        }
-
         public static GameObject Find(string name)
         {
             foreach (var go in Engine.Objects)
@@ -195,10 +169,6 @@ namespace UnityEngine
         }
 
         static string Path(GameObject go) => go.transform.parent == null ? go.name : Path(go.transform.parent.gameObject) + "/" + go.name;
-
-        public static GameObject FindWithTag(string tag) => Engine.Objects.FirstOrDefault(go => go.activeInHierarchy && go.tag == tag);
-
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.Objects.Where(go => go.activeInHierarchy && go.tag == tag).ToArray();
     }
 
     public class Component : Object
@@ -209,16 +179,13 @@ namespace UnityEngine
         public GameObject gameObject { get => owner; internal set => owner = value; }
         public Transform transform => owner.transform;
         public override string name { get => owner?.name; set => owner.name = value; }
-        public string tag { get => owner.tag; set => owner.tag = value; }
 
         public bool CompareTag(string value) => owner.tag == value;
         public T GetComponent<T>() => owner.GetComponent<T>();
         public Component GetComponent(Type type) => owner.GetComponent(type);
-        public bool TryGetComponent<T>(out T component) => owner.TryGetComponent(out component);
         public T[] GetComponents<T>() => owner.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
     }
 
     public class Behaviour : Component
@@ -254,37 +221,10 @@ namespace UnityEngine
             return co;
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            var m = Engine.Find(GetType(), methodName);
-            return StartCoroutine((IEnumerator)m.Invoke(this, null));
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null) routine.done = true;
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var co in Engine.coroutines)
-                if (co.owner == this && co.Holds(routine)) co.done = true;
-        }
-
         public void StopAllCoroutines()
         {
             foreach (var co in Engine.coroutines)
                 if (ReferenceEquals(co.owner, this)) co.done = true;
-        }
-
-        public void Invoke(string methodName, float time)
-        {
-            StartCoroutine(Later());
-            IEnumerator Later()
-            {
-                yield return new WaitForSeconds(time);
-                Engine.Find(GetType(), methodName)?.Invoke(this, null);
-            }
         }
 
         public static void print(object message) => Debug.Log(message);
@@ -308,8 +248,6 @@ namespace UnityEngine
             stack.Push(routine);
         }
 
-        internal bool Holds(IEnumerator routine) => stack.Contains(routine);
-
         internal bool Ready()
         {
             if (owner is not null && (owner.destroyed || !owner.gameObject.activeInHierarchy)) { done = true; return false; }
@@ -318,8 +256,6 @@ namespace UnityEngine
                 case Coroutine other: return other.done;
                 case WaitForSecondsRealtime real: return Time.realtimeSinceStartup >= resumeTime;
                 case WaitForSeconds: return Time.time >= resumeTime;
-                case CustomYieldInstruction custom: return !custom.keepWaiting;
-                case AsyncOperation op: return op.isDone;
                 default: return Time.frameCount >= resumeFrame;
             }
         }
@@ -361,39 +297,4 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
-    }
-
-    public class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => !predicate();
-    }
-
-    public class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
-    }
-
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get; private set; }
-        public float progress => isDone ? 1f : 0.9f;
-        public bool allowSceneActivation { get; set; } = true;
-        public event Action<AsyncOperation> completed;
-
-        internal void Complete()
-        {
-            isDone = true;
-            completed?.Invoke(this);
-        }
-    }
 }

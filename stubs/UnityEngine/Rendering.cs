@@ -60,7 +60,6 @@ namespace UnityEngine
 
         public int vertexCount => vertices.Length;
         public void SetTriangles(int[] triangles, int submesh) => this.triangles = triangles;
-        public int[] GetTriangles(int submesh) => triangles;
         public void SetColors(List<Color> inColors) => colors = inColors.ToArray();
     }
 

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine's runtime services: Time (fixed 1/60 s frames), Screen, Application, Debug,
 // PlayerPrefs (one JSON file under persistentDataPath), Resources (src/Assets/Resources), JsonUtility
-// (through Newtonsoft.Json), QualitySettings and the inspector attributes.
+// (through Newtonsoft.Json), QualitySettings the legacy Input and the inspector attributes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,7 +19,6 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float fixedTime => time;
         public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time;
 
         internal static void Advance()
         {
@@ -40,19 +39,13 @@ namespace UnityEngine
     {
         public static int width { get; internal set; } = 1920;
         public static int height { get; internal set; } = 1080;
-
-        /// <summary>The host's window size (not in Unity, where the player sets it).</summary>
-        public static void SetSize(int w, int h) { width = w; height = h; }
     }
 
     public enum SystemLanguage { English, French, German, Spanish, Russian, Japanese, ChineseSimplified, ChineseTraditional, Unknown }
 
-    public enum RuntimePlatform { WindowsPlayer, WindowsEditor, LinuxPlayer, OSXPlayer, Android, IPhonePlayer }
-
     public static class Application
     {
         public static int targetFrameRate = -1;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static bool isMobilePlatform => false;
         /// <summary>From the LANGUAGE setting of the environment (e.g. "fr_FR.UTF-8"), English when unset.</summary>
         public static SystemLanguage systemLanguage => (Environment.GetEnvironmentVariable("LANGUAGE") ?? Environment.GetEnvironmentVariable("LANG") ?? "en") switch
@@ -122,15 +115,8 @@ namespace UnityEngine
 
         internal static void Reload() => values = null;
 
-        public static bool HasKey(string key) => Values.ContainsKey(key);
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) ? Convert.ToInt32(v) : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out var v) ? Convert.ToSingle(v) : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) ? Convert.ToString(v) : defaultValue;
         public static void SetInt(string key, int value) { Values[key] = value; Save(); }
-        public static void SetFloat(string key, float value) { Values[key] = value; Save(); }
-        public static void SetString(string key, string value) { Values[key] = value; Save(); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values, Formatting.Indented));
     }
 
@@ -150,17 +136,10 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => pressFrame == Time.frameCount && pressed.Contains(button);
     }
 
-    public static class QualitySettings
-    {
-        public static int vSyncCount = 1;
-    }
-
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
     [AttributeUsage(AttributeTargets.Field)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class RangeAttribute : Attribute
@@ -172,9 +151,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
     }
 }
 

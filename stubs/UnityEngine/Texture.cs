@@ -8,7 +8,6 @@ namespace UnityEngine
 {
     public enum FilterMode { Point, Bilinear, Trilinear }
     public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
     public class Texture : Object
     {
@@ -22,9 +21,7 @@ namespace UnityEngine
     {
         Color32[] pixels;
 
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false) { }
-
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
+        public Texture2D(int width, int height)
         {
             Reinitialize(width, height);
             name = "";
@@ -56,13 +53,6 @@ namespace UnityEngine
         {
             if (colors.Length != pixels.Length) throw new ArgumentException("Array size must be at least width*height");
             pixels = Array.ConvertAll(colors, c => (Color32)c);
-        }
-
-        public Color32[] GetPixels32() => (Color32[])pixels.Clone();
-        public void SetPixels32(Color32[] colors)
-        {
-            if (colors.Length != pixels.Length) throw new ArgumentException("Array size must be at least width*height");
-            pixels = (Color32[])colors.Clone();
         }
 
         /// <summary>Reads a rectangle of the active RenderTexture into this texture at (destX, destY).</summary>
@@ -111,15 +101,10 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
-            => new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture.name };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+            => new Sprite { texture = texture, rect = rect, name = texture.name };
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType)
-            => Create(texture, rect, pivot, pixelsPerUnit);
     }
 
-    public enum SpriteMeshType { FullRect, Tight }
 }

@@ -32,19 +32,6 @@ namespace UnityEngine
 
         public Transform GetChild(int index) => children[index];
 
-        public int GetSiblingIndex() => parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
-
-        public void SetSiblingIndex(int index)
-        {
-            if (parentTransform == null) return;
-            parentTransform.children.Remove(this);
-            parentTransform.children.Insert(Mathf.Clamp(index, 0, parentTransform.children.Count), this);
-        }
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
         public Transform Find(string path)
         {
             Transform current = this;
@@ -54,13 +41,6 @@ namespace UnityEngine
                 if (current == null) return null;
             }
             return current;
-        }
-
-        public bool IsChildOf(Transform other)
-        {
-            for (Transform t = this; t != null; t = t.parentTransform)
-                if (ReferenceEquals(t, other)) return true;
-            return false;
         }
 
         public IEnumerator GetEnumerator() => new List<Transform>(children).GetEnumerator();
@@ -78,21 +58,17 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 localEulerAngles { get => Normalize(euler); set => euler = value; }
         public Vector3 eulerAngles
         {
             get => Normalize(parentTransform == null ? euler : parentTransform.eulerAngles + euler);
             set => euler = parentTransform == null ? value : value - parentTransform.eulerAngles;
         }
-        public Quaternion localRotation { get => Quaternion.Euler(euler); set => euler = value.eulerAngles; }
         public Quaternion rotation { get => Quaternion.Euler(eulerAngles); set => eulerAngles = value.eulerAngles; }
 
         static Vector3 Normalize(Vector3 v) => new Vector3(Wrap(v.x), Wrap(v.y), Wrap(v.z));
         static float Wrap(float a) => ((a % 360f) + 360f) % 360f;
 
         public void Rotate(Vector3 eulers) => euler += eulers;
-
-        public void Translate(Vector3 translation) => localPosition += translation;
     }
 
     public sealed class RectTransform : Transform
@@ -118,36 +94,5 @@ namespace UnityEngine
                 return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
             }
         }
-
-        public Vector2 offsetMin
-        {
-            get => anchoredPosition - Vector2.Scale(sizeDelta, pivot);
-            set
-            {
-                Vector2 offset = value - offsetMin;
-                sizeDelta -= offset;
-                anchoredPosition += Vector2.Scale(offset, Vector2.one - pivot);
-            }
-        }
-
-        public Vector2 offsetMax
-        {
-            get => anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot);
-            set
-            {
-                Vector2 offset = value - offsetMax;
-                sizeDelta += offset;
-                anchoredPosition += Vector2.Scale(offset, pivot);
-            }
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            Rect pr = parent is RectTransform p ? p.rect : default;
-            if (axis == Axis.Horizontal) sizeDelta.x = size - (anchorMax.x - anchorMin.x) * pr.width;
-            else sizeDelta.y = size - (anchorMax.y - anchorMin.y) * pr.height;
-        }
-
-        public enum Axis { Horizontal, Vertical }
     }
 }

@@ -26,7 +26,6 @@ namespace UnityEngine.UI
     public class LayoutElement : MonoBehaviour
     {
         public float minHeight = -1f;
-        public float minWidth = -1f;
     }
 
     public class ScrollRect : MonoBehaviour
@@ -34,18 +33,14 @@ namespace UnityEngine.UI
         public RectTransform content;
     }
 
-    public class Selectable : MonoBehaviour
-    {
-        public bool interactable = true;
-    }
 
-    public class Button : Selectable
+    public class Button : MonoBehaviour
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
     }
 
-    public class Toggle : Selectable
+    public class Toggle : MonoBehaviour
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged = new ToggleEvent();
@@ -61,11 +56,9 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(value);
             }
         }
-
-        public void SetIsOnWithoutNotify(bool value) => this.value = value;
     }
 
-    public class Slider : Selectable
+    public class Slider : MonoBehaviour
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         public SliderEvent onValueChanged = new SliderEvent();
