@@ -570,6 +570,7 @@ public class Nation : NationBase {
     public RelationsView relations => new RelationsView(this);
 
     public Relation GetRelationsWith(Nation other) {
+        if (other == null) return new Relation("None");
         if (IsAlliedTo(other)) return new Relation("Ally");
         if (other.IsPuppetOf(this)) return new Relation("Puppet");
         if (IsPuppetOf(other)) return new Relation("Liege");

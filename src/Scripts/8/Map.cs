@@ -489,7 +489,7 @@ public class Map : MySingleton<Map>
             else if (trueMapMode == MapMode.Alliances && selectedNation != null)
             {
                 Color selectedCountryColor = selectedNation.color;
-                string selectedCountryRelation = t.hostNation == null ? "" : selectedNation.relations[t.hostNation].relationName;
+                string selectedCountryRelation = selectedNation.relations[t.hostNation].relationName;
                 Color relationColor;
                 switch (selectedCountryRelation)
                 {

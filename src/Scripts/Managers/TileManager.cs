@@ -15,6 +15,7 @@ public class TileManager : MySingleton<TileManager>
             tilesWithin = new System.Collections.Generic.List<LandTile> { tile },
         };
         tile.city = city;
+        tile.name = "City";
         nation.cities.Add(city);
         Events.allCities.Add(city);
         if (city.isCapital) nation.capital = tile;
