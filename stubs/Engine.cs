@@ -98,7 +98,7 @@ namespace StandIn
         /// <summary>Awake once, then OnEnable when enabled: what Unity does when an object becomes active.</summary>
         internal static void Activate(Component c)
         {
-            if (building != null && building.Contains(c)) return;
+            if (Building(c)) return;
             if (c is not Behaviour b)
             {
                 if (!c.awakened) { c.awakened = true; Call(c, "Awake"); }
@@ -206,15 +206,15 @@ namespace StandIn
             if (o is null || o.destroyed) return;
             if (delay > 0)
             {
-                var host = o is Component comp ? comp.gameObject : o as GameObject;
-                float at = Time.time + delay;
-                coroutines.Add(new Coroutine(null, Wait()));
+                var later = new Coroutine(null, Wait());
+                coroutines.Add(later);
+                later.Resume();
+                return;
                 IEnumerator Wait()
                 {
-                    while (Time.time < at) yield return null;
+                    yield return new WaitForSeconds(delay);
                     Destroy(o, 0);
                 }
-                return;
             }
             if (!inFrame) { DestroyNow(o); return; }
             if (!destroyQueue.Contains(o)) destroyQueue.Add(o);
