@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
-public class Nation : NationBase {
+public partial class Nation : NationBase {
 
     public Nation() {
         lives = new List<Life> { new Life { s = (int)Timeline.year } };
