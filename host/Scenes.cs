@@ -4,7 +4,7 @@ using StandIn;
 using UnityEngine;
 using UnityEngine.UI;
 
-public static class Scenes
+public static partial class Scenes
 {
     public const string First = "MainMenu";
 
@@ -14,6 +14,7 @@ public static class Scenes
         Engine.Reset();
         Engine.RegisterScene("MainMenu", MainMenu);
         Engine.RegisterScene("SampleScene", SampleScene);
+        Engine.RegisterScene("Flags", Flags);
     }
 
     /// <summary>Registers the scenes and loads the first one (or the one named).</summary>

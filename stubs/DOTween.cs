@@ -10,7 +10,7 @@ namespace DG.Tweening
     public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
     public enum LoopType { Restart, Yoyo, Incremental }
     public enum UpdateType { Normal, Late, Fixed, Manual }
-    public enum Ease { Unset, Linear, InCubic, OutBounce }
+    public enum Ease { Unset, Linear, InCubic, OutBounce, OutCubic }
 
     public delegate void TweenCallback();
 
@@ -30,6 +30,7 @@ namespace DG.Tweening
         internal float Eased(float t) => ease switch
         {
             Ease.InCubic => t * t * t,
+            Ease.OutCubic => 1 - (1 - t) * (1 - t) * (1 - t),
             Ease.OutBounce => Bounce(t),
             _ => t,
         };
@@ -109,12 +110,21 @@ namespace DG.Tweening
 
         public Sequence Join(Tween t) => Insert(lastStart, t);
 
-        Sequence Insert(float at, Tween t)
+        public Sequence Insert(float at, Tween t)
         {
             DOTween.Remove(t);
             items.Add((at, t));
             duration = Math.Max(duration, at + t.duration * Math.Max(t.loops, 1));
             return this;
+        }
+
+        /// <summary>Runs <paramref name="callback"/> once the sequence reaches <paramref name="at"/> seconds.</summary>
+        public Sequence InsertCallback(float at, TweenCallback callback) => Insert(at, new CallbackTween { onComplete = callback });
+
+        sealed class CallbackTween : Tween
+        {
+            internal override void Begin() { }
+            internal override void Apply(float t, int loop) { }
         }
 
         internal override void Begin() { }
@@ -154,6 +164,20 @@ namespace DG.Tweening
         internal static void Remove(Tween tween) => tweens.Remove(tween);
 
         public static Sequence Sequence() => Add(new Sequence());
+
+        /// <summary>Sets DOTween up in Unity; the stand-in needs nothing.</summary>
+        public static void Init() { }
+
+        /// <summary>Kills the given tween (the stand-in keeps no targets or ids).</summary>
+        public static int Kill(object targetOrId, bool complete = false)
+        {
+            if (targetOrId is not Tween t || t.killed) return 0;
+            if (complete) t.Finish(); else t.killed = true;
+            return 1;
+        }
+
+        public static Tweener To(Core.DOGetter<float> getter, Core.DOSetter<float> setter, float endValue, float duration)
+            => Add(new Tweener(() => new TweenValue(getter(), 0, 0, 0), v => setter(v.x), new TweenValue(endValue, 0, 0, 0), duration));
 
         public static int KillAll(bool complete = false)
         {
@@ -228,4 +252,33 @@ namespace DG.Tweening
         public static Tweener DOColor(this Graphic target, Color endValue, float duration)
             => DOTween.Add(new Tweener(() => target.color, v => target.color = v, endValue, duration));
     }
+
+    /// <summary>Tween controls and the UI shortcuts (DOTween's UI module) the flag, dialog and alert screens use.</summary>
+    public static class DOTweenModuleUI
+    {
+        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
+        {
+            t.independentUpdate = isIndependentUpdate;
+            return t;
+        }
+
+        public static void Kill(this Tween t, bool complete = false) => DOTween.Kill(t, complete);
+
+        public static float Duration(this Tween t, bool includeLoops = true) => includeLoops ? t.duration * Math.Max(t.loops, 1) : t.duration;
+
+        public static Tweener DOFade(this Graphic target, float endValue, float duration)
+            => DOTween.To(() => target.color.a, a => target.color = new Color(target.color.r, target.color.g, target.color.b, a), endValue, duration);
+
+        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
+            => DOTween.To(() => target.localPosition.y, y => target.localPosition = new Vector3(target.localPosition.x, y, target.localPosition.z), endValue, duration);
+
+        public static Tweener DOVerticalNormalizedPos(this ScrollRect target, float endValue, float duration)
+            => DOTween.To(() => target.verticalNormalizedPosition, v => target.verticalNormalizedPosition = v, endValue, duration);
+    }
+}
+
+namespace DG.Tweening.Core
+{
+    public delegate T DOGetter<out T>();
+    public delegate void DOSetter<in T>(T pNewValue);
 }

@@ -13,6 +13,8 @@ namespace TMPro
     {
         public string text = "";
         public FontStyles fontStyle;
+
+        public void SetText(string sourceText) => text = sourceText ?? "";
     }
 
     public class TextMeshProUGUI : TMP_Text { }
@@ -21,7 +23,14 @@ namespace TMPro
     {
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         public OnChangeEvent onValueChanged = new OnChangeEvent();
+        [Serializable] public class SubmitEvent : UnityEvent<string> { }
+        /// <summary>Raised when the player presses Enter in the field.</summary>
+        public SubmitEvent onSubmit = new SubmitEvent();
+        /// <summary>Raised when the player leaves the field after editing it.</summary>
+        public SubmitEvent onEndEdit = new SubmitEvent();
         string current = "";
+
+        public void SetTextWithoutNotify(string input) => current = input ?? "";
 
         public string text
         {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.InputSystem.Utilities;
 
@@ -9,6 +10,9 @@ public class @InputControls : IInputActionCollection2, IDisposable
     public InputActionAsset asset { get; }
     public InputControls()
     {
+        asset = ScriptableObject.CreateInstance<InputActionAsset>();
+        m_Flags = asset.AddActionMap("Flags");
+        m_Flags_CtrlZ = m_Flags.AddAction("CtrlZ");
     }
     public void Dispose()
     {
@@ -31,10 +35,12 @@ public class @InputControls : IInputActionCollection2, IDisposable
 
     public void Enable()
     {
+        asset.Enable();
     }
 
     public void Disable()
     {
+        asset.Disable();
     }
     public IEnumerable<InputBinding> bindings => default;
 
@@ -268,6 +274,19 @@ public class @InputControls : IInputActionCollection2, IDisposable
         }
     }
     public ShortcutsActions @Shortcuts => default;
+    // Flags
+    public readonly InputActionMap m_Flags;
+    public readonly InputAction m_Flags_CtrlZ;
+    public struct FlagsActions
+    {
+        public InputControls m_Wrapper;
+        public FlagsActions(InputControls wrapper)
+        {
+            m_Wrapper = wrapper;
+        }
+        public InputAction @CtrlZ => m_Wrapper.m_Flags_CtrlZ;
+    }
+    public FlagsActions @Flags => new FlagsActions(this);
     public int m_MobileSchemeIndex = -1;
 
     public InputControlScheme MobileScheme => default;

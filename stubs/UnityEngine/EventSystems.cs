@@ -1,5 +1,22 @@
-// Stand-in for UnityEngine.EventSystems: the pointer event the UI hands to its handlers.
+// Stand-in for UnityEngine.EventSystems: the pointer event the UI hands to its handlers, and the handler
+// interfaces. No event system runs: the host or a test hands a PointerEventData to a handler as a click would.
 namespace UnityEngine.EventSystems
 {
-    public class PointerEventData { }
+    public class PointerEventData
+    {
+        public Vector2 position;
+        public Camera pressEventCamera;
+        public RaycastResult pointerCurrentRaycast;
+    }
+
+    public struct RaycastResult
+    {
+        public Vector2 screenPosition;
+    }
+
+    public interface IEventSystemHandler { }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 }

@@ -11,6 +11,15 @@ namespace UnityEngine
         public Vector2(float x, float y) { this.x = x; this.y = y; }
 
         public static Vector2 down => new Vector2(0, -1);
+        public static Vector2 up => new Vector2(0, 1);
+        public static Vector2 zero => new Vector2(0, 0);
+
+        /// <summary>The unsigned angle in degrees between two vectors.</summary>
+        public static float Angle(Vector2 from, Vector2 to)
+        {
+            float d = MathF.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
+            return d < 1e-15f ? 0f : MathF.Acos(Math.Clamp((from.x * to.x + from.y * to.y) / d, -1f, 1f)) * Mathf.Rad2Deg;
+        }
 
         public float magnitude => MathF.Sqrt(x * x + y * y);
         public float sqrMagnitude => x * x + y * y;
@@ -24,6 +33,7 @@ namespace UnityEngine
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
         public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
         public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
+        public static Vector2 operator *(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
         public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 1e-10f;
         public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
@@ -43,6 +53,7 @@ namespace UnityEngine
         public Vector3(float x, float y) { this.x = x; this.y = y; z = 0; }
 
         public static Vector3 one => new Vector3(1, 1, 1);
+        public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 down => new Vector3(0, -1, 0);
 
         public float magnitude => MathF.Sqrt(x * x + y * y + z * z);
@@ -136,6 +147,7 @@ namespace UnityEngine
         public static Color green => new Color(0, 1, 0, 1);
         public static Color blue => new Color(0, 0, 1, 1);
         public static Color cyan => new Color(0, 1, 1, 1);
+        public static Color clear => new Color(0, 0, 0, 0);
 
         public static void RGBToHSV(Color rgb, out float H, out float S, out float V)
         {
@@ -221,6 +233,8 @@ namespace UnityEngine
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
         public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => Clamp(v, 0f, 1f);
+        public static float Sign(float f) => f >= 0f ? 1f : -1f;
+        public static float InverseLerp(float a, float b, float value) => a == b ? 0f : Clamp01((value - a) / (b - a));
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
         public static float Pow(float f, float p) => MathF.Pow(f, p);
@@ -251,6 +265,8 @@ namespace UnityEngine
         static System.Random rng = new System.Random(0);
 
         public static void InitState(int seed) => rng = new System.Random(seed);
+        /// <summary>The old way to seed: setting it is InitState.</summary>
+        public static int seed { set => InitState(value); }
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
     }

@@ -186,6 +186,23 @@ namespace UnityEngine
         public T[] GetComponents<T>() => owner.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
+
+        /// <summary>The first T on this object or one of its parents that is active.</summary>
+        public T GetComponentInParent<T>()
+        {
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                T found = t.gameObject.activeInHierarchy ? t.gameObject.GetComponent<T>() : default;
+                if (found != null) return found;
+            }
+            return default;
+        }
+    }
+
+    /// <summary>A data asset that lives outside scenes.</summary>
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject, new() => new T();
     }
 
     public class Behaviour : Component

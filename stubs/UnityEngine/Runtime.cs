@@ -47,6 +47,8 @@ namespace UnityEngine
     {
         public static int targetFrameRate = -1;
         public static bool isMobilePlatform => false;
+        /// <summary>The game's version as the player build would report it.</summary>
+        public static string version => "1.0";
         /// <summary>From the LANGUAGE setting of the environment (e.g. "fr_FR.UTF-8"), English when unset.</summary>
         public static SystemLanguage systemLanguage => (Environment.GetEnvironmentVariable("LANGUAGE") ?? Environment.GetEnvironmentVariable("LANG") ?? "en") switch
         {
@@ -117,6 +119,7 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) ? Convert.ToInt32(v) : defaultValue;
         public static void SetInt(string key, int value) { Values[key] = value; Save(); }
+        public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) ? Convert.ToString(v) : defaultValue;
         public static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values, Formatting.Indented));
     }
 

@@ -8,6 +8,7 @@ namespace UnityEngine
 {
     public enum FilterMode { Point, Bilinear, Trilinear }
     public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
+    public enum TextureFormat { ARGB32 = 5, RGBA32 = 4 }
 
     public class Texture : Object
     {
@@ -25,6 +26,20 @@ namespace UnityEngine
         {
             Reinitialize(width, height);
             name = "";
+        }
+
+        /// <summary>Pixels are kept as 32-bit colours whatever the format; no mipmaps, no colour-space change.</summary>
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height) { }
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear) : this(width, height) { }
+
+        /// <summary>The raw pixels, bottom row first; the stand-in holds Color32 data.</summary>
+        public T[] GetPixelData<T>(int mipLevel) where T : struct => (T[])(object)pixels.Clone();
+
+        public void SetPixelData<T>(T[] data, int mipLevel) where T : struct
+        {
+            var colors = (Color32[])(object)data;
+            if (colors.Length != pixels.Length) throw new ArgumentException("SetPixelData: data size does not match the texture");
+            pixels = (Color32[])colors.Clone();
         }
 
         public bool Reinitialize(int width, int height)

@@ -95,4 +95,15 @@ namespace UnityEngine
             }
         }
     }
+
+    public static class RectTransformUtility
+    {
+        /// <summary>A screen point in the rectangle's local space (a Screen Space Overlay canvas: no camera, no rotation).</summary>
+        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
+        {
+            Vector3 d = (Vector3)screenPoint - rect.position, s = rect.lossyScale;
+            localPoint = new Vector2(s.x == 0 ? 0 : d.x / s.x, s.y == 0 ? 0 : d.y / s.y);
+            return true;
+        }
+    }
 }

@@ -8,6 +8,7 @@ namespace UnityEngine.UI
     {
         public Color color = Color.white;
         public bool raycastTarget = true;
+        public RectTransform rectTransform => (RectTransform)transform;
     }
 
     public class Image : Graphic
@@ -15,7 +16,11 @@ namespace UnityEngine.UI
         public Sprite sprite;
     }
 
-    public class Canvas : Behaviour { }
+    public class Canvas : Behaviour
+    {
+        /// <summary>Lays out dirty canvases in Unity; nothing is laid out here.</summary>
+        public static void ForceUpdateCanvases() { }
+    }
 
     public class CanvasScaler : MonoBehaviour
     {
@@ -31,6 +36,7 @@ namespace UnityEngine.UI
     public class ScrollRect : MonoBehaviour
     {
         public RectTransform content;
+        public float verticalNormalizedPosition = 1f;
     }
 
 
@@ -38,6 +44,8 @@ namespace UnityEngine.UI
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
+        public bool interactable = true;
+        public ColorBlock colors = ColorBlock.defaultColorBlock;
     }
 
     public class Toggle : MonoBehaviour
@@ -53,7 +61,22 @@ namespace UnityEngine.UI
             {
                 if (this.value == value) return;
                 this.value = value;
+                if (value && toggleGroup != null) toggleGroup.NotifyToggleOn(this);
                 onValueChanged.Invoke(value);
+            }
+        }
+
+        ToggleGroup toggleGroup;
+
+        /// <summary>At most one toggle of a group is on: turning one on turns the others off.</summary>
+        public ToggleGroup group
+        {
+            get => toggleGroup;
+            set
+            {
+                toggleGroup?.toggles.Remove(this);
+                toggleGroup = value;
+                toggleGroup?.toggles.Add(this);
             }
         }
     }
@@ -79,5 +102,40 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(v);
             }
         }
+    }
+
+    public class ToggleGroup : MonoBehaviour
+    {
+        internal readonly System.Collections.Generic.List<Toggle> toggles = new System.Collections.Generic.List<Toggle>();
+
+        internal void NotifyToggleOn(Toggle on)
+        {
+            foreach (var t in toggles.ToArray())
+                if (t != on) t.isOn = false;
+        }
+    }
+
+    public class RawImage : Graphic
+    {
+        public Texture texture;
+    }
+
+    public class VerticalLayoutGroup : MonoBehaviour { }
+
+    public struct ColorBlock
+    {
+        public Color normalColor, highlightedColor, pressedColor, disabledColor;
+        public float colorMultiplier;
+
+        public static ColorBlock defaultColorBlock => new ColorBlock
+        {
+            normalColor = Color.white, highlightedColor = Color.white, pressedColor = Color.white, disabledColor = Color.white, colorMultiplier = 1f
+        };
+    }
+
+    public static class LayoutRebuilder
+    {
+        /// <summary>Recomputes layout groups in Unity; nothing is laid out here.</summary>
+        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
     }
 }

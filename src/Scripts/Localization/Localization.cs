@@ -40,3 +40,9 @@ public class LocalisationSystem
 
     public static string GetLocalisedValue(string table, string key, params string[] values) => string.Format(Localization.Get(key), values);
 }
+
+/// <summary>The short name for Localization: Loc.t(key).</summary>
+public class Loc
+{
+    public static string t(string key) => Localization.Get(key);
+}

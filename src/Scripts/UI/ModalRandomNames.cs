@@ -50,6 +50,7 @@ public class ModalRandomNames : MySingleton<ModalRandomNames> {
     }
 
     public void Confirm() {
+    RandomNamesV2.instance.SaveNewSettings(prefixes.text.Replace('\n', ','), suffixes.text.Replace('\n', ','), fullNames.text.Replace('\n', ','), allianceNames.text.Replace('\n', ','));
     fullNames.text = prefixes.text.Split('\n').First() + " " + suffixes.text.Split('\n').First();
     allianceNames.text = "The "+fullNames.text + " Empire";
     

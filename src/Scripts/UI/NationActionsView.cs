@@ -297,7 +297,7 @@ public class NationActionsView : MySingleton<NationActionsView> {
     colorPicker.gameObject.SetActive(isOn);
     if (isOn) {
       colorPicker.currentNation = TempManager.Instance.clickedNation;
-      colorPicker.Recolor(TempManager.Instance.clickedNation.color);
+      colorPicker.OverhaulColor(TempManager.Instance.clickedNation.color);
     }
   }
 

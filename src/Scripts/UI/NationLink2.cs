@@ -28,7 +28,7 @@ public class NationLink2 : MonoBehaviour {
         flagImage = gameObject.AddComponent<FlagImage>();
     }
 
-    flagImage.Initialize(nation, false, false, false, 0, 0, false, true);
+    flagImage.UpdateFlag(nation.flag);
 
     flagImage.gameObject.SetActive(false);
 
@@ -56,7 +56,7 @@ public class NationLink2 : MonoBehaviour {
         Initialize();
     } else
     {
-        flagImage.SetMyNation(nation);
+        flagImage.UpdateFlag(nation.flag);
         initialized = true;
     }
   }

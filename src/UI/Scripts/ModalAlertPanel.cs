@@ -43,13 +43,13 @@ public class ModalAlertPanel : MySingleton<ModalAlertPanel>
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void ShowLoc(string title_key, string description_key, bool isError, float showTime = 2f)
     {
-        Localization.instance.Localize(title_key, delegate(string value)
+        new System.Action<string>(delegate(string value)
         {
             _titleText.text = value;
             _description.text = description_key;
             _headerArea.color = (isError ? _redTextBackground : _greenTextBackground);
             StartCoroutine(PullDown(showTime));
-        });
+        })(Localization.Get(title_key));
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

@@ -71,6 +71,7 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
     {
         int selectedDefaultFlagIndex = flagGroups.IndexOf(flagGroups.FirstOrDefault(c => c.flagNames.Contains(selectedName)));
         flagGroups.ForEach(g=>{g.UnsavedChanges(false); g.savedLocally = false;});
+        flagGroupsLoaded = false;
         Initialize();
         flagGroupsLoaded = false;
         SelectGroup(flagGroups[0]);
@@ -127,12 +128,14 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
 
     public void NewGroup()
     {
-        ModalTextInput.ShowLoc("MODAL_FLAGS_NEW_TITLE", "MODAL_FLAGS_NEW_DESC", "", 1, delegate (string name)
+        ModalInputPanel.instance.ShowLoc("MODAL_FLAGS_NEW_TITLE", "MODAL_FLAGS_NEW_DESC", "", 1, delegate (string name)
         {
             if (name != null)
             {
-                ModalMessage.Show(Localization.Get("MODAL_FLAGS_CREATE_SUCCESS_TITLE"), string.Format(Localization.Get("MODAL_FLAGS_CREATE_SUCCESS_DESC"), name), delegate
+                ModalWindowPanel.instance.Show(Localization.Get("MODAL_FLAGS_CREATE_SUCCESS_TITLE"), null, string.Format(Localization.Get("MODAL_FLAGS_CREATE_SUCCESS_DESC"), name), "CONFIRM", "CANCEL", null, delegate
                 {
+                    selectedGroup.CopyAsNewGroup(name);
+                    flagGroupsLoaded = false;
                     LoadFlagGroups();
                     SelectGroup(flagGroups.FirstOrDefault(c => c.groupName == name));
                 }, delegate
@@ -168,10 +171,10 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
     {
         if (selectedName != "")
         {
-            defaultFlag = CastleManager.DefaultFlagPack();
-            CastleInfo.DataEntry selectedEntry = CastleManager.instance.GetCastle(selectedGroup.groupName);
-            selectedEntry.ApplyDefaultFlag(selectedName, defaultFlag);
-            if (selectedEntry.Nation == Player.nation)
+            defaultFlag = (Texture2D)Land.deprecatedFlags[Land.DEFAULT_PACK].texture;
+            Nation selectedEntry = ModalFlagWindow.instance.nation;
+            selectedEntry.SetFlag(defaultFlag);
+            if (selectedEntry == GameManager.instance.playerNation)
                 defaultFlag.Apply();
         }
         selectedGroup.GroupDeleted();
@@ -180,12 +183,14 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
     public void ShareGroup()
     {
         string name = selectedGroup.groupName;
-        string author = PlayerInfo.username;
+        string author = PlayerPrefs.GetString("Player name", "Player");
         string version = Application.version;
         string flags = Convert.ToBase64String(selectedGroup.groupTexture.EncodeToPNG());
         string itemContent = new WorkshopItemContent(name, author, version, flags, WorkshopContentType.DefaultFlag).ToJson();
-        Console.Log(itemContent);
-        LevelManager.BeginUpload(Path.GetRandomString(), itemContent);
+        Debug.Log(itemContent);
+        string upload = System.IO.Path.Combine(Application.persistentDataPath, "WorkshopUploads", System.IO.Path.GetRandomFileName());
+        System.IO.Directory.CreateDirectory(upload);
+        System.IO.File.WriteAllText(System.IO.Path.Combine(upload, "item.json"), itemContent);
     }
 
     public Color[] GetFlagColorsAtIndex(int index, Texture2D flagCanvas)
@@ -251,11 +256,11 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
     public void AddFlag()
     {
         Texture2D newFlagCanvas = GetNewFlagCanvas(selectedGroup.flagNames.Count);
-        string newName = "FLAG_" + selectedGroup.flagNames.Count;
+        string newName = selectedGroup.groupName + "_" + selectedGroup.flagNames.Count;
         int suffix = selectedGroup.flagNames.Count;
         while (Land.defaultFlags.ContainsKey(newName))
         {
-            newName = "FLAG_" + (++suffix);
+            newName = selectedGroup.groupName + "_" + (++suffix);
         }
 
         foreach (string key in Land.defaultFlags.Keys)
@@ -290,7 +295,7 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
             newFlags.texture.filterMode = FilterMode.Point;
             newFlags.icons = flags.icons;
             newFlags.name = "custom_" + newName;
-            Land.deprecatedFlags["custom_" + newName] = newFlags;
+            Land.deprecatedFlags[newName] = newFlags;
         }
 
         selectedGroup.flagNames?.Add(newName);
@@ -328,7 +333,7 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
     public void ApplyFlag()
     {
         Land.ApplyDefaultFlag(selectedGroup.groupName + "_" + flagGroups.IndexOf(selectedGroup), selectedName);
-        if (CastleManager.instance.GetCastle(selectedGroup.groupName).Nation == Player.instance.nation)
+        if (ModalFlagWindow.instance.nation == GameManager.instance.playerNation)
         {
             defaultFlag = (Texture2D)Land.deprecatedFlags[selectedName].texture;
             painter.OverrideFlag(defaultFlag);
@@ -348,6 +353,7 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
             {
                 groupName = flags.name,
                 groupTexture = Land.defaultFlags[flags.name].texture != null ? (Texture2D)Land.defaultFlags[flags.name].texture : new Texture2D(1, 1),
+                dataSource = flags.dataSource,
                 flagNames = new List<string>()
             };
             foreach (string flagName in Land.defaultFlags.Keys)
@@ -358,7 +364,7 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
             }
             if (newGroup.flagNames.Count != 4)
             {
-                Console.LogError($"Incorrect amount of flag slices ({newGroup.flagNames.Count}) in {flags.name}!");
+                Debug.LogError($"Incorrect amount of flag slices ({newGroup.flagNames.Count}) in {flags.name}!");
                 newGroup.unsavedChanges = false;
                 continue;
             }
@@ -390,17 +396,19 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
                     {
                         Land.defaultFlags.Remove(key);
                     }
+                    System.IO.File.Delete(Land.CustomPackPath(group.groupName));
+                    flagGroupsLoaded = false;
                     LoadFlagGroups();
 
                     SelectDefaultFlag("LE FLAG");
-                    if (CastleManager.instance.SelectedCastle?.dataEntry?.Nation == Player.nation)
+                    if (ModalFlagWindow.instance.nation == GameManager.instance.playerNation)
                         Land.ApplyDefaultFlag();
                     SelectGroup(flagGroups[0]);
                     toggle.isOn = true;
                 }, null, null, Localization.Get("CONFIRM"), Localization.Get("BACK"));
             };
 
-            newGroupToggle.GetComponent<FlagGroupToggle>().nationImage.sprite = Land.defaultFlags[flags.name].icons.First().NoPPP().NoSTPP();
+            newGroupToggle.GetComponent<FlagGroupToggle>().nationImage.sprite = Land.defaultFlags[flags.name].icons.First();
         }
         if (selectedGroup == null && flagGroups.Count > 0) SelectGroup(flagGroups[0]);
     }
@@ -408,8 +416,8 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
     public void SelectGroup(FlagGroup group)
     {
         if (group == null) return;
-        CastleInfo castleInfo = CastleManager.instance.SelectedCastle;
-        if ((castleInfo?.dataEntry?.Nation == Player.instance.nation))
+        Nation castleInfo = ModalFlagWindow.instance.nation;
+        if ((castleInfo == GameManager.instance.playerNation))
             switch (group.groupName)
             {
                 case "LE FLAG":
@@ -505,7 +513,7 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
     public void SaveFlagAsNewGroup(string name)
     {
         name = GetNewFlagName(name);
-        ModalTextInput.ShowLoc(
+        ModalInputPanel.instance.ShowLoc(
             "MODAL_FLAGS_SAVEAS_TITLE",
             "MODAL_FLAGS_SAVEAS_DESC",
             "",
@@ -515,6 +523,7 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
                 if (groupName != null)
                 {
                     FlagGroup newGroup = selectedGroup.CopyAsNewGroup(groupName);
+                    flagGroupsLoaded = false;
                     LoadFlagGroups();
                     SelectGroup(flagGroups.FirstOrDefault(c => c.groupName == groupName));
                     SelectDefaultFlag(name);
@@ -571,7 +580,7 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
             }
             catch
             {
-                Console.LogError("Texture data in invalid format.");
+                Debug.LogError("Texture data in invalid format.");
                 return;
             }
         }

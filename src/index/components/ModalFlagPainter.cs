@@ -281,10 +281,10 @@ public class ModalFlagPainter : MonoBehaviour
     {
         Vector2Int pos = GetPixelPos(eventData);
         brushImage.color = 
-        colorPicker.ColorFinal;
+        colorPicker.GetColor();
         Vector3 borderColor =
         brushImage.color.ToHSLVector();
-        if ((colorPicker.ColorFinal.ToHSLVector() - brushImage.color.ToHSLVector()).magnitude < 0.2f || colorPicker.ColorFinal == new Color(1, 1, 1, 0))
+        if ((colorPicker.GetColor().ToHSLVector() - brushImage.color.ToHSLVector()).magnitude < 0.2f || colorPicker.GetColor() == new Color(1, 1, 1, 0))
         {
             borderColor = new Vector3(Mathf.Abs(borderColor.x - 0.5f), borderColor.y > 0.5f ? borderColor.y - 0.5f : borderColor.y + 0.5f, Mathf.Abs(borderColor.z - 0.5f));
         }
@@ -324,7 +324,7 @@ public class ModalFlagPainter : MonoBehaviour
     {
         Vector2 offset = new Vector2(flagImage.rectTransform.sizeDelta.x, flagImage.rectTransform.sizeDelta.y);
         offset *= 0.5f * flagImage.rectTransform.localScale;
-        var pos = ImagePosToTexturePos(eventData.pointerCurrentRaycast.screenPosition - (Vector2)flagImage.transform.position + offset);
+        var pos = ImagePosToTexturePos(eventData.pointerCurrentRaycast.screenPosition - (Vector2)flagImage.transform.position);
         return pos;
     }
 
@@ -342,8 +342,7 @@ public class ModalFlagPainter : MonoBehaviour
 
     public void Paint (PointerEventData eventData, bool drag)
     {
-        if (!gridParent.activeSelf)
-            Draw(eventData, drag);
+        Draw(eventData, drag);
         Color color = brush.GetComponent<Image>().color;
         Vector2Int pos = GetPixelPos(eventData);
 
@@ -355,7 +354,7 @@ public class ModalFlagPainter : MonoBehaviour
                 switch (lineDirection)
                 {
                     case LineDirection.Vertical:
-                        x = lineOrigin.x + Mathf.RoundToInt((y - lineOrigin.y) * -1f * (lineOrigin.x - pos.x) / (lineOrigin.y - pos.y));
+                        x = lineOrigin.x + Mathf.RoundToInt((y - lineOrigin.y) * -1f * (pos.x - lineOrigin.x) / (lineOrigin.y - pos.y));
                     break;
                     case LineDirection.Horizontal:
                         y = lineOrigin.y + (int)((x - lineOrigin.x) * -1f * (pos.y - lineOrigin.y) / (lineOrigin.x - pos.x));
@@ -476,7 +475,7 @@ public class ModalFlagPainter : MonoBehaviour
 
     public void PickColor(PointerEventData eventData)
     {
-        colorPicker.SetColor(
+        colorPicker.OverhaulColor(
             flag.GetPixel(
                 GetPixelPos(eventData).x, 
                 GetPixelPos(eventData).y

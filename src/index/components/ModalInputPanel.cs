@@ -116,7 +116,7 @@ public class ModalInputPanel : MySingleton<ModalInputPanel> {
         _textValidator.minLength = minLength;
         _textValidator.SetRegexFromType(validationType);
 
-        _confirmText.SetKey(confirmMsg_key);
+        _confirmText.SetTextByKey(confirmMsg_key);
         _declineText.SetTextByKey(declineMsg_key);
         _alternateText.SetTextByKey(alternateMsg_key);
 

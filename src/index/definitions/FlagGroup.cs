@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using Newtonsoft.Json;
 using UnityEngine;
 
 public enum DataSource
@@ -48,5 +50,42 @@ public class FlagGroup
     public bool HasAtLeast1Flag()
     {
         return flagNames.Count > 0;
+    }
+
+    // A flag of the group: its listed picture, or the one added since the last save.
+    Texture2D Flag(string name)
+    {
+        int added = addedNames.IndexOf(name);
+        return added >= 0 ? addedFlags[added] : (Texture2D)Land.deprecatedFlags[name].texture;
+    }
+
+    /// <summary>Writes the group, without its deleted flags, to persistentDataPath/FlagPacks and lists it as saved.</summary>
+    public void SaveToLocal()
+    {
+        flagNames.RemoveAll(deletedNames.Contains);
+        List<Texture2D> flags = flagNames.Select(Flag).ToList();
+        Land.SetPack(groupName, dataSource, groupTexture, flagNames, flags);
+        var file = new Land.PackFile
+        {
+            name = groupName,
+            names = flagNames.Prepend(groupName).ToList(),
+            flags = flags.Prepend(groupTexture).Select(f => Convert.ToBase64String(f.EncodeToPNG())).ToList()
+        };
+        Directory.CreateDirectory(Path.GetDirectoryName(Land.CustomPackPath(groupName)));
+        File.WriteAllText(Land.CustomPackPath(groupName), JsonConvert.SerializeObject(file));
+        addedNames.Clear();
+        addedFlags.Clear();
+        deletedNames.Clear();
+        savedLocally = true;
+    }
+
+    /// <summary>A new custom group named <paramref name="name"/> with copies of this group's flags, listed but not saved yet.</summary>
+    public FlagGroup CopyAsNewGroup(string name)
+    {
+        List<string> names = Land.FlagNames(name, flagNames.Count);
+        List<Texture2D> flags = flagNames.Select(n => { var c = new Texture2D(1, 1) { filterMode = FilterMode.Point }; c.PixelsFromTexture(Flag(n)); return c; }).ToList();
+        var copy = new FlagGroup { groupName = name, flagNames = names, groupTexture = flags[0], dataSource = DataSource.New };
+        Land.SetPack(name, DataSource.New, copy.groupTexture, names, flags);
+        return copy;
     }
 }

@@ -52,6 +52,8 @@ public class RandomNamesV2 : MySingletonPersistent<RandomNamesV2>
 
     public void Start()
     {
+        baseAllianceNames = GetBaseAllianceNames();
+        baseUnionNames = GetBaseUnionNames();
         SetupRandomNameSettings();
     }
 
@@ -66,17 +68,17 @@ public class RandomNamesV2 : MySingletonPersistent<RandomNamesV2>
     public void LoadCustomSettings()
     {
         // Check if pack exists
-        if (!File.Exists(GlobalSettings.savesPath + $"/nameSettings.txt"))
+        if (!File.Exists(Application.persistentDataPath + $"/nameSettings.txt"))
             return;
 
-        string[] params_ = File.ReadAllText(GlobalSettings.savesPath + $"/nameSettings.txt").Split('|');
+        string[] params_ = File.ReadAllText(Application.persistentDataPath + $"/nameSettings.txt").Split('|');
 
         userSettings = new RandomNameSettings
         {
-            firstNames = params_[0].Split(','),
-            lastNames = params_[1].Split(','),
-            fullNames = params_[2].Split(','),
-            allianceNames = params_[3].Split(',')
+            firstNames = params_[0].Split(',', StringSplitOptions.RemoveEmptyEntries),
+            lastNames = params_[1].Split(',', StringSplitOptions.RemoveEmptyEntries),
+            fullNames = params_[2].Split(',', StringSplitOptions.RemoveEmptyEntries),
+            allianceNames = params_[3].Split(',', StringSplitOptions.RemoveEmptyEntries)
         };
     }
 
@@ -85,13 +87,13 @@ public class RandomNamesV2 : MySingletonPersistent<RandomNamesV2>
         var name = GenerateName(RandomNameCulture.CityName);
         int i = 1;
 
-        City cityOfThatName = mc.citiesRepository.GetCity(name);
+        City cityOfThatName = Events.allCities.Find(c => c.name == name);
 
 
         while (cityOfThatName != null)
         {
             name = GenerateName(RandomNameCulture.CityName) + " " + i;
-            cityOfThatName = mc.citiesRepository.GetCity(name);
+            cityOfThatName = Events.allCities.Find(c => c.name == name);
             i++;
         }
 
@@ -102,7 +104,7 @@ public class RandomNamesV2 : MySingletonPersistent<RandomNamesV2>
     {
         randomNameCulture = Settings.randomNameCultures.GetRandom();
 
-        if (!forCity && mc.gameSettings.randomNationNames)
+        if (!forCity && Settings.randomNationNames)
         {
             randomNameCulture = RandomNameCulture.AnyName;
         }
@@ -111,13 +113,13 @@ public class RandomNamesV2 : MySingletonPersistent<RandomNamesV2>
         name = GenerateName(randomNameCulture, forCity);
         int i = 1;
 
-        Nation nationOfThatName = mc.nationsRepository.GetNation(name);
+        Nation nationOfThatName = Events.allNations.Find(n => n.name == name);
 
 
         while (nationOfThatName != null)
         {
             name = GenerateName(randomNameCulture, forCity) + " " + i;
-            nationOfThatName = mc.nationsRepository.GetNation(name);
+            nationOfThatName = Events.allNations.Find(n => n.name == name);
             i++;
         }
 
@@ -134,7 +136,7 @@ public class RandomNamesV2 : MySingletonPersistent<RandomNamesV2>
                 return userSettings.GetAnyCombination();
             }
 
-            if (mc.gameSettings.randomNationNames) // Get any User Combination
+            if (Settings.randomNationNames) // Get any User Combination
             {
                 return userSettings.GetAnyCombination();
             }
@@ -145,26 +147,28 @@ public class RandomNamesV2 : MySingletonPersistent<RandomNamesV2>
 
         if (forCity)
         {
-            return Capitalize(RandomNamesGenerator.GetRandomNameV2(starts, vowels, ends));
+            return Capitalize(GetRandomNameV2(starts, vowels, ends));
         }
 
         switch (style)
         {
+            case RandomNameCulture.AnyName:
+            case RandomNameCulture.CityName:
             case RandomNameCulture.French:
             case RandomNameCulture.FantasyEnglish:
             case RandomNameCulture.Japanese:
             case RandomNameCulture.Latin:
             case RandomNameCulture.German:
-                return Capitalize(RandomNamesGenerator.GetRandomNameV2(starts, vowels, ends));
+                return Capitalize(GetRandomNameV2(starts, vowels, ends));
             case RandomNameCulture.AmericanInd:
             case RandomNameCulture.Aztec:
-                return Capitalize(RandomNamesGenerator.GetRandomNameV2(starts, vowels, ends)) + " " + Capitalize(RandomNamesGenerator.GetRandomNameV2(starts, vowels, ends));
+                return Capitalize(GetRandomNameV2(starts, vowels, ends)) + " " + Capitalize(GetRandomNameV2(starts, vowels, ends));
             case RandomNameCulture.Human:
                 bool preName = Random.Range(0, 2) == 0;
 
                 return Regex.Replace(preName
-                    ? RandomNamesGenerator.GetRandomNameV1(starts, vowels, ends, 2)
-                    : RandomNamesGenerator.GetRandomNameV1(starts, vowels, ends), @"\s+", " "); // Remove multiple spaces too
+                    ? GetRandomNameV1(starts, vowels, ends, 2)
+                    : GetRandomNameV1(starts, vowels, ends), @"\s+", " "); // Remove multiple spaces too
             default:
                 return null;
         }
@@ -179,7 +183,7 @@ public class RandomNamesV2 : MySingletonPersistent<RandomNamesV2>
     
     public string GetAllianceName(Nation nation)
     {
-        if (userSettings != null && !mc.gameSettings.randomNationNames) // You prefer custom Alliance names
+        if (userSettings != null && !Settings.randomNationNames) // You prefer custom Alliance names
         {
             return userSettings.allianceNames.GetRandom(); // Use custom Alliance Name
         }
@@ -194,7 +198,7 @@ public class RandomNamesV2 : MySingletonPersistent<RandomNamesV2>
         if (name.Contains("%SimpleMilitaryTerm%")) name = name.Replace("%SimpleMilitaryTerm%", nation.baseStat.simpleMilitaryTerm);
 
         // while the name is already used, generate a new name, if after 10 tries it is still the same, return null
-        while (mc.allianceRepository.allAlliances.Find(n => n.name == name) != null && attemptsCount < 10)
+        while (Events.alliances.Find(n => n.name == name) != null && attemptsCount < 10)
         {
             name = baseAllianceNames.GetRandom();
             if (name.Contains("%NationName%")) name = name.Replace("%NationName%", nation.name);
@@ -211,7 +215,7 @@ public class RandomNamesV2 : MySingletonPersistent<RandomNamesV2>
     
     public string GetUnionName(Nation nation)
     {
-        if (userSettings != null && !mc.gameSettings.randomNationNames) // You prefer custom Alliance names
+        if (userSettings != null && !Settings.randomNationNames) // You prefer custom Alliance names
         {
             return userSettings.allianceNames.GetRandom(); // Use custom Alliance Name
         }
@@ -226,7 +230,7 @@ public class RandomNamesV2 : MySingletonPersistent<RandomNamesV2>
         if (name.Contains("%SimpleMilitaryTerm%")) name = name.Replace("%SimpleMilitaryTerm%", nation.baseStat.simpleMilitaryTerm);
         
         // while the name is already used, generate a new name, if after 10 tries it is still the same, return null
-        while (mc.allianceRepository.allAlliances.Find(n => n.name == name) != null && attemptsCount < 10)
+        while (Events.alliances.Find(n => n.name == name) != null && attemptsCount < 10)
         {
             name = baseUnionNames.GetRandom(); 
             if (name.Contains("%NationName%")) name = name.Replace("%NationName%", nation.name);
@@ -268,10 +272,11 @@ public class RandomNamesV2 : MySingletonPersistent<RandomNamesV2>
                       + "|" + string.Join(",", settings.fullNames)
                       + "|" + string.Join(",", settings.allianceNames);
 
-        File.WriteAllText(GlobalSettings.savesPath + $"/nameSettings.txt", pack);
+        File.WriteAllText(Application.persistentDataPath + $"/nameSettings.txt", pack);
 
+        userSettings = null;
         SetupRandomNameSettings();
-        return userSettings.CanUseCustomNames();
+        return userSettings != null && userSettings.CanUseCustomNames();
     }
 
     public (string[], string[], string[]) GetSyllablesForStyle(RandomNameCulture style)
@@ -279,5 +284,29 @@ public class RandomNamesV2 : MySingletonPersistent<RandomNamesV2>
         return (JsonConvert.DeserializeObject<string[]>(Resources.Load<TextAsset>($"NameSyllables/{style.ToString()}_starts").text),
             JsonConvert.DeserializeObject<string[]>(Resources.Load<TextAsset>($"NameSyllables/{style.ToString()}_vowels").text),
             JsonConvert.DeserializeObject<string[]>(Resources.Load<TextAsset>($"NameSyllables/{style.ToString()}_ends").text));
+    }
+
+    public static bool IsTranslationLanguageEnglish() => Localization.language == Localization.DEFAULT_LANGUAGE;
+
+    // The patterns alliances and unions are named after (Resources/Names): the English ones put English words
+    // around the nation's names, the others only the nation's own names.
+    public static string[] EnglishBaseAllianceNames => LoadNames("AllianceNames_English");
+    public static string[] TranslatedBaseAllianceNames => LoadNames("AllianceNames_Translated");
+    public static string[] EnglishBaseUnionNames => LoadNames("UnionNames_English");
+    public static string[] TranslatedBaseUnionNames => LoadNames("UnionNames_Translated");
+
+    static string[] LoadNames(string list) => JsonConvert.DeserializeObject<string[]>(Resources.Load<TextAsset>("Names/" + list).text);
+
+    /// <summary>A start, a vowel and an end syllable, now and then followed by a second vowel and end.</summary>
+    public static string GetRandomNameV2(string[] starts, string[] vowels, string[] ends)
+    {
+        string name = starts.GetRandom() + vowels.GetRandom() + ends.GetRandom();
+        return Random.Range(0, 3) == 0 ? name + vowels.GetRandom() + ends.GetRandom() : name;
+    }
+
+    /// <summary><paramref name="words"/> capitalised words, each a start, a vowel and an end syllable.</summary>
+    public static string GetRandomNameV1(string[] starts, string[] vowels, string[] ends, int words = 1)
+    {
+        return string.Join(" ", Enumerable.Range(0, words).Select(i => Capitalize(starts.GetRandom() + vowels.GetRandom() + ends.GetRandom())));
     }
 }

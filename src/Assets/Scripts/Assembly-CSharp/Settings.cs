@@ -37,6 +37,7 @@ public static class Settings
     // Map Settings
     public static List<RandomNameCulture> randomNameCultures = new List<RandomNameCulture> { RandomNameCulture.AnyName };
     public static bool randomCityNames = true; // False = default names
+    public static bool randomNationNames; // True = nations take the player's custom names, alliances the random ones
 
     public enum NationDisplay
     {

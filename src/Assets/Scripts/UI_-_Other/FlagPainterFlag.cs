@@ -9,16 +9,16 @@ public class FlagPainterFlag : MonoBehaviour, IDragHandler, IPointerDownHandler,
     {
         Vector2 localPoint;
         RectTransformUtility.ScreenPointToLocalPointInRectangle(GetComponent<RectTransform>(), eventData.position, eventData.pressEventCamera, out localPoint);
-        flagPainterModal.UpdateLogicallyAndColor((int)(flagPainterModal.flagSize * ((localPoint.x / GetComponent<RectTransform>().rect.width) + 0.5f)), (int)(flagPainterModal.flagSize * ((localPoint.y / GetComponent<RectTransform>().rect.height) + 0.5f)));
+        flagPainterModal.OnDrag(eventData);
     }
 
     public void OnPointerDown(PointerEventData eventData)
     {
-        flagPainterModal.mouseIsDown = true;
+        flagPainterModal.OnPointerDown(eventData);
     }
 
     public void OnPointerUp(PointerEventData eventData)
     {
-        flagPainterModal.mouseIsDown = false;
+        flagPainterModal.OnPointerUp(eventData);
     }
 }

@@ -18,6 +18,8 @@ public class FlagToggle : MonoBehaviour
     [SerializeField] public Sprite editedSprite;
     [SerializeField] public Sprite deletedSprite;
     [SerializeField] public Toggle toggle;
+    [SerializeField] public AspectRawImage image;
+    [SerializeField] public TextMeshProUGUI nationText;
 
     [SerializeField] public Image onImage;
     [SerializeField] public Sprite onSpriteGreen;
@@ -38,43 +40,40 @@ public class FlagToggle : MonoBehaviour
         else
             GetComponent<Image>().color = premadeColor;
 
-        if (FlagThemesManager.Instance != null)
-            FlagThemesManager.Instance.onFlagEdit += OnFlagEdits;
+        ModalFlagDefaultFlags.onFlagEditedOrDeleted += OnFlagEdits;
 
         OnFlagEdits(flagName, edited, deleted);
     }
 
     public void SetupGroupToggle(FlagGroup flagGroup)
     {
-        flagName = flagGroup.name;
-        GetComponent<Image>().color = flagGroup.color;
+        flagName = flagGroup.groupName;
+        GetComponent<Image>().color = flagGroup.groupTexture.GetPixel(0, 0);
 
-        if (FlagThemesManager.Instance != null)
-            FlagThemesManager.Instance.onRemoveAllFlagGroups += OnGroupDeleted;
-        if (!FlagThemesManager.Instance.ignoreChanges)
-            FlagThemesManager.Instance.UnsavedStateStatusChanged += UnsavedStateChanged;
+        this.flagGroup = flagGroup;
+        flagGroup.onGroupDeleted += OnGroupDeleted;
+        flagGroup.unsavedChangesStateChanged += UnsavedStateChanged;
     }
 
     public void OnGroupDeleted()
     {
         if (toggle.isOn)
         {
-            FlagPainterEntry flagPainterEntry = FindAnyObjectByType<FlagPainterEntry>();
+            ModalFlagDefaultFlags flagPainterEntry = FindAnyObjectByType<ModalFlagDefaultFlags>();
             if (flagPainterEntry != null)
-                FlagThemesManager.Instance.UpdateFlagPainter(flagPainterEntry.flagPainterName, flagPainterEntry.flagSize, flagPainterEntry.pixels);
+                flagPainterEntry.SelectDefaultFlag(Land.DEFAULT_PACK);
         }
-        if (FlagThemesManager.Instance != null)
-            FlagThemesManager.Instance.onRemoveAllFlagGroups -= OnGroupDeleted;
-        FlagThemesManager.Instance.DeleteStyleToggle(name, flagGroup, false);
+        flagGroup.onGroupDeleted -= OnGroupDeleted;
+        Destroy(gameObject);
     }
 
     public void UnsavedStateChanged()
     {
         if (GetComponentInChildren<Toggle>().isOn)
         {
-            FlagPainterEntry flagPainterEntry = FindAnyObjectByType<FlagPainterEntry>();
+            ModalFlagDefaultFlags flagPainterEntry = FindAnyObjectByType<ModalFlagDefaultFlags>();
             if (flagPainterEntry != null)
-                FlagThemesManager.Instance.UpdateFlagPainter(flagPainterEntry.flagPainterName, flagPainterEntry.flagSize, flagPainterEntry.pixels);
+                flagPainterEntry.SelectDefaultFlag(flagName);
         }
     }
 
@@ -124,7 +123,6 @@ public class FlagToggle : MonoBehaviour
 
     public void OnDestroy()
     {
-        if (FlagThemesManager.Instance != null)
-            FlagThemesManager.Instance.onFlagEdit -= OnFlagEdits;
+        ModalFlagDefaultFlags.onFlagEditedOrDeleted -= OnFlagEdits;
     }
 }

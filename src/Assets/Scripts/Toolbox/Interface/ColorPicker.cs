@@ -32,6 +32,7 @@ public class ColorPicker : MonoBehaviour
         currentVal = V;
         UpdateFinalColor();
         onColorChanged?.Invoke(GetColor());
+        hexInputField.text = GetColor().ColorToHexString();
     }
 
     public void OnTextInput()
