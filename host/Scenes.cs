@@ -1,6 +1,7 @@
 // The host's scene builders: each makes what the Unity scene of that name holds, with the values the
 // scene would have set. Unassigned references are then filled by the engine stand-in.
 using StandIn;
+using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -30,6 +31,21 @@ public static partial class Scenes
         go.transform.SetParent(parent.transform, false);
         ((RectTransform)go.transform).sizeDelta = size;
         return go.AddComponent<T>();
+    }
+
+    static GameObject assets;
+
+    /// <summary>An object the code instantiates, carrying just the components it looks up; kept under an inactive root, as an asset outside the scene.</summary>
+    static GameObject Prefab(string name, params System.Type[] components)
+    {
+        if (assets == null)
+        {
+            assets = new GameObject("Prefabs");
+            assets.SetActive(false);
+        }
+        var prefab = new GameObject(name, components);
+        prefab.transform.SetParent(assets.transform, false);
+        return prefab;
     }
 
     static void MainMenu()
@@ -67,15 +83,24 @@ public static partial class Scenes
 
     static void SampleScene()
     {
-        new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
-        new GameObject("Managers", typeof(GameManager), typeof(GameLogic), typeof(NationManager), typeof(TileManager), typeof(Events));
+        new GameObject("Main Camera", typeof(Camera), typeof(CameraFollowZoom)).tag = "MainCamera";
 
+        // The world comes first: the map, then the events that spawn nations on it.
         var terrainEditor = new GameObject("Terrain Editor").AddComponent<TerrainEditor>();
         terrainEditor.map = new GameObject("Map Mesh", typeof(MeshRenderer), typeof(MeshFilter));
         terrainEditor.map.transform.SetParent(terrainEditor.transform, false);
 
         var map = new GameObject("Map").AddComponent<Map>();
         Engine.LeaveUnassigned(map, nameof(Map.defaultTexture));
+
+        var managers = new GameObject("Managers", typeof(GameManager), typeof(GameLogic), typeof(NationManager), typeof(TileManager),
+            typeof(OpinionManager), typeof(EconomyManager), typeof(SkipManager), typeof(UIManager), typeof(RandomNamesV2));
+        var eventGiver = managers.AddComponent<EventGiver>();
+        eventGiver.originCount = 1;
+        eventGiver.randomTimer = 5f;                                  // the first event a few seconds in
+        var events = managers.AddComponent<Events>();
+        events.allianceNamePrefab = Prefab("Alliance Name", typeof(TextMeshProUGUI));
+        events.namePrefab = Prefab("Nation Name", typeof(TextMeshProUGUI));
 
         var noise = new GameObject("Noise Overlay", typeof(SpriteRenderer), typeof(BriveTor.RotateAutomatically));
         noise.GetComponent<BriveTor.RotateAutomatically>().enabled = false;

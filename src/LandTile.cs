@@ -584,6 +584,7 @@ public class LandTile : ILandTileListener {
                             }
                         }
                         UpdateOwner(attacker, true, true, true, true);
+                        health = 2;
                         if (city != null) city.UpdateLandValue();
                         if (previousOwner.GetCityCount() == 0 && !previousOwner.isUnion) { // This is nation death
                             if (attacker == GameManager.instance.playerNation) {
@@ -710,6 +711,9 @@ public class LandTile : ILandTileListener {
     public Terrain terrain { get => type; set => type = value; }
     public Nation hostNation { get => owner; set => owner = value; }
     public int z => y;
+    public int xIndex => x;
+    public int yIndex => y;
+    public Vector2Int pos => position;
 
     /// <summary>The terrain as the editor's development code: 0 forest, 1 hills, 2 grassland, 3 desert, 4 mountains, 5 crossing, 6 ice, 7 congo; -1 for others.</summary>
     public int levelOfDevelopment {

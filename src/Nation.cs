@@ -408,14 +408,14 @@ public partial class Nation : NationBase {
 
     public bool IsWarEnemyOf(Nation b) {
         foreach (War w in wars)
-            if (w.war == b) return true;
+            if (w.war == b || w.Opposes(this, b)) return true;
         return false;
     }
 
     public List<int> GetWarEnemies() {
         List<int> enemies = new List<int>();
         foreach (var war in wars)
-            enemies.Add(war.war.id);
+            enemies.Add(war.EnemyOf(this).id);
         return enemies;
     }
 

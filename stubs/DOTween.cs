@@ -251,6 +251,9 @@ namespace DG.Tweening
 
         public static Tweener DOColor(this Graphic target, Color endValue, float duration)
             => DOTween.Add(new Tweener(() => target.color, v => target.color = v, endValue, duration));
+
+        public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
+            => DOTween.Add(new Tweener(() => new TweenValue(target.alpha, 0, 0, 0), v => target.alpha = v.x, new TweenValue(endValue, 0, 0, 0), duration));
     }
 
     /// <summary>Tween controls and the UI shortcuts (DOTween's UI module) the flag, dialog and alert screens use.</summary>

@@ -15,7 +15,10 @@ namespace TMPro
         public FontStyles fontStyle;
 
         public void SetText(string sourceText) => text = sourceText ?? "";
+        public TextOverflowModes overflowMode;
     }
+
+    public enum TextOverflowModes { Overflow, Ellipsis, Truncate }
 
     public class TextMeshProUGUI : TMP_Text { }
 

@@ -39,3 +39,19 @@ public static class World
                 tile.UpdateOwner(nation, true, false, true, false, false);
     }
 }
+
+/// <summary>Worlds made the way the game makes them: a map, then Events.GenerateNations.</summary>
+public static class Worlds
+{
+    /// <summary>The game scene with an all-land map of the size, and that many nations spawned on it.</summary>
+    public static Nation[] Generate(int nations, int width = 20, int height = 10, int extraCities = 0)
+    {
+        Play.Start("SampleScene");
+        Map.instance.CreateMapFromTexture(World.Image("Land", System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Repeat(new string('L', width), height))));
+        Settings.randomNationsToSpawn = nations;
+        Settings.randomCitiesToSpawn = extraCities;
+        Events.instance.GenerateNations();
+        Play.Frames(1);
+        return Events.activeNations.ToArray();
+    }
+}

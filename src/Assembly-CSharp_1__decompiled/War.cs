@@ -83,6 +83,18 @@ public class War
 		dIntiArea = target.tiles.Count;
 	}
 
+	/// <summary>A war of <paramref name="attacker"/> on <paramref name="target"/>.</summary>
+	public War(Nation attacker, Nation target)
+	{
+		attackers = new List<int> { attacker.id };
+		attackersLeft = new List<int> { attacker.id };
+		defenders = new List<int> { target.id };
+		defendersLeft = new List<int> { target.id };
+		startTime = Timeline.year;
+		aInitArea = attacker.tiles.Count;
+		dIntiArea = target.tiles.Count;
+	}
+
 	[NonSerialized, Newtonsoft.Json.JsonIgnore]
 	public Func<War, int> progress;
 
@@ -91,4 +103,21 @@ public class War
 	/// <summary>The enemy: the nation this war is against.</summary>
 	[Newtonsoft.Json.JsonIgnore]
 	public Nation war => Events.GetN(defenders[0]);
+
+	public WarType warType;
+
+	/// <summary>Truces made while the war goes on.</summary>
+	public List<Truce> truces = new List<Truce>();
+
+	/// <summary>Both sides still have someone fighting.</summary>
+	[Newtonsoft.Json.JsonIgnore]
+	public bool atWar => attackersLeft.Count > 0 && defendersLeft.Count > 0;
+
+	/// <summary>The two fight on opposite sides.</summary>
+	public bool Opposes(Nation a, Nation b) =>
+		attackers.Contains(a.id) && defenders.Contains(b.id) || defenders.Contains(a.id) && attackers.Contains(b.id);
+
+	/// <summary>Who <paramref name="nation"/> fights in this war: the first of the other side.</summary>
+	public Nation EnemyOf(Nation nation) =>
+		attackers.Contains(nation.id) || attackers.Count == 0 ? war : Events.GetN(attackers[0]);
 }

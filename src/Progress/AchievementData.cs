@@ -28,4 +28,60 @@ public class AchievementData
         unlocked.Add(achievement);
         Logger.Log($"Achievement unlocked: {achievement}", Logger.Category.GameEvents);
     }
+
+    /// <summary>Before a past game leaves the history its records count: its longest-held armies may beat the record.</summary>
+    public void DoAllPreAchievementChecks(Session session)
+    {
+        if (session.longestArmies <= largestNationArmies.record) return;
+        largestNationArmies.record = session.longestArmies;
+        largestNationArmies.sessionBeatsRecord = true;
+    }
+
+    // The records kept from game to game: "less" records start unbeaten at the largest value.
+    public List<Session> sessionHistory = new List<Session>();
+    public WarRecords removeWarsNationIslands = new WarRecords();
+    public TimeRecord fastestNationDebuff = new TimeRecord();
+    public NationRecord longestConcurrentWars = new NationRecord();
+    public NationRecord largestNationArmies = new NationRecord();
+    public PlayerRecords customContributions = new PlayerRecords();
+
+    /// <summary>What the nation that fought the longest, fastest and closest war did.</summary>
+    [Serializable]
+    public class WarRecords
+    {
+        public string warDuration, warTimely, warCloseness;
+        public float warDurationAchievement;
+        public float warTimelyAchievement = float.MaxValue;
+        public float warClosenessAchievement = float.MaxValue;
+    }
+
+    [Serializable]
+    public class TimeRecord
+    {
+        public string attributeTimeCut;
+        public float attributeTimeCutAchievement = float.MaxValue;
+    }
+
+    [Serializable]
+    public class NationRecord
+    {
+        public int nationId = -1;
+        public string nation, recordHolder;
+        public int record;
+        public bool sessionBeatsRecord;
+    }
+
+    [Serializable]
+    public class PlayerRecord
+    {
+        public string playerName;
+        public int playerAchievement;
+    }
+
+    [Serializable]
+    public class PlayerRecords
+    {
+        public PlayerRecord itsChopinTime = new PlayerRecord();
+        public PlayerRecord birdHouse = new PlayerRecord();
+    }
 }

@@ -61,6 +61,17 @@ namespace UnityEngine
 
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 
+        /// <summary>Moves towards the target as a critically damped spring that takes about smoothTime seconds, over this frame.</summary>
+        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
+        {
+            float omega = 2f / MathF.Max(0.0001f, smoothTime), x = omega * Time.deltaTime;
+            float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
+            Vector3 change = current - target;
+            Vector3 temp = (currentVelocity + omega * change) * Time.deltaTime;
+            currentVelocity = (currentVelocity - omega * temp) * exp;
+            return target + (change + temp) * exp;
+        }
+
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
@@ -81,6 +92,7 @@ namespace UnityEngine
     {
         public int x, y;
         public Vector2Int(int x, int y) { this.x = x; this.y = y; }
+        public int sqrMagnitude => x * x + y * y;
 
         public static Vector2Int operator +(Vector2Int a, Vector2Int b) => new Vector2Int(a.x + b.x, a.y + b.y);
         public static Vector2Int operator -(Vector2Int a, Vector2Int b) => new Vector2Int(a.x - b.x, a.y - b.y);
@@ -100,6 +112,7 @@ namespace UnityEngine
     {
         public float x, y, z, w;
         public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+        public static Quaternion identity => new Quaternion(0, 0, 0, 1);
 
         /// <summary>Unity's order: Z, then X, then Y.</summary>
         public static Quaternion Euler(float x, float y, float z)
@@ -127,6 +140,20 @@ namespace UnityEngine
             }
         }
     }
+
+    /// <summary>An integer box: position and size.</summary>
+    public struct BoundsInt
+    {
+        public int x, y, z;
+        public int sizeX, sizeY, sizeZ;
+        public BoundsInt(int xMin, int yMin, int zMin, int sizeX, int sizeY, int sizeZ) { x = xMin; y = yMin; z = zMin; this.sizeX = sizeX; this.sizeY = sizeY; this.sizeZ = sizeZ; }
+        public int xMax => x + sizeX;
+        public int yMax => y + sizeY;
+    }
+
+    /// <summary>A curve of keyed values; the game keeps it as scene data.</summary>
+    [Serializable]
+    public class AnimationCurve { }
 
     [Serializable, JsonObject(MemberSerialization.Fields)]
     public struct Rect
@@ -238,6 +265,8 @@ namespace UnityEngine
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
         public static float Pow(float f, float p) => MathF.Pow(f, p);
+        public static float Exp(float p) => MathF.Exp(p);
+        public static bool Approximately(float a, float b) => MathF.Abs(b - a) < MathF.Max(1e-6f * MathF.Max(MathF.Abs(a), MathF.Abs(b)), float.Epsilon * 8);
         public static float Round(float f) => MathF.Round(f, MidpointRounding.ToEven);
         public static int FloorToInt(float f) => (int)MathF.Floor(f);
         public static int RoundToInt(float f) => (int)MathF.Round(f, MidpointRounding.ToEven);
@@ -269,5 +298,6 @@ namespace UnityEngine
         public static int seed { set => InitState(value); }
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
+        public static float value => (float)rng.NextDouble();
     }
 }

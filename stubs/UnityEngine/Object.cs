@@ -35,6 +35,7 @@ namespace UnityEngine
         public override string ToString() => name;
 
         public static void Destroy(Object obj, float t = 0f) => Engine.Destroy(obj, t);
+        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -69,6 +70,7 @@ namespace UnityEngine
         }
 
         public static T FindObjectOfType<T>() where T : Object => Live<T>(false).FirstOrDefault();
+        public static T[] FindObjectsOfType<T>() where T : Object => Live<T>(false).ToArray();
 
         public static T FindObjectOfType<T>(bool includeInactive) where T : Object => Live<T>(includeInactive).FirstOrDefault();
 

@@ -17,6 +17,17 @@ namespace UnityEngine
                 return null;
             }
         }
+
+        public float orthographicSize = 5f;
+        public bool orthographic = true;
+
+        /// <summary>The pixel under a world point: the camera looks at the screen's centre and sees orthographicSize up and down.</summary>
+        public Vector3 WorldToScreenPoint(Vector3 world)
+        {
+            float scale = Screen.height / (2f * orthographicSize);
+            Vector3 d = world - transform.position;
+            return new Vector3(Screen.width / 2f + d.x * scale, Screen.height / 2f + d.y * scale, d.z);
+        }
     }
 
     public class Shader : Object
@@ -99,5 +110,13 @@ namespace UnityEngine
     {
         /// <summary>Editor scene-view drawing: there is no scene view here.</summary>
         public static void DrawSphere(Vector3 center, float radius) { }
+    }
+
+    /// <summary>Fades and blocks a group of UI elements together.</summary>
+    public class CanvasGroup : Behaviour
+    {
+        public float alpha = 1f;
+        public bool interactable = true;
+        public bool blocksRaycasts = true;
     }
 }

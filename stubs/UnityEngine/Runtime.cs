@@ -49,6 +49,8 @@ namespace UnityEngine
         public static bool isMobilePlatform => false;
         /// <summary>The game's version as the player build would report it.</summary>
         public static string version => "1.0";
+        /// <summary>The player runs outside the Unity editor.</summary>
+        public static bool isEditor => false;
         /// <summary>From the LANGUAGE setting of the environment (e.g. "fr_FR.UTF-8"), English when unset.</summary>
         public static SystemLanguage systemLanguage => (Environment.GetEnvironmentVariable("LANGUAGE") ?? Environment.GetEnvironmentVariable("LANG") ?? "en") switch
         {

@@ -46,6 +46,7 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
         public bool interactable = true;
         public ColorBlock colors = ColorBlock.defaultColorBlock;
+        public Graphic targetGraphic;
     }
 
     public class Toggle : MonoBehaviour

@@ -14,7 +14,7 @@ public class CameraFollowZoom : MonoBehaviour {
     public void Start() {
         if (SceneManager.GetActiveScene().name == "Game") {
             SetZoom(
-                Mathf.Clamp(MapController.Instance.heighestTile * 10, 3, 80)
+                Mathf.Clamp(Map.instance.heighestTile * 10, 3, 80)
             );
         }
         else {
@@ -72,15 +72,15 @@ public class CameraFollowZoom : MonoBehaviour {
         float cameraZoom = GetZoom();
         
         #region Clamping with additional tile exiting stuff
-        if (MapController.Instance.isTileEdition == true) {
-            MapController.Instance.TileResize(cameraZoom);
+        if (Map.instance.isTileEdition == true) {
+            Map.instance.TileResize(cameraZoom);
             mainCamera.orthographicSize = cameraZoom;
             mainCamera.orthographic = true;
             return;
         }
-        else if (MapController.Instance.isTileEdition == false) {
+        else if (Map.instance.isTileEdition == false) {
             cameraZoom = Mathf.Clamp(cameraZoom, 6.4024390243902439024390243902439f, float.MaxValue);
-            MapController.Instance.TileResize(cameraZoom);
+            Map.instance.TileResize(cameraZoom);
         }
         #endregion First clamp then change the camera size for others
 

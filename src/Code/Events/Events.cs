@@ -44,9 +44,10 @@ public partial class Events : MySingleton<Events>
 
     public override void Awake()
     {
+        base.Awake();
         smallToBigAchGotten = false;
         startWarTimer = 0;
-        soldierTime = 0.4f + SettingsData.farmingSpeed * farmingSpeedModifier + SettingsData.metalSpeed * metalSpeedModifier;
+        soldierTime = 0.4f + Settings.farmingSpeed * farmingSpeedModifier + Settings.metalSpeed * metalSpeedModifier;
 
 
         for (int i = 0; i < idsToSetToUnclickableAfterWarPossibility.Count; i++)
@@ -54,7 +55,7 @@ public partial class Events : MySingleton<Events>
             warPossibilities.Add(new List<int>());
         }
 
-        achievementData = SaveManager.LoadAchievements();
+        achievementData = GameData.Inst?.achData ?? new AchievementData();
         GenerateNations();
     }
 
@@ -84,7 +85,7 @@ public partial class Events : MySingleton<Events>
             else
             {
                 // LAST SESSION OF GAME FROM SIM DEATH, TOO LAZY TO CONVERT TO JSON CONVETION
-                SaveManager.DoAllPreAchievementChecks(session);
+                achievementData.DoAllPreAchievementChecks(session);
 
 
                 session.RemoveFromSessionHistory(this, nation.id);
@@ -178,7 +179,7 @@ public partial class Events : MySingleton<Events>
                 war_global = activeWars[warId];
 
 
-                if (war_global.warType != WarType.Rebel && war_global.attackers[0] == nation)
+                if (war_global.warType != WarType.Rebel && war_global.attackers[0] == nation.id)
                 {
                     List<Nation> nats = FilterPuppets(war_global.defenders, false);
                     foreach (Nation n in nats)
@@ -216,7 +217,7 @@ public partial class Events : MySingleton<Events>
 
 
 
-        allNations[nation.id] = null;
+        RecordDeath(nation, attacker);
         // MAKE DESTROY BUT DONT REMOVE ALL INDEXES
         foreach (Nation n in allNations)
         {
@@ -233,10 +234,10 @@ public partial class Events : MySingleton<Events>
 
         foreach (War war in activeWars)
         {
-            if (war.attackers.Contains(nation))
-                war.attackers.Remove(nation);
-            if (war.defenders.Contains(nation))
-                war.defenders.Remove(nation);
+            if (war.attackers.Contains(nation.id))
+                war.attackers.Remove(nation.id);
+            if (war.defenders.Contains(nation.id))
+                war.defenders.Remove(nation.id);
         }
         
 
@@ -305,10 +306,10 @@ public partial class Events : MySingleton<Events>
         // create a list of wars
         // - have at least one attacker
         // - contain the target defending (if the target isnt a puppet) else contain the target or its liege defending
-        foreach (War war in world.activeWars) 
+        foreach (War war in activeWars) 
         {
             bool addWar = false;
-            foreach (Nation attackerNation in war.attackers)
+            foreach (Nation attackerNation in war.GetAttackers())
             {
                 if (attacker == attackerNation)
                 {
@@ -325,9 +326,9 @@ public partial class Events : MySingleton<Events>
 
             if (addWar)
             {
-                foreach (Nation defenderNation in war.defenders)
+                foreach (Nation defenderNation in war.GetDefenders())
                 {
-                    if ((target == defenderNation || (target.liege && target.liege == defenderNation)))
+                    if ((target == defenderNation || (target.liege != null && target.liege == defenderNation)))
                     {
                         targetedWars.Add(war);
                         break;
@@ -352,7 +353,7 @@ public partial class Events : MySingleton<Events>
 
             foreach (War war in targetedWars)
             { 
-                JoinWar(attacker, war, target == war.defenders[0], toDeath, manualAttack);  // OBVIOUSLY the nation joins, and not the puppet if he is a puppet
+                JoinWar(attacker, war, target.id == war.defenders[0], toDeath, manualAttack);  // OBVIOUSLY the nation joins, and not the puppet if he is a puppet
                 // BY NOT HANLING THE PUPPET OF THE NATION MAKES US VULREABLE TO A SNEAK ATTACK
                 // OR NOT IF WE HENCE DECIDE HE CANT JOIN WAR FOR THAT REASON
 
@@ -377,7 +378,7 @@ public partial class Events : MySingleton<Events>
             war_global = war;
 
             // add others to war
-            if (!toDeath && !attacker.liege)
+            if (!toDeath && attacker.liege == null)
             {
                       
                 AssignWar(war);
@@ -435,11 +436,11 @@ public partial class Events : MySingleton<Events>
                 {
 
    
-                    DoDonation(attacker, activeWars[activeWars.Count - attacker.liegeWarDefenseCallCounter].defenders[0], true);   // TAKE LAST OF LIEGE SETUP USED IDEALLY
+                    DoDonation(attacker, GetN(activeWars[activeWars.Count - attacker.liegeWarDefenseCallCounter].defenders[0]), true);   // TAKE LAST OF LIEGE SETUP USED IDEALLY
 
    
 
-                    ManualAnnex(attacker, activeWars[activeWars.Count - attacker.liegeWarDefenseCallCounter].defenders[0], false);   // TAKE LAST OF LIEGE SETUP USED IDEALLY
+                    ManualAnnex(attacker, GetN(activeWars[activeWars.Count - attacker.liegeWarDefenseCallCounter].defenders[0]), false);   // TAKE LAST OF LIEGE SETUP USED IDEALLY
                     // REVERT ALL OTHER VASSALS          
                     foreach (Nation vassal in attacker.defeatedVassals[attacker.defeatedVassals.Count - 1])
                     {
@@ -488,7 +489,7 @@ public partial class Events : MySingleton<Events>
 
                 if (!attackerNation.dieing)
                 {
-                    foreach (var defender in war.defenders)
+                    foreach (var defender in war.GetDefenders())
                     {
                         if (attackerNation.cash > 10 && defender.cash < 0 && defender.iscash)
                         {
@@ -528,7 +529,7 @@ public partial class Events : MySingleton<Events>
                 // keep it this way so annexes take precidence
                 if (!attackerNation.empire.puppetsAutoBreakAlly)
                 {
-                    foreach (var defender in war.defenders) // ONLY DEBUG HAS 2
+                    foreach (var defender in war.GetDefenders()) // ONLY DEBUG HAS 2
                     {
                         if (attackerNation.liege != null && attackerNation.liege.isIndependent)
                         {
@@ -550,7 +551,7 @@ public partial class Events : MySingleton<Events>
                     puppetsExist = true;
 
 
-                    foreach (var defender in war.defenders)
+                    foreach (var defender in war.GetDefenders())
                     {
                         // QUIT IF CAN
                         if (war.atWar && myAttackers.Count > 1 && attackerNation.cash < 0 && attackerNation.autoResign && puppetsExist == false)
@@ -605,10 +606,10 @@ public partial class Events : MySingleton<Events>
 
         int localAttackersThatAreIndependentWithAnArtLeftOrCashGood = 0;
         int localDefendersThatAreIndependentWithAnArtLeftOrCashGood = 0;
-        foreach (Nation n in war.attackers)
+        foreach (Nation n in war.GetAttackers())
             if (n.isIndependent && (n.art > 0 || n.cash >= 0))
                 localAttackersThatAreIndependentWithAnArtLeftOrCashGood++;
-        foreach (Nation n in war.defenders)
+        foreach (Nation n in war.GetDefenders())
             if (n.isIndependent && (n.art > 0 || n.cash >= 0))
                 localDefendersThatAreIndependentWithAnArtLeftOrCashGood++;
 
@@ -805,7 +806,7 @@ public partial class Events : MySingleton<Events>
                 city.ownerId = a.id;
                 city.revolting = false;
                 city.revoltProgress = 0;
-                a.cities.Add(city);
+                a.cities.AddDistinct(city);
                 city.revoltLoss = false;
             }
 
@@ -849,9 +850,9 @@ public partial class Events : MySingleton<Events>
         if (a.dieing || b.dieing)
             return;
 
-        b.liegesHaveJoinedAllianceStats[a.liege.id] = a.liege;
+        b.liegesHaveJoinedAllianceStats[(a.liege ?? a).id] = a.liege ?? a;
 
-        if (!NationsAreAllied(a, b))
+        if (!a.IsAlliedTo(b))
         {
 
             if (a.alliance == null && b.alliance == null)
@@ -864,8 +865,9 @@ public partial class Events : MySingleton<Events>
                 newAlliance.allyIds.Add(a.id);
                 newAlliance.allies.Add(b);
                 newAlliance.allyIds.Add(b.id);
+                a.alliance = b.alliance = newAlliance;
 
-                a.liege.allianceHistory.Add(b.liege);
+                (a.liege ?? a).allianceHistory.Add(b.liege ?? b);
 
                 newAlliance.namer(true);
 
@@ -878,14 +880,16 @@ public partial class Events : MySingleton<Events>
                 {
                     b.alliance.allies.Add(a);
                     b.alliance.allyIds.Add(a.id);
-                    a.liege.allianceHistory.Add(b.liege);
+                    a.alliance = b.alliance;
+                    (a.liege ?? a).allianceHistory.Add(b.liege ?? b);
 
                 }
                 else if (b.alliance == null)
                 {
                     a.alliance.allies.Add(b);
                     a.alliance.allyIds.Add(b.id);
-                    b.liege.allianceHistory.Add(a.liege);
+                    b.alliance = a.alliance;
+                    (b.liege ?? b).allianceHistory.Add(a.liege ?? a);
                 }
                  
             }
@@ -910,8 +914,8 @@ public partial class Events : MySingleton<Events>
             if (!a.proposeUnionAllianceUnion.Contains(n))
                 a.proposeUnionAllianceUnion.Add(n);
 
-            if (n != a.liege && !a.liege.proposeUnionAllianceUnion.Contains(n))
-                a.liege.proposeUnionAllianceUnion.Add(n);
+            if (n != a.liege && !(a.liege ?? a).proposeUnionAllianceUnion.Contains(n))
+                (a.liege ?? a).proposeUnionAllianceUnion.Add(n);
 
         }
 
@@ -1082,7 +1086,7 @@ public partial class Events : MySingleton<Events>
                 achievementData.customContributions.itsChopinTime.playerAchievement = lastWorldNation.puppets.Count;
                 achievementData.customContributions.itsChopinTime.playerName = PlayerPrefs.GetString("Player name", "Player");
             }
-            if ((SettingsData.difficulty == 1.5f || lastWorldNation.isArtificial || (lastWorldNation.vassalsGiven >= 5 && eventHasOccured)) && speedrunLastNationId == 0)
+            if ((Settings.difficulty == 1.5f || lastWorldNation.isArtificial || (lastWorldNation.vassalsGiven >= 5 && eventHasOccured)) && speedrunLastNationId == 0)
             {
                 achievementData.customContributions.birdHouse.playerName = PlayerPrefs.GetString("Player name", "Player");
                 achievementData.customContributions.birdHouse.playerAchievement = lastWorldNation.vassalsGiven;

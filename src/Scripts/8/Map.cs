@@ -930,6 +930,18 @@ public class Map : MySingleton<Map>
         return false;
     }
 
+    /// <summary>The highest tile coordinate: the camera zooms out to see it.</summary>
+    public int heighestTile => MAX_COORDS;
+    /// <summary>The map's tiles are being edited (map editor).</summary>
+    public bool isTileEdition;
+    /// <summary>The camera zoom the tiles are drawn for.</summary>
+    public float tileZoom;
+
+    public void TileResize(float zoom)
+    {
+        tileZoom = zoom;
+    }
+
     /// <summary>Stops filling in the settling nation's land.</summary>
     public void CancelFill()
     {

@@ -47,8 +47,8 @@ public partial class NationLogic : MonoBehaviour
 
             if (ShouldTryDisband())
             {
-                me.player.Gift(GetComponent<Nation>().puppets.Random());
-                Undoable.PerformedAction(); // Ignore undo
+                me.player.Gift(me.puppets.Random());
+                UndoRedo.PerformedAction(); // Ignore undo
             }
 
             if (ShouldTryAlliance())
@@ -57,7 +57,7 @@ public partial class NationLogic : MonoBehaviour
                 if (bestTarget != null)
                 {
                     me.player.MakeAlliance(bestTarget);
-                    Undoable.PerformedAction();
+                    UndoRedo.PerformedAction();
                 }
             }
             if (ShouldSupportAlly())
@@ -66,13 +66,13 @@ public partial class NationLogic : MonoBehaviour
                 if (action != null)
                 {
                     action.War();
-                    Undoable.PerformedAction();
+                    UndoRedo.PerformedAction();
                 }
             }
             if (ShouldTryUnion())
             {
                 me.player.TryUnion();
-                Undoable.PerformedAction();
+                UndoRedo.PerformedAction();
             }
             if (ShouldTryFullUnification())
             {
@@ -87,7 +87,7 @@ public partial class NationLogic : MonoBehaviour
             if (me.gold >= 200 && me.player.cores.Count < 4)
             {
                 me.player.TryCore(me.cities.Random());
-                UndoRedo.PerformedAction(new PurchaseCoreAction(null, GetComponent<Nation>().cities.Random()), true);
+                UndoRedo.PerformedAction(new PurchaseCoreAction(null, me.cities.Random()), true);
                 me.gold -= CorePurchaseCost();
             }
         }
@@ -98,14 +98,14 @@ public partial class NationLogic : MonoBehaviour
         if (ShouldWait(ref attackTimer) || me.wars.Count <= 0 || me.src.Count <= 0 || me.armySize <= 4 || me.player.isCrushing)
             return;
 
-        List<City> cities = me.src.Where(city => city.isBorder && !city.nation.IsTruce(me) && city.nation.borderCities.Count >= 2 || true).ToList();
+        List<City> cities = me.src.Where(city => city.isBorder && !city.nation.HasTruceWith(me, out _) && city.nation.borderCities.Count >= 2 || true).ToList();
 
         if (cities.Count <= 0 || cities == null)
             return;
 
         City source = cities.Random();
 
-        List<Nation> weakestToStrongest = me.wars.Select(w => w.target).OrderBy(n => n.armySize).ToList();
+        List<Nation> weakestToStrongest = me.wars.Select(w => w.EnemyOf(me)).OrderBy(n => n.armySize).ToList();
         if (weakestToStrongest.Count <= 0 || weakestToStrongest == null)
             return;
 
@@ -123,13 +123,13 @@ public partial class NationLogic : MonoBehaviour
         if (!Application.isEditor || DevConfig.Instance.botsAttack)
         {
             me.player.TransferTroopsForcibly(source, target, source.army / 2);
-            Undoable.PerformedAction(); // Ignore undo
+            UndoRedo.PerformedAction(); // Ignore undo
         }
     }
 
     public void Move()
     {
-        List<Player> activePlayers = MapManager.Instance.activePlayers.Where(p => p.nation != null && p.nation.cities.Count > 0 && p.nation.IterateReachable().Take(10).Count(n => n.isBot) > 0).ToList();
+        List<Player> activePlayers = Events.activeNations.Select(n => n.player).Where(p => p.nation != null && p.nation.cities.Count > 0 && p.nation.IterateReachable().Take(10).Count(n => n.isBot) > 0).ToList();
         if (activePlayers.Count <= 0)
             return;
 
@@ -143,7 +143,7 @@ public partial class NationLogic : MonoBehaviour
         List<City> ourCities = me.borderCities;
 
         List<City> anyCities = new();
-        MapManager.Instance.cities.Each(c => anyCities.Add(c));
+        Events.allCities.Each(c => anyCities.Add(c));
 
         City chosenOne = FindCityToTake();
 
@@ -161,6 +161,7 @@ public partial class NationLogic : MonoBehaviour
 
         List<City> selected = choices.MaxBy(kvp => kvp.Value).Key;
         City finalSelection = selected.Count == 1 ? selected.First() : selected.MinObject(c => c.pos.sqrMagnitude);
+        if (finalSelection == null) return;
         GameObject newMarker = new($"{me.name}'s Selection");
         PuppetHandleIcon ic = newMarker.AddComponent<PuppetHandleIcon>();
         LayoutElement layoutEl = newMarker.AddComponent<LayoutElement>();
@@ -171,7 +172,7 @@ public partial class NationLogic : MonoBehaviour
         btn.targetGraphic = img;
         BulkOutlineForGraphics outline = newMarker.AddComponent<BulkOutlineForGraphics>();
         outline.outlineColor = me.color;
-        btn.onClick.AddListener(() => ScreenSpaceNationCamera.Instance.FocusOn(finalSelection.nation));
+        btn.onClick.AddListener(() => FindObjectOfType<CameraFollowZoom>().SetFollowPosition((Vector3)finalSelection.nation.capital.position));
         FullCityIcon cityMarker = finalSelection.SetMarkerAt(newMarker);
         outline.useRendererColor = true;
         cityMarker.SkipTransition();
@@ -227,13 +228,13 @@ public partial class NationLogic : MonoBehaviour
         if (!me.isStrongest)
             return false;
         List<Nation> attackable = new();
-        foreach (Nation nation in MapManager.Instance.activeNations)
+        foreach (Nation nation in Events.activeNations)
         {
             if (nation.isDead)
                 continue;
             if (nation.IsStrongerThan(me))
                 continue;
-            if (nation.IsAlly(me))
+            if (nation.IsAlliedTo(me))
                 continue;
             if (nation.IsSuperiorTo(me))
                 continue;
@@ -315,7 +316,7 @@ public partial class NationLogic : MonoBehaviour
 
         foreach (Nation puppet in me.puppets)
         {
-            bool willIntegrate = MapManager.Instance.players.TakeWhile(_ => puppetsModified < 10).Where(p => p != puppet.player).All(player =>
+            bool willIntegrate = Events.activeNations.Select(n => n.player).TakeWhile(_ => puppetsModified < 10).Where(p => p != puppet.player).All(player =>
             {
                 Nation playerNation = player.nation;
                 bool opinion = playerNation.opinions[puppet] >= 5;
@@ -350,8 +351,8 @@ public partial class NationLogic : MonoBehaviour
 
             if (willIntegrate)
             {
-                if (MapManager.Instance.selectedNation == me)
-                    LogManager.Instance.AddLogError("All your neighbors agreed with your plan to take " + puppet.name + ". Integrating it...");
+                if (GameLogic.instance.selectedNation == me)
+                    Logger.Error("All your neighbors agreed with your plan to take " + puppet.name + ". Integrating it...", Logger.Category.GameEvents);
                 
                 puppet.player.lastIntegrated = "Integrated By " + me.player.name;
                 if (!Application.isEditor || !Const.integrationPrevented)
@@ -365,14 +366,14 @@ public partial class NationLogic : MonoBehaviour
         if (me.player.who != Who.Bot)
             return;
 
-        me.gold += ((int)me.effectiveness) * me.puppets.Where(puppet => puppet.allegiance[me] >= 20f).Count();
+        me.gold += ((int)me.combatEfficiency) * me.puppets.Where(puppet => puppet.allegiance[me] >= 20f).Count();
 
         float cruelty = me.loyalistPeopleImportance; // Super strong resistance
         float compassion = -me.loyalistPeopleImportance; // Enables treason chance
         float luck = me.player.CheckLuck() / 100f; // Fate
         float loot = me.persLootCaptured.meanuess;
         float lootInv = 1 - me.persLootCaptured.meanuess; // General hesitance to revolt
-        Nation mostPowerful = me.overlord != null ? me.strongestOverlord : me.player.loyalties.IterateAll().Where(kvp => kvp.type == LoyaltyType.Puppetry).OrderByDescending(loyalty => loyalty.provider.power).Select(loyalty => loyalty.provider).FirstOrDefault();
+        Nation mostPowerful = me.liege != null ? me.strongestOverlord : me.player.loyalties.IterateAll().Where(kvp => kvp.type == LoyaltyType.Puppetry).OrderByDescending(loyalty => loyalty.provider.power).Select(loyalty => loyalty.provider).FirstOrDefault();
         float power;
         try
         {
@@ -388,7 +389,7 @@ public partial class NationLogic : MonoBehaviour
         if (me.isDominant)
             me.revoltPercentage = 0;
 
-        LogManager.Instance.AddLogError(me.revoltPercentage);
+        Logger.Error(me.revoltPercentage, Logger.Category.GameEvents);
     }
     public void UpdateCombatEfficiency()
     {
@@ -400,13 +401,13 @@ public partial class NationLogic : MonoBehaviour
 
         bool atWar = me.wars.Count > 0;
 
-        me.combatEfficiency += 0.1f * (!atWar ? 1.25f : 1) * me.persMilitaryDescent.meanuess;
-        me.combatEfficiency = Mathf.Max(me.combatEfficiency, 0.1f);
+        me.combatEfficiency += (int)(0.1f * (!atWar ? 1.25f : 1) * me.persMilitaryDescent.meanuess);
+        me.combatEfficiency = (int)Mathf.Max(me.combatEfficiency, 0.1f);
     }
 
     public City FindCityToTake()
     {
-        City selectedCity = me.puppets.Random().cities.MinObject(c => (c.pos - me.pos).sqrMagnitude);
+        City selectedCity = me.puppets.Random()?.cities.MinObject(c => (c.pos - me.pos).sqrMagnitude);
 
         return selectedCity;
     }
@@ -433,9 +434,9 @@ public partial class NationLogic : MonoBehaviour
         {
             foreach (Nation nation in me.puppets)
             {
-                me.Gift(nation);
+                me.Disband(nation);
             }
-            LogManager.Instance.AddLog("As nobody wanted to be controlled by me, I had no choice but to release my puppets.", me);
+            Logger.Log("As nobody wanted to be controlled by me, I had no choice but to release my puppets.", Logger.Category.GameEvents);
         }
     }
 

@@ -16,6 +16,8 @@ public static class Settings
     public static InitState initState = InitState.PlayEmptyMap;
     public static int randomNationsToSpawn = -1;
     public static int randomCitiesToSpawn = 0;
+    /// <summary>How fast cities farm and forge (soldier time) and how hard the bots play.</summary>
+    public static float farmingSpeed = 1f, metalSpeed = 1f, difficulty = 1f;
 
     /// <summary>
     /// The start day of the game, if not 0. Can be negative

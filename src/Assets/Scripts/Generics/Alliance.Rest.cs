@@ -19,6 +19,20 @@ public partial class Alliance
 
     [JsonIgnore] public List<Nation> nations => ids.Select(Events.GetN).ToList();
 
+    /// <summary>Other names for the members: <see cref="allyIds"/> is the list itself, <see cref="allies"/> a copy to read.</summary>
+    [JsonIgnore] public List<int> allyIds => ids;
+    [JsonIgnore] public List<Nation> allies => nations;
+    [JsonIgnore] public string data_displayName => name;
+    /// <summary>The alliance's name on the map.</summary>
+    [JsonIgnore] public TMPro.TextMeshProUGUI displayName;
+
+    /// <summary>Names the alliance after its leader, as an alliance or as a union.</summary>
+    public void namer(bool asAlliance)
+    {
+        name = asAlliance ? RandomNamesV2.Instance.GetAllianceName(leader) : RandomNamesV2.Instance.GetUnionName(leader);
+        EventManager.Instance.InvokeOnAllianceNameChanged(this);
+    }
+
     [JsonIgnore] List<City> capitalCities => Events.allCities.Where(c => c.isCapital).ToList();
 
     /// <summary>Members still alive.</summary>

@@ -102,4 +102,39 @@ public class City
     {
         foreach (LandTile t in tilesWithin) t.health = 2;
     }
+
+    // Other names for the city's facts
+    public string cityName => name;
+    public int klout => landValue;
+    public int ownerId { get => nation == null ? -1 : nation.id; set => nation = Events.GetN(value); }
+    public UnityEngine.Vector2Int pos => tile.position;
+    /// <summary>The soldiers of its nation's army that stand in this city.</summary>
+    public int army => nation == null ? 0 : nation.armySize / Math.Max(1, nation.cities.Count);
+
+    public bool revolting;
+    public bool revoltLoss;
+    /// <summary>Cities of other nations whose land touches this city's.</summary>
+    public List<City> borders = new List<City>();
+    public bool isBorder;
+
+    /// <summary>A city on <paramref name="t"/>: its rightful owner is the nation of that id.</summary>
+    public void Init(LandTile t, string name, int rightfulOwnerId = 0, int revoltProgress = 0)
+    {
+        tile = t;
+        this.name = name;
+        nation = t.owner;
+        tilesWithin = new List<LandTile> { t };
+        rightfulNation = Events.GetN(rightfulOwnerId);
+        this.revoltProgress = revoltProgress;
+        UpdateLandValue();
+    }
+
+    /// <summary>Places the marker over the city: it becomes the city's icon.</summary>
+    public BriveTor.UI.FullCityIcon SetMarkerAt(UnityEngine.GameObject marker)
+    {
+        var icon = marker.GetComponent<BriveTor.UI.FullCityIcon>() ?? marker.AddComponent<BriveTor.UI.FullCityIcon>();
+        icon.city = this;
+        marker.transform.position = new UnityEngine.Vector3(tile.x, tile.y, 0);
+        return icon;
+    }
 }

@@ -1,0 +1,8 @@
+public partial class OpinionManager
+{
+    /// <summary>A restarted game starts with no opinions.</summary>
+    public void OnPauseManagerRestart()
+    {
+        opinions.Clear();
+    }
+}

@@ -1,0 +1,281 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class SimulationTests
+{
+    [Fact]
+    public void B2_GenerateNationsSpawnsNamedColouredNationsWithCapitalsAndCitiesOnLand()
+    {
+        Play.Start("SampleScene");
+        Map.instance.CreateMapFromTexture(World.Image("Coast", "LLLLLLWW", "LLLLLLWW", "LLLLLLLW", "LLLLLLLL"));
+        Settings.randomNationsToSpawn = 3;
+        Settings.randomCitiesToSpawn = 2;
+        Assert.True(Events.instance.GenerateNations());
+        Play.Frames(1);
+
+        Nation[] nations = Events.activeNations.ToArray();
+        Assert.Equal(3, nations.Length);
+        Assert.Equal(3, nations.Select(n => n.name).Where(name => name != "").Distinct().Count());
+        Assert.Equal(3, nations.Select(n => (Color32)n.color).Distinct().Count());
+        foreach (Nation nation in nations)
+        {
+            Assert.True(nation.capital.isLand);
+            Assert.Same(nation, nation.capital.owner);
+            Assert.True(nation.capital.city.isCapital);
+            Assert.Equal((Color32)nation.color, (Color32)Map.instance.mainTexture.GetPixel(nation.capital.x, nation.capital.y));
+        }
+        Assert.Equal(5, Events.allCities.Count);
+        Assert.All(Map.grid.allTheList, t => Assert.Equal(t.isLand, t.owner != null));   // land is shared out, water is not
+        Assert.Equal(3, Object.FindObjectsOfType<NationLogic>().Count(l => nations.Contains(l.me)));
+    }
+
+    [Fact]
+    public void B3_SteppingFramesBotsAtWarTakeEachOthersTilesAndEarnGold()
+    {
+        Nation[] nations = Worlds.Generate(2);
+        Nation a = nations[0], b = nations[1];
+        Dictionary<LandTile, Nation> before = Map.grid.allTheList.ToDictionary(t => t, t => t.owner);
+        int[] gold = { a.gold, b.gold };
+        Events.instance.TryWar(a, b);
+
+        LandTile taken = null;
+        for (int frame = 0; frame < 600 && taken == null; frame++)
+        {
+            Play.Frames(1);
+            taken = Map.grid.allTheList.FirstOrDefault(t => t.owner != before[t]);
+        }
+
+        Assert.NotNull(taken);
+        Assert.Contains(taken, taken.owner.tiles);
+        Assert.DoesNotContain(taken, before[taken].tiles);
+        Assert.Equal((Color32)taken.owner.color, (Color32)Map.instance.mainTexture.GetPixel(taken.x, taken.y));
+        Assert.Equal(200, a.tiles.Count + b.tiles.Count);
+        Assert.True(a.income > 0 && b.income > 0);
+        Assert.NotEqual(gold, new[] { a.gold, b.gold });
+    }
+
+    [Fact]
+    public void B4_WhoMayFight()
+    {
+        Nation[] n = Worlds.Generate(5);
+        Events events = Events.instance;
+        Assert.False(events.NationsCanFight(n[0], n[0], true));
+
+        events.DoAlliance(n[0], n[1]);
+        Assert.False(events.NationsCanFight(n[0], n[1], true));
+
+        n[3].liege = n[2];
+        n[2].puppets.Add(n[3]);
+        Assert.False(events.NationsCanFight(n[2], n[3], true));
+        Assert.False(events.NationsCanFight(n[3], n[2], false));
+
+        n[4].truces.Add(new Truce(n[4].id, n[0].id, 5));
+        Assert.False(events.NationsCanFight(n[0], n[4], false));
+        events.TryWar(n[0], n[4]);
+        Assert.Empty(Events.activeWars);
+        Assert.True(events.NationsCanFight(n[0], n[4], true));   // by hand a truce may be broken
+        events.TryWar(n[0], n[4], true);
+        Assert.False(events.NationsCanFight(n[0], n[4], true));  // already at war
+
+        events.DestroyNation(n[2]);
+        Assert.False(events.NationsCanFight(n[1], n[2], true));
+    }
+
+    [Fact]
+    public void B4_TruceEndsWhenItsYearComes()
+    {
+        Nation[] n = Worlds.Generate(2);
+        n[0].truces.Add(new Truce(n[0].id, n[1].id, 1));
+        Assert.False(Events.instance.NationsCanFight(n[1], n[0], false));
+
+        Play.Frames((int)(GameplaySettings.secondsPerYear * 60 * 2) + 1);
+
+        Assert.Empty(n[0].truces);
+        Assert.False(n[1].HasTruceWith(n[0], out _));
+    }
+
+    [Fact]
+    public void B4_TryWarBringsInAlliesAndPuppetsAndJoinsNeighboursWars()
+    {
+        Nation[] n = Worlds.Generate(5, 30, 10);
+        Events events = Events.instance;
+        Nation attacker = n[0], target = n[1], ally = n[2], puppet = n[3];
+        events.DoAlliance(target, ally);
+        puppet.liege = attacker;
+        attacker.puppets.Add(puppet);
+        puppet.neighbours.Clear();                                 // not next to the target: it follows its liege
+
+        events.TryWar(attacker, target);
+
+        War war = Assert.Single(Events.activeWars);
+        Assert.Equal(new[] { attacker.id, puppet.id }, war.attackers);
+        Assert.Equal(new[] { target.id, ally.id }, war.defenders);
+        Assert.True(ally.IsWarEnemyOf(attacker) && attacker.IsWarEnemyOf(ally) && puppet.IsWarEnemyOf(target));
+        Assert.Contains(war, target.wars);
+
+        Nation other = n[4];
+        other.neighbours.Add(attacker);
+        events.TryWar(other, target);                              // a neighbour of an attacker joins that war
+        Assert.Single(Events.activeWars);
+        Assert.Contains(other.id, war.attackers);
+        events.TryWar(attacker, target);                           // no second war on the same side
+        Assert.Single(Events.activeWars);
+    }
+
+    [Fact]
+    public void B4_AlliancesAndUnionsForm()
+    {
+        Nation[] n = Worlds.Generate(6);
+        Events events = Events.instance;
+        events.DoAlliance(n[0], n[1]);
+        Alliance alliance = Assert.Single(Events.alliances);
+        Assert.Same(alliance, n[0].alliance);
+        Assert.Same(alliance, n[1].alliance);
+        Assert.NotEmpty(alliance.name);
+        events.DoAlliance(n[2], n[0]);                             // a third joins the alliance
+        Assert.Equal(new[] { n[0], n[1], n[2] }, alliance.nations);
+
+        n[0].player.TryUnion();                                    // its leader makes it a union
+        Assert.True(alliance.unified && n[1].IsInUnion());
+
+        n[4].liege = n[3];
+        n[3].puppets.Add(n[4]);
+        events.DoManualUnion(n[4], new List<Nation> { n[3], n[5] }); // a puppet allies the others but its liege, and proposes the union to both
+        Assert.Same(n[4].alliance, n[5].alliance);
+        Assert.Null(n[3].alliance);
+        Assert.Equal(new[] { n[4], n[3], n[5] }, n[4].proposeUnionAllianceUnion);
+        Assert.Equal(new[] { n[4], n[5] }, n[3].proposeUnionAllianceUnion);
+    }
+
+    [Fact]
+    public void B4_ManualAnnexTakesACityAtATimeThenTheNation()
+    {
+        Nation[] n = Worlds.Generate(2, 20, 10, extraCities: 0);
+        Nation a = n[0], b = n[1];
+        City extra = TileManagerCity(b, b.tiles.First(t => t.city == null && t != b.capital));
+        City last = b.cities[^1];
+        Assert.Same(extra, last);
+
+        Events.instance.ManualAnnex(a, b);
+        Assert.Same(a, extra.nation);
+        Assert.Contains(extra, a.cities);
+        Assert.All(extra.tilesWithin, t => Assert.Same(a, t.owner));
+        Assert.False(b.destroyed);
+
+        Events.instance.ManualAnnex(a, b);                         // the capital goes, and with it the nation
+        Assert.True(b.destroyed);
+        Assert.Same(a, b.annexor);
+        Assert.Contains(b, a.annexedNations);
+        Assert.Empty(b.tiles);
+        Assert.Equal(200, a.tiles.Count);
+        Assert.DoesNotContain(b, Events.activeNations);
+    }
+
+    static City TileManagerCity(Nation nation, LandTile tile)
+    {
+        TileManager.Instance.AddCity(tile);
+        tile.city.tilesWithin.AddRange(nation.tiles.Where(t => t.city == null && Map.IsNeighbour(t, tile)));
+        return tile.city;
+    }
+
+    [Fact]
+    public void B4_CheckPuppetActionsPaysDebtsAndAnnexes()
+    {
+        Nation[] n = Worlds.Generate(2);
+        Nation a = n[0], b = n[1];
+        Events.instance.TryWar(a, b);
+        a.gold = 100;
+        b.gold = -30;
+        Assert.False(Events.instance.CheckPuppetActions(Events.activeWars[0]));
+        Assert.Equal((70, 0), (a.gold, b.gold));                  // the attacker pays the broke defender's debt
+
+        a.art = 11;
+        Play.Frames(90);                                           // past the annexation cooldown
+        Events.instance.CheckPuppetActions(Events.activeWars[0]);
+        Assert.True(b.destroyed);
+        Assert.Same(a, b.annexor);
+    }
+
+    [Fact]
+    public void B4_AnnexUnionAnnexesTheDefeatedVassalsAndTheLastWarsDefender()
+    {
+        Nation[] n = Worlds.Generate(4);
+        n[1].leader = "Vassal King";
+        n[0].defeatedVassals.Add(new List<Nation> { n[1], n[3] });
+        Events.instance.TryWar(n[0], n[2], true);
+        n[0].liegeWarDefenseCallCounter = 1;
+        n[0].gold = 50;
+
+        Events.instance.AnnexUnion(n[0]);
+
+        Assert.True(n[1].destroyed);                               // a vassal with a leader is annexed
+        Assert.False(n[3].destroyed);
+        Assert.True(n[2].destroyed);                               // the defender, its one city seized
+        Assert.Equal(0, n[0].gold);                                // after all the gold went to it
+        Assert.Empty(n[0].defeatedVassals);
+        Assert.Equal(0, n[0].liegeWarDefenseCallCounter);
+    }
+
+    [Fact]
+    public void B5_ADestroyedNationKeepsItsRecordAndPassesItsLandOn()
+    {
+        Nation[] n = Worlds.Generate(3).OrderBy(x => x.tiles.Count).ToArray();
+        Nation puppet = n[0], dead = n.First(x => x.id != 0 && x != puppet), killer = n.Last(x => x != dead && x != puppet);
+        puppet.liege = killer;
+        killer.puppets.Add(puppet);
+        Play.Frames((int)(GameplaySettings.secondsPerYear * 60) + 1); // a year as a puppet
+        List<LandTile> land = dead.tiles.ToList();
+        List<City> cities = dead.cities.ToList();
+        Events.instance.DestroyNation(dead, killer);
+
+        Assert.True(dead.destroyed);
+        Assert.Same(dead, Events.GetN(dead.id));                   // the record stays in allNations
+        Assert.DoesNotContain(dead, Events.activeNations);
+        Assert.Equal(((int)Timeline.year, killer.id), (dead.lives[^1].e, dead.lives[^1].k));
+        Assert.Equal(killer.id, dead.killerId);
+        Assert.Contains(dead.id, killer.killedIds);
+        Assert.All(land, t => Assert.Same(killer, t.owner));
+        Assert.All(cities, c => Assert.Same(killer, c.nation));
+        Assert.Equal(Events.instance.lastOrCrocketStandingNation.name, Events.instance.achievementData.fastestNationDebuff.attributeTimeCut);
+
+        Events.instance.AddToEventLog(killer, "won", TextType.CitySeize);
+        Events.instance.GetAchievementStats(false);
+        var record = Events.instance.achievementData.largestNationArmies;
+        Assert.Equal((puppet.name, (int)GameplaySettings.secondsPerYear), (record.recordHolder, record.record));
+    }
+
+    [Fact]
+    public void B5_ANationDestroyedWithoutKillerLeavesItsLandFreeAndItsWarsEnd()
+    {
+        Nation[] n = Worlds.Generate(3);
+        Events.instance.TryWar(n[0], n[1]);
+        List<LandTile> land = n[0].tiles.ToList();
+        Events.instance.DestroyNation(n[0]);
+        Play.Frames(1);
+
+        Assert.All(land, t => Assert.Null(t.owner));
+        Assert.DoesNotContain(Events.allCities, c => c.nation == n[0]);
+        Assert.Empty(Events.activeWars);
+        Assert.False(n[1].IsAtWar());
+        Assert.Equal(-1, n[0].lives[^1].k);
+    }
+
+    [Fact]
+    public void B6_OpinionsAreClampedAndToldToBothNations()
+    {
+        Nation[] n = Worlds.Generate(2);
+        var heard = new List<string>();
+        n[0].opinionUpdated += (other, change) => heard.Add($"0:{other.id}:{change}");
+        n[1].opinionUpdated += (other, change) => heard.Add($"1:{other.id}:{change}");
+
+        OpinionManager.UpdateOpinion(n[0], n[1], 30f);            // no opinion yet: it starts at the change
+        OpinionManager.UpdateOpinion(n[0], n[1], 90f);
+        Assert.Equal(100f, OpinionManager.GetOpinion(n[0], n[1])); // clamped to the range
+        Assert.Equal(100f, n[0].opinions[n[1]]);
+        OpinionManager.UpdateOpinion(n[0], n[1], -250f);
+        Assert.Equal(-100f, OpinionManager.GetOpinion(n[0], n[1]));
+        Assert.Equal(new[] { "0:1:30", "1:0:30", "0:1:90", "1:0:90", "0:1:-250", "1:0:-250" }, heard.Distinct());
+    }
+}
