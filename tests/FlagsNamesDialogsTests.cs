@@ -14,7 +14,7 @@ public class FlagsNamesDialogsTests
     static ModalFlagPainter OpenPainter(Nation nation)
     {
         Play.Start("Flags");
-        Play.Frames(1);
+        Play.Frames(60);                                  // the windows have closed themselves
         ModalFlagWindow.instance.Initialize(nation);
         ModalFlagWindow.instance.Show(nation, ModalFlagWindow.instance.Close);
         Play.Frames(30);
@@ -120,5 +120,254 @@ public class FlagsNamesDialogsTests
         Assert.False(line.gameObject.activeSelf);
         painter.toggleGridButton.onClick.Invoke();
         Assert.True(line.gameObject.activeSelf);
+    }
+
+    // The player clicks a pack in the pack list, then one of its flags.
+    static void Pick(ModalFlagDefaultFlags packs, string group, string flag = null)
+    {
+        packs.groupListContent.GetComponentsInChildren<FlagGroupToggle>()[packs.flagGroups.FindIndex(g => g.groupName == group)].toggle.isOn = true;
+        Play.Frames(1);
+        if (flag != null) packs.flagListContent.GetComponentsInChildren<FlagToggle>().First(t => t.nationText.text == flag).toggle.isOn = true;
+    }
+
+    static void Press(Button button)
+    {
+        Assert.True(button.interactable);
+        button.onClick.Invoke();
+        Play.Frames(1);
+    }
+
+    [Fact]
+    public void G2_APackFlagAppliedGoesToThePlayersNation()
+    {
+        Nation player = World.Nation("Karvia", Color.red);
+        ModalFlagPainter painter = OpenPainter(player);
+        GameManager.instance.playerNation = player;
+        ModalFlagDefaultFlags packs = ModalFlagWindow.instance.defaultFlags;
+
+        Pick(packs, "FLAG", "FLAG_2");
+        Press(packs.applyFlagButton);
+
+        Shows(new Color32(0xC8, 0x10, 0x2E, 255), player.flag.GetPixel(0, 15));
+        Shows(Color.white, player.flag.GetPixel(0, 8));
+        Shows(player.flag.GetPixel(0, 8), painter.flag.GetPixel(0, 8));
+        Assert.Equal("FLAG", packs.selectedGroupTitle.text);
+    }
+
+    [Fact]
+    public void G2_ANewPackIsEditedSavedRevertedAndDeletedWhileDefaultPacksStayAsTheyAre()
+    {
+        OpenPainter(World.Nation("Karvia", Color.red));
+        ModalFlagDefaultFlags packs = ModalFlagWindow.instance.defaultFlags;
+        Pick(packs, "FLAG");
+        Assert.False(packs.addFlagBtn.interactable || packs.removeFlagBtn.interactable || packs.deleteGroupBtn.interactable);
+
+        Press(packs.newGroupBtn);
+        Type(ModalInputPanel.instance._inputField, "Mine");
+        Press(ModalInputPanel.instance._confirmButton);
+        Press(ModalWindowPanel.instance.confirmButton);
+        Assert.Equal("Mine", packs.selectedGroup.groupName);
+        Press(packs.addFlagBtn);
+        Assert.Equal(new[] { "Mine", "Mine_1", "Mine_2", "Mine_3", "Mine_4" }, packs.selectedGroup.flagNames);
+        Assert.Equal(5, packs.flagListContent.childCount);
+        Assert.True(packs.unsavedChangesText.gameObject.activeSelf);
+        Press(packs.removeFlagBtn);
+        Press(packs.saveGroupBtn);
+        Assert.False(packs.selectedGroup.unsavedChanges);
+        Assert.True(File.Exists(Land.CustomPackPath("Mine")));
+
+        Pick(packs, "Mine", "Mine_1");
+        Press(packs.transform.Find("Delete Flag").GetComponent<Button>());
+        Press(ModalWindowPanel.instance.confirmButton);
+        Assert.Equal("Mine_2", packs.selectedName);
+        Press(packs.revertChangesBtn);
+        FlagGroup mine = packs.flagGroups.Single(g => g.groupName == "Mine");
+        Assert.Equal(new[] { "Mine", "Mine_1", "Mine_2", "Mine_3" }, mine.flagNames);
+        Assert.Empty(mine.deletedNames);
+
+        Pick(packs, "Mine");
+        Press(packs.deleteGroupBtn);
+        Press(ModalWindowPanel.instance.confirmButton);
+        Assert.Equal(new[] { "LE FLAG", "FLAG" }, packs.flagGroups.Select(g => g.groupName));
+        Assert.False(File.Exists(Land.CustomPackPath("Mine")));
+        Assert.Equal(2, packs.groupListContent.childCount);
+    }
+
+    [Fact]
+    public void G3_HueSquareAndHexGiveTheColourOut()
+    {
+        ColorPicker picker = OpenPainter(World.Nation("Karvia", Color.red)).colorPicker;
+        Color told = default;
+        picker.onColorChanged += c => told = c;
+
+        Type(picker.hexInputField, "FF0000");
+        Shows(Color.red, picker.outputImage.color);
+        picker.hueSlider.value = 1 / 3f;
+        Shows(Color.green, picker.GetColor());
+        Assert.Equal("00FF00", picker.hexInputField.text);
+        var square = (RectTransform)picker.pickerDotControl.transform;
+        picker.pickerDotControl.OnPointerClick(new PointerEventData { position = (Vector2)square.position + new Vector2(50, 100) });
+
+        Shows(new Color(0.5f, 1f, 0.5f), picker.GetColor());
+        Shows(picker.GetColor(), picker.outputImage.color);
+        Shows(picker.GetColor(), told);
+        Assert.Equal("80FF80", picker.hexInputField.text);
+        Assert.Equal(new Vector3(50, 100, 0), picker.pickerDotControl.pickerTransform.localPosition);
+    }
+
+    static Nation WithCapital(string name, string capital)
+    {
+        Nation nation = World.Nation(name, Color.black);
+        nation.cities.Add(new City { name = capital, nation = nation });
+        return nation;
+    }
+
+    [Fact]
+    public void G4_RandomNationCityAllianceAndUnionNamesAreUnique()
+    {
+        Play.Start("Flags");
+        Play.Frames(1);
+        Events.NewWorld();
+        RandomNamesV2 names = RandomNamesV2.instance;
+        for (int i = 0; i < 150; i++)
+        {
+            World.Nation(names.GenerateAnyNationName(out _), Color.black);
+            Events.allCities.Add(new City { name = names.GenerateAnyCityName() });
+        }
+        Nation karvia = WithCapital("Karvia", "Tarn");
+        for (int i = 0; i < 8; i++)
+            Events.alliances.Add(new Alliance { name = i % 2 == 0 ? names.GetAllianceName(karvia) : names.GetUnionName(karvia) });
+
+        Assert.Equal(151, Events.allNations.Select(n => n.name).Distinct().Count());
+        Assert.Equal(150, Events.allCities.Select(c => c.name).Distinct().Count());
+        Assert.All(Events.allNations.Concat<object>(Events.allCities).Select(o => o.ToString()), n => Assert.False(string.IsNullOrWhiteSpace(n)));
+        Assert.Equal(8, Events.alliances.Select(a => a.name).Distinct().Count());
+        Assert.All(Events.alliances, a => Assert.Matches("Karvia|Tarn|Army|Armies|Principality", a.name));
+    }
+
+    [Fact]
+    public void G4_CustomNameListsAreSavedAndUsed()
+    {
+        Play.Start("Flags");
+        Play.Frames(1);
+        Events.NewWorld();
+        var modal = ModalRandomNames.instance;
+        modal.prefixes.text = "Ar\nBel";
+        modal.suffixes.text = "dor\nmun";
+        modal.fullNames.text = "Old Realm";
+        modal.allianceNames.text = "Iron Pact\nSun League";
+        modal.confirmButton.onClick.Invoke();
+
+        Scenes.Start("Flags");                           // the next run reads them back
+        Play.Frames(1);
+        RandomNamesV2 names = RandomNamesV2.instance;
+        string[] nationNames = { "Ar dor", "Ar mun", "Bel dor", "Bel mun", "Old Realm" };
+        for (int i = 0; i < 10; i++)
+        {
+            Assert.Contains(names.GenerateAnyNationName(out _, forCity: true), nationNames);
+            Assert.Contains(names.GetAllianceName(WithCapital("Karvia", "Tarn")), new[] { "Iron Pact", "Sun League" });
+        }
+    }
+
+    [Fact]
+    public void G4_AListLeftEmptyIsRefusedAndCultureNamesAreUsed()
+    {
+        Play.Start("Flags");
+        Play.Frames(1);
+        RandomNamesV2 names = RandomNamesV2.instance;
+        Assert.True(names.SaveNewSettings("Ar, Bel", "dor", "Old Realm", "Iron Pact"));
+        Assert.False(names.SaveNewSettings("Ar, Bel", " , ", "Old Realm", "Iron Pact"));
+        Assert.Null(names.userSettings);
+        Assert.DoesNotContain(names.GetAllianceName(WithCapital("Karvia", "Tarn")), new[] { "Iron Pact" });
+    }
+
+    [Fact]
+    public void G4_HumanNamesHaveOneOrTwoCapitalisedWords()
+    {
+        Play.Start("Flags");
+        Play.Frames(1);
+        for (int i = 0; i < 20; i++)
+            Assert.Matches("^[A-Z][a-z]+( [A-Z][a-z]+)?$", RandomNamesV2.instance.GenerateName(RandomNameCulture.Human));
+        Assert.Equal("", RandomNamesV2.Capitalize("a"));
+    }
+
+    [Fact]
+    public void G5_AMessageDialogRunsTheActionOfTheButtonPressed()
+    {
+        Play.Start("Flags");
+        Play.Frames(60);
+        var panel = ModalWindowPanel.instance;
+        string pressed = null;
+        panel.Show("Quit?", null, "Leave the game?", "CONFIRM", "CANCEL", null, () => pressed = "confirm", () => pressed = "decline");
+        Play.Frames(30);
+        Assert.True(panel.isActive && panel.darkBackground.gameObject.activeSelf);
+        Assert.Equal(Vector3.one, panel.modalWindow.localScale);
+        Assert.Equal(("Quit?", "Leave the game?"), (panel.headerText.text, panel.contentText.text));
+        Assert.False(panel.alternateButton.gameObject.activeSelf);
+
+        panel.declineButton.onClick.Invoke();
+        Play.Frames(30);
+        Assert.Equal("decline", pressed);
+        Assert.False(panel.isActive || panel.darkBackground.gameObject.activeSelf);
+
+        Play.Find<ModalWindowTrigger>().gameObject.SetActive(true);   // a screen with a dialog on enable
+        Assert.True(panel.isActive);
+        Assert.Equal("Welcome", panel.headerText.text);
+        Assert.False(panel.confirmButton.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void G5_TextInputNeedsItsMinimumLengthAndDropsControlCharacters()
+    {
+        Play.Start("Flags");
+        Play.Frames(60);
+        var panel = ModalInputPanel.instance;
+        string entered = null;
+        panel.ShowLoc("RENAME", "RENAME_DESC", "", 3, text => entered = text);
+        Assert.False(panel._confirmButton.interactable);
+        panel._inputField.text = "ab";
+        panel._inputField.onSubmit.Invoke("ab");          // Enter
+        Assert.False(panel._confirmButton.interactable);
+        Assert.Null(entered);
+
+        panel._inputField.text = "Ab\tc";
+        Assert.Equal("Abc", panel._inputField.text);
+        panel._inputField.onSubmit.Invoke("Abc");
+        Assert.Equal("Abc", entered);
+        Assert.Equal("CONFIRM", panel._confirmText.text);
+    }
+
+    [Fact]
+    public void G5_TheAlertBannerComesDownInItsColourAndGoesAway()
+    {
+        Play.Start("Flags");
+        Play.Frames(1);
+        var alert = ModalAlertPanel.instance;
+        alert.Show("Not saved", "The disk is full", true);
+        Play.Frames(60);
+        Assert.True(alert._modalWindow.GetComponent<Image>().enabled);
+        Assert.Equal(("Not saved", "The disk is full"), (alert._titleText.text, alert._description.text));
+        Shows(alert._redTextBackground, alert._headerArea.color);
+        Assert.Equal(177f, alert._modalWindow.localPosition.y);
+
+        Play.Frames(120);
+        Assert.False(alert._modalWindow.GetComponent<Image>().enabled || alert._titleText.enabled);
+        Assert.Equal(227f, alert._modalWindow.localPosition.y);
+    }
+
+    [Fact]
+    public void G6_ARandomFlagIsMadeAndShown()
+    {
+        Play.Start("Flags");
+        Play.Frames(1);
+        FlagGenerator generator = FlagGenerator.Instance;
+        Texture2D flag = generator.GetRandomFlag();
+        var image = Play.Find<FlagImage>();
+        image.UpdateFlag(flag);
+
+        Assert.Equal((30, 20), (flag.width, flag.height));
+        Assert.Contains((Color32)flag.GetPixel(0, 0), generator.colorBases.Select(c => (Color32)c));
+        Assert.Same(flag, image.image.sprite.texture);
+        Assert.Same(flag, image.flagTexture);
     }
 }

@@ -7,18 +7,36 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
+    /// <summary>Serialized data that Instantiate copies into the clone instead of sharing it.</summary>
+    internal interface ICopiedOnInstantiate { object Copy(); }
+
     [Serializable]
-    public class UnityEvent
+    public class UnityEvent : ICopiedOnInstantiate
     {
-        readonly List<UnityAction> listeners = new List<UnityAction>();
+        List<UnityAction> listeners = new List<UnityAction>();
+
+        // The clone keeps the listeners the original had (as a prefab's persistent ones), in a list of its own.
+        object ICopiedOnInstantiate.Copy()
+        {
+            var copy = (UnityEvent)MemberwiseClone();
+            copy.listeners = new List<UnityAction>(listeners);
+            return copy;
+        }
         public void AddListener(UnityAction call) => listeners.Add(call);
         public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
     }
 
     [Serializable]
-    public class UnityEvent<T0>
+    public class UnityEvent<T0> : ICopiedOnInstantiate
     {
-        readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+        List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+
+        object ICopiedOnInstantiate.Copy()
+        {
+            var copy = (UnityEvent<T0>)MemberwiseClone();
+            copy.listeners = new List<UnityAction<T0>>(listeners);
+            return copy;
+        }
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
         public void Invoke(T0 arg0) { foreach (var l in listeners.ToArray()) l(arg0); }
     }

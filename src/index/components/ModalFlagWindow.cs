@@ -91,6 +91,7 @@ public class ModalFlagWindow : MySingleton<ModalFlagWindow>
 
         _sequence = DOTween.Sequence();
         gameObject.SetActive(true);
+        transform.localScale = Vector3.one;
         _sequence
         .Insert(.1f, darkBackground.DOFade(1, UI_TRANSITION_TIME))
         .Insert(0, modalWindow.GetComponent<RectTransform>().DOAnchorPos(new Vector2(8, 8), .4f))

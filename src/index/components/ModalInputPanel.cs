@@ -133,6 +133,7 @@ public class ModalInputPanel : MySingleton<ModalInputPanel> {
 
         _sequence = DOTween.Sequence();
         gameObject.SetActive(true);
+        transform.localScale = Vector3.one;
         _sequence
         .Insert(.1f, _background.DOFade(0.4f, UI_TRANSITION_TIME))
         .Insert(0, _modalWindow.DOScale(Vector3.one, UI_TRANSITION_TIME));

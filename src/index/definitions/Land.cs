@@ -65,10 +65,11 @@ public static class Land
 
     public static List<string> FlagNames(string pack, int count) => Enumerable.Range(0, count).Select(i => i == 0 ? pack : pack + "_" + i).ToList();
 
-    /// <summary>Lists a pack (with <paramref name="groupTexture"/> as its picture) and its flags, in place of what it had.</summary>
+    /// <summary>Lists a pack (with <paramref name="groupTexture"/> as its picture) and its flags, in place of what it had
+    /// (the flags it keeps keep their place).</summary>
     public static DefaultFlagPack SetPack(string name, DataSource source, Texture2D groupTexture, IList<string> names, IList<Texture2D> textures)
     {
-        foreach (string key in packs.Keys.Where(k => k == name || k.StartsWith(name + "_")).ToList())
+        foreach (string key in packs.Keys.Where(k => (k == name || k.StartsWith(name + "_")) && !names.Contains(k)).ToList())
         {
             packs.Remove(key);
             flags.Remove(key);

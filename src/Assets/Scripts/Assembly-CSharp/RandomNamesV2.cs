@@ -54,6 +54,7 @@ public class RandomNamesV2 : MySingletonPersistent<RandomNamesV2>
     {
         baseAllianceNames = GetBaseAllianceNames();
         baseUnionNames = GetBaseUnionNames();
+        LoadCustomSettings();
         SetupRandomNameSettings();
     }
 
