@@ -197,6 +197,29 @@ namespace DG.Tweening
         }
     }
 
+    /// <summary>Tween controls and the UI shortcuts (DOTween's UI module) the flag, dialog and alert screens use.</summary>
+    public static class DOTweenModuleUI
+    {
+        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
+        {
+            t.independentUpdate = isIndependentUpdate;
+            return t;
+        }
+
+        public static void Kill(this Tween t, bool complete = false) => DOTween.Kill(t, complete);
+
+        public static float Duration(this Tween t, bool includeLoops = true) => includeLoops ? t.duration * Math.Max(t.loops, 1) : t.duration;
+
+        public static Tweener DOFade(this Graphic target, float endValue, float duration)
+            => DOTween.To(() => target.color.a, a => target.color = new Color(target.color.r, target.color.g, target.color.b, a), endValue, duration);
+
+        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
+            => DOTween.To(() => target.localPosition.y, y => target.localPosition = new Vector3(target.localPosition.x, y, target.localPosition.z), endValue, duration);
+
+        public static Tweener DOVerticalNormalizedPos(this ScrollRect target, float endValue, float duration)
+            => DOTween.To(() => target.verticalNormalizedPosition, v => target.verticalNormalizedPosition = v, endValue, duration);
+    }
+
     public static class TweenSettingsExtensions
     {
         public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
@@ -251,29 +274,6 @@ namespace DG.Tweening
 
         public static Tweener DOColor(this Graphic target, Color endValue, float duration)
             => DOTween.Add(new Tweener(() => target.color, v => target.color = v, endValue, duration));
-    }
-
-    /// <summary>Tween controls and the UI shortcuts (DOTween's UI module) the flag, dialog and alert screens use.</summary>
-    public static class DOTweenModuleUI
-    {
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
-        {
-            t.independentUpdate = isIndependentUpdate;
-            return t;
-        }
-
-        public static void Kill(this Tween t, bool complete = false) => DOTween.Kill(t, complete);
-
-        public static float Duration(this Tween t, bool includeLoops = true) => includeLoops ? t.duration * Math.Max(t.loops, 1) : t.duration;
-
-        public static Tweener DOFade(this Graphic target, float endValue, float duration)
-            => DOTween.To(() => target.color.a, a => target.color = new Color(target.color.r, target.color.g, target.color.b, a), endValue, duration);
-
-        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
-            => DOTween.To(() => target.localPosition.y, y => target.localPosition = new Vector3(target.localPosition.x, y, target.localPosition.z), endValue, duration);
-
-        public static Tweener DOVerticalNormalizedPos(this ScrollRect target, float endValue, float duration)
-            => DOTween.To(() => target.verticalNormalizedPosition, v => target.verticalNormalizedPosition = v, endValue, duration);
     }
 }
 

@@ -11,10 +11,9 @@ namespace TMPro
 
     public class TMP_Text : Graphic
     {
+        public void SetText(string sourceText) => text = sourceText ?? "";
         public string text = "";
         public FontStyles fontStyle;
-
-        public void SetText(string sourceText) => text = sourceText ?? "";
     }
 
     public class TextMeshProUGUI : TMP_Text { }

@@ -47,8 +47,6 @@ namespace UnityEngine
     {
         public static int targetFrameRate = -1;
         public static bool isMobilePlatform => false;
-        /// <summary>The game's version as the player build would report it.</summary>
-        public static string version => "1.0";
         /// <summary>From the LANGUAGE setting of the environment (e.g. "fr_FR.UTF-8"), English when unset.</summary>
         public static SystemLanguage systemLanguage => (Environment.GetEnvironmentVariable("LANGUAGE") ?? Environment.GetEnvironmentVariable("LANG") ?? "en") switch
         {
@@ -70,6 +68,9 @@ namespace UnityEngine
                 return path;
             }
         }
+
+        /// <summary>The game's version as the player build would report it.</summary>
+        public static string version => "1.0";
     }
 
     public enum LogType { Error, Assert, Warning, Log, Exception }

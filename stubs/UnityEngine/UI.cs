@@ -42,10 +42,10 @@ namespace UnityEngine.UI
 
     public class Button : MonoBehaviour
     {
-        [Serializable] public class ButtonClickedEvent : UnityEvent { }
-        public ButtonClickedEvent onClick = new ButtonClickedEvent();
         public bool interactable = true;
         public ColorBlock colors = ColorBlock.defaultColorBlock;
+        [Serializable] public class ButtonClickedEvent : UnityEvent { }
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
     }
 
     public class Toggle : MonoBehaviour
