@@ -42,11 +42,11 @@ namespace UnityEngine.UI
 
     public class Button : MonoBehaviour
     {
-        [Serializable] public class ButtonClickedEvent : UnityEvent { }
-        public ButtonClickedEvent onClick = new ButtonClickedEvent();
         public bool interactable = true;
         public ColorBlock colors = ColorBlock.defaultColorBlock;
         public Graphic targetGraphic;
+        [Serializable] public class ButtonClickedEvent : UnityEvent { }
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
     }
 
     public class Toggle : MonoBehaviour
