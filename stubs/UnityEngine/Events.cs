@@ -23,6 +23,7 @@ namespace UnityEngine.Events
             return copy;
         }
         public void AddListener(UnityAction call) => listeners.Add(call);
+        public void RemoveAllListeners() => listeners.Clear();
         public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
     }
 

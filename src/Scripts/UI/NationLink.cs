@@ -52,7 +52,7 @@ public class NationLink : MonoBehaviour {
       return;
     }
 
-    text.text = nation.GetTransliteratedName(showLocalName:true);
+    text.text = Localization.Get(nation.name);
 
     icon.sprite = showCrown ? dukedomCrown : (showSkull ? skull : null);
 
@@ -65,10 +65,10 @@ public class NationLink : MonoBehaviour {
 
     if (changeColor) {
       background.color = nation.color;
-      text.color = ColorManager.MyContrastColor(nation.color);
+      text.color = nation.GetTextColor();
       
       if (blackIfDestroyed) {
-        if (nation.isDestroyed) {
+        if (nation.destroyed) {
           background.color = Color.black;
           text.color = Color.white; 
           icon.sprite = skull;
