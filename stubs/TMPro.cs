@@ -46,4 +46,7 @@ namespace TMPro
             }
         }
     }
+
+    /// <summary>A dropdown: only declared by the screens that hold one.</summary>
+    public class TMP_Dropdown : MonoBehaviour { }
 }

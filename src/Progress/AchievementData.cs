@@ -45,6 +45,19 @@ public class AchievementData
     public NationRecord largestNationArmies = new NationRecord();
     public PlayerRecords customContributions = new PlayerRecords();
 
+    // The achievements kept by key, with their progress.
+    public Dictionary<string, int> progress = new Dictionary<string, int>();
+
+    public void IncrementAchievement(string key, int amount)
+    {
+        progress.TryGetValue(key, out int count);
+        progress[key] = count + amount;
+    }
+
+    public void IncrementAchievementLocalized(Loc achievement, int amount) => IncrementAchievement(achievement.key, amount);
+
+    public bool HasAchievement(string key) => progress.TryGetValue(key, out int count) && count > 0;
+
     /// <summary>What the nation that fought the longest, fastest and closest war did.</summary>
     [Serializable]
     public class WarRecords

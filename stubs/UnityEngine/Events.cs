@@ -23,6 +23,7 @@ namespace UnityEngine.Events
             return copy;
         }
         public void AddListener(UnityAction call) => listeners.Add(call);
+        public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public void RemoveAllListeners() => listeners.Clear();
         public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
     }
@@ -39,6 +40,8 @@ namespace UnityEngine.Events
             return copy;
         }
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
+        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
+        public void RemoveAllListeners() => listeners.Clear();
         public void Invoke(T0 arg0) { foreach (var l in listeners.ToArray()) l(arg0); }
     }
 }

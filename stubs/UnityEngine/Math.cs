@@ -55,6 +55,7 @@ namespace UnityEngine
         public static Vector3 one => new Vector3(1, 1, 1);
         public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 down => new Vector3(0, -1, 0);
+        public static Vector3 up => new Vector3(0, 1, 0);
 
         public float magnitude => MathF.Sqrt(x * x + y * y + z * z);
         public float sqrMagnitude => x * x + y * y + z * z;
@@ -153,7 +154,31 @@ namespace UnityEngine
 
     /// <summary>A curve of keyed values; the game keeps it as scene data.</summary>
     [Serializable]
-    public class AnimationCurve { }
+    /// <summary>A curve through its keys, straight between them and flat past the ends.</summary>
+    public class AnimationCurve
+    {
+        public Keyframe[] keys;
+        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+
+        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+            => new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
+
+        public float Evaluate(float time)
+        {
+            if (keys == null || keys.Length == 0) return 0f;
+            if (time <= keys[0].time) return keys[0].value;
+            for (int i = 1; i < keys.Length; i++)
+                if (time <= keys[i].time)
+                    return Mathf.Lerp(keys[i - 1].value, keys[i].value, (time - keys[i - 1].time) / (keys[i].time - keys[i - 1].time));
+            return keys[keys.Length - 1].value;
+        }
+    }
+
+    public struct Keyframe
+    {
+        public float time, value;
+        public Keyframe(float time, float value) { this.time = time; this.value = value; }
+    }
 
     [Serializable, JsonObject(MemberSerialization.Fields)]
     public struct Rect
@@ -174,6 +199,7 @@ namespace UnityEngine
         public static Color green => new Color(0, 1, 0, 1);
         public static Color blue => new Color(0, 0, 1, 1);
         public static Color cyan => new Color(0, 1, 1, 1);
+        public static Color yellow => new Color(1, 0.92156863f, 0.015686275f, 1);
         public static Color clear => new Color(0, 0, 0, 0);
 
         public static void RGBToHSV(Color rgb, out float H, out float S, out float V)

@@ -51,6 +51,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material[] shared = { new Material() };
+        public bool enabled = true;
         public Material material { get => shared[0]; set => shared[0] = value; }
         public Material[] materials { get => shared; set => shared = value; }
     }

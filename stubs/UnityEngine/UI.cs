@@ -14,6 +14,7 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite;
+        public float fillAmount = 1f;
     }
 
     public class Canvas : Behaviour
@@ -49,7 +50,14 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
     }
 
-    public class Toggle : MonoBehaviour
+    public class Selectable : MonoBehaviour
+    {
+        public enum Transition { None, ColorTint, SpriteSwap, Animation }
+        public Transition transition = Transition.ColorTint;
+        public bool interactable = true;
+    }
+
+    public class Toggle : Selectable
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged = new ToggleEvent();
@@ -66,6 +74,9 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(value);
             }
         }
+
+        /// <summary>Sets the state without raising onValueChanged.</summary>
+        public void SetIsOnWithoutNotify(bool value) => this.value = value;
 
         ToggleGroup toggleGroup;
 

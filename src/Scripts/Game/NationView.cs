@@ -117,7 +117,7 @@ public partial class NationView : MySingleton<NationView>
 
     public void UpdateFlag()
     {
-        NationFlagManager.Instance.Overlay(MapManager.Instance.nationToDev.flagTexture, out Texture2D oldFlagOverlay);
+        NationFlagManager.Instance.Overlay(MapManager.Instance.nationToDev?.flagTexture, out Texture2D oldFlagOverlay);
         oldFlagOverlay.DestroyImmediate();
     }
     public void ApplyOverlay(Texture2D flag)
@@ -197,8 +197,8 @@ public partial class NationView : MySingleton<NationView>
         gold.text = nation.gold.ToString("N0") + " <color=#"+ColorUtility.ToHtmlStringRGB(nation.color)+">●</color>";
         luck.text = nation.me.luck.isPercentage(100).Signed();
         revoltChance.text = (int)nation.revoltPercentage + "%";
-        ceLock.transition = nation.player.cultureEnforcementLocked.isPercentage(100) ? Selectable.Transition.None : Selectable.Transition.ColorTint;
-        ceLock.interactable = nation.player.cultureEnforcementLocked.isPercentage(100);
+        ceLock.transition = nation.player.cultureEnforcementLocked ? Selectable.Transition.None : Selectable.Transition.ColorTint;
+        ceLock.interactable = nation.player.cultureEnforcementLocked;
         nationName.text = nation.name;
         actionsPanel.SetInteractability(nation.player.who == Who.Remote);
         color.color = nation.me.color;
@@ -207,13 +207,7 @@ public partial class NationView : MySingleton<NationView>
         tradeIncome.text = (Const.IDEAL_ALLOCATED_PROPORTION ? 0 : nation.allocatedProportion).ToString("N1").Signed();
         incomeEfficiency.text = "x" + nation.effectiveness.ToString("N1");
 
-        CameraMoveable cameraMoveable = nation.GetComponentInChildren<CameraMoveable>();
-        if (cameraMoveable != null)
-            cameraMoveable.distanceExpandMultiplier = MapManager.Instance.CalculateCameraDistanceExpandMultiplier();
-
         initialDestroyedState = nation.isDead;
-        if (HoverManager.Instance.areLifeEventDetailsVisible)
-            HoverManager.Instance.ShowMapEventDetails(GameObject.FindAnyObjectByType<LifeEvent>(), null);
     }
 
     public void Update()

@@ -2,11 +2,9 @@ using System;
 using BriveTor;
 using BriveTor.DevTools.MessageBox;
 using BriveTor.DevTools.Reporter;
-using BriveTor.DevTools.SettingsSystem;
 using BriveTor.DevTools.UndoRedoSystem;
 using BriveTor.ExtensionMethods;
 using BriveTor.Rendering;
-using BriveTor.Rendering.AccessoryComponent;
 using BriveTor.UI;
 using TMPro;
 using UnityEngine;
@@ -171,7 +169,7 @@ public partial class PauseManager : MySingleton<PauseManager>
 
     public void OnRestart()
     {
-        GameController.onRestart.Invoke();
+        GameController.Restart();
     }
     public void OnQuit()
     {

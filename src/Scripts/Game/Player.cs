@@ -38,6 +38,9 @@ public class Player {
         this.nation = nation;
     }
 
+    /// <summary>The player's nation (GameManager holds it); null while only watching.</summary>
+    public static Nation current => GameManager.instance?.playerNation;
+
     public Who who => nation == GameManager.instance?.playerNation ? Who.Local : Who.Bot;
     public string name => nation.name;
     public float power => nation.power;
@@ -59,6 +62,33 @@ public class Player {
     }
 
     public float CheckLuck() => luck;
+
+    // ---- edits made from the nation panel; the panel follows them ----
+    /// <summary>The nation's armies are held to its culture: its combat efficiency stays where it is.</summary>
+    public bool cultureEnforcementLocked {
+        get => nation.ceLock;
+        set => nation.ceLock = value;
+    }
+
+    public void ModifySelectedGold(int amount) => SetSelectedGold(nation.gold + amount);
+
+    public void SetSelectedGold(int amount) {
+        nation.gold = amount;
+        nation.UpdateResource("gold");
+    }
+
+    public void ModifyLuck(int amount) {
+        luck += amount;
+        nation.UpdateResource("luck");
+    }
+
+    /// <summary>Moves the chance of revolt, 0 to 100 percent (a bot works its own out again each frame).</summary>
+    public void ModifyRevoltChance(int amount) {
+        nation.revoltPercentage = Mathf.Clamp(nation.revoltPercentage + amount, 0f, 100f);
+        nation.UpdateResource("revolt");
+    }
+
+    public void RemoveLiege(Nation puppet) => puppet.RemoveLiege();
 
     public void Gift(Nation puppet) {
         if (puppet != null) nation.Disband(puppet);

@@ -44,5 +44,13 @@ public class LocalisationSystem
 /// <summary>The short name for Localization: Loc.t(key).</summary>
 public class Loc
 {
+    /// <summary>The key an achievement or a text is known by.</summary>
+    public readonly string key;
+
+    public Loc(string key)
+    {
+        this.key = key;
+    }
+
     public static string t(string key) => Localization.Get(key);
 }

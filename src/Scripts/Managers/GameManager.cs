@@ -10,6 +10,9 @@ public class GameManager : MySingleton<GameManager>
     /// <summary>While true no tile can be conquered.</summary>
     public bool peace;
 
+    /// <summary>The selected nation takes the tile, as in battle.</summary>
+    public void SmallConquerLand(LandTile tile) => tile.AttemptToTakeTile(GameLogic.instance.selectedNation);
+
     public static bool IsMobile() => Application.isMobilePlatform;
 
     /// <summary>Runs <paramref name="action"/> after <paramref name="seconds"/> of game time.</summary>

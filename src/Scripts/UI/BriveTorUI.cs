@@ -23,6 +23,12 @@ namespace BriveTor.UI
         public void SkipTransition() => shown = 1f;
     }
 
+    /// <summary>Shows its text in a tooltip while the pointer rests on its object.</summary>
+    public class TooltipTrigger : MonoBehaviour
+    {
+        public string tooltipText;
+    }
+
     public static class UIUtils
     {
         /// <summary>Keeps the interface object over a world position (or a city) as the camera sees it.</summary>

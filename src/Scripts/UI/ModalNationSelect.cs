@@ -68,7 +68,7 @@ public class ModalNationSelect : MySingleton<ModalNationSelect> {
     if (Player.current.hegemony != null) {
       Nation hegemonEmperor = NationsData.current.GetNation(Player.current.hegemony.historicalNationId);
       if (hegemonEmperor != null && hegemonEmperor.isDestroyed) {
-        hegemonEmperor = NationGenerator.GetRandomNation();
+        hegemonEmperor = Events.activeNations.GetRandom();
       }
 
       if (hegemonEmperor == null) {

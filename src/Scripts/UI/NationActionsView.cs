@@ -5,6 +5,8 @@ using DG.Tweening;
 using TMPro;
 using System;
 using System.Linq;
+using MainPanelView = NationView;
+using ProposeWindow = ModalWindowPanel;
 
 public class NationActionsView : MySingleton<NationActionsView> {
   [SerializeField]
@@ -113,7 +115,7 @@ public class NationActionsView : MySingleton<NationActionsView> {
     //do action
     if (TempManager.Instance.canAttackAnyNation) {
       Nation otherNation = clickedTile.owner;
-      if (!clickedTile.isWater && TempManager.Instance.CanManualAction() && TempManager.Instance.CanIAttack(selectedNation, clickedTile)) {
+      if (clickedTile.isLand && TempManager.Instance.CanManualAction() && TempManager.Instance.CanIAttack(selectedNation, clickedTile)) {
         TempManager.Instance.PayToManualAction();
         IncrementActionAchievement();
 
@@ -127,7 +129,7 @@ public class NationActionsView : MySingleton<NationActionsView> {
           }
         }
       } else {
-        Toast.current.Show(Loc.t("toast_conquer_error"));
+        ModalAlertPanel.current.Show(Loc.t("toast_conquer_error"), "", true);
       }
       TempManager.Instance.canAttackAnyNation = false;
       CancelManualAction();
@@ -192,7 +194,7 @@ public class NationActionsView : MySingleton<NationActionsView> {
       );
     }
 
-    bool capitalOnly = selectedNation.tiles.Exists((LandTile t) => t.isCityCenter == false && t.city != null && t.city.isCapital == false);
+    bool capitalOnly = selectedNation.tiles.Exists((LandTile t) => t.city != null && t.city.tile != t && t.city.isCapital == false);
 
     turnOnBtn.GetComponent<Image>().color = capitalOnly ? 
       (Player.current.realCurrency >= 50 ? Color.Lerp(Color.yellow, Color.white, 1f) : Color.Lerp(Color.yellow, Color.white, 0.5f))
@@ -220,6 +222,11 @@ public class NationActionsView : MySingleton<NationActionsView> {
     });
   }
 
+  /// <summary>A nation played from elsewhere keeps its own AI: its AI toggle is locked.</summary>
+  public void SetInteractability(bool remote) {
+    _self_disableAI.interactable = !remote;
+  }
+
   public void ExpandActions(bool expand) {
     expanded = expand;
   }
@@ -233,52 +240,13 @@ public class NationActionsView : MySingleton<NationActionsView> {
   }
 
   public void Rename() {
-    SelectNationHighlight.current.MakeNationHighlightSelectable(selectedNation, selectedNation);
-
-    Mod.current.audioSource.PlayOneShot(AudioManager.Instance.clickSound);
     TempManager.Instance.savedNation = selectedNation;
-    donatingPopup.current.AssignDonatingNation(selectedNation);
-    ModalWindowPanel.current.Show(
-        Loc.t("admin_rename_title"),
-        null,
-        Loc.t("admin_rename_description"),
-        null,
-        null,
-        null,
-        () => {
-          donatingPopup.current.AskDonation(() => {});
-        },
-        () => {
-          ModalWindowTrigger trigger = GameObject.Find("Windows").GetComponent<ModalWindowTrigger>();
-          trigger.title = Loc.t("admin_rename_custom_title");
-          trigger.triggerOnEnable = false;
-          trigger.onConfirmCallback = new UnityEngine.Events.UnityEvent();
-          trigger.onConfirmCallback.AddListener(() => { 
-              RandomNameButton clickedRandomNameButton = UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.GetComponent<RandomNameButton>();
-              if (clickedRandomNameButton) {
-                clickedRandomNameButton.OnClick();
-              }
-              if(InputField_IME.current.displayIME){
-                ClosedCity.current.rename = true;
-                ClosedCity.current.ChangeParametres();
-              }
-          });
-          ModalNationSelect.current.Show(Loc.t("admin_rename_title_custom"), null, (newNation) => {
-            ClosedCity.current.nation = newNation;
-            ClosedCity.current.anotherNation=null;
-            if (newNation?.preventRenamingInGame != true) {
-              DefaultNationNamePopup.current.Show(Loc.t("admin_rename_title_custom_new"), Loc.t("admin_rename_title_custom_new_label"), (newDemonymName, newFullName) => {
-              }, ClosedCity.current.transliterationOnCurrentOwnerNames);
-            }
-            ModalWindowPanel.current.Show(Loc.t("admin_rename_title_custom_confirm"), null, Loc.t("admin_rename_title_custom_confirm_description"), "admin_general_yes", "admin_general_no", null, () => {
-              trigger.onConfirmCallback.Invoke();
-            }, null);
-          });
-          
-        },
-        null,
-        true
-    );
+    ModalInputPanel.current.Show(Loc.t("admin_rename_title"), Loc.t("admin_rename_description"), selectedNation.name, 1, newName => {
+      Nation renamed = TempManager.Instance.savedNation;
+      renamed.name = newName;
+      renamed.UpdateAfterChange();
+      OnSelectedNationChanged(renamed);
+    });
   }
 
   public void Recolor(bool on) {
@@ -303,13 +271,13 @@ public class NationActionsView : MySingleton<NationActionsView> {
 
   public void Die() {
     int killableCities = 0;
-    foreach(City city in selectedNation.capital.nation.cities) {
-      if(city.province.isLand) {
+    foreach(City city in selectedNation.capital.owner.cities) {
+      if(city.tile.isLand) {
         killableCities++;
       }
     }
 
-    if (selectedNation.cities.Exists((city) => !city.province.isLand)) {
+    if (selectedNation.cities.Exists((city) => !city.tile.isLand)) {
       killableCities += 1;
     }
 
@@ -319,21 +287,6 @@ public class NationActionsView : MySingleton<NationActionsView> {
 
     donatingPopup.current.AssignCostToEachMegaCity(cost, 10, () => {
       selectedNation.DieRiseAndFightAgain(true);
-
-      List<SnowingParticles> particleDispensers = new List<SnowingParticles>();
-      
-      foreach (LandTile tile in Mod.current.landTiles) {
-        if(tile.isCityCenter) {
-          particleDispensers.Add(tile.GetComponentInChildren<SnowingParticles>());
-        }	
-      }
-
-      foreach(SnowingParticles snowingParticles in particleDispensers) {
-        if(!snowingParticles.IsPlaying()) {
-          snowingParticles.Play(8f);
-        }
-      }
-      
       GameAchievementCollection.Instance.IncrementAchievement("nation_released", 1);
     });
   }

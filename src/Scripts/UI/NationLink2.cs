@@ -21,6 +21,15 @@ public class NationLink2 : MonoBehaviour {
 
   public Action onClickAction = null;
 
+  /// <summary>The linked nation by its name, as the nation panel names the nations it answers to.</summary>
+  public string nationId {
+    get => nation?.name;
+    set {
+      Nation found = Events.allNations.Find(n => n.name == value);
+      if (found != null) SetNation(found);
+    }
+  }
+
   public void Initialize() {
     flagImage = GetComponent<FlagImage>();
     if (flagImage == null)

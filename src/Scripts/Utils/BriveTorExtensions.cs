@@ -48,7 +48,7 @@ namespace BriveTor.ExtensionMethods
         public static T GetOrAddComponent<T>(this GameObject gameObject) where T : Component =>
             gameObject.GetComponent<T>() ?? gameObject.AddComponent<T>();
 
-        public static void DestroyImmediate(this Component component) => Object.DestroyImmediate(component);
+        public static void DestroyImmediate(this Object obj) => Object.DestroyImmediate(obj);
 
         /// <summary>Fades the group in (to half when <paramref name="half"/>), then out, then removes its object.</summary>
         public static void FadeInOut(this CanvasGroup group, bool half = false, float duration = 1f)

@@ -5,6 +5,9 @@ public static class Settings
 {
     public static bool fullVersion = false;
 
+    /// <summary>The settings under their older per-instance names.</summary>
+    public static readonly SettingsInstance instance = new SettingsInstance();
+
     public enum InitState
     {
         PlayEmptyMap,

@@ -10,8 +10,6 @@ public class BigAllianceName : MonoBehaviour
     public AnimationCurve curve;
     [SerializeField]
     public TextMeshProUGUI text;
-    [SerializeField]
-    public FontSwitcher fontSwitcher;
 
     public float updateTimer;
     public Alliance alliance;
@@ -30,6 +28,13 @@ public class BigAllianceName : MonoBehaviour
         textColor = new Color(text.color.r, text.color.g, text.color.b, 1.0f);
         text.enabled = !allianceTooSmall;
         transform.position = (alliance.center).Vector3(3.5f);
+    }
+
+    /// <summary>A label Events spawned for an alliance (its display name) takes that alliance.</summary>
+    public void Start()
+    {
+        if (alliance == null)
+            Initialize(Events.alliances.Find(a => a.displayName == text));
     }
 
     public void OnDestroy()
@@ -106,11 +111,11 @@ public class BigAllianceName : MonoBehaviour
 
             if(!allianceTooSmall)
             {
-                GameObject found = (alliance.territory.FirstOrDefault(x => x.Coordinates.x == GetBiggestChunk(alliance.territory.Select(x => x.Coordinates).ToList()).Average(x => x.x).Round() && x.Coordinates.y == GetBiggestChunk(alliance.territory.Select(x => x.Coordinates).ToList()).Average(x => x.y).Round()))?.gameObject;
+                LandTile found = (alliance.territory.FirstOrDefault(x => x.Coordinates.x == GetBiggestChunk(alliance.territory.Select(x => x.Coordinates).ToList()).Average(x => x.x).Round() && x.Coordinates.y == GetBiggestChunk(alliance.territory.Select(x => x.Coordinates).ToList()).Average(x => x.y).Round()));
 
                 if (found != null)
                 {
-                    transform.position = found.transform.position.Vector2(transform.position.z);
+                    transform.position = found.GetCenter().Vector2(transform.position.z);
                 }
             }
 
@@ -168,10 +173,10 @@ public class BigAllianceName : MonoBehaviour
 
                 if (!allianceTooSmall)
                 {
-                    GameObject found = (alliance.territory.FirstOrDefault(x => x.Coordinates.x == GetBiggestChunk(alliance.territory.Select(x => x.Coordinates).ToList()).Average(x => x.x).Round() && x.Coordinates.y == GetBiggestChunk(alliance.territory.Select(x => x.Coordinates).ToList()).Average(x => x.y).Round()))?.gameObject;
+                    LandTile found = (alliance.territory.FirstOrDefault(x => x.Coordinates.x == GetBiggestChunk(alliance.territory.Select(x => x.Coordinates).ToList()).Average(x => x.x).Round() && x.Coordinates.y == GetBiggestChunk(alliance.territory.Select(x => x.Coordinates).ToList()).Average(x => x.y).Round()));
                     if (found != null)
                     {
-                        transform.position = found.transform.position.Vector2(transform.position.z);
+                        transform.position = found.GetCenter().Vector2(transform.position.z);
                     }
                 }
             }

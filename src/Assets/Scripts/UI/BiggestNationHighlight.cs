@@ -20,11 +20,11 @@ public class BiggestNationHighlight : MonoBehaviour
 
                 if (spriteRenderer.name != ("Highlight of " + biggest.name) && spriteRenderer.gameObject.activeSelf == false) // While disabled
                 {
-                    BrilanixTile t = newTile as BrilanixTile;
-                    float heightOffset = 0.02f * t.currentSettlements.Count;
+                    LandTile t = newTile;
+                    float heightOffset = 0.02f * (t.city != null ? 1 : 0);
 
                     spriteRenderer.name = "Highlight of " + biggest.name;
-                    spriteRenderer.color = Opponent.GetGroup(biggest).color;
+                    spriteRenderer.color = biggest.DisplayColor;
                     spriteRenderer.enabled = !biggest.IsEmpty(); // To hide highlight when all cities of the nation are sold.
 
                     spriteRenderer.transform.position = t.GetCenter();
@@ -35,13 +35,17 @@ public class BiggestNationHighlight : MonoBehaviour
                 }
                 else if (spriteRenderer.name == ("Highlight of " + biggest.name))
                 {
-                    spriteRenderer.color = Opponent.GetGroup(biggest).color;
+                    spriteRenderer.color = biggest.DisplayColor;
 
                     spriteRenderer.transform.position = newTile.GetCenter();
 
-                    BrilanixTile t = newTile as BrilanixTile;
-                    float zOffset = 0.35f + (0.02f * ((t.type != Settlement.SettlementType.Castle) ? t.sizeFactor : 1)); // Fix Z Offset values for higher sizeFactors / bigger settlement types
+                    LandTile t = newTile;
+                    float zOffset = 0.35f + (0.02f * (t.city != null ? 1 : 0)); // Fix Z Offset values for tiles with a city
                     spriteRenderer.transform.position += Vector3.up * zOffset;
+                }
+                else // Another nation has become the biggest: set up again while disabled
+                {
+                    spriteRenderer.gameObject.SetActive(false);
                 }
             }
             else if (spriteRenderer.gameObject.activeSelf == true)

@@ -5,6 +5,8 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using GameMenu = PauseManager;
+using Input = DisplayOptions;
 
 public class BottomCanvas : MySingleton<BottomCanvas>, IPointerEnterHandler, IPointerExitHandler
 {

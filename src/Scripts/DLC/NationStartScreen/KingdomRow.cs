@@ -1,4 +1,3 @@
-using DLCV2;
 using System.Runtime.ConstrainedExecution;
 using UnityEngine;
 using UnityEngine.UI;

@@ -5,6 +5,8 @@ using UnityEngine.UI;
 public class ColorPicker : MonoBehaviour
 {
     public Action<Color>onColorChanged;
+    /// <summary>The nation whose colour is being picked.</summary>
+    public Nation currentNation;
 
     public Color currentColor = Color.white;
     public float currentHue, currentSat, currentVal;

@@ -1,0 +1,49 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// The older name for the map screen's state: the selected nation (GameLogic holds it), the camera's zoom
+/// borders (BoarderManager) and the material the map's flags are drawn with.
+/// </summary>
+public partial class MapManager : MySingleton<MapManager>
+{
+    public Nation selectedNation => GameLogic.instance.selectedNation;
+    public Nation nationToDev => GameLogic.instance.selectedNation;
+    public Player selectedPlayer => selectedNation?.player;
+    public BoarderManager cameraBoarders => BoarderManager.instance;
+    [SerializeField] public Material flagMaterial;
+}
+
+/// <summary>The camera's zoom borders; tells its listeners when the camera's zoom changes.</summary>
+public class BoarderManager : MySingleton<BoarderManager>
+{
+    public float zoomMin = 3f, zoomMax = 80f;
+    public Action<float, Vector2> OnZoom;
+    float lastZoom;
+
+    public void LateUpdate()
+    {
+        Camera camera = Camera.main;
+        if (camera == null || camera.orthographicSize == lastZoom) return;
+        lastZoom = camera.orthographicSize;
+        OnZoom?.Invoke(lastZoom, new Vector2(zoomMin, zoomMax));
+    }
+}
+
+/// <summary>The older name for the camera that follows the map (CameraFollowZoom) and for the selected nation's player.</summary>
+public class ScreenSpaceCameraManager
+{
+    public static readonly ScreenSpaceCameraManager Instance = new ScreenSpaceCameraManager();
+
+    public Player selectedPlayer => GameLogic.instance.selectedNation?.player;
+
+    public void FocusOn(Nation nation) => FocusOn(nation?.capital);
+
+    /// <summary>The camera moves over the tile.</summary>
+    public void FocusOn(LandTile tile)
+    {
+        CameraFollowZoom camera = UnityEngine.Object.FindObjectOfType<CameraFollowZoom>();
+        if (tile != null && camera != null)
+            camera.SetFollowPosition(tile.GetCenter());
+    }
+}
