@@ -107,5 +107,7 @@ public static partial class Scenes
         var perlin = noise.AddComponent<PerlinNoiseGen>();
         perlin.textureWidth = perlin.textureHeight = 64;
         perlin.scale = 4f;
+
+        InGameScreens(managers, events);   // the screens: host/Scenes.Screens.cs
     }
 }

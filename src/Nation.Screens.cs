@@ -28,11 +28,7 @@ public partial class Nation {
     public bool debuffIsCrushing => player.isCrushing;
     public bool isOverlord => IsLiege();
     public bool isUnclaimed => tiles.Count == 0;
-    public bool isReleased => liege == null;
     public bool isReleasable => !destroyed && liege == null;
-    public int realCurrency => gold;
-    /// <summary>The nation at the top of its chain of lieges; null for an independent nation.</summary>
-    public Nation hegemony => strongestOverlord;
     public float allocatedProportion => GoldFromTrade();
     public int proportionOfIntegratedPuppets => puppetIntegration;
     public List<City> isKingpinOf = new List<City>();
@@ -99,12 +95,6 @@ public partial class Nation {
         allegianceChanged?.Invoke();
     }
 
-    /// <summary><paramref name="other"/> leaves its alliance.</summary>
-    public void StopBeingAlly(Nation other) {
-        Events.instance.ManualBreakAlly(other);
-        other.onDiplomacyChanges.Invoke();
-    }
-
     // ---- wars started by hand ----
     public void StartWar(Nation target) {
         Events.instance.TryWar(this, target, true);
@@ -156,4 +146,23 @@ public partial class Nation {
 
     /// <summary>The nation's people turn on it: a new nation of a random colour breaks away.</summary>
     public void ChangeIdeology() => CreateNewNation(null, Color.HSVToRGB(UnityEngine.Random.value, 0.7f, 0.85f));
+}
+
+/// <summary>
+/// What the screens read of the player through Player.current, the player's nation. While the player only watches
+/// (no nation) the player has no gold and answers to no one.
+/// </summary>
+public static class PlayerFacts {
+    extension(Nation player) {
+        public int realCurrency => player?.gold ?? 0;
+        public bool isReleased => player == null || player.liege == null;
+        /// <summary>The nation at the top of the player's chain of lieges; none for an independent one.</summary>
+        public Nation hegemony => player?.strongestOverlord;
+    }
+
+    /// <summary>At the player's word <paramref name="other"/> leaves its alliance.</summary>
+    public static void StopBeingAlly(this Nation player, Nation other) {
+        Events.instance.ManualBreakAlly(other);
+        other.onDiplomacyChanges.Invoke();
+    }
 }

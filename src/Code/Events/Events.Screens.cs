@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using TMPro;
 using UnityEngine;
 
 /// <summary>
@@ -9,7 +10,7 @@ public partial class Events
 {
     /// <summary>
     /// The dead <paramref name="nation"/> lives again from <paramref name="home"/>: a new life starts this year and it takes
-    /// <paramref name="from"/>'s city there with its land (or the tile, founding a city on it).
+    /// <paramref name="from"/>'s city there with its land (or the tile, founding a city on it); taken from a nation, it is a revolt.
     /// </summary>
     public void Rise(Nation nation, LandTile home, Nation from)
     {
@@ -19,6 +20,7 @@ public partial class Events
         if (!activeNations.Contains(nation)) activeNations.Add(nation);
         TakeHome(nation, home, from);
         if (!System.Array.Exists(Object.FindObjectsOfType<NationLogic>(), l => l.me == nation)) StartBot(nation);
+        if (from != null) RecordRevolt(nation, from);
     }
 
     /// <summary>A new nation named <paramref name="newName"/> breaks away from <paramref name="from"/> at <paramref name="home"/>.</summary>
@@ -32,13 +34,19 @@ public partial class Events
         allNations.Add(revolt);
         activeNations.Add(revolt);
         OpinionManager.opinions[revolt] = new Dictionary<Nation, float>();
-        from.revolts.Add(revolt.id);
         TakeHome(revolt, home, from);
         revolt.RandomizeCE();
         StartBot(revolt);
+        RecordRevolt(revolt, from);
+        return revolt;
+    }
+
+    /// <summary>The revolt is kept in <paramref name="from"/>'s record and the history; its screens are told.</summary>
+    void RecordRevolt(Nation revolt, Nation from)
+    {
+        from.revolts.AddDistinct(revolt.id);
         HistoryLogManager.instance?.AddEvent(HistoryLogItem.HistoryLogType.Revolted, revolt.id, from.id);
         from.onRevolt.Invoke(from);
-        return revolt;
     }
 
     void TakeHome(Nation nation, LandTile home, Nation from)
@@ -54,6 +62,18 @@ public partial class Events
         home.city.isCapital = true;
         UpdateNeighbours();
         Map.instance.UpdateNationTilesOnMap(nation);
+    }
+
+    /// <summary>Each living nation has its name on the map.</summary>
+    public void LateUpdate()
+    {
+        foreach (Nation nation in activeNations)
+            if (nation.nameUI == null && !nation.destroyed)
+            {
+                GameObject label = Instantiate(namePrefab, nationNameCanvas);
+                nation.nameUI = label.GetComponent<TextMeshProUGUI>();
+                label.GetComponent<BigNationName>().Initialize(nation);
+            }
     }
 
     static void StartBot(Nation nation)

@@ -146,11 +146,11 @@ public class NationActionsView : MySingleton<NationActionsView> {
   }
 
   public void OverallShowView(bool makeViewVisible) {
+    gameObject.SetActive(makeViewVisible);
+
     if (makeViewVisible) {
       OnSelectedNationChanged(selectedNation);
     }
-
-    gameObject.SetActive(makeViewVisible);
   }
 
   public void OnSelectedNationChanged(Nation nation) {
@@ -183,7 +183,6 @@ public class NationActionsView : MySingleton<NationActionsView> {
     _alliance_ally.isOn = false;
     _alliance_donate.isOn = TempManager.Instance.canPlayAnyNation;
     _self_color.isOn = TempManager.Instance.canColorAnyNation;
-    _self_revolt.isOn = TempManager.Instance.canRevoltAnyNation;
 
     _alliance_ally.gameObject.SetActive(!AchievementsManager.Instance.HasAchievement("new_word"));
 

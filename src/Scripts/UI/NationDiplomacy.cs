@@ -44,10 +44,6 @@ public class NationDiplomacy : MySingleton<NationDiplomacy> {
       enemies.text = nation == Player.current ? "SELF" : Loc.t(nation.enemies.Count > 1 ? "admin enemies" : "admin enemy");
       kills.text = nation == Player.current ? "SELF" : Loc.t(nation.kills.Count > 1 ? "admin_diplo_kills" : "admin_diplo_kill");
       revolts.text = nation == Player.current ? "SELF" : Loc.t(nation.revolts.Count > 1 ? "admin_diplo_revolts" : "admin_diplo_revolt");
-      alliesTgl.SetIsOnWithoutNotify(false);
-      enemiesTgl.SetIsOnWithoutNotify(false);
-      killsTgl.SetIsOnWithoutNotify(false);
-      revoltsTgl.SetIsOnWithoutNotify(false);
     }
 
     public void ListRevolts(bool isOn) {

@@ -37,7 +37,7 @@ public class NationLink2 : MonoBehaviour {
         flagImage = gameObject.AddComponent<FlagImage>();
     }
 
-    flagImage.UpdateFlag(nation.flag);
+    if (nation.flag != null) flagImage.UpdateFlag(nation.flag);
 
     flagImage.gameObject.SetActive(false);
 
@@ -65,7 +65,7 @@ public class NationLink2 : MonoBehaviour {
         Initialize();
     } else
     {
-        flagImage.UpdateFlag(nation.flag);
+        if (nation.flag != null) flagImage.UpdateFlag(nation.flag);
         initialized = true;
     }
   }

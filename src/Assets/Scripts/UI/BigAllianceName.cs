@@ -247,6 +247,7 @@ public class BigAllianceName : MonoBehaviour
     }
     private void UpdateZoom()
     {
+        text.enabled = !allianceTooSmall;
         if (MapManager.instance)
         {
             if (MapManager.instance.cameraBoarders.OnZoom != null)

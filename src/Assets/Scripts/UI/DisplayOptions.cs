@@ -2,12 +2,12 @@ using UnityEngine;
 
 /// <summary>
 /// The display options of the bottom bar (the game's Input held them): each takes its setting, and those the map
-/// shows draw it again.
+/// shows draw it again. Crossings and terrain also set their toggles, which the bar does not load itself.
 /// </summary>
 public class DisplayOptions : MySingleton<DisplayOptions>
 {
-    public void display_crossingsToggle(bool on) { Settings.displayCrossings = on; Redraw(); }
-    public void display_terrainToggle(bool on) { Settings.displayTerrain = on; Redraw(); }
+    public void display_crossingsToggle(bool on) { Settings.displayCrossings = on; BottomCanvas.instance?.do_crossings.SetIsOnWithoutNotify(on); Redraw(); }
+    public void display_terrainToggle(bool on) { Settings.displayTerrain = on; BottomCanvas.instance?.do_terrain.SetIsOnWithoutNotify(on); Redraw(); }
     public void display_gold(bool on) { Settings.displayGold = on; Redraw(); }
     public void display_puppet_colors(bool on) { Settings.displayPuppetColors = on; Redraw(); }
     public void display_faint_boarders(bool on) { Settings.displayFaintBorders = on; Redraw(); }
