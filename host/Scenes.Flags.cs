@@ -41,7 +41,8 @@ public static partial class Scenes
 
     static void Flags()
     {
-        new GameObject("Managers", typeof(GameManager), typeof(TempManager), typeof(RandomNamesV2));
+        new GameObject("Managers", typeof(GameManager), typeof(TempManager));
+        new GameObject("Random Names", typeof(RandomNamesV2));
         var canvas = new GameObject("Canvas", typeof(Canvas));
         canvas.transform.localPosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
 

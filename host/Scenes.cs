@@ -94,7 +94,8 @@ public static partial class Scenes
         Engine.LeaveUnassigned(map, nameof(Map.defaultTexture));
 
         var managers = new GameObject("Managers", typeof(GameManager), typeof(GameLogic), typeof(NationManager), typeof(TileManager),
-            typeof(OpinionManager), typeof(EconomyManager), typeof(SkipManager), typeof(UIManager), typeof(RandomNamesV2));
+            typeof(OpinionManager), typeof(EconomyManager), typeof(SkipManager), typeof(UIManager));
+        new GameObject("Random Names", typeof(RandomNamesV2));       // persistent: it keeps only its own object
         var eventGiver = managers.AddComponent<EventGiver>();
         eventGiver.originCount = 1;
         eventGiver.randomTimer = 5f;                                  // the first event a few seconds in

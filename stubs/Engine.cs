@@ -225,6 +225,9 @@ namespace StandIn
             if (o is null || o.destroyed) return;
             if (o is GameObject go)
             {
+                // As Unity does, the whole tree is disabled before any of it is destroyed.
+                if (go.activeInHierarchy)
+                    foreach (var c in go.GetComponentsInChildren<Component>(true)) Deactivate(c);
                 foreach (Transform child in go.transform.children.ToList()) DestroyNow(child.gameObject);
                 bool wasActive = go.activeInHierarchy;
                 foreach (var c in go.components.ToList())

@@ -8,10 +8,12 @@ using Xunit;
 
 public class InGameScreensTests
 {
-    // The game scene with bot nations; the first is the player's, as the setup screen chooses it.
+    // The game scene with bot nations at peace (no tile changes hands while the screens are read); the first is
+    // the player's, as the setup screen chooses it.
     static Nation[] Game(int nations, int width = 20, int height = 10)
     {
         Nation[] n = Worlds.Generate(nations, width, height);
+        GameManager.instance.peace = true;
         GameManager.instance.playerNation = n[0];
         n[0].gold = 1000;
         return n;
@@ -111,5 +113,176 @@ public class InGameScreensTests
         Assert.False(risen.destroyed);
         Assert.Same(risen, Map.grid[risen.originalPos.x, risen.originalPos.y].owner);
         Assert.Equal(new[] { broke.id, risen.id }, target.revoltIds);
+    }
+
+    [Fact]
+    public void F3_DiplomacyListsAlliesEnemiesKillsAndRevoltsAndARowSelectsItsNation()
+    {
+        Nation[] n = Game(5);
+        Nation me = n[1];
+        Events.instance.DoAlliance(me, n[2]);
+        Events.instance.TryWar(me, n[3], true);
+        Events.instance.DestroyNation(n[4], me);
+        Nation revolt = me.CreateNewNation(null, Color.white);
+        Select(me);
+        NationDiplomacy diplomacy = NationDiplomacy.instance;
+        Nation[] Listed(Toggle list, bool on = true)
+        {
+            list.isOn = on;
+            Play.Frames(1);
+            return diplomacy.kingdomListContent.GetComponentsInChildren<NationLink>().Select(row => row.nation).ToArray();
+        }
+
+        Assert.Contains(n[2], Listed(diplomacy.alliesTgl));
+        Assert.Contains(n[3], Listed(diplomacy.enemiesTgl));
+        Assert.Equal(new[] { n[4] }, Listed(diplomacy.killsTgl));
+        Assert.Equal(new[] { me, revolt }, Listed(diplomacy.revoltsTgl));
+        diplomacy.alliesTgl.isOn = diplomacy.enemiesTgl.isOn = diplomacy.killsTgl.isOn = false;
+        Assert.Empty(Listed(diplomacy.revoltsTgl, false));                  // the last list turned off empties it
+
+        Listed(diplomacy.killsTgl);
+        Press(diplomacy.kingdomListContent.GetComponentInChildren<NationLink>().button);
+        Assert.Same(n[4], GameLogic.instance.selectedNation);
+        Assert.Equal(n[4].name, NationView.instance.nationName.text);
+    }
+
+    [Fact]
+    public void F4_MapLabelsSitOnTheirLandAndTheBiggestNationIsHighlighted()
+    {
+        Nation[] n = Game(2, 30, 20);
+        Events.instance.DoAlliance(n[0], n[1]);
+        Play.Frames(2);
+        foreach (Nation nation in n)
+        {
+            Transform label = nation.nameUI.transform;
+            Assert.Equal(nation.name, nation.nameUI.text);
+            Assert.Equal(nation.center.GetCenter(), label.position);
+        }
+        BigAllianceName allianceLabel = Events.alliances[0].displayName.GetComponent<BigAllianceName>();
+        Vector3 at = allianceLabel.transform.position;
+        Assert.Same(Events.alliances[0], allianceLabel.alliance);
+        Assert.True(allianceLabel.text.enabled);
+        Assert.Contains(Map.grid[(int)at.x, (int)at.y].owner, n);
+
+        World.Give(n[1], 0, 25);
+        Play.Frames(61);
+        SpriteRenderer highlight = Object.FindObjectOfType<BiggestNationHighlight>().spriteRenderer;
+        Assert.True(highlight.gameObject.activeSelf);
+        Assert.Equal("Highlight of " + n[1].name, highlight.name);
+        Assert.Equal(n[1].center.GetCenter().x, highlight.transform.position.x);
+        Assert.Equal(n[1].center.GetCenter(), n[1].nameUI.transform.position);   // the label followed the land
+    }
+
+    [Fact]
+    public void F5_TheBottomBarCountsYearsAndNationsAndItsTogglesChangeAndSaveSettings()
+    {
+        Nation[] n = Game(3);
+        BottomCanvas bar = BottomCanvas.instance;
+        string year = bar.yearCount.text;
+        Assert.Equal(Mathf.FloorToInt(Timeline.year).ToString(), year);
+        Assert.Equal("3 / 3", bar.nationCount.text);
+        Events.instance.DestroyNation(n[2]);
+        Play.Frames(730);                                  // a year of 12 seconds
+        Assert.Equal((int.Parse(year) + 1).ToString(), bar.yearCount.text);
+        Assert.Equal("2 / 3", bar.nationCount.text);
+
+        try
+        {
+            bar.settingsToggle.isOn = true;
+            Assert.True(bar.displayOptionsBox.activeSelf && PauseManager.instance.paused);
+            bar.do_gold.isOn = true;
+            Assert.True(Settings.displayGold);             // at once
+            Assert.True(bar.pu_wars.isOn);                  // loaded from the settings
+            bar.pu_wars.isOn = false;
+            bar.settingsToggle.isOn = false;
+            Assert.False(Settings.popupWars || PauseManager.instance.paused || bar.displayOptionsBox.activeSelf);
+        }
+        finally
+        {
+            Settings.displayGold = false;
+            Settings.popupWars = true;
+        }
+    }
+
+    [Fact]
+    public void F6_TheHistoryLogRecordsEventsFiltersThemAndExportsThem()
+    {
+        Nation[] n = Worlds.Generate(4);
+        Events.instance.TryWar(n[1], n[2], true);
+        Events.instance.DoAlliance(n[2], n[3]);
+        Events.instance.ManualBreakAlly(n[2]);
+        n[3].liege = n[0];
+        n[0].puppets.Add(n[3]);
+        n[0].Disband(n[3]);
+        HistoryLogManager log = HistoryLogManager.instance;
+        string[] Shown() => log.rowItems.Where(row => row.gameObject.activeSelf).Select(row => row.mainText.text).ToArray();
+        Assert.Contains($"{n[1].name} declared war on {n[2].name}", Shown());
+        Assert.Contains(Shown(), text => text.StartsWith($"{n[2].name} left "));
+        Assert.Contains($"{n[3].name} was set free by {n[0].name}", Shown());
+
+        log.warToggle.isOn = false;
+        Assert.DoesNotContain(Shown(), text => text.Contains(" declared war on "));
+        log.search.text = n[3].name;
+        Play.Frames(31);                                   // the search waits half a second
+        Assert.Equal(new[] { $"{n[3].name} was set free by {n[0].name}" }, Shown().Where(text => !text.Contains(" joined ") && !text.Contains(" left ")));
+        Assert.All(Shown(), text => Assert.Contains(n[3].name, text));
+
+        Press(log.saveHistoryButton);
+        JArray saved = JArray.Parse(File.ReadAllText(Path.Combine(Application.persistentDataPath, "History .wfo.json")));
+        Assert.Equal(log.logItems.Count, saved.Count);
+        Assert.Contains(saved, item => (int)item["type"] == (int)HistoryLogItem.HistoryLogType.ReleasedPuppet);
+    }
+
+    [Fact]
+    public void F7_PauseResumeMenuControlsRestartAndQuit()
+    {
+        Worlds.Generate(3);
+        PauseManager pause = PauseManager.instance;
+        Press(BottomCanvas.instance.pause);
+        float year = Timeline.year;
+        Play.Frames(60);
+        Assert.True(pause.paused && pause.pauseIcon.activeSelf);
+        Assert.Equal(year, Timeline.year);
+        Press(BottomCanvas.instance.pause);
+        Play.Frames(60);
+        Assert.False(pause.paused || pause.pauseIcon.activeSelf);
+        Assert.True(Timeline.year > year);
+
+        Press(BottomCanvas.instance.menu);
+        Assert.True(pause.menu.activeSelf && pause.paused);
+        Press(pause.controls);
+        Assert.Equal("Learn", ModalWindowPanel.instance.headerText.text);
+        Assert.Contains("- Esc: Cancel and close.", ModalWindowPanel.instance.contentText.text);
+        Press(pause.resume);
+        Assert.False(pause.menu.activeSelf || pause.paused);
+
+        Assert.NotEmpty(OpinionManager.opinions);
+        Press(pause.restart);
+        Assert.Empty(OpinionManager.opinions);
+        Press(pause.quit);
+        Play.Frames(1);
+        Assert.Equal("MainMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void F9_TheNationSelectModalSearchesOffersTheOwnerAndReturnsThePickOrNone()
+    {
+        Nation[] n = Worlds.Generate(4);
+        ModalNationSelect modal = ModalNationSelect.instance;
+        Nation picked = n[0];
+        modal.Show("Pick", n[1], nation => picked = nation);
+        Play.Frames(30);
+        Assert.Same(n[1], modal.currentOwnerButton.GetComponent<NationRow>().nation);
+        modal.search.text = n[2].name.ToUpper();
+        NationRow[] rows = modal.grid.GetComponentsInChildren<NationRow>();
+        Assert.Contains(rows, row => row.nation == n[2]);
+        Assert.All(rows, row => Assert.True(row.nation == n[1] || row.nation.name.ToLower().Contains(n[2].name.ToLower())));
+        Press(rows.First(row => row.nation == n[2]).button);
+        Assert.Same(n[2], picked);
+        Assert.False(modal.isActive);
+
+        modal.Show("Pick", n[1], nation => picked = nation);
+        Press(modal.cancelButton);
+        Assert.Null(picked);
     }
 }

@@ -30,11 +30,16 @@ public class BigAllianceName : MonoBehaviour
         transform.position = (alliance.center).Vector3(3.5f);
     }
 
-    /// <summary>A label Events spawned for an alliance (its display name) takes that alliance.</summary>
+    /// <summary>A label Events spawned for an alliance (its display name) takes that alliance; it goes if the alliance already has.</summary>
     public void Start()
     {
-        if (alliance == null)
-            Initialize(Events.alliances.Find(a => a.displayName == text));
+        if (alliance.exists)
+            return;
+        Alliance spawnedFor = Events.alliances.Find(a => a.displayName == text);
+        if (spawnedFor != null)
+            Initialize(spawnedFor);
+        else
+            Destroy(gameObject);
     }
 
     public void OnDestroy()
