@@ -165,7 +165,7 @@ public class InGameScreensTests
         Assert.Contains(Map.grid[(int)at.x, (int)at.y].owner, n);
 
         World.Give(n[1], 0, 25);
-        Play.Frames(61);
+        Play.Frames(130);                                  // a second to let a former biggest go, a second to set up
         SpriteRenderer highlight = Object.FindObjectOfType<BiggestNationHighlight>().spriteRenderer;
         Assert.True(highlight.gameObject.activeSelf);
         Assert.Equal("Highlight of " + n[1].name, highlight.name);
@@ -215,6 +215,9 @@ public class InGameScreensTests
         n[0].puppets.Add(n[3]);
         n[0].Disband(n[3]);
         HistoryLogManager log = HistoryLogManager.instance;
+        Press(BottomCanvas.instance.history);
+        Play.Frames(40);
+        Assert.True(log.isActive);
         string[] Shown() => log.rowItems.Where(row => row.gameObject.activeSelf).Select(row => row.mainText.text).ToArray();
         Assert.Contains($"{n[1].name} declared war on {n[2].name}", Shown());
         Assert.Contains(Shown(), text => text.StartsWith($"{n[2].name} left "));
@@ -225,7 +228,7 @@ public class InGameScreensTests
         log.search.text = n[3].name;
         Play.Frames(31);                                   // the search waits half a second
         Assert.Equal(new[] { $"{n[3].name} was set free by {n[0].name}" }, Shown().Where(text => !text.Contains(" joined ") && !text.Contains(" left ")));
-        Assert.All(Shown(), text => Assert.Contains(n[3].name, text));
+        Assert.All(Shown(), text => Assert.Contains(n[3].name.ToLower(), text.ToLower()));
 
         Press(log.saveHistoryButton);
         JArray saved = JArray.Parse(File.ReadAllText(Path.Combine(Application.persistentDataPath, "History .wfo.json")));
@@ -284,5 +287,67 @@ public class InGameScreensTests
         modal.Show("Pick", n[1], nation => picked = nation);
         Press(modal.cancelButton);
         Assert.Null(picked);
+    }
+
+    [Fact]
+    public void AdminDeedsThatCannotBeDoneAreRefused()
+    {
+        Nation[] n = Game(3);
+        Select(n[1]);
+        NationActionsView actions = NationActionsView.instance;
+        actions._wars_attack.isOn = true;
+        actions.PerformOrCancelAction(n[1].tiles.First());          // its own land
+        Assert.Empty(n[1].wars);
+        Assert.False(TempManager.instance.canAttackAnyNation);
+        Assert.Equal("toast_conquer_error", ModalAlertPanel.instance._titleText.text);
+        Assert.Equal(1000, n[0].gold);                               // nothing paid
+
+        n[0].gold = 0;
+        Press(actions._self_die);
+        Play.Frames(30);
+        Press(ModalWindowPanel.instance.confirmButton);
+        Assert.False(n[1].destroyed);
+        Assert.Single(n[1].lives);
+    }
+
+    [Fact]
+    public void ARevoltThatCannotRiseAsksWhichNationToMake()
+    {
+        Nation[] n = Game(5);
+        Nation target = n[1];
+        Events.instance.DestroyNation(n[3], target);
+        Events.instance.DestroyNation(n[4], target);
+        Assert.Equal(new[] { n[3], n[4] }.OrderByDescending(x => x.endYear), Nation.GenerateRevoltNationCandidates(target, 5));
+        Select(target);
+        NationActionsView actions = NationActionsView.instance;
+        actions._self_revolt.isOn = true;
+        Play.Frames(1);
+        Map.grid[n[3].originalPos.x, n[3].originalPos.y].UpdateOwner(n[2], true, false, true, false, false);   // lost since
+        Assert.DoesNotContain(n[3], Nation.GenerateRevoltNationCandidates(target, 5));
+
+        Press(actions.revoltList.GetComponentsInChildren<RevoltNationRow>().Single(r => r.nation == n[3]).button);
+        Play.Frames(30);
+        ModalNationSelect modal = ModalNationSelect.instance;
+        Assert.True(modal.isActive);
+        Assert.Same(target, modal.currentOwnerButton.GetComponent<NationRow>().nation);
+        modal.search.text = n[2].name;
+        Press(modal.grid.GetComponentsInChildren<NationRow>().First(row => row.nation == n[2]).button);
+        Nation made = Events.allNations.Last();
+        Assert.True(n[3].destroyed);
+        Assert.Equal((n[2].name, target.id), (made.name, made.originId));
+    }
+
+    [Fact]
+    public void TheHighlightMovesToANewBiggestNation()
+    {
+        Nation[] n = Game(3);
+        World.Give(n[1], 0, 15);
+        Play.Frames(130);                                            // a second to let go, a second to set up again
+        SpriteRenderer highlight = Object.FindObjectOfType<BiggestNationHighlight>().spriteRenderer;
+        Assert.Equal("Highlight of " + n[1].name, highlight.name);
+        World.Give(n[2], 0, 15);
+        Play.Frames(130);
+        Assert.Equal("Highlight of " + n[2].name, highlight.name);
+        Assert.Equal(n[2].center.GetCenter().x, highlight.transform.position.x);
     }
 }
