@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
