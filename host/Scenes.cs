@@ -83,15 +83,22 @@ public static partial class Scenes
 
     static void SampleScene()
     {
-        new GameObject("Main Camera", typeof(Camera), typeof(CameraFollowZoom)).tag = "MainCamera";
+        var camera = new GameObject("Main Camera", typeof(Camera), typeof(CameraFollowZoom));
+        camera.tag = "MainCamera";
+        camera.GetComponent<CameraFollowZoom>().mainCamera = camera.GetComponent<Camera>();
 
         // The world comes first: the map, then the events that spawn nations on it.
         var terrainEditor = new GameObject("Terrain Editor").AddComponent<TerrainEditor>();
         terrainEditor.map = new GameObject("Map Mesh", typeof(MeshRenderer), typeof(MeshFilter));
         terrainEditor.map.transform.SetParent(terrainEditor.transform, false);
 
-        var map = new GameObject("Map").AddComponent<Map>();
+        var map = new GameObject("Map", typeof(BoxCollider2D)).AddComponent<Map>();
+        map.gameObject.layer = DLCV2.MapUtils.mapLayerIndex;                  // clicks find the map on its layer
         Engine.LeaveUnassigned(map, nameof(Map.defaultTexture));
+
+        // Input: the map's actions, the event system and the on-screen joysticks.
+        new GameObject("Inputs", typeof(Inputs), typeof(UnityEngine.EventSystems.EventSystem), typeof(DLCV2.ChangingTurns));
+        new GameObject("Mobile Joysticks", typeof(MobileJoysticks));
 
         var managers = new GameObject("Managers", typeof(GameManager), typeof(GameLogic), typeof(NationManager), typeof(TileManager),
             typeof(OpinionManager), typeof(EconomyManager), typeof(SkipManager), typeof(UIManager), typeof(RandomNamesV2));

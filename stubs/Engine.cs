@@ -75,6 +75,7 @@ namespace StandIn
             foreach (var go in objects.ToList())
                 if (go.transform.parent == null && !go.dontDestroy) DestroyNow(go);
             activeScene = new Scene(scenes[index].name, nextSceneHandle++);
+            Time.levelLoadTime = Time.time;
             building = new List<Component>();
             try { scenes[index].build(); }
             finally

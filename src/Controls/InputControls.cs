@@ -13,6 +13,21 @@ public class @InputControls : IInputActionCollection2, IDisposable
         asset = ScriptableObject.CreateInstance<InputActionAsset>();
         m_Flags = asset.AddActionMap("Flags");
         m_Flags_CtrlZ = m_Flags.AddAction("CtrlZ");
+        m_Land = asset.AddActionMap("Land");
+        m_Land_Mouse = m_Land.AddAction("Mouse");
+        m_Land_Move = m_Land.AddAction("Move");
+        m_Land_Drag = m_Land.AddAction("Drag");
+        m_Land_Click = m_Land.AddAction("Click");
+        m_Land_Hold = m_Land.AddAction("Hold", new UnityEngine.InputSystem.Interactions.HoldInteraction());
+        m_Land_Tap = m_Land.AddAction("Tap", new UnityEngine.InputSystem.Interactions.TapInteraction());
+        m_Land_RightClick = m_Land.AddAction("RightClick");
+        m_Land_FocusNation = m_Land.AddAction("FocusNation", new UnityEngine.InputSystem.Interactions.MultiTapInteraction());
+        m_Land_Esc = m_Land.AddAction("Esc");
+        m_Land_Alt = m_Land.AddAction("Alt");
+        m_Land_Control1 = m_Land.AddAction("Control1");
+        m_Land_Control2 = m_Land.AddAction("Control2");
+        m_Land_Z = m_Land.AddAction("Z");
+        m_Land_ScreenshotF11 = m_Land.AddAction("ScreenshotF11");
     }
     public void Dispose()
     {
@@ -287,6 +302,33 @@ public class @InputControls : IInputActionCollection2, IDisposable
         public InputAction @CtrlZ => m_Wrapper.m_Flags_CtrlZ;
     }
     public FlagsActions @Flags => new FlagsActions(this);
+    // Land: the map screen's pointer, camera and shortcut actions
+    public readonly InputActionMap m_Land;
+    public readonly InputAction m_Land_Mouse, m_Land_Move, m_Land_Drag, m_Land_Click, m_Land_Hold, m_Land_Tap, m_Land_RightClick,
+        m_Land_FocusNation, m_Land_Esc, m_Land_Alt, m_Land_Control1, m_Land_Control2, m_Land_Z, m_Land_ScreenshotF11;
+    public struct LandActions
+    {
+        public InputControls m_Wrapper;
+        public LandActions(InputControls wrapper)
+        {
+            m_Wrapper = wrapper;
+        }
+        public InputAction @Mouse => m_Wrapper.m_Land_Mouse;
+        public InputAction @Move => m_Wrapper.m_Land_Move;
+        public InputAction @Drag => m_Wrapper.m_Land_Drag;
+        public InputAction @Click => m_Wrapper.m_Land_Click;
+        public InputAction @Hold => m_Wrapper.m_Land_Hold;
+        public InputAction @Tap => m_Wrapper.m_Land_Tap;
+        public InputAction @RightClick => m_Wrapper.m_Land_RightClick;
+        public InputAction @FocusNation => m_Wrapper.m_Land_FocusNation;
+        public InputAction @Esc => m_Wrapper.m_Land_Esc;
+        public InputAction @Alt => m_Wrapper.m_Land_Alt;
+        public InputAction @Control1 => m_Wrapper.m_Land_Control1;
+        public InputAction @Control2 => m_Wrapper.m_Land_Control2;
+        public InputAction @Z => m_Wrapper.m_Land_Z;
+        public InputAction @ScreenshotF11 => m_Wrapper.m_Land_ScreenshotF11;
+    }
+    public LandActions @Land => new LandActions(this);
     public int m_MobileSchemeIndex = -1;
 
     public InputControlScheme MobileScheme => default;

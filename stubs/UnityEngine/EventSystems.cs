@@ -19,4 +19,17 @@ namespace UnityEngine.EventSystems
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+
+    /// <summary>The scene's event system: what is selected, and the UI object the pointer is over, if any (set as a pointer moves onto one).</summary>
+    public class EventSystem : MonoBehaviour
+    {
+        /// <summary>The scene's event system; one is made when the scene has none.</summary>
+        public static EventSystem current => Object.FindObjectOfType<EventSystem>() ?? new GameObject("EventSystem").AddComponent<EventSystem>();
+
+        public GameObject currentSelectedGameObject;
+        public GameObject pointerOverGameObject;
+
+        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
+        public bool IsPointerOverGameObject() => pointerOverGameObject != null && pointerOverGameObject.activeInHierarchy;
+    }
 }

@@ -13,6 +13,7 @@ namespace UnityEngine
         public static Vector2 down => new Vector2(0, -1);
         public static Vector2 up => new Vector2(0, 1);
         public static Vector2 zero => new Vector2(0, 0);
+        public static Vector2 one => new Vector2(1, 1);
 
         /// <summary>The unsigned angle in degrees between two vectors.</summary>
         public static float Angle(Vector2 from, Vector2 to)
@@ -60,6 +61,7 @@ namespace UnityEngine
         public float sqrMagnitude => x * x + y * y + z * z;
 
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
+        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
 
         /// <summary>Moves towards the target as a critically damped spring that takes about smoothTime seconds, over this frame.</summary>
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)

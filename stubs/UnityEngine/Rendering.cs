@@ -28,6 +28,13 @@ namespace UnityEngine
             Vector3 d = world - transform.position;
             return new Vector3(Screen.width / 2f + d.x * scale, Screen.height / 2f + d.y * scale, d.z);
         }
+
+        /// <summary>The world point under a pixel: the inverse of WorldToScreenPoint, on the camera's plane.</summary>
+        public Vector3 ScreenToWorldPoint(Vector3 screen)
+        {
+            float scale = Screen.height / (2f * orthographicSize);
+            return new Vector3(transform.position.x + (screen.x - Screen.width / 2f) / scale, transform.position.y + (screen.y - Screen.height / 2f) / scale, transform.position.z + screen.z);
+        }
     }
 
     public class Shader : Object

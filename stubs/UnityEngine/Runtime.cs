@@ -19,6 +19,9 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float fixedTime => time;
         public static float realtimeSinceStartup => unscaledTime;
+        internal static float levelLoadTime;
+        /// <summary>Seconds since the active scene was loaded.</summary>
+        public static float timeSinceLevelLoad => time - levelLoadTime;
 
         internal static void Advance()
         {

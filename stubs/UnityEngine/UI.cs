@@ -114,6 +114,9 @@ namespace UnityEngine.UI
             foreach (var t in toggles.ToArray())
                 if (t != on) t.isOn = false;
         }
+
+        public bool AnyTogglesOn() => toggles.Exists(t => t.isOn);
+        public Toggle GetFirstActiveToggle() => toggles.Find(t => t.isOn);
     }
 
     public class RawImage : Graphic

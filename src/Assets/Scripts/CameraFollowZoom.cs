@@ -87,4 +87,26 @@ public class CameraFollowZoom : MonoBehaviour {
         mainCamera.orthographicSize = cameraZoom;
         mainCamera.orthographic = true;
     }
+
+    /// <summary>The zoom the camera follows now; 0 before it has one.</summary>
+    public float zoom => GetZoom == null ? 0f : GetZoom();
+    /// <summary>The zoom of the editor when nothing set it.</summary>
+    public float zoomDefault = 8f;
+    public bool smoothing;
+
+    public void SetCameraFollowPosition(Vector3 followPosition) => SetFollowPosition(followPosition);
+
+    /// <summary>Glides the camera to the position over the duration, then follows it.</summary>
+    public void SmoothTo(Vector3 position, float duration)
+    {
+        smoothing = true;
+        Vector3 from = transform.position;
+        float elapsed = 0f;
+        SetFollowPosition_Func(() =>
+        {
+            elapsed += Time.deltaTime;
+            if (elapsed >= duration) smoothing = false;
+            return Vector3.Lerp(from, position, elapsed / duration);
+        });
+    }
 }

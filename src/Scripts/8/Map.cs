@@ -86,6 +86,7 @@ public class Map : MySingleton<Map>
     {
         mainTexture = new Texture2D(TerrainEditor.Inst.drawTexture.width, TerrainEditor.Inst.drawTexture.height);
         SetupMeshAndTexture();
+        FitClickArea(mainTexture.width, mainTexture.height);
     }
 
     public void SetupMeshAndTexture()
@@ -883,6 +884,7 @@ public class Map : MySingleton<Map>
 
         UpdateWholeMap();
         CreateMapFromGameData();
+        FitClickArea(width, height);
     }
 
     public List<LandTile> FindLandTilesWithOwner(Nation owner)
@@ -940,6 +942,20 @@ public class Map : MySingleton<Map>
     public void TileResize(float zoom)
     {
         tileZoom = zoom;
+    }
+
+    /// <summary>The tile at a world position (tile x, y sits at world x, y), or null off the map.</summary>
+    public LandTile GetTileAt(Vector2 worldPosition)
+    {
+        return grid[Mathf.RoundToInt(worldPosition.x / DLCV2.MapUtils.cellSize), Mathf.RoundToInt(worldPosition.y / DLCV2.MapUtils.cellSize)];
+    }
+
+    /// <summary>The map's click area (its 2D collider, if the scene gives it one) covers its tiles.</summary>
+    public void FitClickArea(int width, int height)
+    {
+        if (GetComponent<BoxCollider2D>() is not BoxCollider2D area) return;
+        area.offset = new Vector2(width - 1, height - 1) * DLCV2.MapUtils.cellSize / 2f;
+        area.size = new Vector2(width, height) * DLCV2.MapUtils.cellSize;
     }
 
     /// <summary>Stops filling in the settling nation's land.</summary>

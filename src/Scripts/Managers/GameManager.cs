@@ -22,4 +22,18 @@ public class GameManager : MySingleton<GameManager>
             action();
         }
     }
+
+    /// <summary>Single player unless a match is joined.</summary>
+    public static bool isSinglePlayer = true;
+    public static bool IsCurrentlyMultiplayer() => !isSinglePlayer;
+
+    /// <summary>The player takes over another nation.</summary>
+    public static void SwitchPlayerNation(Nation nation) => instance.playerNation = nation;
+
+    /// <summary>The camera was sent to a tile.</summary>
+    public static event Action<Vector2Int> onFocusCamera;
+    public static void InvokeFocusCameraEvent(Vector2Int position) => onFocusCamera?.Invoke(position);
+
+    /// <summary>The player may act: the game is running.</summary>
+    public static bool CanPlayerInteract() => Time.timeScale > 0f;
 }

@@ -160,6 +160,14 @@ public class ModalInputPanel : MySingleton<ModalInputPanel> {
         });
     }
 
+    /// <summary>Presses the dialog's cancel button if it is open.</summary>
+    public bool TryClickCancel()
+    {
+        if (!isActive) return false;
+        Decline();
+        return true;
+    }
+
     public void OnDisable()
     {
         if (_sequence != null) _sequence.Kill();

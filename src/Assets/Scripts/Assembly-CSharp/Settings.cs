@@ -29,6 +29,9 @@ public static class Settings
 
     public static List<Texture2D> customMaps = new List<Texture2D>();
 
+    /// <summary>The on-screen joysticks are hidden.</summary>
+    public static bool hideMobileJoysticks;
+
     // Debug Settings
     public static bool performanceBoost;
     public static bool mobile60fps;

@@ -6,13 +6,13 @@ public class MobileJoysticks : MySingleton<MobileJoysticks>
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Start()
     {
-        UpdateVisibility(GUIManager.hideMobileJoysticks);
+        UpdateVisibility(Settings.hideMobileJoysticks);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void UpdateVisibility(bool hideJoysticks)
     {
-        GUIManager.hideMobileJoysticks = hideJoysticks;
-        gameObject.SetActive(GUIManager.hideMobileJoysticks);
+        Settings.hideMobileJoysticks = hideJoysticks;
+        gameObject.SetActive(!Settings.hideMobileJoysticks);
     }
 }

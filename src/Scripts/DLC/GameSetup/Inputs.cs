@@ -128,13 +128,13 @@ public partial class Inputs : MySingleton<Inputs>
             else if (others.collider.gameObject.layer == MapUtils.unionDeclarationLayer) { clickTarget = MapUtils.ClickTarget.UnionDeclaration; }
             else { clickTarget = MapUtils.ClickTarget.Map; }
 
-            tileUnderMouse = others.collider.gameObject.GetComponent<LandTile>();
+            tileUnderMouse = Map.instance.GetTileAt(mouseWorldPosition);
         }
         else
         {
             RaycastHit2D hitMap = Physics2D.BoxCast(pos, Vector2.one, 0f, Vector2.zero, 1f, MapUtils.mapLayer);
             clickTarget = hitMap.collider != null ? MapUtils.ClickTarget.Map : MapUtils.ClickTarget.OutOfMap;
-            tileUnderMouse = hitMap.collider != null ? hitMap.collider.gameObject.GetComponent<LandTile>() : null;
+            tileUnderMouse = hitMap.collider != null ? Map.instance.GetTileAt(mouseWorldPosition) : null;
         }
     }
 
@@ -160,7 +160,7 @@ public partial class Inputs : MySingleton<Inputs>
     {
         if (EventSystem.current.IsPointerOverGameObject())
         {
-            if (tileUnderMouse)
+            if (tileUnderMouse != null)
                 ActionForTap(MapUtils.ClickTarget.Map);
             else
             {
@@ -257,7 +257,7 @@ public partial class Inputs : MySingleton<Inputs>
             {
                 return; // This can happen when it has not loaded onto the main world yet. 
             }
-            if(tileUnderMouse)
+            if(tileUnderMouse != null)
                 ActionForClick(MapUtils.ClickTarget.Map);
             else
             {
@@ -280,11 +280,11 @@ public partial class Inputs : MySingleton<Inputs>
             return;
         }
 
-        if(t.ownerUID == Nation.playerNation.ownerUID)
+        if(t.owner == GameManager.instance.playerNation)
         {
             return;
         }
-        Nation nation = AllNations.GetNation(t.ownerUID);
+        Nation nation = t.owner;
         GameManager.SwitchPlayerNation(nation);
     }
 
@@ -301,9 +301,9 @@ public partial class Inputs : MySingleton<Inputs>
             }
         }
 
-        if(ModalCreator.Instance)
+        if(ModalInputPanel.instance)
         {
-            if(ModalCreator.Instance.TryClickCancel())
+            if(ModalInputPanel.instance.TryClickCancel())
             {
                 return;
             }
@@ -323,7 +323,7 @@ public partial class Inputs : MySingleton<Inputs>
 
     public void OnScreenshotF11(InputAction.CallbackContext context)
     {
-        InGameUIManager.OnScreenCap();
+        Map.instance.SaveMapScreenshot();
     }
 
     public bool isPressingShift()
@@ -414,7 +414,7 @@ public partial class Inputs : MySingleton<Inputs>
         if(onZoom != null)
         {
             float zoom = cameraMovement.zoom;
-            Vector2 velocity = zoom * Vector2.one * GameSettings.accessibility_CameraSensitivity; 
+            Vector2 velocity = zoom * Vector2.one * Settings.scrollSensitivity; 
             onZoom(cameraMovement.zoom, velocity);  
         }
     }
@@ -425,10 +425,10 @@ public partial class Inputs : MySingleton<Inputs>
     public void OnFocusNation(InputAction.CallbackContext context)
     {
         int tapCount = context.interaction.GetType() == typeof(MultiTapInteraction) ? ((MultiTapInteraction)context.interaction).tapCount : 1;
-        FocusNationCamera(tapCount == 1 ? Nation.playerNation : AllNations.GetNation(Nation.playerNation.capital.Occupier));
+        FocusNationCamera(tapCount == 1 ? GameManager.instance.playerNation : GameManager.instance.playerNation.capital.owner);
         Analytics.LogFocusNationInput(
             context.control.device.displayName,
-            (Nation.playerNation.capital.Occupier != Nation.playerNation.ownerUID) ? "capital" : "nation",
+            (GameManager.instance.playerNation.capital.owner != GameManager.instance.playerNation) ? "capital" : "nation",
             Time.timeSinceLevelLoad);
     }
 
@@ -438,7 +438,7 @@ public partial class Inputs : MySingleton<Inputs>
         {
             return;
         }
-        FocusPoint(nation.capital.xy);
+        FocusPoint(nation.capital.position);
     }
 
     public void FocusPoint(Vector2Int position)
@@ -465,8 +465,8 @@ public partial class Inputs : MySingleton<Inputs>
 
     public void DebugColors()
     {
-        Debug.Log("c({'" + Nation.playerNation.color.colorHex + "', '#ffffff'}) ");
-        Debug.Log("c(rep({'" + Nation.playerNation.color.colorHex + "', '#ffffff'}, times =" + (Nation.numActiveNations - 1) + "/2), '#ffffff')");
+        Debug.Log("c({'" + ColorUtility.ToHtmlStringRGB(GameManager.instance.playerNation.color) + "', '#ffffff'}) ");
+        Debug.Log("c(rep({'" + ColorUtility.ToHtmlStringRGB(GameManager.instance.playerNation.color) + "', '#ffffff'}, times =" + (Events.activeNations.Count - 1) + "/2), '#ffffff')");
     }
 
     public Vector3 my() => inputs.Land.Move.ReadValue<Vector2>();

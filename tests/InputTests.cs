@@ -1,0 +1,52 @@
+using UnityEngine;
+using UnityEngine.InputSystem;
+using Xunit;
+
+public class InputTests
+{
+    [Fact]
+    public void F8_PanZoomFocusAndATapReachTheMapAndTheCameraFollows()
+    {
+        Nation[] nations = Worlds.Generate(2);
+        InputControls.LandActions land = Inputs.instance.inputs.Land;
+        Camera camera = Camera.main;
+        Vector3 start = camera.transform.position;
+
+        land.Move.Press(new Vector2(1, 0));                        // pan right
+        Play.Frames(5);
+        land.Move.Release();
+        Assert.True(camera.transform.position.x > start.x);
+
+        float zoom = Inputs.instance.zoom;
+        land.Move.Press(new Vector2(0, 1));                        // the move's vertical part zooms
+        Play.Frames(1);
+        land.Move.Release();
+        Play.Frames(1);
+        Assert.True(Inputs.instance.zoom > zoom);
+        Assert.Equal(Mathf.Max(Inputs.instance.zoom, 6.4024f), camera.orthographicSize, 3); // the game camera zooms in no closer
+
+        LandTile target = nations[1].capital;
+        land.Mouse.Trigger((Vector2)camera.WorldToScreenPoint(new Vector3(target.x, target.y, 0)));
+        Play.Frames(1);
+        land.Tap.Trigger();                                         // a tap on the map selects the tile's nation
+        Assert.Same(nations[1], GameLogic.instance.selectedNation);
+
+        GameManager.instance.playerNation = nations[0];
+        land.FocusNation.Trigger();
+        Play.Frames(300);
+        Vector3 capital = new Vector3(nations[0].capital.x, nations[0].capital.y, camera.transform.position.z);
+        Assert.True((camera.transform.position - capital).magnitude < 0.5f);
+    }
+
+    [Fact]
+    public void F8_MobileJoysticksFollowTheirSetting()
+    {
+        Play.Start("SampleScene");
+        var joysticks = Play.Find<MobileJoysticks>();
+        joysticks.UpdateVisibility(true);
+        Assert.False(joysticks.gameObject.activeSelf);
+        Assert.True(Settings.hideMobileJoysticks);
+        joysticks.UpdateVisibility(false);
+        Assert.True(joysticks.gameObject.activeSelf);
+    }
+}
