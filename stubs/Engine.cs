@@ -21,6 +21,7 @@ namespace StandIn
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static List<Component> building;
         static int pendingScene = -1;
+        internal static bool ScenePending => pendingScene >= 0;
         internal static Scene activeScene;
         internal static bool inFrame;
         static int nextSceneHandle = 1;

@@ -68,6 +68,7 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
+        public uint renderingLayerMask = 1;
     }
 
     public class Mesh : Object

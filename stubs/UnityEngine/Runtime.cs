@@ -38,6 +38,12 @@ namespace UnityEngine
         }
     }
 
+    public static class QualitySettings
+    {
+        /// <summary>Frames to wait for the screen's refresh; 0 lets targetFrameRate rule.</summary>
+        public static int vSyncCount = 1;
+    }
+
     public static class Screen
     {
         public static int width { get; internal set; } = 1920;
@@ -205,5 +211,16 @@ namespace UnityEngine
             }
             return null;
         }
+    }
+}
+
+namespace UnityEngine.Serialization
+{
+    /// <summary>The field's name in older scene files.</summary>
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class FormerlySerializedAsAttribute : Attribute
+    {
+        public readonly string oldName;
+        public FormerlySerializedAsAttribute(string oldName) { this.oldName = oldName; }
     }
 }

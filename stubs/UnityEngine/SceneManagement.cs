@@ -1,6 +1,15 @@
 // Stand-in for UnityEngine.SceneManagement: scenes are the host's builders, loaded by StandIn.Engine.
 using StandIn;
 
+namespace UnityEngine
+{
+    /// <summary>A scene load under way: done once the scene has been built.</summary>
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone => !Engine.ScenePending;
+    }
+}
+
 namespace UnityEngine.SceneManagement
 {
     public readonly struct Scene
@@ -27,5 +36,12 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(string sceneName) => Engine.LoadScene(sceneName);
 
         public static void LoadScene(int sceneBuildIndex) => Engine.LoadScene(sceneBuildIndex);
+
+        /// <summary>Loads as LoadScene does, at the end of the frame; the operation is done once it has loaded.</summary>
+        public static AsyncOperation LoadSceneAsync(string sceneName)
+        {
+            Engine.LoadScene(sceneName);
+            return new AsyncOperation();
+        }
     }
 }

@@ -144,7 +144,7 @@ public class MapEditorCameraControl : MySingleton<MapEditorCameraControl>
         if (onZoom != null)
         {
             float zoom = cameraFollowZoom.zoom;
-            Vector2 velocity = zoom * Vector2.one * GameSettings.accessibility_CameraInputSpeedUp / 10f;
+            Vector2 velocity = zoom * Vector2.one * Settings.scrollSensitivity / 10f;
             onZoom(cameraFollowZoom.zoom, velocity);
         }
     }

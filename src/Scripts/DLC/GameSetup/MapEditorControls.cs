@@ -60,10 +60,10 @@ public class MapEditorControls : MySingleton<MapEditorControls>
             LandTile lt = otherthings.collider.GetComponent<LandTile>();
             if (lt != null)
             {
-                if (Nation.nations.TryGetValue(lt.ownerUID, out Nation nation))
-                    UIElementHandler.UpdateSelector(UIElementHandler.selectedTileSelected, null, lt.GetComponent<SpriteRenderer>(), nation.color.color);
+                if (lt.owner is Nation nation)
+                    UIElementHandler.UpdateSelector(UIElementHandler.selectedTileSelected, null, null, nation.color);
                 else
-                    UIElementHandler.UpdateSelector(UIElementHandler.selectedTileSelected, null, lt.GetComponent<SpriteRenderer>(), Color.white);
+                    UIElementHandler.UpdateSelector(UIElementHandler.selectedTileSelected, null, null, Color.white);
             }
         }
         else if(hit.collider == null)
