@@ -46,4 +46,23 @@ namespace TMPro
             }
         }
     }
+
+    /// <summary>A drop-down list: the chosen option's index, raising onValueChanged when it changes.</summary>
+    public class TMP_Dropdown : MonoBehaviour
+    {
+        [Serializable] public class DropdownEvent : UnityEvent<int> { }
+        public DropdownEvent onValueChanged = new DropdownEvent();
+        int current;
+
+        public int value
+        {
+            get => current;
+            set
+            {
+                if (current == value) return;
+                current = value;
+                onValueChanged.Invoke(value);
+            }
+        }
+    }
 }

@@ -128,3 +128,12 @@ namespace UnityEngine
         public bool blocksRaycasts = true;
     }
 }
+
+namespace UnityEngine.Rendering
+{
+    /// <summary>Draws a tree of renderers together at one sorting order.</summary>
+    public class SortingGroup : Behaviour
+    {
+        public int sortingOrder;
+    }
+}
