@@ -79,6 +79,9 @@ public static partial class Scenes
 
         var preview = Child<ImageScalerEditor>(canvas, "Map Preview");
         preview.maskTransform = Child<RectTransform>(preview.gameObject, "Mask", new Vector2(300, 200));
+
+        new GameObject("Persistent Data", typeof(PersistentDataManager));
+        new GameObject("Menu Data", typeof(MenuDataManager));
     }
 
     static void SampleScene()
@@ -107,5 +110,9 @@ public static partial class Scenes
         var perlin = noise.AddComponent<PerlinNoiseGen>();
         perlin.textureWidth = perlin.textureHeight = 64;
         perlin.scale = 4f;
+
+        // Saves: the data the menu chose (kept from the menu when there was one) and the history log.
+        new GameObject("Persistent Data", typeof(PersistentDataManager));
+        new GameObject("History Log").AddComponent<HistoryLogManager>().itemRowPrefab = Prefab("History Row", typeof(HistoryLogRow));
     }
 }

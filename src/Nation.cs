@@ -36,6 +36,8 @@ public partial class Nation : NationBase {
         puppetIds = b.puppetIds == null ? null : new(b.puppetIds);
         puppetIntegration = b.puppetIntegration;
         isUnion = b.isUnion;
+        originalPos = b.originalPos;
+        type = b.type;
     }
 
     private Action _nationMove;

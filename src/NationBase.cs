@@ -46,7 +46,8 @@ using UnityEngine;
             combatEfficiency = combatEfficiency,
             aiDisabled = aiDisabled, stress = stress, totalWars = totalWars,
             lives = lives.ConvertAll(l => l.DeepCopy()),
-            liegeId = liegeId, puppetIds = puppetIds == null ? null : new(puppetIds), puppetIntegration = puppetIntegration
+            liegeId = liegeId, puppetIds = puppetIds == null ? null : new(puppetIds), puppetIntegration = puppetIntegration,
+            originalPos = originalPos, originId = originId, ceLock = ceLock, maxArea = maxArea, isUnion = isUnion, type = type
         };
     }
 

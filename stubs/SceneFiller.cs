@@ -42,7 +42,7 @@ namespace StandIn
         static object Make(Type type, string name, Component owner, int depth)
         {
             if (type == typeof(string)) return "";
-            if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+            if (type.IsArray) return type.GetArrayRank() == 1 ? Array.CreateInstance(type.GetElementType(), 0) : null;   // Unity keeps no multidimensional arrays
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
             if (typeof(Component).IsAssignableFrom(type))
             {

@@ -122,6 +122,8 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) ? Convert.ToInt32(v) : defaultValue;
         public static void SetInt(string key, int value) { Values[key] = value; Save(); }
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) ? Convert.ToString(v) : defaultValue;
+        public static void SetString(string key, string value) { Values[key] = value; Save(); }
+        public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values, Formatting.Indented));
     }
 
@@ -201,5 +203,29 @@ namespace UnityEngine
             }
             return null;
         }
+
+        /// <summary>Every asset of type T in the folder, by name; a ScriptableObject is kept as a .json file of its fields.</summary>
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            string folder = Root() == null ? null : Path.Combine(Root(), path);
+            if (folder == null || !Directory.Exists(folder)) return new T[0];
+            var assets = new List<T>();
+            string[] files = Directory.GetFiles(folder, "*.json");
+            Array.Sort(files, StringComparer.Ordinal);
+            foreach (var file in files)
+            {
+                T asset = JsonConvert.DeserializeObject<T>(File.ReadAllText(file));
+                asset.name = Path.GetFileNameWithoutExtension(file);
+                assets.Add(asset);
+            }
+            return assets.ToArray();
+        }
+    }
+
+    /// <summary>JSON of an object's data, through Newtonsoft.Json; as in Unity, no object gives an empty string.</summary>
+    public static class JsonUtility
+    {
+        public static string ToJson(object obj) => obj == null ? "" : JsonConvert.SerializeObject(obj);
+        public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json);
     }
 }

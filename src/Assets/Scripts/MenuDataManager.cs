@@ -112,7 +112,7 @@ public class MenuDataManager : MySingleton<MenuDataManager>
         {
             try
             {
-                duh = loader.LoadOldMap(map, false, false);
+                duh = loader.LoadMap(map, false, false);
                 customMaps.Add(duh.name, duh);
             }
             catch (SoloDirectoryException e) { Debug.LogWarning(Localization.Format("Log_Warning_MapDirectoryMissingFiles", map)); continue; }
@@ -147,7 +147,7 @@ public class MenuDataManager : MySingleton<MenuDataManager>
         {
             try
             {
-                duh = loader.LoadOldMap(map, false, true);
+                duh = loader.LoadMap(map, false, true);
                 workshopMaps.Add(duh.name, duh);
             }
             catch (SoloDirectoryException e) { Debug.LogWarning(Localization.Format("Log_Warning_MapDirectoryMissingFiles", map)); continue; }
@@ -290,9 +290,9 @@ public class MenuDataManager : MySingleton<MenuDataManager>
         if (collection.internalName != null && collection.internalName != "")
             collection.name = collection.internalName;
         bool existsAndDeleted = false;
-        if (loader.DoesSaveOrScenarioExist(collection.name, isScenario))
+        if (loader.DoesCustomFileExist(collection.name, isScenario))
         {
-            loader.DeleteSaveOrScenario(collection.name, isScenario);
+            loader.Delete(collection.name, isScenario);
             existsAndDeleted = true;
         }
         if (!isScenario && saves.ContainsKey(collection.name))
@@ -316,12 +316,12 @@ public class MenuDataManager : MySingleton<MenuDataManager>
         MoveSoloFilesToFolders();
         foreach (string map in loader.GetStoredSaveNames())
         {
-            loader.DeleteSaveOrScenario(map, false);
+            loader.Delete(map, false);
         }
 
         foreach (string scenario in loader.GetStoredSaveDirectoryNames())
         {
-            loader.DeleteSaveOrScenario(scenario, false);
+            loader.Delete(scenario, false);
         }
     }
 }

@@ -56,16 +56,16 @@ public class PersistentDataManager : MySingletonPersistent<PersistentDataManager
 
     public void SaveGame(bool isScenario)
     {
-        dataHandler.SaveCollection(dataCollection, isScenario);
+        dataHandler.Save(dataCollection, isScenario);
     }
 
     public bool DoesCustomFileExist(string filename, bool isScenario)
     {
-        return dataHandler.DoesSaveOrScenarioExist(filename, isScenario);
+        return dataHandler.DoesCustomFileExist(filename, isScenario);
     }
 
     public bool DoesCustomMapExist(string filename)
     {
-        return dataHandler.DoesSaveOrScenarioExist(filename, false);
+        return dataHandler.DoesCustomMapExist(filename);
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Xml.Serialization;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -18,23 +19,22 @@ public class FileDataHandler
         string path = Application.persistentDataPath + "/Scenarios/" + filename + ".json";
         if (!isScenario)
             path = path.Replace("/Scenarios/", "/Saves/");
-        return File.Exists(path);
+        return File.Exists(path) || Directory.Exists(Path.ChangeExtension(path, null));
     }
 
     public bool DoesCustomMapExist(string filename)
     {
-        return File.Exists(Application.persistentDataPath + "/Maps/" + filename + ".json");
+        return File.Exists(Application.persistentDataPath + "/Maps/" + filename + ".json") || Directory.Exists(Application.persistentDataPath + "/Maps/" + filename);
     }
 
 
 
 
-    public DataCollection LoadMap(string filePath)
+    public DataCollection LoadMap(string map, bool forPlay, bool isWorkshop)
     {
+        string filePath = Root("Maps", isWorkshop) + map + ".json";
 
-        LoadAllNations();
-
-        DataCollection collection = new DataCollection();
+        DataCollection collection = new DataCollection { name = Path.GetFileName(map), dataType = DataType.MAP, dataSource = Source(isWorkshop) };
 
         if (File.Exists(filePath))
         {
@@ -47,19 +47,21 @@ public class FileDataHandler
                 }
             }
 
-            collection = JsonUtility.FromJson<DataCollection>(dataToLoad);
+            collection.gameData = JsonUtility.FromJson<GameData>(dataToLoad);
+            collection.mapTexture = Map.TerrainImage(collection.gameData);
         }
         
 
-        worldData.dataScenario.mapName = filePath;
+        if (forPlay)
+            GameData.Inst = collection.gameData;
 
         return collection;
     }
 
-    public DataCollection LoadSave(string folderPath)
+    public DataCollection LoadSave(string folderPath, bool forPlay)
     {
 
-        DataCollection collection = new DataCollection();
+        DataCollection collection = new DataCollection { name = Path.GetFileName(folderPath), dataType = DataType.SAVE, dataSource = DataCollection.DataSource.CUSTOM };
         GameData data = new GameData();
         string fullPath = Application.persistentDataPath + "/Saves/" + folderPath + ".json";
         if (File.Exists(fullPath))
@@ -75,13 +77,14 @@ public class FileDataHandler
         }
 
         collection.gameData = data;
+        if (!forPlay)
+            return collection;
 
         LoadFlags(collection);
 
 
 
-        worldData.gameData = data;
-        worldData.dataScenario = iStaticGameStats;
+        GameData.Inst = data;
         dataMapPath = data.mapName;
 
         if (data.seizedPlayer)
@@ -96,12 +99,12 @@ public class FileDataHandler
 
         return collection;
     }
-    public DataCollection LoadScenario(string folderPath)
+    public DataCollection LoadScenario(string folderPath, bool forPlay, bool isWorkshop)
     {
 
-        DataCollection collection = new DataCollection();
+        DataCollection collection = new DataCollection { name = Path.GetFileName(folderPath), dataType = DataType.SCENARIO, dataSource = Source(isWorkshop) };
         GameData data = new GameData();
-        string fullPath = Application.persistentDataPath + "/Scenarios/" + folderPath + ".json";
+        string fullPath = Root("Scenarios", isWorkshop) + folderPath + ".json";
         if (File.Exists(fullPath))
         {
             using (FileStream fileStream = new FileStream(fullPath, FileMode.Open))
@@ -115,13 +118,14 @@ public class FileDataHandler
         }
 
         collection.gameData = data;
+        if (!forPlay)
+            return collection;
 
         LoadFlags(collection);
 
 
 
-        worldData.gameData = data;
-        worldData.dataScenario = iStaticGameStats;
+        GameData.Inst = data;
         dataMapPath = data.mapName;
 
         if (data.seizedPlayer)
@@ -141,6 +145,7 @@ public class FileDataHandler
     {
         // USED FOR UI SCENE
         string mapFile = GameData.mapVersion + ".json";
+        Directory.CreateDirectory(Application.persistentDataPath + "/Maps/");
         var paths = Directory.GetFiles(Application.persistentDataPath + "/Maps/", "*.json");
 
         collection.internalUnimportedMaps = new();
@@ -170,7 +175,7 @@ public class FileDataHandler
         collection.allSaves.Add(dataS);
 
         // LOAD SCENARIOS
-        foreach (string scenarioLoc in SaveInfo.scenarioLocations)
+        foreach (string scenarioLoc in GetStoredScenarioNames(false))
         {
             GameData dataScenario = LoadFile(Application.persistentDataPath + "/Scenarios/" + scenarioLoc + ".json");
             collection.allScenarios.Add(dataScenario);
@@ -228,6 +233,8 @@ public class FileDataHandler
         string path = Application.persistentDataPath + "/Saves/";
         if (scenario)
             path = path.Replace("/Saves/", "/Scenarios/");
+        if (collection.dataType == DataType.MAP)
+            path = path.Replace("/Saves/", "/Maps/");
 
         // DELTE FALSE SAVES
         string fileToDelete = GameData.dataSavePath + ".json";
@@ -243,11 +250,9 @@ public class FileDataHandler
 
         // CREATE NEW SAVE
 
-        string fullPath = path + collection.gameData.mapName + ".json";
-        if (collection.gameData.scenarioPath == null)
-            collection.gameData.scenarioPath = "";
-        else
-            path = path + collection.gameData.scenarioPath + "/";
+        collection.gameData.scenarioPath = collection.name;
+        path = path + collection.gameData.scenarioPath + "/";
+        string fullPath = path + collection.name + ".json";
 
 
         string mapFile = GameData.mapVersion + ".json";
@@ -258,7 +263,7 @@ public class FileDataHandler
         {
             path = path + "Customs/";
             isCustomScenario = true;
-            fullPath = path + collection.gameData.mapName + ".json";
+            fullPath = path + collection.name + ".json";
 
         }
 
@@ -287,24 +292,29 @@ public class FileDataHandler
 
 
 
-    public bool Delete(DataCollection collection, bool scenario)
+    public bool Delete(string name, bool scenario)
     {
         string path = Application.persistentDataPath + "/Scenarios";
         if (!scenario)
             path = path.Replace("/Scenarios", "/Saves");
 
-        string fullPath = path + "/" + collection.gameData.mapName + ".json";
+        string fullPath = path + "/" + name + ".json";
+        string folder = path + "/" + name;
 
 
         if (!scenario && dataSavePath != fullPath)
         {
             File.Delete(fullPath);
+            if (Directory.Exists(folder))
+                Directory.Delete(folder, true);
             PlayerPrefs.SetString("Title Load File", "");
         }
         else if (scenario)
         {
             if (File.Exists(fullPath))
                 File.Delete(fullPath);
+            if (Directory.Exists(folder))
+                Directory.Delete(folder, true);
         }
 
         return true;
@@ -322,7 +332,7 @@ public class FileDataHandler
         int jsonLength = ".json".Length;
         string onlyFileName = fileName.Substring(0, fileName.Length - jsonLength);
 
-        string savePath = Application.persistentDataPath + "/Scenarios/" + onlyFileName + "/";
+        string savePath = oldFilePath.Substring(0, oldFilePath.Length - fileName.Length) + onlyFileName + "/";
 
 
 
@@ -354,4 +364,68 @@ public class FileDataHandler
 
         File.Delete(oldFilePath);
     }
+
+
+    /// <summary>The game versions whose saves this version reads: its own.</summary>
+    public static string[] GetCombatableVersions() => new[] { Application.version };
+
+    public string[] GetStoredSaveNames() => Stored("Saves", false, false);
+    public string[] GetStoredSaveDirectoryNames() => Stored("Saves", false, true);
+    public string[] GetStoredScenarioNames(bool isWorkshop) => Stored("Scenarios", isWorkshop, false);
+    public string[] GetStoredScenarioDirectoryNames(bool isWorkshop) => Stored("Scenarios", isWorkshop, true);
+    public string[] GetStoredMapNames(bool fullPaths, bool isWorkshop) => Stored("Maps", isWorkshop, false, fullPaths);
+    public string[] GetStoredMapDirectoryNames(bool fullPaths, bool isWorkshop) => Stored("Maps", isWorkshop, true, fullPaths);
+
+    public DataCollection LoadSaveDirectory(string save, bool forPlay) => FromFolder(LoadSave(InFolder("Saves", save, false), forPlay), save);
+    public DataCollection LoadScenarioDirectory(string scenario, bool forPlay, bool isWorkshop) => FromFolder(LoadScenario(InFolder("Scenarios", scenario, isWorkshop), forPlay, isWorkshop), scenario);
+    public DataCollection LoadMapDirectory(string map, bool forPlay, bool isWorkshop) => FromFolder(LoadMap(InFolder("Maps", map, isWorkshop), forPlay, isWorkshop), map);
+
+    // EVERY LOOSE SAVE, SCENARIO AND MAP (<name>.json) INTO A FOLDER OF ITS OWN (<name>/<name>.json)
+    public void MoveAllSoloFilesToFolders()
+    {
+        foreach (string kind in new[] { "Saves", "Scenarios", "Maps" })
+            foreach (string file in Stored(kind, false, false, true))
+                TransferScenarioFileToFolder(file);
+    }
+
+    // WHERE EACH KIND IS KEPT: Saves/, Scenarios/, Maps/; WORKSHOP ITEMS, MAPS AND SCENARIOS ALIKE, IN workshop/<item id>/
+    static string Root(string kind, bool isWorkshop)
+    {
+        string root = Application.persistentDataPath + (isWorkshop ? "/workshop/" : "/" + kind + "/");
+        Directory.CreateDirectory(root);
+        return root;
+    }
+
+    static DataCollection.DataSource Source(bool isWorkshop) => isWorkshop ? DataCollection.DataSource.WORKSHOP : DataCollection.DataSource.CUSTOM;
+
+    // THE LOOSE FILES OR THE FOLDERS OF A KIND, BY NAME; IN THE WORKSHOP A MAP IS THE ITEM WITHOUT NATIONS
+    string[] Stored(string kind, bool isWorkshop, bool folders, bool fullPaths = false)
+    {
+        return (folders ? Directory.GetDirectories(Root(kind, isWorkshop)) : Directory.GetFiles(Root(kind, isWorkshop), "*.json"))
+            .Where(path => !isWorkshop || (LoadFile(folders ? FileInFolder(path) : path)?.nations == null) == (kind == "Maps"))
+            .Select(path => fullPaths ? path : folders ? Path.GetFileName(path) : Path.GetFileNameWithoutExtension(path))
+            .OrderBy(name => name, StringComparer.Ordinal).ToArray();
+    }
+
+    // THE FILE OF A FOLDER (ALSO UNDER Customs/), AS THE NAME LoadSave, LoadScenario AND LoadMap READ
+    string InFolder(string kind, string folder, bool isWorkshop)
+    {
+        string root = Root(kind, isWorkshop);
+        string file = FileInFolder(root + folder) ?? throw new SoloDirectoryException(root + folder);
+        return file.Substring(root.Length, file.Length - root.Length - ".json".Length);
+    }
+
+    static string FileInFolder(string folder) => Directory.GetFiles(folder, "*.json", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal).FirstOrDefault();
+
+    static DataCollection FromFolder(DataCollection collection, string folder)
+    {
+        collection.internalName = folder;
+        return collection;
+    }
+}
+
+/// <summary>A save, scenario or map folder without its data file.</summary>
+public class SoloDirectoryException : Exception
+{
+    public SoloDirectoryException(string folder) : base("No data file in " + folder) { }
 }

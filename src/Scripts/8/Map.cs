@@ -949,4 +949,36 @@ public class Map : MySingleton<Map>
         settlingTiles.Clear();
         fillAmount = 0;
     }
+
+    // ========================
+    // THE TERRAIN IN SAVED DATA (saves, scenarios and maps on disk)
+    // ========================
+
+    /// <summary>The map's size, name and terrain into <paramref name="data"/>: a tile a value, row by row from the bottom.</summary>
+    public void SaveTerrain(GameData data)
+    {
+        data.width = GameData.Inst.width;
+        data.height = GameData.Inst.height;
+        data.mapName = mapName;
+        data.terrain = Enumerable.Range(0, data.width * data.height).Select(i => grid[i % data.width, i / data.width].type).ToList();
+    }
+
+    /// <summary>The terrain of saved data as a terrain image, in the colours LandTile.SetType reads (CreateMapFromTexture builds the map from it).</summary>
+    public static Texture2D TerrainImage(GameData data)
+    {
+        var image = new Texture2D(data.width, data.height) { name = data.mapName };
+        for (int i = 0; i < data.terrain.Count; i++)
+            image.SetPixel(i % data.width, i / data.width, data.terrain[i] switch
+            {
+                Terrain.Land => new Color32(0, 200, 0, 255),
+                Terrain.Forest => new Color32(47, 0, 0, 255),
+                Terrain.Hills => new Color32(95, 0, 0, 255),
+                Terrain.Desert => new Color32(143, 0, 0, 255),
+                Terrain.Tundra => new Color32(191, 0, 0, 255),
+                Terrain.Water => new Color32(239, 0, 0, 255),
+                Terrain.CrossingTile => Color.Lerp(new Color(1f, 0.75294117647f, 0.79607843137f, 1f), Color.white, 0.42f),
+                _ => Color.white,
+            });
+        return image;
+    }
 }

@@ -29,6 +29,9 @@ public static class Localization
         if (Table(language).TryGetValue(key, out string text)) return text;
         return Table(DEFAULT_LANGUAGE).TryGetValue(key, out text) ? text : key;
     }
+
+    /// <summary>The text of the key with the values in its {0}, {1}...</summary>
+    public static string Format(string key, params object[] values) => string.Format(Get(key), values);
 }
 
 /// <summary>The older name for Localization: a table name, a key, and values for its {0}, {1}...</summary>

@@ -262,4 +262,30 @@ public static class FlagAndDialogExtensions
     #endregion
 
     public static string GetName(this City city) => city.name;
+
+    #region Flag images of saved data (DataCollection)
+    static Texture2D Drawn(int width, int height, System.Func<int, int, Color> pixel)
+    {
+        var texture = new Texture2D(width, height) { filterMode = FilterMode.Point };
+        for (int y = 0; y < height; y++)
+            for (int x = 0; x < width; x++)
+                texture.SetPixel(x, y, pixel(x, y));
+        texture.Apply();
+        return texture;
+    }
+
+    /// <summary>The flag in the bottom-left <paramref name="width"/> x <paramref name="height"/> of a larger canvas.</summary>
+    public static Texture2D CropFlag(this Texture2D texture, int width, int height) => Drawn(width, height, (x, y) => texture.GetPixel(x, y));
+
+    /// <summary>The image stretched to <paramref name="width"/> x <paramref name="height"/>, each pixel from the nearest one.</summary>
+    public static Texture2D ScaleImage(this Texture2D texture, int width, int height)
+        => Drawn(width, height, (x, y) => texture.GetPixel(x * texture.width / width, y * texture.height / height));
+
+    /// <summary><paramref name="count"/> copies of the flag in a square (3 x 3 for 9).</summary>
+    public static Texture2D AddMultipleFlags(this Texture2D flag, int count)
+    {
+        int side = (int)System.Math.Ceiling(System.Math.Sqrt(count));
+        return Drawn(flag.width * side, flag.height * side, (x, y) => flag.GetPixel(x % flag.width, y % flag.height));
+    }
+    #endregion
 }

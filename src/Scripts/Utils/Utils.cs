@@ -1,4 +1,6 @@
 /// <summary>Small helpers shared by the game code.</summary>
 public static class Utils
 {
+    /// <summary>The next game runs as a random simulation: the loaded save's player nation was seized.</summary>
+    public static bool startRandomSim;
 }

@@ -152,4 +152,19 @@ public class GameData
     public float vMapCenterX;
     /// <summary>Each tile's rectangle on the map image.</summary>
     public Rect[,] atlas;
+
+    /// <summary>The map the world was built on.</summary>
+    public string mapName;
+    /// <summary>The folder the save or scenario is kept in.</summary>
+    public string scenarioPath;
+    /// <summary>Made from a map or scenario shipped with the game.</summary>
+    public bool vanilla;
+    /// <summary>The player's nation was seized: the save goes on as a random simulation.</summary>
+    public bool seizedPlayer;
+    /// <summary>The save being played, by its name under Saves.</summary>
+    public static string dataSavePath;
+    /// <summary>The name of the game's own map: saves on other maps are kept apart, under Customs.</summary>
+    public static string mapVersion;
+
+    public Vector2Int Size() => new Vector2Int(width, height);
 }

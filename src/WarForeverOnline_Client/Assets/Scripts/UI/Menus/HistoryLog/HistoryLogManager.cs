@@ -366,6 +366,7 @@ public class HistoryLogItem {
 
     public string GetText() {
 
+        parameters = parameters?.Select(p => p is long id ? (int)id : p).ToArray(); // read back from JSON, ids are longs
         switch (type) {
             case HistoryLogType.ConqueredBy:
                 return LocalisationSystem.GetLocalisedValue(LocalisationSystem.Instance.nationHistory, "Wars_ConqueredBy",
