@@ -16,6 +16,27 @@ public static partial class Scenes
 
     static Sprite Blank(int width, int height) => Sprite.Create(new Texture2D(width, height), new Rect(0, 0, width, height), new Vector2(0.5f, 0.5f));
 
+    /// <summary>The dialogs every screen shows: the message window on its backdrop, the text input and the alert banner.</summary>
+    static void Dialogs(GameObject canvas)
+    {
+        var windowPanel = Child<ModalWindowPanel>(canvas, "Modal Window Panel");
+        windowPanel.darkBackground = Child<Image>(windowPanel.gameObject, "Dark Background");
+        windowPanel.modalWindow = Child<RectTransform>(windowPanel.darkBackground.gameObject, "Window");
+        windowPanel.confirmButton = Pressing(windowPanel.gameObject, "Confirm", windowPanel.Confirm);
+        windowPanel.declineButton = Pressing(windowPanel.gameObject, "Decline", windowPanel.Decline);
+        windowPanel.alternateButton = Pressing(windowPanel.gameObject, "Alternate", windowPanel.Alternate);
+        var inputPanel = Child<ModalInputPanel>(canvas, "Modal Input Panel");
+        inputPanel._inputField = Child<TMP_InputField>(inputPanel.gameObject, "Input");
+        inputPanel._confirmButton = Child<Button>(inputPanel.gameObject, "Confirm");
+        inputPanel._inputField.gameObject.AddComponent<TextValidator>().submitButton = inputPanel._confirmButton;
+        inputPanel._inputField.onSubmit.AddListener(inputPanel.OnSubmit);
+
+        var alert = Child<ModalAlertPanel>(canvas, "Modal Alert Panel");
+        alert._modalWindow = Child<Image>(alert.gameObject, "Banner").rectTransform;
+        alert._greenTextBackground = new Color(0.2f, 0.6f, 0.3f);
+        alert._redTextBackground = new Color(0.7f, 0.15f, 0.15f);
+    }
+
     static void Flags()
     {
         new GameObject("Managers", typeof(GameManager), typeof(TempManager), typeof(RandomNamesV2));
@@ -32,29 +53,13 @@ public static partial class Scenes
         generator.colorBases = new List<Color> { new Color(0.8f, 0.1f, 0.15f), new Color(0f, 0.2f, 0.6f), new Color(0f, 0.5f, 0.25f) };
         Child<Image>(canvas, "Nation Flag").gameObject.AddComponent<FlagImage>();
 
-        // Dialogs: the window sits on its backdrop.
-        var windowPanel = Child<ModalWindowPanel>(canvas, "Modal Window Panel");
-        windowPanel.darkBackground = Child<Image>(windowPanel.gameObject, "Dark Background");
-        windowPanel.modalWindow = Child<RectTransform>(windowPanel.darkBackground.gameObject, "Window");
-        windowPanel.confirmButton = Pressing(windowPanel.gameObject, "Confirm", windowPanel.Confirm);
-        windowPanel.declineButton = Pressing(windowPanel.gameObject, "Decline", windowPanel.Decline);
-        windowPanel.alternateButton = Pressing(windowPanel.gameObject, "Alternate", windowPanel.Alternate);
+        Dialogs(canvas);
         var trigger = Child<ModalWindowTrigger>(canvas, "Welcome");
         trigger.triggerOnEnable = true;
         trigger.title = "Welcome";
         trigger.message = "A new world awaits";
         trigger.gameObject.SetActive(false);
 
-        var inputPanel = Child<ModalInputPanel>(canvas, "Modal Input Panel");
-        inputPanel._inputField = Child<TMP_InputField>(inputPanel.gameObject, "Input");
-        inputPanel._confirmButton = Child<Button>(inputPanel.gameObject, "Confirm");
-        inputPanel._inputField.gameObject.AddComponent<TextValidator>().submitButton = inputPanel._confirmButton;
-        inputPanel._inputField.onSubmit.AddListener(inputPanel.OnSubmit);
-
-        var alert = Child<ModalAlertPanel>(canvas, "Modal Alert Panel");
-        alert._modalWindow = Child<Image>(alert.gameObject, "Banner").rectTransform;
-        alert._greenTextBackground = new Color(0.2f, 0.6f, 0.3f);
-        alert._redTextBackground = new Color(0.7f, 0.15f, 0.15f);
 
         var names = Child<ModalRandomNames>(canvas, "Modal Random Names");
         names.confirmButton = Pressing(names.gameObject, "Confirm", names.Confirm);

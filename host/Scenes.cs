@@ -16,6 +16,7 @@ public static partial class Scenes
         Engine.RegisterScene("MainMenu", MainMenu);
         Engine.RegisterScene("SampleScene", SampleScene);
         Engine.RegisterScene("Flags", Flags);
+        Engine.RegisterScene("MapEditorScene", MapEditorScene);
     }
 
     /// <summary>Registers the scenes and loads the first one (or the one named).</summary>
@@ -79,6 +80,19 @@ public static partial class Scenes
 
         var preview = Child<ImageScalerEditor>(canvas, "Map Preview");
         preview.maskTransform = Child<RectTransform>(preview.gameObject, "Mask", new Vector2(300, 200));
+
+        // The map editor's setup: the new map's size, previewed, and the button that opens the editor.
+        new GameObject("Map Editor", typeof(MapEditor));
+        var setup = Child<MapEditorSetup>(canvas, "Map Editor Setup");
+        setup.previewImage = preview;
+        foreach (var (slider, update) in new[] { ("Width", (UnityEngine.Events.UnityAction<float>)setup.UpdateWidth), ("Height", setup.UpdateHeight) })
+        {
+            var s = Child<Slider>(setup.gameObject, slider);
+            (s.minValue, s.maxValue, s.wholeNumbers) = (3, 600, true);
+            s.onValueChanged.AddListener(update);
+            if (slider == "Width") setup.widthSlider = s; else setup.heightSlider = s;
+        }
+        setup.startMapButton = Pressing(setup.gameObject, "Start", setup.CreateEmptyMap);
 
         new GameObject("Persistent Data", typeof(PersistentDataManager));
         new GameObject("Menu Data", typeof(MenuDataManager));

@@ -44,7 +44,7 @@ namespace StandIn
             foreach (var go in objects.ToList()) go.destroyed = true;
             foreach (var c in components) c.destroyed = true;
             objects.Clear(); components.Clear(); unassigned.Clear(); destroyQueue.Clear(); coroutines.Clear(); exceptions.Clear();
-            scenes.Clear(); pendingScene = -1; building = null; inFrame = false;
+            scenes.Clear(); pendingScene = -1; building = null; inFrame = false; quit = false;
             activeScene = default;
             Time.Reset();
             DG.Tweening.DOTween.KillAll();
@@ -185,9 +185,12 @@ namespace StandIn
             ProcessPendingScene();
         }
 
+        /// <summary>Set when the game asks to quit: no further frames run.</summary>
+        public static bool quit;
+
         public static void Run(int frames)
         {
-            for (int i = 0; i < frames; i++) Step();
+            for (int i = 0; i < frames && !quit; i++) Step();
         }
 
         static List<Component> Live() => components.Where(c => !c.destroyed).ToList();
@@ -227,18 +230,25 @@ namespace StandIn
             if (o is null || o.destroyed) return;
             if (o is GameObject go)
             {
-                foreach (Transform child in go.transform.children.ToList()) DestroyNow(child.gameObject);
-                bool wasActive = go.activeInHierarchy;
-                foreach (var c in go.components.ToList())
+                // As Unity does: the whole tree is disabled first, while every part is still there, then destroyed.
+                var tree = new List<GameObject>();
+                void Collect(GameObject g) { tree.Add(g); foreach (Transform child in g.transform.children) Collect(child.gameObject); }
+                Collect(go);
+                foreach (var g in tree)
+                    if (g.activeInHierarchy)
+                        foreach (var c in g.components.ToList()) Deactivate(c);
+                foreach (var g in Enumerable.Reverse(tree))
                 {
-                    if (wasActive) Deactivate(c);
-                    if (c.awakened) Call(c, "OnDestroy");
-                    c.destroyed = true;
-                    components.Remove(c);
+                    foreach (var c in g.components.ToList())
+                    {
+                        if (c.awakened) Call(c, "OnDestroy");
+                        c.destroyed = true;
+                        components.Remove(c);
+                    }
+                    if (g == go) g.transform.SetParent(null, false);
+                    g.destroyed = true;
+                    objects.Remove(g);
                 }
-                go.transform.SetParent(null, false);
-                go.destroyed = true;
-                objects.Remove(go);
                 return;
             }
             if (o is Component comp)

@@ -29,6 +29,9 @@ public class AchievementData
         Logger.Log($"Achievement unlocked: {achievement}", Logger.Category.GameEvents);
     }
 
+    /// <summary>The player made one more map: the count is kept with the player's preferences.</summary>
+    public static void AddMapMade() => PlayerPrefs.SetInt("Maps made", PlayerPrefs.GetInt("Maps made") + 1);
+
     /// <summary>Before a past game leaves the history its records count: its longest-held armies may beat the record.</summary>
     public void DoAllPreAchievementChecks(Session session)
     {

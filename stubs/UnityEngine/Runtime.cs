@@ -58,6 +58,8 @@ namespace UnityEngine
         public static bool isMobilePlatform => false;
         /// <summary>The player runs outside the Unity editor.</summary>
         public static bool isEditor => false;
+        /// <summary>Ends the run after this frame.</summary>
+        public static void Quit() => Engine.quit = true;
         /// <summary>From the LANGUAGE setting of the environment (e.g. "fr_FR.UTF-8"), English when unset.</summary>
         public static SystemLanguage systemLanguage => (Environment.GetEnvironmentVariable("LANGUAGE") ?? Environment.GetEnvironmentVariable("LANG") ?? "en") switch
         {

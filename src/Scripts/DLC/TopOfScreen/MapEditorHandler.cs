@@ -23,18 +23,24 @@ public class MapEditorHandler : MySingleton<MapEditorHandler>
     {
         saveBtn.onClick.AddListener(SaveMap);
 
+        // The editor opens on the new map the menu set up, painted by the editor's own land "nation", with its controls on.
+        GameManager.instance.playerNation = new Nation { name = MapEditor.Instance.title };
+        TerrainEditor.Inst.CreateEmptyMap(MapEditor.Instance.width, MapEditor.Instance.height);
+        Map.instance.CreateEmptyMap();
+        MapEditorControls.Instance.EnableInputs();
+
         QualitySettings.vSyncCount = 0;
         Application.targetFrameRate = 30;
     }
 
     public void QuitToMenu()
     {
-       ModalCreator.Instance.Create(ModalType.QUIT_TO_MENU_EDITOR);
+       ModalWindowPanel.current.Show("Quit to menu", "Leave the map editor? What is not saved is lost.", () => SceneManager.LoadScene("MainMenu"));
     }
 
     public void Quit()
     {
-        ModalCreator.Instance.Create(ModalType.QUIT_GAME_EDITOR);
+        ModalWindowPanel.current.Show("Quit", "Quit the game? What is not saved is lost.", Application.Quit);
     }
 
     /// <summary>
@@ -42,16 +48,16 @@ public class MapEditorHandler : MySingleton<MapEditorHandler>
     /// </summary>
     public void SaveMap()
     {
-        ModalCreator.Instance.Create(ModalType.SAVE_MAP_EDITOR)
-            .AddToggle((newName) =>
+        ModalInputPanel.instance.Show("Save map", "The map's name", MapEditor.Instance.title, 1,
+            (newName) =>
                 DoSaving(newName)
-            ).SetValue(MapEditor.Instance.title);
+            );
     }
 
     public void DoSaving(string name)
     {
-        MapSaveLoadUtil.SaveMap(name);
-        AchievementHandler.Instance.AddMapMade();
+        TerrainEditor.Inst.SaveMap(name);
+        AchievementData.AddMapMade();
         SceneManager.LoadScene("MainMenu");
     }
 
@@ -63,15 +69,15 @@ public class MapEditorHandler : MySingleton<MapEditorHandler>
 
     public void Update()
     {
-        foreach(LandTile lt in Nation.playerNation.GetLands())
+        foreach(LandTile lt in GameManager.instance.playerNation.GetTiles())
         {
-            Vector2 tileLocation = lt.Position;
+            Vector2 tileLocation = lt.position;
             GameObject tileGO = new GameObject("tile" + name + ".png");
             tileGO.transform.position = tileLocation;
             SpriteRenderer spriteRenderer = tileGO.AddComponent<SpriteRenderer>();
             spriteRenderer.sprite = MapEditor.Instance.mapSprite;
             spriteRenderer.transform.localPosition = MapUtils.cellSize * new Vector3(0.972f, 0.972f, 0f);
-            spriteRenderer.color = Nation.playerNation.color.color;
+            spriteRenderer.color = GameManager.instance.playerNation.color;
             spriteRenderer.renderingLayerMask = (uint)MapUtils.mapLayer;
             tileGO.layer = MapUtils.mapLayerIndex;
         }

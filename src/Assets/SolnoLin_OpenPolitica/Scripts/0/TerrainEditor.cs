@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -394,6 +395,7 @@ public class TerrainEditor : MySingleton<TerrainEditor>
         {
             void UpdateTerrain(int t)
             {
+                undoSections[^1].TryAdd(new Vector2Int(i, j), grid[i, j]);
                 Color c = GetTileColor((Terrain)t);
                 grid[i, j] = (Terrain)t;
                 drawTexture.SetPixel(i, j, c);
@@ -498,10 +500,10 @@ public class TerrainEditor : MySingleton<TerrainEditor>
                 int x2 = (int)worldPosition.x;
                 int y2 = (int)worldPosition.z;
 
-                if (i == x && j == y) continue;
+                if (tex.GetPixel(i, j) == drawTexture.GetPixel(i, j)) continue;
 
-                if (tex.GetPixel(x2, y2) != Color.black) continue;
-
+                if (!section.ContainsKey(new Vector2Int(i, j))) section.Add(new Vector2Int(i, j), grid[i, j]);
+                drawTexture.SetPixel(i, j, tex.GetPixel(i, j));
                 if (j == 0)
                     grid[i, j] = Terrain.CrossingTile;
                 else if (j == grid.MAX_POS - 1)
@@ -510,11 +512,7 @@ public class TerrainEditor : MySingleton<TerrainEditor>
                     grid[i, j] = Terrain.CrossingTile;
                 else if (i == grid.MAX_POS - 1)
                     grid[i, j] = Terrain.CrossingTile;
-                else grid[i, j] = Terrain.Empty;
-
-                if (section.ContainsKey(new Vector2Int(i, j))) continue;
-
-                section.Add(new Vector2Int(i, j), grid[i, j]);
+                else grid[i, j] = chosenTerrain;
             }
         }
 
@@ -535,12 +533,14 @@ public class TerrainEditor : MySingleton<TerrainEditor>
 
     public void Undo()
     {
-        Dictionary<Vector2Int, Terrain> section = undoSections[undoSections.Count - 2];
+        Dictionary<Vector2Int, Terrain> section = undoSections.LastOrDefault(step => step.Count > 0) ?? undoSections[^1];
         foreach (var item in section)
         {
             //Save the previous terrain
             Terrain previousTer = grid[item.Key.x, item.Key.y];
             Terrain ter = item.Value;
+            grid[item.Key.x, item.Key.y] = ter;
+            drawTexture.SetPixel(item.Key.x, item.Key.y, GetTileColor(ter));
 
             MyMath.DoForEachTileBrush(item.Key.x, item.Key.y, brushSize, TerrainEditorSoloTilePaint);
 
@@ -595,9 +595,9 @@ public class TerrainEditor : MySingleton<TerrainEditor>
                 else if (ter == Terrain.Empty && previousTer != Terrain.Empty)
                 {
                     if (previousTer >= Terrain.CrossingTile)
-                        Map.grid[item.Key.x, item.Key.y].eraOwned = GM.era;
+                        if (Map.grid[item.Key.x, item.Key.y] is LandTile crossing) crossing.eraOwned = GM.era;
                     else
-                        Map.grid[item.Key.x, item.Key.y].levelOfDevelopment = 0;
+                        if (Map.grid[item.Key.x, item.Key.y] is LandTile land) land.levelOfDevelopment = 0;
                 }
                 else
                     print($"{ter} | {previousTer} So this land tiles should be empty");
@@ -605,7 +605,6 @@ public class TerrainEditor : MySingleton<TerrainEditor>
         }
 
         //Remove last section
-        section.Clear();
         undoSections.Remove(undoSections[^1]);
 
         //Undo to previous section
@@ -621,6 +620,7 @@ public class TerrainEditor : MySingleton<TerrainEditor>
             }
         }
 
+        section.Clear();
         for (int i = 0; i < grid.MAX_POS; i++)
         {
             for (int j = 0; j < grid.MAX_POS; j++)
@@ -670,7 +670,7 @@ public class TerrainEditor : MySingleton<TerrainEditor>
         if (use)
         {
             GameDataExtension.terrainForSmartBucket.Clear();
-            GameDataExtension.terrainForSmartBucket = grid.grid;
+            GameDataExtension.terrainForSmartBucket = new Dictionary<Vector2Int, Terrain>(grid.grid);
             UseBrush(false);
             UseBucket(false);
             bucketTgl.isOn = false;
@@ -688,5 +688,19 @@ public class TerrainEditor : MySingleton<TerrainEditor>
             }
         }
         return count;
+    }
+
+    /// <summary>Saves the editor's terrain as the named map, with the final image as its picture.</summary>
+    public void SaveMap(string name)
+    {
+        int width = Map.Inst.mainTexture.width, height = Map.Inst.mainTexture.height;
+        var data = new GameData
+        {
+            width = width, height = height, mapName = name, mapTexture = GetFinalImage().EncodeToPNG(),
+            terrain = Enumerable.Range(0, width * height).Select(i => grid[i % width, i / width]).ToList(),
+        };
+        PersistentDataManager.Instance.PlayEditDataFromMenu(new DataCollection { dataType = DataType.MAP, gameData = data });
+        PersistentDataManager.Instance.SetFilename(name);
+        PersistentDataManager.Instance.SaveGame(false);
     }
 }

@@ -1,0 +1,72 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using Xunit;
+
+public class MapEditorTests
+{
+    /// <summary>The menu's setup opens the editor on a new map of the chosen size.</summary>
+    static void OpenEditor(int width, int height)
+    {
+        Play.Start("MainMenu");
+        var setup = Play.Find<MapEditorSetup>();
+        Play.Frames(1);
+        setup.widthSlider.value = width;
+        setup.heightSlider.value = height;
+        setup.startMapButton.onClick.Invoke();
+        Play.Frames(2);
+    }
+
+    /// <summary>A click on the map at tile (x, y), as the mouse gives it.</summary>
+    static void ClickTile(int x, int y)
+    {
+        InputControls.LandActions land = MapEditorControls.Instance.inputs.Land;
+        land.Mouse.Trigger((Vector2)Camera.main.WorldToScreenPoint(new Vector3(x, y, 0)));
+        UnityEngine.Input.PressMouseButton(0);
+        Play.Frames(1);
+        land.Click.Trigger();
+        Play.Frames(1);
+    }
+
+    static void PressUndo()
+    {
+        UnityEngine.Input.PressMouseButton(0);
+        Play.Frames(1);
+        TerrainEditor.Inst.undoButton.onClick.Invoke();
+    }
+
+    [Fact]
+    public void E1_ANewMapIsPaintedUndoneSavedAndListed()
+    {
+        OpenEditor(12, 8);
+        Assert.Equal("MapEditorScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal((12, 8), (TerrainEditor.Inst.drawTexture.width, TerrainEditor.Inst.drawTexture.height));
+        Assert.Equal(Terrain.CrossingTile, TerrainEditor.grid[0, 3]);   // a crossing border round the new map
+        Assert.Equal(Terrain.Empty, TerrainEditor.grid[5, 3]);
+
+        TerrainEditor.Inst.forestTgl.isOn = true;
+        TerrainEditor.Inst.brushTgl.isOn = true;
+        ClickTile(5, 3);
+        Assert.Equal(Terrain.Forest, TerrainEditor.grid[5, 3]);
+        Assert.Equal((Color32)TerrainEditor.Inst.GetTileColor(Terrain.Forest), (Color32)TerrainEditor.Inst.drawTexture.GetPixel(5, 3));
+
+        PressUndo();
+        Assert.Equal(Terrain.Empty, TerrainEditor.grid[5, 3]);
+
+        TerrainEditor.Inst.hillsTgl.isOn = true;
+        TerrainEditor.Inst.brushTgl.isOn = false;                   // without the brush a click fills
+        ClickTile(5, 3);
+        Assert.Equal(Terrain.Hills, TerrainEditor.grid[1, 1]);       // the whole empty inside, not the border
+        Assert.Equal(Terrain.Hills, TerrainEditor.grid[10, 6]);
+        Assert.Equal(Terrain.CrossingTile, TerrainEditor.grid[0, 0]);
+
+        MapEditorHandler.Instance.saveBtn.onClick.Invoke();
+        var input = ModalInputPanel.instance;
+        input._inputField.text = "Hill Country";
+        input.Confirm();
+        Play.Frames(2);
+        Assert.Equal("MainMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        MenuDataManager.Instance.LoadCustomMaps();                 // as the menu's map list does
+        Assert.Equal((12, 8), (MenuDataManager.Instance.customMaps["Hill Country"].mapTexture.width, MenuDataManager.Instance.customMaps["Hill Country"].mapTexture.height));
+    }
+}
