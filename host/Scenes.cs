@@ -132,6 +132,8 @@ public static partial class Scenes
         perlin.textureWidth = perlin.textureHeight = 64;
         perlin.scale = 4f;
 
+        GodMode();
+
         // Saves: the data the menu chose (kept from the menu when there was one) and the history log.
         new GameObject("Persistent Data", typeof(PersistentDataManager));
         new GameObject("History Log").AddComponent<HistoryLogManager>().itemRowPrefab = Prefab("History Row", typeof(HistoryLogRow));

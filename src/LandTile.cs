@@ -337,7 +337,7 @@ public class LandTile : ILandTileListener {
                 safe = false;
                 city = null;
             } else if (isLand && owner == null) {
-                owner = nation;
+                UpdateOwner(nation, true, false, true, false, false);
                 safe = false;
                 Map.instance.AddToUpdateTiles(this);
             }
@@ -711,6 +711,58 @@ public class LandTile : ILandTileListener {
     public Terrain terrain { get => type; set => type = value; }
     public Nation hostNation { get => owner; set => owner = value; }
     public int z => y;
+    /// <summary>The owner; setting it hands the tile over (or frees it) with the nations' tile lists in step.</summary>
+    public Nation nation {
+        get => owner;
+        set {
+            if (value == owner) return;
+            if (value != null) { UpdateOwner(value, true, false, true, false, false); return; }
+            owner.tiles.Remove(this);
+            owner.RemoveFromTileCount(this);
+            previousOwner = owner;
+            owner = null;
+            Map.instance.AddToUpdateTiles(this);
+        }
+    }
+    public LandArea area => LandArea.Of(this);
+    public List<LandTile> neighbours => new[] { pright, pleft, pup, pdown }.Where(t => t != null).ToList();
+    /// <summary>The sea this tile is part of, or null for land.</summary>
+    public LandTile sea => type == Terrain.Water ? this : null;
+    /// <summary>Tiles that merge into their neighbours' areas.</summary>
+    public bool isContinous, isMergeable;
+    public bool isOnScreen {
+        get {
+            Camera camera = Camera.main;
+            if (camera == null) return false;
+            Vector3 screen = camera.WorldToScreenPoint(new Vector3(x, y, 0));
+            return screen.x >= 0 && screen.y >= 0 && screen.x <= Screen.width && screen.y <= Screen.height;
+        }
+    }
+
+    public void SetTerrain(Terrain terrain) {
+        type = terrain;
+        isLand = terrain != Terrain.Empty && terrain < Terrain.CrossingTile;
+        if (TerrainEditor.grid != null) TerrainEditor.grid[x, y] = terrain;
+        Map.instance.AddToUpdateTiles(this);
+    }
+
+    public void SetTerrain(Terrain terrain, Map.LandType landType) => SetTerrain(terrain);
+
+    /// <summary>No city lies within <paramref name="distance"/> tiles (of this tile's nation only, when <paramref name="inNation"/>).</summary>
+    public bool HasSufficientDistanceFromSettlements(int distance, bool inNation) =>
+        !Events.allCities.Any(c => (!inNation || c.nation == owner) && Vector2.Distance(c.tile.position, position) < distance);
+
+    public bool HasSettlementAt() => city != null;
+    public LandTile AsBrilanixTile() => this;
+    public City GetCurrentSettlement() => city;
+    public List<City> currentSettlements => city == null ? new List<City>() : new List<City> { city };
+
+    /// <summary>The tile touches land of another owner; <paramref name="borders"/> gets those tiles.</summary>
+    public static bool CheckIsBorder(LandTile tile, ref List<LandTile> borders) {
+        borders = tile.neighbours.Where(n => n.isLand && n.owner != tile.owner).ToList();
+        return borders.Count > 0;
+    }
+
     public int xIndex => x;
     public int yIndex => y;
     public Vector2Int pos => position;

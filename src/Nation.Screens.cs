@@ -64,9 +64,13 @@ public partial class Nation {
     /// <summary>The alliance's unity is high: three quarters (level 1) or all (level 2) of its most.</summary>
     public bool countAllianceUnityIncentive(int level) => alliance != null && alliance.unity >= Const.MAX_ALLIANCE_UNITY * (2 + level) / 4f;
 
-    /// <summary>The nation's tile nearest the middle of its land.</summary>
+    LandTile centerSet;
+
+    /// <summary>The nation's tile nearest the middle of its land, unless god mode set one.</summary>
     public LandTile center {
+        set => centerSet = value;
         get {
+            if (centerSet != null && centerSet.owner == this) return centerSet;
             if (tiles.Count == 0) return capital;
             Vector2 middle = new Vector2((float)tiles.Average(t => t.x), (float)tiles.Average(t => t.y));
             return tiles.OrderBy(t => ((Vector2)t.position - middle).sqrMagnitude).First();

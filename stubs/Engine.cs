@@ -45,6 +45,7 @@ namespace StandIn
             foreach (var c in components) c.destroyed = true;
             objects.Clear(); components.Clear(); unassigned.Clear(); destroyQueue.Clear(); coroutines.Clear(); exceptions.Clear();
             scenes.Clear(); pendingScene = -1; building = null; inFrame = false; quit = false;
+            UnityEngine.Input.Reset();
             activeScene = default;
             Time.Reset();
             DG.Tweening.DOTween.KillAll();

@@ -15,6 +15,9 @@ namespace TMPro
         public string text = "";
         public FontStyles fontStyle;
         public TextOverflowModes overflowMode;
+        public bool autoSizeTextContainer = true;
+        /// <summary>The canvas the text is drawn on: the nearest one above it.</summary>
+        public Canvas canvas => GetComponentInParent<Canvas>();
     }
 
     public enum TextOverflowModes { Overflow, Ellipsis, Truncate }

@@ -50,6 +50,9 @@ namespace UnityEngine
 
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public void SetColor(string name, Color value) => colors[name] = value;
+        readonly Dictionary<string, int> ints = new Dictionary<string, int>();
+        public void SetInt(string name, int value) => ints[name] = value;
+        public int GetInt(string name) => ints.TryGetValue(name, out var v) ? v : 0;
         public Color GetColor(string name) => colors.TryGetValue(name, out var c) ? c : Color.white;
         public void SetTexture(string name, Texture value) => textures[name] = value;
         public Texture GetTexture(string name) => textures.TryGetValue(name, out var t) ? t : null;

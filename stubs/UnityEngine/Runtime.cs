@@ -153,7 +153,23 @@ namespace UnityEngine
         }
 
         public static bool GetMouseButtonDown(int button) => pressFrame == Time.frameCount && pressed.Contains(button);
+
+        static readonly HashSet<int> held = new HashSet<int>();
+        static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
+        static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+
+        /// <summary>A mouse button is held down (or let go) until the host or a test changes it.</summary>
+        public static void HoldMouseButton(int button, bool down) { if (down) held.Add(button); else held.Remove(button); }
+        public static bool GetMouseButton(int button) => held.Contains(button);
+        public static void HoldKey(KeyCode key, bool down) { if (down) keys.Add(key); else keys.Remove(key); }
+        public static bool GetKey(KeyCode key) => keys.Contains(key);
+        /// <summary>An axis ("Mouse ScrollWheel"...) keeps the value the host or a test gives it.</summary>
+        public static void SetAxis(string name, float value) => axes[name] = value;
+        public static float GetAxis(string name) => axes.TryGetValue(name, out float v) ? v : 0f;
+        internal static void Reset() { held.Clear(); keys.Clear(); axes.Clear(); }
     }
+
+    public enum KeyCode { None, LeftShift, RightShift, LeftControl, RightControl, LeftAlt, Escape, Space, Return }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }

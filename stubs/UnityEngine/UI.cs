@@ -21,6 +21,7 @@ namespace UnityEngine.UI
     {
         /// <summary>Lays out dirty canvases in Unity; nothing is laid out here.</summary>
         public static void ForceUpdateCanvases() { }
+        public Camera worldCamera;
     }
 
     public class CanvasScaler : MonoBehaviour

@@ -6,6 +6,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
 using UnityEngine.Rendering;
 using UnityEngine.UI;
+using Settlement = City;
 
 public partial class AreaPainter : MySingleton<AreaPainter>
 {
@@ -45,7 +46,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
     public Nation mask;
 
     public Terrain selectedTerrain;
-    public Terrain terrainMask;
+    public Terrain? terrainMask;
     public bool terrainMaskActive;
     [SerializeField]
     public Transform terrainMaskSprite;
@@ -56,7 +57,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
 
     public void Start()
     {
-        Input.instance.overridePRIORITY_LAND_INPUT_SYSTEM = false;
+        Inputs.instance.overridePRIORITY_LAND_INPUT_SYSTEM = false;
     }
 
     public void OnDisable()
@@ -82,7 +83,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
         Vector2 mousePosition = mouse.position.ReadValue();
 
         bool isOverCanvas = EventSystem.current.IsPointerOverGameObject();
-        bool overadeMode = Input.instance.godModeArmed;
+        bool overadeMode = Inputs.instance.godModeArmed;
 
         Vector3 worldPosition = MapManager.instance.worldCam.ScreenToWorldPoint(mousePosition);
 
@@ -149,7 +150,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
         PaintType currentPaintType = paintType;
 
         // We don't allow set resources or tiles outside of nations territory
-        if (n != null && t.area.nationID != 0 && t.area.nationID != n.id && !Input.instance.godModeArmed && (currentPaintType == PaintType.Terrain || currentPaintType == PaintType.Territory))
+        if (n != null && t.area.nationID != 0 && t.area.nation != n && !Inputs.instance.godModeArmed && (currentPaintType == PaintType.Terrain || currentPaintType == PaintType.Territory))
         {
             return;
         }
@@ -158,7 +159,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
         {
             if (n != null) // We find the distance of closest border to this tile and don't allow the set if its too close.
             {
-                if (t.area.nationID != n.id)
+                if (t.area.nation != n)
                 {
                     int closestBorder = int.MaxValue;
 
@@ -184,13 +185,13 @@ public partial class AreaPainter : MySingleton<AreaPainter>
         }
 
         // Execute actions
-        if ((Input.instance.alt && currentPaintType == PaintType.Territory && GameLogic.instance.selectedNation == null && SaveSystem.instance.loadingGame == false) ||
-            ((Input.instance.inputType == Input.InputType.Bucket || Input.instance.inputType == Input.InputType.LostBall) && !Input.instance.alt && currentPaintType == PaintType.Territory && !bucketInProgress))
+        if ((Inputs.instance.alt && currentPaintType == PaintType.Territory && GameLogic.instance.selectedNation == null && PersistentDataManager.Instance.loadingGame == false) ||
+            ((Inputs.instance.inputType == Inputs.InputType.Bucket || Inputs.instance.inputType == Inputs.InputType.LostBall) && !Inputs.instance.alt && currentPaintType == PaintType.Territory && !bucketInProgress))
         {
             bucketInProgress = true;
             StartCoroutine(BucketAsync(t));
         }
-        else if ((currentPaintType == PaintType.Nation || currentPaintType == PaintType.Territory) && t.nation != GameLogic.instance.selectedNation && !GameLogic.instance.AreAllied(t.nation, GameLogic.instance.selectedNation) && SaveSystem.instance.loadingGame == false &&
+        else if ((currentPaintType == PaintType.Nation || currentPaintType == PaintType.Territory) && t.nation != GameLogic.instance.selectedNation && !GameLogic.instance.AreAllied(t.nation, GameLogic.instance.selectedNation) && PersistentDataManager.Instance.loadingGame == false &&
               (!LandTile.CheckIsBorder(t, ref t.area.borders) || MapManager.instance.owner.landForm == MapManager.LandForm.Circle || MapManager.instance.owner.landForm == MapManager.LandForm.Hexagon) && t.neighbours.Where(x => x.nation == t.nation).Count() > 1)
         {
             LandArea newArea = LandArea.JoinAreas(new List<LandArea>() { GameLogic.instance.selectedNation.areas.Last(), t.area }, currentPaintType == PaintType.Nation ? true : false); // To prevent vanilla lands breaking, set containsSeaTiles if Nation paintType, this is to prevent vanilla nations acquiring seas in "islands"
@@ -204,7 +205,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
         }
         else if ((currentPaintType == PaintType.Nation || currentPaintType == PaintType.Territory || currentPaintType == PaintType.City) && t.nation == GameLogic.instance.selectedNation)
         {
-            if (currentPaintType == PaintType.Nation) // This will never be called if Input.instance.alt from previous check
+            if (currentPaintType == PaintType.Nation) // This will never be called if Inputs.instance.alt from previous check
             {
                 LandArea oldArea = t.nation.areas.Where(x => x.landTiles.Contains(t)).FirstOrDefault();
                 if (oldArea != null)
@@ -279,9 +280,9 @@ public partial class AreaPainter : MySingleton<AreaPainter>
                         .Where(landTile => landTile.HasSufficientDistanceFromSettlements(spawnSize, inNation: true))
                         .Where(landTile => 
                             (!landTile.HasSettlementAt() && spawnCitiesAsCores == false) || 
-                            (landTile.HasSettlementAt() && landTile.AsBrilanixTile().GetCurrentSettlement().type == Settlement.SettlementType.City && spawnCitiesAsCores == true));
+                            (landTile.HasSettlementAt() && landTile.AsBrilanixTile().GetCurrentSettlement().settlementType == Settlement.SettlementType.City && spawnCitiesAsCores == true));
 
-                    Debug.Log("It is " + ((t.HasSettlementAt() && t.AsBrilanixTile().GetCurrentSettlement().type == Settlement.SettlementType.City && spawnCitiesAsCores == true) ? "valid tile!":"Not a valid tile") + ", hasSettlementAt is " + t.HasSettlementAt().ToString() + ", currentSettlement type is " + ((t.HasSettlementAt()) ? t.AsBrilanixTile().GetCurrentSettlement().type.ToString() : "-"));
+                    Debug.Log("It is " + ((t.HasSettlementAt() && t.AsBrilanixTile().GetCurrentSettlement().settlementType == Settlement.SettlementType.City && spawnCitiesAsCores == true) ? "valid tile!":"Not a valid tile") + ", hasSettlementAt is " + t.HasSettlementAt().ToString() + ", currentSettlement type is " + ((t.HasSettlementAt()) ? t.AsBrilanixTile().GetCurrentSettlement().type.ToString() : "-"));
 
                     // Check if this landtile is directly one of the valid tiles.
                     if (validTiles.Contains(t))
@@ -292,7 +293,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
                             Settlement settlement = GameLogic.instance.CreateCoreAtTile(t, Vector2.one, false, false);
                             Debug.Log("Ive settled this core at: " + settlement.GetTile().name);
                         }
-                        else if (t.AsBrilanixTile().GetCurrentSettlement().type == Settlement.SettlementType.Core)
+                        else if (t.AsBrilanixTile().GetCurrentSettlement().settlementType == Settlement.SettlementType.Core)
                         {
                             Settlement settlement = GameLogic.instance.CreateCityAtTile(t, Vector2.one);
                             Debug.Log("Ive settled this city at: " + settlement.GetTile().name);
@@ -319,7 +320,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
                             Debug.Log(t + ": " + t.HasSettlementAt() + " value leading to this");
                             Debug.Log(validTiles.Count());
                             Debug.Log((t.HasSettlementAt()) ? t.AsBrilanixTile().GetCurrentSettlement().type.ToString() : "-");
-                            BattleText.instance.DisplayProvinceToBigToRebel(2, t.nation.name);
+                            ModalAlertPanel.instance.Show(t.nation.name, "The province is too big to rebel.", true);
                         }
                     }
                 }
@@ -327,20 +328,20 @@ public partial class AreaPainter : MySingleton<AreaPainter>
         }
         else if (currentPaintType == PaintType.Terrain)
         {
-            if (selectedTerrain.type != Terrain.Type.CrossingVanilla && selectedTerrain.type != Terrain.Type.CrossingNoVanilla)
+            if (selectedTerrain != Terrain.CrossingTile)
             {
                 SetNewTerrain(selectedTerrain, Mouse.current.rightButton.isPressed);
             }
             else // For crossing tiles, we allow terrain painting on both water and land, so non-owned crossings arent ever displayed
             {
-                t.SetTerrain(selectedTerrain.type);
+                t.SetTerrain(selectedTerrain);
             }
         }
-        else if (currentPaintType == PaintType.None && Input.instance.inputType == Input.InputType.Explorer && t.nation == GameLogic.instance.selectedNation)
+        else if (currentPaintType == PaintType.None && Inputs.instance.inputType == Inputs.InputType.Explorer && t.nation == GameLogic.instance.selectedNation)
         {
             if (Mouse.current.leftButton.wasPressedThisFrame)
             {
-                PopupText.instance.PopUpAt(t as BrilanixTile, "Province: " + t.area.name + "\n" + "Accumulated Income: " + Currency.instance.SymbolPrefix((t.area.income + (t.area.income == 0f ? t.nation.GetDefaultIncome(t) * WorldTime.instance.incomeReductionYears : 0)).ToString("F2")) + "\n" + "Tool Tip: Accumulated income is typically amplified by changes to core importance or total capital importance of the nation, but as this province lacks a city it is not currently accumulating gold.");
+                ModalAlertPanel.instance.Show(t.area.name, "Province: " + t.area.name + "\n" + "Accumulated Income: " + Currency.instance.SymbolPrefix((t.area.income + (t.area.income == 0f ? t.nation.GetDefaultIncome(t) * WorldTime.instance.incomeReductionYears : 0)).ToString("F2")) + "\n" + "Tool Tip: Accumulated income is typically amplified by changes to core importance or total capital importance of the nation, but as this province lacks a city it is not currently accumulating gold.", false);
             }
         }
     }
@@ -383,15 +384,13 @@ public partial class AreaPainter : MySingleton<AreaPainter>
     }
     public void SetAlt(bool pressed)
     {
-        Input.instance.wasAlt = pressed;
-        Input.instance.alt = pressed;
+        Inputs.instance.wasAlt = pressed;
+        Inputs.instance.alt = pressed;
     }
 
     public void IncrementActionAchievement()
     {
-        AchievementTracker.instance.levelActionCount += 1;
-        AchievementNotification.instance.SetValue(GameAchievement.LEVEL_UP_ACTIONS, AchievementTracker.instance.levelActionCount);
-        CurrentMenu.instance.UpdateText();
+        Events.instance.achievementData.IncrementAchievement("level_up_actions", 1);
     }
     public void SetMaskNation(LandTile t)
     {
@@ -444,29 +443,29 @@ public partial class AreaPainter : MySingleton<AreaPainter>
                 }
             }
 
-            tile.SetTerrain(terrain.type, Map.LandType.Terra);
+            tile.SetTerrain(terrain, Map.LandType.Terra);
         }
         if (Map.InMapEditor)
         {
             MapManager.instance.UpdateNationsBorders();
-            MapManager.instance.UpdateBorderSystem(BrilanixMapRenderer.UpdatePriority.Terrain);
+            MapManager.instance.UpdateBorderSystem(Map.UpdatePriority.Terrain);
         }
 
         // Refresh also corners
         MapManager.instance.mapRenderer.RefreshTerrain();
 
-        TerrainPainter.instance.OnBrushFinishedPainting();
+        TerrainEditor.Inst.UpdateMapTexture();
     }
     public void SetMaskTerrain(LandTile t)
     {
         if (terrainMask != t.terrain)
         {
-            if ((terrainMask == null && t.terrain.type != Terrain.Type.Nothing) || (terrainMask != null && ((terrainMask.type == Terrain.Type.Nothing && t.terrain.type != Terrain.Type.Nothing) || (terrainMask.type != Terrain.Type.Nothing && t.terrain.type == Terrain.Type.Nothing) || (terrainMask.type != Terrain.Type.Nothing && t.terrain.type != Terrain.Type.Nothing) && terrainMask.type != t.terrain.type))) // Prevents constant material setting on idle & constant material setting when adjacent tiles are both "Terrain.Type.Nothing"
+            if ((terrainMask == null && t.terrain != Terrain.Empty) || (terrainMask != null && ((terrainMask == Terrain.Empty && t.terrain != Terrain.Empty) || (terrainMask != Terrain.Empty && t.terrain == Terrain.Empty) || (terrainMask != Terrain.Empty && t.terrain != Terrain.Empty) && terrainMask != t.terrain))) // Prevents constant material setting on idle & constant material setting when adjacent tiles are both "Terrain.Type.Nothing"
             {
                 terrainMask = t.terrain;
                 terrainMaskActive = true;
 
-                if (t.terrain.type != Terrain.Type.Nothing)
+                if (t.terrain != Terrain.Empty)
                 {
                     terrainMaskSprite.gameObject.SetActive(true);
 
@@ -512,13 +511,13 @@ public partial class AreaPainter : MySingleton<AreaPainter>
     }
     public bool IsActive()
     {
-        return Input.instance.godModeArmed || IsPainting();
+        return Inputs.instance.godModeArmed || IsPainting();
     }
     public void DoManualSpawn(LandTile location)
     {
-        if (!Input.instance.godModeArmed)
+        if (!Inputs.instance.godModeArmed)
         {
-            spawnCitiesAsCores = Settings.instance.nationSpawnAsCore;
+            spawnCitiesAsCores = Settings.nationSpawnAsCore;
         }
 
         GameLogic.instance.CreateCoreAtTile(location, spawnCitiesAsCores ? Vector2.zero : Vector2.one, false, spawnCitiesAsCores == true, true);

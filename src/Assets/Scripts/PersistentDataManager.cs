@@ -3,6 +3,8 @@ using UnityEngine;
 public class PersistentDataManager : MySingletonPersistent<PersistentDataManager>
 {
     public DataCollection dataCollection;
+    /// <summary>A saved world is being rebuilt.</summary>
+    public bool loadingGame;
     public FileDataHandler dataHandler;
 
     public override void Awake()

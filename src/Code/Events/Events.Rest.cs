@@ -52,22 +52,7 @@ public partial class Events
         {
             LandTile capital = free.OrderByDescending(t => spawned.Count == 0 ? Random.value : spawned.Min(n => (n.capital.position - t.position).sqrMagnitude)).First();
             free.Remove(capital);
-            var nation = new Nation
-            {
-                id = allNations.Count,
-                name = RandomNamesV2.Instance.GenerateAnyNationName(out _),
-                color = Color.HSVToRGB(Random.value, Random.Range(0.5f, 0.9f), Random.Range(0.6f, 0.95f)),
-                startYear = Timeline.year,
-                pos = capital.position,
-                originalPos = capital.position,
-            };
-            allNations.Add(nation);
-            activeNations.Add(nation);
-            OpinionManager.opinions[nation] = new Dictionary<Nation, float>();
-            capital.UpdateOwner(nation, true, false, true, false, false);
-            TileManager.Instance.AddCity(capital);
-            capital.city.name = RandomNamesV2.Instance.GenerateAnyCityName();
-            spawned.Add(nation);
+            spawned.Add(SpawnNation(capital));
         }
         foreach (LandTile tile in free)
             tile.UpdateOwner(spawned.OrderBy(n => (n.capital.position - tile.position).sqrMagnitude).First(), true, false, true, false, false);
@@ -78,10 +63,38 @@ public partial class Events
             TileManager.Instance.AddCity(site);
             site.city.name = RandomNamesV2.Instance.GenerateAnyCityName();
         }
-        foreach (Nation nation in spawned)
+        WakeNations(spawned);
+        return true;
+    }
+
+    /// <summary>A new nation on a free tile: a name, a colour and a capital there.</summary>
+    public Nation SpawnNation(LandTile capital)
+    {
+        var nation = new Nation
+        {
+            id = allNations.Count,
+            name = RandomNamesV2.Instance.GenerateAnyNationName(out _),
+            color = Color.HSVToRGB(Random.value, Random.Range(0.5f, 0.9f), Random.Range(0.6f, 0.95f)),
+            startYear = Timeline.year,
+            pos = capital.position,
+            originalPos = capital.position,
+        };
+        allNations.Add(nation);
+        activeNations.Add(nation);
+        OpinionManager.opinions[nation] = new Dictionary<Nation, float>();
+        capital.UpdateOwner(nation, true, false, true, false, false);
+        TileManager.Instance.AddCity(capital);
+        capital.city.name = RandomNamesV2.Instance.GenerateAnyCityName();
+        nation.RandomizeCE();
+        return nation;
+    }
+
+    /// <summary>The nations' cities take their land, their tiles are garrisoned and a bot plays each; then the map is drawn anew.</summary>
+    public void WakeNations(IEnumerable<Nation> nations)
+    {
+        foreach (Nation nation in nations)
         {
             AssignCityAreas(nation);
-            nation.RandomizeCE();
             nation.AddStartingUnits();
             var logic = new GameObject(nation.name, typeof(NationLogic));
             logic.transform.SetParent(nationLogicParent, false);
@@ -90,7 +103,6 @@ public partial class Events
         UpdateNeighbours();
         AssignCityNeighbors();
         Map.instance.UpdateWholeMap();
-        return true;
     }
 
     /// <summary>Each of the nation's tiles belongs to its nearest city.</summary>

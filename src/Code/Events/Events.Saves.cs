@@ -36,6 +36,7 @@ public partial class Events
     /// </summary>
     public void LoadData(GameData data)
     {
+        if (PersistentDataManager.Instance != null) PersistentDataManager.Instance.loadingGame = true;
         Map.instance.CreateMapFromTexture(Map.TerrainImage(data));
         foreach (NationBase saved in data.nations)
         {
@@ -75,16 +76,7 @@ public partial class Events
         achievementData = data.achData ?? achievementData;
         HistoryLogManager.instance?.LoadEvents(data.history ?? new List<HistoryLogItem>());
 
-        foreach (Nation nation in activeNations)
-        {
-            AssignCityAreas(nation);
-            nation.AddStartingUnits();
-            var logic = new GameObject(nation.name, typeof(NationLogic));
-            logic.transform.SetParent(nationLogicParent, false);
-            logic.GetComponent<NationLogic>().Initialize(nation);
-        }
-        UpdateNeighbours();
-        AssignCityNeighbors();
-        Map.instance.UpdateWholeMap();
+        WakeNations(activeNations);
+        if (PersistentDataManager.Instance != null) PersistentDataManager.Instance.loadingGame = false;
     }
 }

@@ -932,6 +932,43 @@ public class Map : MySingleton<Map>
         return false;
     }
 
+    /// <summary>How wide the map is in tiles; none before a map is made.</summary>
+    public int tilemap_width => mainTexture == null ? 0 : mainTexture.width;
+    /// <summary>The empty space the map sits in before it has tiles.</summary>
+    public Vector2 blankSpaceScale;
+    /// <summary>The map shows the nations as they are, not god mode's masks.</summary>
+    public bool _useRealNations = true;
+    public bool territoryBorder, overlayColor;
+    public LandTile mouseToTile => Inputs.instance?.tileUnderMouse;
+    public Vector2Int currentTilePos => mouseToTile?.position ?? Vector2Int.zero;
+
+    public void EnableTerritoryBorder(bool shown) { territoryBorder = shown; UpdateWholeMap(); }
+
+    /// <summary>Cores show their colour over the map.</summary>
+    public void ShowOverlayColor(bool shown) { overlayColor = shown; UpdateWholeMap(); }
+
+    /// <summary>The nation's land is cleared: it lies free.</summary>
+    public void ClearMap(int nationId)
+    {
+        foreach (LandTile tile in FindLandTilesWithOwner(Events.GetN(nationId)))
+            tile.nation = null;
+    }
+
+    /// <summary>What a redraw of the map is for.</summary>
+    public enum UpdatePriority { Terrain, Borders }
+
+    /// <summary>The terrain is drawn anew.</summary>
+    public void RefreshTerrain() => UpdateWholeMap();
+
+    /// <summary>The tile is drawn anew.</summary>
+    public void SetMapTile(LandTile tile) => AddToUpdateTiles(tile);
+
+    /// <summary>Which layer of the map a terrain is painted on.</summary>
+    public enum LandType { Terra }
+
+    /// <summary>The map being shown is the map editor's.</summary>
+    public static bool InMapEditor => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "MapEditorScene";
+
     /// <summary>The highest tile coordinate: the camera zooms out to see it.</summary>
     public int heighestTile => MAX_COORDS;
     /// <summary>The map's tiles are being edited (map editor).</summary>

@@ -9,4 +9,13 @@ public class NationManager : MySingleton<NationManager>
     public bool safetyChecked;
     /// <summary>Set once the world start has been checked.</summary>
     public bool hasSanityChecked;
+
+    /// <summary>Founds a city like <paramref name="data"/> (its name) on the tile, for the tile's owner.</summary>
+    public City CreateCityPanel(City data, string marker, LandTile tile, Color color)
+    {
+        if (tile?.owner == null || tile.city != null) return null;
+        TileManager.Instance.AddCity(tile);
+        tile.city.name = data.name;
+        return tile.city;
+    }
 }

@@ -77,6 +77,9 @@ public class WorldTime
 {
     public static readonly WorldTime instance = new WorldTime();
 
+    /// <summary>The whole years the world has run: how long land without a city has gone untaxed.</summary>
+    public int incomeReductionYears => Mathf.FloorToInt(Timeline.year);
+
     /// <summary>The year, before the common era when negative.</summary>
     public string GetYearText()
     {

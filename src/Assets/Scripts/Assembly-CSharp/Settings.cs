@@ -32,6 +32,16 @@ public static class Settings
 
     public static List<Texture2D> customMaps = new List<Texture2D>();
 
+    // World AI: what the bots and the world may do, as god mode sets it
+    public static bool loopingMap, startWars = true, alwaysAnnex, joinAlliances = true, createAlliances = true, leaveAlliances = true;
+    public static int allianceSize = 8;
+    public static bool revolts = true, revoltNewNations = true, coresFromRevolts, createPuppets = true, puppetIntegration = true, puppetRevolts = true;
+    public static int revoltGeneration, combatEfficiency;
+    public static bool maximumGold, corePurchases = true, donations = true, unions = true, allowRazing = true;
+
+    /// <summary>God mode spawns new nations' cities as cores.</summary>
+    public static bool nationSpawnAsCore = true;
+
     /// <summary>The on-screen joysticks are hidden.</summary>
     public static bool hideMobileJoysticks;
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using System;
 using System.Collections.Generic;
 
@@ -137,4 +138,43 @@ public class City
         marker.transform.position = new UnityEngine.Vector3(tile.x, tile.y, 0);
         return icon;
     }
+
+    public City() { }
+
+    /// <summary>A city as god mode's city panel describes it: its id, place, name, size, age, seed and level; the name is what a new city takes.</summary>
+    public City(string id, string position, string name, string population, string age, int seed, int level)
+    {
+        this.name = name;
+    }
+
+    // Other names for the city's facts, as the map's city labels and god mode read them
+    public Nation GetNation() => nation;
+    public LandTile GetTile() => tile;
+    public Nation owner { get => nation; set => nation = value; }
+    /// <summary>A settlement is a city, or a core: a capital.</summary>
+    public enum SettlementType { City, Core }
+    public SettlementType settlementType => isCapital ? SettlementType.Core : SettlementType.City;
+    /// <summary>Seconds until the city trains its next soldier.</summary>
+    public float trainTime;
+    /// <summary>The city's share of its nation's gold.</summary>
+    public float gold => nation == null ? 0 : (float)nation.gold / Math.Max(1, nation.cities.Count);
+    /// <summary>The city sleeps while its nation's AI is off.</summary>
+    public bool sleeping => nation == null || nation.aiDisabled;
+    public int luckIncrease => nation == null ? 0 : Math.Max(0, nation.luck);
+    public int luckReduction => nation == null ? 0 : Math.Max(0, -nation.luck);
+    public LandMass landMass => LandMass.Of(tile);
+    public CityCulture culture => new CityCulture(this);
+}
+
+/// <summary>Who lives in a city: for each nation, the tiles within the city it holds.</summary>
+public class CityCulture
+{
+    readonly City city;
+
+    public CityCulture(City city)
+    {
+        this.city = city;
+    }
+
+    public Dictionary<Nation, int> population => city.tilesWithin.Where(t => t.owner != null).GroupBy(t => t.owner).ToDictionary(g => g.Key, g => g.Count());
 }

@@ -57,14 +57,14 @@ public class CityLogic : MonoBehaviour, IPointerDownHandler, IPointerEnterHandle
             nationName.fontStyle = FontStyles.Bold;
             cityName.fontStyle = FontStyles.Bold;
 
-            if (city.GetNation().id == 0)
+            if (city.GetNation() == GameLogic.instance.neutralNation)
             {
                 goldBackgroundRect.gameObject.SetActive(false);
                 goldText.SetText("");
             }
         }
 
-        if (city.GetNation().id == 0)
+        if (city.GetNation() == GameLogic.instance.neutralNation)
         {
             nationName.enabled = false;
         }
@@ -87,7 +87,7 @@ public class CityLogic : MonoBehaviour, IPointerDownHandler, IPointerEnterHandle
 
     public void OnSelectedNationChanged(Nation nation)
     {
-        if (city.GetTile().isOnScreen && city.GetTile().nation != nation && city.GetNation().id == 0)
+        if (city.GetTile().isOnScreen && city.GetTile().nation != nation && city.GetNation() == GameLogic.instance.neutralNation)
         {
             // If the landmass of the city is adjacent to a province of the nation we selected, then show city name, else (default) "0" Nation and capital name will be shown.
             bool success = true;
@@ -118,7 +118,7 @@ public class CityLogic : MonoBehaviour, IPointerDownHandler, IPointerEnterHandle
             return;
         }
 
-        if (GameMenu.instance.settings.display_spritePopups == false)
+        if (Settings.displaySpritePopups == false)
         {
             return;
         }
@@ -139,7 +139,7 @@ public class CityLogic : MonoBehaviour, IPointerDownHandler, IPointerEnterHandle
             return;
         }
 
-        if (GameMenu.instance.settings.display_spritePopups == false)
+        if (Settings.displaySpritePopups == false)
         {
             return;
         }
@@ -152,7 +152,7 @@ public class CityLogic : MonoBehaviour, IPointerDownHandler, IPointerEnterHandle
 
     public void UpdateGold()
     {
-        if (city.GetNation().id == 0 || (mainCamera.orthographicSize > 60f && Input.instance.mainCamera == false))
+        if (city.GetNation() == GameLogic.instance.neutralNation || (mainCamera.orthographicSize > 60f && Inputs.instance.mainCamera == false))
         {
             return;
         }
@@ -221,14 +221,14 @@ public class CityLogic : MonoBehaviour, IPointerDownHandler, IPointerEnterHandle
 
     public void UpdateIcons()
     {
-        if (city.GetNation().id == 0 || (mainCamera.orthographicSize > 60f && Input.instance.mainCamera == false))
+        if (city.GetNation() == GameLogic.instance.neutralNation || (mainCamera.orthographicSize > 60f && Inputs.instance.mainCamera == false))
         {
             return;
         }
 
         // Change colors / text
         Nation n = GameLogic.instance.selectedNation;
-        if (n != null && city.GetNation().id != 0) // Only update color of cities if using country colors
+        if (n != null && city.GetNation() != GameLogic.instance.neutralNation) // Only update color of cities if using country colors
         {
             if (AreaPainter.instance.IsPainting() && city.GetNation() != n)
             {
@@ -245,14 +245,14 @@ public class CityLogic : MonoBehaviour, IPointerDownHandler, IPointerEnterHandle
         }
 
         // Change Icons. Controls when to display them
-        if (city.GetNation().id != 0)
+        if (city.GetNation() != GameLogic.instance.neutralNation)
         {
             // Update Sleep/Wake
-            iconRow.SetActive(city.effectiveness.effectiveness == 0);
+            iconRow.SetActive(city.GetNation().effectiveness == 0);
             if (iconRow.activeSelf == true)
             {
                 sleepIcon.SetActive(city.sleeping == true);
-                puppetIcon.SetActive(Opponent.GetGroup(city.GetNation()).nations.Count > 1); // Becuse city.GetNation() is never null and if a nation has non 1 length, then its puppeting
+                puppetIcon.SetActive(city.GetNation().IsLiege()); // Becuse city.GetNation() is never null and if a nation has non 1 length, then its puppeting
                 brokeIcon.SetActive(city.gold == 0);
                 badLuckIcon.SetActive(city.luckReduction > city.luckIncrease);
                 goodLuckIcon.SetActive(city.luckIncrease > city.luckReduction);
@@ -261,10 +261,10 @@ public class CityLogic : MonoBehaviour, IPointerDownHandler, IPointerEnterHandle
 
         // Update Red Highlight
         bool containsLivePop = city.culture.population.ContainsKey(city.GetNation()) && city.culture.population[city.GetNation()] > 0;
-        redHighlight.SetActive((AreaPainter.instance.IsPainting() && n != null && city.GetNation().id != 0 && n.vassalise.Contains(city.GetNation()) && containsLivePop)); // if (is painting) And (a city exists) And (that city is of any nation) And (this nation is vassalice from the selected one) And (that city has live population)
+        redHighlight.SetActive((AreaPainter.instance.IsPainting() && n != null && city.GetNation() != GameLogic.instance.neutralNation && n.vassals.Contains(city.GetNation()) && containsLivePop)); // if (is painting) And (a city exists) And (that city is of any nation) And (this nation is vassalice from the selected one) And (that city has live population)
         if (redHighlight.activeSelf == true)
         {
-            Nation oppGroup = Opponent.GetGroup(city.GetNation());
+            Nation oppGroup = city.GetNation().liege ?? city.GetNation();
 
             if (oppGroup == null)
             {
@@ -280,7 +280,7 @@ public class CityLogic : MonoBehaviour, IPointerDownHandler, IPointerEnterHandle
 
     public void UpdateGraphic()
     {
-        Camera cameraRef = GameLogic.instance.useMainCamera ? MapManager.instance.mainCam : (Input.instance.mainCamera ? MapManager.instance.mainCamera : MapManager.instance.worldCam);
+        Camera cameraRef = GameLogic.instance.useMainCamera ? MapManager.instance.mainCam : (Inputs.instance.mainCamera ? MapManager.instance.mainCamera : MapManager.instance.worldCam);
 
         dot.transform.localScale = cameraRef.orthographicSize < 50 ? new Vector3(0.8f, 0.8f, 0.8f) : new Vector3(0.5f, 0.5f, 0.5f);
         goldBackgroundRect.localScale = cameraRef.orthographicSize < 50 ? Vector3.one : new Vector3(0.8f, 0.8f, 0.8f);

@@ -66,7 +66,7 @@ public class GodModePanel : MySingleton<GodModePanel>{
 
     public void Update() {
         if (Input.GetMouseButton(0)) { // draw tool on
-            if (MapController.Instance.tilemap_width <= MapController.Instance.blankSpaceScale.x) {
+            if (Map.instance.tilemap_width <= Map.instance.blankSpaceScale.x) {
                 return;
             }
             
@@ -76,29 +76,30 @@ public class GodModePanel : MySingleton<GodModePanel>{
         // scroll to change
         float scroll = -Input.GetAxis("Mouse ScrollWheel");
         if (scroll != 0) { 
-            float change = (3000 - DrawTools.instance.transformOffset) * .00005f;
-            DrawTools.instance.transformOffset -= change * DrawTools.instance.transformOffset * scroll;
-            if (DrawTools.instance.transformOffset > 3000) { DrawTools.instance.transformOffset = 3000;  }
-            if (DrawTools.instance.transformOffset < 1) { DrawTools.instance.transformOffset = 1;  }
+            float change = (3000 - AreaPainter.instance.transformOffset) * .00005f;
+            AreaPainter.instance.transformOffset -= change * AreaPainter.instance.transformOffset * scroll;
+            if (AreaPainter.instance.transformOffset > 3000) { AreaPainter.instance.transformOffset = 3000;  }
+            if (AreaPainter.instance.transformOffset < 1) { AreaPainter.instance.transformOffset = 1;  }
         }
     }
 
     public void SetActive(bool state) {
 
         _viewObject.SetActive(state);
+        Inputs.instance.godModeArmed = state;
         
         if (state) {
             if (_t_territorySelectedNation.text == "None") {
-                Permissions.Instance.SetMaskNation(NationController.Instance.nations[_t_territorySelectedNation.text], true, false);
+                AreaPainter.instance.mask = Events.allNations.Find(n => n.name == _t_territorySelectedNation.text);
                 _t_territorySelectedNation.text = LocalisationSystem.GetLocalisedValue(LocalisationSystem.Instance.interfaceStrings, "None");
                 _maskNation_PC.text = _t_territorySelectedNation.text;
                 _maskNation_Mobile.text = _t_territorySelectedNation.text;
             }
-            _maskObject_PC.SetActive(DrawTools.instance.isDesktop);
-            _maskObject_Mobile.SetActive(!DrawTools.instance.isDesktop);
+            _maskObject_PC.SetActive(AreaPainter.instance.isDesktop);
+            _maskObject_Mobile.SetActive(!AreaPainter.instance.isDesktop);
             TurnOffAllTools();
-            MapController.Instance._useRealNations = false;
-            MapController.Instance.EnableTerritoryBorder(true);
+            Map.instance._useRealNations = false;
+            Map.instance.EnableTerritoryBorder(true);
         } else {
             maskTooltip.content = "None";
             _maskObject_PC.SetActive(false);
@@ -113,38 +114,38 @@ public class GodModePanel : MySingleton<GodModePanel>{
             _maskNationBackground_PC.color = Color.white;
             _maskNationBackground_Mobile.color = Color.white;
             _t_terrainSlider.value = 2;
-            DrawTools.instance.isEditing = false;
+            AreaPainter.instance.isEditing = false;
             StatsPanel.Instance.SetActive(false);
-            MapController.Instance.EnableTerritoryBorder(false);
-            MapController.Instance._useRealNations = false;
+            Map.instance.EnableTerritoryBorder(false);
+            Map.instance._useRealNations = false;
         }
     }
 
     public void SetupWorldAISettings() {
-        _wai_loopingMap.onValueChanged.AddListener((isOn) => { GlobalSettings.settingsData.loopingMap = isOn; } );
-        _wai_startWars.onValueChanged.AddListener((isOn) => { GlobalSettings.settingsData.startWars = isOn; });
-        _wai_alwaysAnnex.onValueChanged.AddListener((isOn) => { GlobalSettings.settingsData.alwaysAnnex = isOn; });
+        _wai_loopingMap.onValueChanged.AddListener((isOn) => { Settings.loopingMap = isOn; } );
+        _wai_startWars.onValueChanged.AddListener((isOn) => { Settings.startWars = isOn; });
+        _wai_alwaysAnnex.onValueChanged.AddListener((isOn) => { Settings.alwaysAnnex = isOn; });
         
-        _wai_joinAlliances.onValueChanged.AddListener((isOn) => { GlobalSettings.settingsData.joinAlliances = isOn; });
-        _wai_createAlliances.onValueChanged.AddListener((isOn) => { GlobalSettings.settingsData.createAlliances = isOn; });
-        _wai_leaveAlliances.onValueChanged.AddListener((isOn) => { GlobalSettings.settingsData.leaveAlliances = isOn; });
-        _wai_allianceSize.onValueChanged.AddListener((value) => { GlobalSettings.settingsData.allianceSize = (int)value; });
+        _wai_joinAlliances.onValueChanged.AddListener((isOn) => { Settings.joinAlliances = isOn; });
+        _wai_createAlliances.onValueChanged.AddListener((isOn) => { Settings.createAlliances = isOn; });
+        _wai_leaveAlliances.onValueChanged.AddListener((isOn) => { Settings.leaveAlliances = isOn; });
+        _wai_allianceSize.onValueChanged.AddListener((value) => { Settings.allianceSize = (int)value; });
         
-        _wai_revolts.onValueChanged.AddListener((isOn) => { GlobalSettings.settingsData.revolts = isOn; });
-        _wai_revoltNewNations.onValueChanged.AddListener((isOn) => { GlobalSettings.settingsData.revoltNewNations = isOn; });
-        _wai_coresFromRevolts.onValueChanged.AddListener((isOn) => { GlobalSettings.settingsData.coresFromRevolts = isOn; });
-        _wai_revoltGeneration.onValueChanged.AddListener((valueIndex) => { GlobalSettings.settingsData.revoltGeneration = valueIndex; });
+        _wai_revolts.onValueChanged.AddListener((isOn) => { Settings.revolts = isOn; });
+        _wai_revoltNewNations.onValueChanged.AddListener((isOn) => { Settings.revoltNewNations = isOn; });
+        _wai_coresFromRevolts.onValueChanged.AddListener((isOn) => { Settings.coresFromRevolts = isOn; });
+        _wai_revoltGeneration.onValueChanged.AddListener((valueIndex) => { Settings.revoltGeneration = valueIndex; });
         
-        _wai_createPuppets.onValueChanged.AddListener((isOn) => { GlobalSettings.settingsData.createPuppets = isOn; });
-        _wai_puppetIntegration.onValueChanged.AddListener((isOn) => { GlobalSettings.settingsData.puppetIntegration = isOn; });
-        _wai_puppetRevolts.onValueChanged.AddListener((isOn) => { GlobalSettings.settingsData.puppetRevolts = isOn; });
+        _wai_createPuppets.onValueChanged.AddListener((isOn) => { Settings.createPuppets = isOn; });
+        _wai_puppetIntegration.onValueChanged.AddListener((isOn) => { Settings.puppetIntegration = isOn; });
+        _wai_puppetRevolts.onValueChanged.AddListener((isOn) => { Settings.puppetRevolts = isOn; });
         
-        _wai_maximumGold.onValueChanged.AddListener((isOn) => { GlobalSettings.settingsData.maximumGold = isOn; });
-        _wai_corePurchases.onValueChanged.AddListener((isOn) => { GlobalSettings.settingsData.corePurchases = isOn; });
-        _wai_donations.onValueChanged.AddListener((isOn) => { GlobalSettings.settingsData.donations = isOn; });
-        _wai_unions.onValueChanged.AddListener((isOn) => { GlobalSettings.settingsData.unions = isOn; });
-        _wai_allowRazing.onValueChanged.AddListener((isOn) => { GlobalSettings.settingsData.allowRazing = isOn; });
-        _wai_combatEfficiency.onValueChanged.AddListener((valueIndex) => { GlobalSettings.settingsData.combatEfficiency = valueIndex; });
+        _wai_maximumGold.onValueChanged.AddListener((isOn) => { Settings.maximumGold = isOn; });
+        _wai_corePurchases.onValueChanged.AddListener((isOn) => { Settings.corePurchases = isOn; });
+        _wai_donations.onValueChanged.AddListener((isOn) => { Settings.donations = isOn; });
+        _wai_unions.onValueChanged.AddListener((isOn) => { Settings.unions = isOn; });
+        _wai_allowRazing.onValueChanged.AddListener((isOn) => { Settings.allowRazing = isOn; });
+        _wai_combatEfficiency.onValueChanged.AddListener((valueIndex) => { Settings.combatEfficiency = valueIndex; });
     }
 
     public void SetupTools() {
@@ -156,18 +157,19 @@ public class GodModePanel : MySingleton<GodModePanel>{
         _spawnSize.onValueChanged.AddListener( (value) => TerrainSizeChanged(value) );
         _t_territorySlider.onValueChanged.AddListener( (value) => TerritorySizeChanged(value) );
         
-        _maskToggle_Mobile.onValueChanged.AddListener( (isOn) => DrawTools.instance.isEditing = isOn );
+        _maskToggle_Mobile.onValueChanged.AddListener( (isOn) => AreaPainter.instance.isEditing = isOn );
         _maskClearButton_Mobile.onClick.AddListener(
-            () => MapController.Instance.ClearMap(int.Parse(Permissions.Instance._maskedNation.Code)));
+            () => Map.instance.ClearMap(AreaPainter.instance.mask.id));
         
-        ignoreOwnedTiles.onValueChanged.AddListener( (isOn) => DrawTools.instance.ignoreOwnedTiles = isOn );
+        ignoreOwnedTiles.onValueChanged.AddListener( (isOn) => AreaPainter.instance.ignoreOwnedTiles = isOn );
         
-        _t_coreToggle.onValueChanged.AddListener( (state) => MapController.Instance.ShowOverlayColor(state) );
+        _t_coreToggle.onValueChanged.AddListener( (state) => Map.instance.ShowOverlayColor(state) );
     }
 
     public void BucketToolSwitched(bool isOn) {
 
-        DrawTools.instance.isUsingBucket = isOn;
+        AreaPainter.instance.usingBucket = isOn;
+        Inputs.instance.inputType = isOn ? Inputs.InputType.Bucket : Inputs.InputType.Explorer;
 		
         _t_spawnNations.SetIsOnWithoutNotify(false);
         _t_editTerritory.SetIsOnWithoutNotify(false);
@@ -188,6 +190,10 @@ public class GodModePanel : MySingleton<GodModePanel>{
                 _t_editTerritory.GetComponent<Toggle>().isOn = false;
             }
         }
+
+        // The painter takes the tool the toggles now show.
+        AreaPainter.instance.SelectPaintTool(_t_spawnNations.isOn ? AreaPainter.PaintType.Nation : _t_editTerritory.isOn ? AreaPainter.PaintType.Territory
+            : _t_spawnCities.isOn ? AreaPainter.PaintType.City : _t_editTerrain.isOn ? AreaPainter.PaintType.Terrain : AreaPainter.PaintType.None, _t_territorySlider.value);
     }
 
     public void TurnOffAllTools() {
@@ -212,19 +218,19 @@ public class GodModePanel : MySingleton<GodModePanel>{
         
         if (GodModePanel.Instance._t_spawnCities.isOn == true) {
 
-            if (DrawTools.instance.isDesktop) {
+            if (AreaPainter.instance.isDesktop) {
                 // Set data for token
-                TokenData tokenData = new TokenData(TokenManager.Instance.draggedToken);
+                LandTile tokenData = Map.instance.mouseToTile;
                 // Add token for placing
-                TokenController.Instance.AddToken(tokenData);
+                if (tokenData?.owner != null && tokenData.city == null) GameLogic.instance.CreateCityAtTile(tokenData, Vector2.one);
                 // Clear handled token
-                TokenManager.Instance.draggedToken = null;
+                tokenData = null;
             }
             else {
                 NationManager.Instance.CreateCityPanel(
-                    new CityData(
+                    new City(
                         UnityEngine.Random.Range(100000, 999999).ToString(),
-                        MapController.Instance.currentTilePos.ToString(),
+                        Map.instance.currentTilePos.ToString(),
                         "Melbourne",
                         "02",
                         "30",
@@ -232,7 +238,7 @@ public class GodModePanel : MySingleton<GodModePanel>{
                         1
                     ),
                     "*",
-                    MapController.Instance.mouseToTile,
+                    Map.instance.mouseToTile,
                     Color.white
                 );
             }

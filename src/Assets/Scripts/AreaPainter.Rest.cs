@@ -1,0 +1,24 @@
+using UnityEngine;
+
+/// <summary>The other half of AreaPainter: the first click of a stroke, and the draw tools' state (DrawTools is another name).</summary>
+public partial class AreaPainter
+{
+    /// <summary>How far the draw tools reach around the pointer, 1 to 3000, changed by scrolling.</summary>
+    public float transformOffset = 15f;
+    /// <summary>The territory tool paints into the mask nation.</summary>
+    public bool isEditing;
+    public bool isDesktop => !Application.isMobilePlatform;
+
+    /// <summary>
+    /// The first press of a stroke, before it paints: on free land the nation tool spawns a nation there (if no city
+    /// is within the spawn size); on a nation's land, with no nation chosen, it picks that nation to paint with.
+    /// </summary>
+    public void LeftClickOverrideCheck(LandTile t)
+    {
+        if (t.nation == null && paintType == PaintType.Nation && t.HasSufficientDistanceFromSettlements(spawnSize, false))
+            DoManualSpawn(t);
+        if (t.nation == null || GameLogic.instance.selectedNation != null) return;
+        GameLogic.instance.selectedNation = t.nation;
+        SelectedNationChanged(t.nation);
+    }
+}
