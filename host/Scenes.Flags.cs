@@ -16,15 +16,17 @@ public static partial class Scenes
 
     static Sprite Blank(int width, int height) => Sprite.Create(new Texture2D(width, height), new Rect(0, 0, width, height), new Vector2(0.5f, 0.5f));
 
-    /// <summary>The dialogs every screen shows: the message window on its backdrop, the text input and the alert banner.</summary>
+    /// <summary>The dialogs (message, text input, alert banner), as the scenes that show them hold them.</summary>
     static void Dialogs(GameObject canvas)
     {
+        // The window sits on its backdrop.
         var windowPanel = Child<ModalWindowPanel>(canvas, "Modal Window Panel");
         windowPanel.darkBackground = Child<Image>(windowPanel.gameObject, "Dark Background");
         windowPanel.modalWindow = Child<RectTransform>(windowPanel.darkBackground.gameObject, "Window");
         windowPanel.confirmButton = Pressing(windowPanel.gameObject, "Confirm", windowPanel.Confirm);
         windowPanel.declineButton = Pressing(windowPanel.gameObject, "Decline", windowPanel.Decline);
         windowPanel.alternateButton = Pressing(windowPanel.gameObject, "Alternate", windowPanel.Alternate);
+
         var inputPanel = Child<ModalInputPanel>(canvas, "Modal Input Panel");
         inputPanel._inputField = Child<TMP_InputField>(inputPanel.gameObject, "Input");
         inputPanel._confirmButton = Child<Button>(inputPanel.gameObject, "Confirm");

@@ -132,10 +132,10 @@ public static partial class Scenes
         perlin.textureWidth = perlin.textureHeight = 64;
         perlin.scale = 4f;
 
-        GodMode();
+        InGameScreens(managers, events);   // the screens: host/Scenes.Screens.cs
+        GodMode();                         // god mode: host/Scenes.GodMode.cs
 
-        // Saves: the data the menu chose (kept from the menu when there was one) and the history log.
+        // Saves: the data the menu chose (kept from the menu when there was one).
         new GameObject("Persistent Data", typeof(PersistentDataManager));
-        new GameObject("History Log").AddComponent<HistoryLogManager>().itemRowPrefab = Prefab("History Row", typeof(HistoryLogRow));
     }
 }
