@@ -22,29 +22,31 @@ public static partial class Scenes
         var canvas = new GameObject("Canvas", typeof(Canvas));
         canvas.transform.localPosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
 
-        var generator = new GameObject("Flag Generator").AddComponent<FlagGenerator>();
-        generator.flagBases = new List<Sprite> { Blank(30, 20) };
-        generator.icons = new List<Sprite> { Blank(8, 8) };
-        var scheme = ScriptableObject.CreateInstance<SO_ColorScheme>();
-        scheme.patternColor = Color.white;
-        scheme.iconColor = new Color(1f, 0.84f, 0f);
-        generator.colorSchemes = new List<SO_ColorScheme> { scheme };
-        generator.colorBases = new List<Color> { new Color(0.8f, 0.1f, 0.15f), new Color(0f, 0.2f, 0.6f), new Color(0f, 0.5f, 0.25f) };
         Child<Image>(canvas, "Nation Flag").gameObject.AddComponent<FlagImage>();
 
-        // Dialogs: the window sits on its backdrop.
-        var windowPanel = Child<ModalWindowPanel>(canvas, "Modal Window Panel");
-        windowPanel.darkBackground = Child<Image>(windowPanel.gameObject, "Dark Background");
-        windowPanel.modalWindow = Child<RectTransform>(windowPanel.darkBackground.gameObject, "Window");
-        windowPanel.confirmButton = Pressing(windowPanel.gameObject, "Confirm", windowPanel.Confirm);
-        windowPanel.declineButton = Pressing(windowPanel.gameObject, "Decline", windowPanel.Decline);
-        windowPanel.alternateButton = Pressing(windowPanel.gameObject, "Alternate", windowPanel.Alternate);
+        Dialogs(canvas);
         var trigger = Child<ModalWindowTrigger>(canvas, "Welcome");
         trigger.triggerOnEnable = true;
         trigger.title = "Welcome";
         trigger.message = "A new world awaits";
         trigger.gameObject.SetActive(false);
 
+        var names = Child<ModalRandomNames>(canvas, "Modal Random Names");
+        names.confirmButton = Pressing(names.gameObject, "Confirm", names.Confirm);
+        names.declineButton = Pressing(names.gameObject, "Decline", names.Decline);
+
+        FlagWindow(canvas);
+    }
+
+    /// <summary>The dialogs: message window on its backdrop, text input and alert banner.</summary>
+    static void Dialogs(GameObject canvas)
+    {
+        var windowPanel = Child<ModalWindowPanel>(canvas, "Modal Window Panel");
+        windowPanel.darkBackground = Child<Image>(windowPanel.gameObject, "Dark Background");
+        windowPanel.modalWindow = Child<RectTransform>(windowPanel.darkBackground.gameObject, "Window");
+        windowPanel.confirmButton = Pressing(windowPanel.gameObject, "Confirm", windowPanel.Confirm);
+        windowPanel.declineButton = Pressing(windowPanel.gameObject, "Decline", windowPanel.Decline);
+        windowPanel.alternateButton = Pressing(windowPanel.gameObject, "Alternate", windowPanel.Alternate);
         var inputPanel = Child<ModalInputPanel>(canvas, "Modal Input Panel");
         inputPanel._inputField = Child<TMP_InputField>(inputPanel.gameObject, "Input");
         inputPanel._confirmButton = Child<Button>(inputPanel.gameObject, "Confirm");
@@ -55,10 +57,19 @@ public static partial class Scenes
         alert._modalWindow = Child<Image>(alert.gameObject, "Banner").rectTransform;
         alert._greenTextBackground = new Color(0.2f, 0.6f, 0.3f);
         alert._redTextBackground = new Color(0.7f, 0.15f, 0.15f);
+    }
 
-        var names = Child<ModalRandomNames>(canvas, "Modal Random Names");
-        names.confirmButton = Pressing(names.gameObject, "Confirm", names.Confirm);
-        names.declineButton = Pressing(names.gameObject, "Decline", names.Decline);
+    /// <summary>The flag window (painter, colour picker and flag packs) and the random flag generator.</summary>
+    static void FlagWindow(GameObject canvas)
+    {
+        var generator = new GameObject("Flag Generator").AddComponent<FlagGenerator>();
+        generator.flagBases = new List<Sprite> { Blank(30, 20) };
+        generator.icons = new List<Sprite> { Blank(8, 8) };
+        var scheme = ScriptableObject.CreateInstance<SO_ColorScheme>();
+        scheme.patternColor = Color.white;
+        scheme.iconColor = new Color(1f, 0.84f, 0f);
+        generator.colorSchemes = new List<SO_ColorScheme> { scheme };
+        generator.colorBases = new List<Color> { new Color(0.8f, 0.1f, 0.15f), new Color(0f, 0.2f, 0.6f), new Color(0f, 0.5f, 0.25f) };
 
         // The flag window: painter, colour picker and flag packs.
         var window = Child<ModalFlagWindow>(canvas, "Modal Flag Window");
@@ -90,16 +101,7 @@ public static partial class Scenes
         painter.clearFlagButton = Pressing(painter.gameObject, "Clear", painter.ClearFlag);
         painter.toggleGridButton = Pressing(painter.gameObject, "Grid", painter.ToggleGrid);
 
-        var picker = painter.colorPicker = Child<ColorPicker>(painter.gameObject, "Color Picker");
-        picker.hueSlider = Child<Slider>(picker.gameObject, "Hue");
-        picker.hueSlider.onValueChanged.AddListener(_ => picker.OnHueSliderMoved());
-        picker.hexInputField = Child<TMP_InputField>(picker.gameObject, "Hex");
-        picker.hexInputField.onEndEdit.AddListener(_ => picker.OnTextInput());
-        var square = picker.pickerDotControl = Child<ColorPickerSVControl>(picker.gameObject, "SV Square", new Vector2(100, 100));
-        ((RectTransform)square.transform).pivot = Vector2.zero;
-        square.rectTransform = (RectTransform)square.transform;
-        square.pickerImage = Child<Image>(square.gameObject, "Picker Dot");
-        square.pickerTransform = square.pickerImage.rectTransform;
+        painter.colorPicker = Picker(painter.gameObject);
 
         var packs = window.defaultFlags = Child<ModalFlagDefaultFlags>(window.gameObject, "Flag Packs");
         packs.painter = painter;
@@ -131,5 +133,22 @@ public static partial class Scenes
         flagToggle.toggle = flagToggle.gameObject.AddComponent<Toggle>();
         flagToggle.image = Child<AspectRawImage>(flagToggle.gameObject, "Flag", new Vector2(0, 40));
         packs.flagTogglePrefab = flagToggle.gameObject;
+    }
+
+    /// <summary>A colour picker: hue slider, hex field and saturation-value square.</summary>
+    static ColorPicker Picker(GameObject parent)
+    {
+        var picker = Child<ColorPicker>(parent, "Color Picker");
+        picker.hueSlider = Child<Slider>(picker.gameObject, "Hue");
+        picker.hueSlider.onValueChanged.AddListener(_ => picker.OnHueSliderMoved());
+        picker.hexInputField = Child<TMP_InputField>(picker.gameObject, "Hex");
+        picker.hexInputField.onEndEdit.AddListener(_ => picker.OnTextInput());
+        var square = picker.pickerDotControl = Child<ColorPickerSVControl>(picker.gameObject, "SV Square", new Vector2(100, 100));
+        ((RectTransform)square.transform).pivot = Vector2.zero;
+        square.rectTransform = (RectTransform)square.transform;
+        square.pickerImage = Child<Image>(square.gameObject, "Picker Dot");
+        square.pickerTransform = square.pickerImage.rectTransform;
+        square.mainColorPicker = picker;
+        return picker;
     }
 }

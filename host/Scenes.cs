@@ -114,5 +114,7 @@ public static partial class Scenes
         var perlin = noise.AddComponent<PerlinNoiseGen>();
         perlin.textureWidth = perlin.textureHeight = 64;
         perlin.scale = 4f;
+
+        SetupScreen();
     }
 }

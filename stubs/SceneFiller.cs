@@ -135,7 +135,8 @@ namespace StandIn
         static object Remap(object value, Dictionary<UnityEngine.Object, UnityEngine.Object> map)
         {
             if (value is UnityEngine.Object o && map.TryGetValue(o, out var inside)) return inside;
-            if (value is UnityEngine.Events.ICopiedOnInstantiate serialized) return serialized.Copy();
+            if (value is UnityEngine.Events.ICopiedOnInstantiate serialized)
+                return serialized.Copy(d => d.Target is UnityEngine.Object target && map.TryGetValue(target, out var copy) ? Delegate.CreateDelegate(d.GetType(), copy, d.Method) : d);
             if (value is Array array && typeof(UnityEngine.Object).IsAssignableFrom(array.GetType().GetElementType()))
             {
                 var copy = (Array)array.Clone();

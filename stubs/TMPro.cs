@@ -30,6 +30,7 @@ namespace TMPro
         public SubmitEvent onSubmit = new SubmitEvent();
         /// <summary>Raised when the player leaves the field after editing it.</summary>
         public SubmitEvent onEndEdit = new SubmitEvent();
+        public bool interactable = true;
         string current = "";
 
         public void SetTextWithoutNotify(string input) => current = input ?? "";
@@ -46,4 +47,6 @@ namespace TMPro
             }
         }
     }
+
+    public class TMP_Dropdown : MonoBehaviour { }
 }

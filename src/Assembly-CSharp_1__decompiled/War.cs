@@ -109,6 +109,10 @@ public class War
 	/// <summary>Truces made while the war goes on.</summary>
 	public List<Truce> truces = new List<Truce>();
 
+	/// <summary>The attackers and the defenders, the first of each leading.</summary>
+	[Newtonsoft.Json.JsonIgnore]
+	public List<Nation>[] sides => new[] { GetAttackers().ToList(), GetDefenders().ToList() };
+
 	/// <summary>Both sides still have someone fighting.</summary>
 	[Newtonsoft.Json.JsonIgnore]
 	public bool atWar => attackersLeft.Count > 0 && defendersLeft.Count > 0;

@@ -7,8 +7,8 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
-    /// <summary>Serialized data that Instantiate copies into the clone instead of sharing it.</summary>
-    internal interface ICopiedOnInstantiate { object Copy(); }
+    /// <summary>Serialized data that Instantiate copies into the clone instead of sharing it; calls on the original's own objects go to their copies.</summary>
+    internal interface ICopiedOnInstantiate { object Copy(Func<Delegate, Delegate> retarget); }
 
     [Serializable]
     public class UnityEvent : ICopiedOnInstantiate
@@ -16,10 +16,10 @@ namespace UnityEngine.Events
         List<UnityAction> listeners = new List<UnityAction>();
 
         // The clone keeps the listeners the original had (as a prefab's persistent ones), in a list of its own.
-        object ICopiedOnInstantiate.Copy()
+        object ICopiedOnInstantiate.Copy(Func<Delegate, Delegate> retarget)
         {
             var copy = (UnityEvent)MemberwiseClone();
-            copy.listeners = new List<UnityAction>(listeners);
+            copy.listeners = listeners.ConvertAll(l => (UnityAction)retarget(l));
             return copy;
         }
         public void AddListener(UnityAction call) => listeners.Add(call);
@@ -32,10 +32,10 @@ namespace UnityEngine.Events
     {
         List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
-        object ICopiedOnInstantiate.Copy()
+        object ICopiedOnInstantiate.Copy(Func<Delegate, Delegate> retarget)
         {
             var copy = (UnityEvent<T0>)MemberwiseClone();
-            copy.listeners = new List<UnityAction<T0>>(listeners);
+            copy.listeners = listeners.ConvertAll(l => (UnityAction<T0>)retarget(l));
             return copy;
         }
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);

@@ -157,6 +157,12 @@ namespace UnityEngine
     [Serializable]
     public class AnimationCurve { }
 
+    public struct Ray
+    {
+        public Vector3 origin, direction;
+        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
+    }
+
     [Serializable, JsonObject(MemberSerialization.Fields)]
     public struct Rect
     {

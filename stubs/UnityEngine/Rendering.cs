@@ -35,6 +35,9 @@ namespace UnityEngine
             float scale = Screen.height / (2f * orthographicSize);
             return new Vector3(transform.position.x + (screen.x - Screen.width / 2f) / scale, transform.position.y + (screen.y - Screen.height / 2f) / scale, transform.position.z + screen.z);
         }
+
+        /// <summary>The ray from the camera's plane through a pixel, looking where the camera looks.</summary>
+        public Ray ScreenPointToRay(Vector3 screen) => new Ray(ScreenToWorldPoint(screen), new Vector3(0, 0, 1));
     }
 
     public class Shader : Object

@@ -149,6 +149,21 @@ namespace UnityEngine
         }
 
         public static bool GetMouseButtonDown(int button) => pressFrame == Time.frameCount && pressed.Contains(button);
+
+        /// <summary>Where the mouse is, in pixels, as the host or a test moves it.</summary>
+        public static Vector3 mousePosition;
+        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
+        public static void HoldKey(KeyCode key, bool down) { if (down) held.Add(key); else held.Remove(key); }
+        public static bool GetKey(KeyCode key) => held.Contains(key);
+    }
+
+    public enum KeyCode { LeftControl }
+
+    public enum DeviceType { Unknown, Handheld, Console, Desktop }
+
+    public static class SystemInfo
+    {
+        public static DeviceType deviceType => Application.isMobilePlatform ? DeviceType.Handheld : DeviceType.Desktop;
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }

@@ -51,6 +51,7 @@ namespace UnityEngine.UI
 
     public class Toggle : MonoBehaviour
     {
+        public bool interactable = true;
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged = new ToggleEvent();
         bool value;

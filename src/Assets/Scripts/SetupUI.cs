@@ -8,7 +8,6 @@ using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
 using TMPro;
-using UnityEngine.Assertions;
 using UnityEngine.Events;
 
 public partial class SetupUI : MySingleton<SetupUI> {
@@ -204,21 +203,13 @@ public partial class SetupUI : MySingleton<SetupUI> {
             return;
         }
 
-        citySprite.sprite = PlayerSetup.i.selectedCity.cityData.sprite;
-        
         if (PlayerSetup.i.selectedCity.targetNationId == -1) {
             rightfulOwnerLink.gameObject.SetActive(false);
             noOneLabel.SetActive(true);
         } else {
             rightfulOwnerLink.gameObject.SetActive(true);
             noOneLabel.SetActive(false);
-            rightfulOwnerLink.setupThis = true;
-            rightfulOwnerLink.group.Register(rightfulOwnerLink);
-
-            rightfulOwnerLink.nationId = PlayerSetup.i.selectedCity.targetNationId;
-            rightfulOwnerLink.colors.background = Database.i.worldData.nations[PlayerSetup.i.selectedCity.targetNationId].backgroundColor;
-            rightfulOwnerLink.colors.foreground = Database.i.worldData.nations[PlayerSetup.i.selectedCity.targetNationId].foregroundColor;
-            rightfulOwnerLink.rank.Set(Database.i.worldData.nations[PlayerSetup.i.selectedCity.targetNationId].rank);
+            rightfulOwnerLink.SetNation(Database.i.worldData.nations[PlayerSetup.i.selectedCity.targetNationId]);
         }
 
         PlayerSetup.i.selectedCity.UpdateNameLabel();
@@ -251,7 +242,7 @@ public partial class SetupUI : MySingleton<SetupUI> {
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public void ActivateCityView(CityLogic cityLogic) {
+    public void ActivateCityView(City cityLogic) {
         PlayerSetup.i.selectedCity = cityLogic;
 
         InitCityViewUI();
@@ -323,7 +314,7 @@ public partial class SetupUI : MySingleton<SetupUI> {
             foreach (City city in revivingCities) {
                 city.targetNationId = selectedNation.nationId;
                 city.ChangeTeam(selectedNation.nationId, alert: false);
-                foreach (CityLogic otherLogic in PlayerSetup.i.clickCityTimes.Keys.ToList())
+                foreach (City otherLogic in PlayerSetup.i.clickCityTimes.Keys.ToList())
                     PlayerSetup.i.clickCityTimes[otherLogic] = Time.time + 30;
 
                 foreach (City shadowCity in selectedNation.coveredCities)
@@ -339,7 +330,7 @@ public partial class SetupUI : MySingleton<SetupUI> {
     public void UncoreCity() {
         PlayerSetup.i.selectedCity.GetCored(-1);
         UpdateCityViewUI();
-        foreach (CityLogic cityLogic in PlayerSetup.i.clickCityTimes.Keys.ToList())
+        foreach (City cityLogic in PlayerSetup.i.clickCityTimes.Keys.ToList())
             PlayerSetup.i.clickCityTimes[cityLogic] = Time.time + 30;
     }
 
@@ -360,8 +351,8 @@ public partial class SetupUI : MySingleton<SetupUI> {
         if (Database.i.lobbyData.currentLocalPlayer.isLobbyLeader == false)
             return;
         
-        Database.i.worldData.nations[PlayerSetup.i.selectedCity.cityData.nationId].capital.cityLogic.ChangeCapital(false);
-        PlayerSetup.i.selectedCity.cityData.isCapital = true;
+        Database.i.worldData.nations[PlayerSetup.i.selectedCity.cityData.nationId].capital.city.ChangeCapital(false);
+        PlayerSetup.i.selectedCity.ChangeCapital(true);
         PlayerSetup.i.selectedCity.cityLogic.UpdateNameLabel();
     }
 
@@ -373,7 +364,7 @@ public partial class SetupUI : MySingleton<SetupUI> {
 
         UpdateNationViewUI();
 
-        SetupDatabase.i.saveAvailable = false;
+        saveAvailable = false;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -388,15 +379,13 @@ public partial class SetupUI : MySingleton<SetupUI> {
             return;
         }
 
-        if (Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].flag == Texture2D.whiteTexture) {
+        if (Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].flag == null) {
             Texture2D newTexture = new Texture2D(Screen.width, Screen.height, TextureFormat.ARGB32, false, true);
-            Texture2D newOverlay = new Texture2D(Screen.width, Screen.height, TextureFormat.ARGB32, false, true);
             Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].GetFlagTexture(ref newTexture);
-            Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].GetFlagOverlayTexture(ref newOverlay);
-            ApplyFlags(newTexture, newOverlay);
+            ApplyFlags(newTexture, null);
         }
         else
-            ApplyFlags(Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].flag, Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].overlay);
+            ApplyFlags(Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].flag, null);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -412,10 +401,10 @@ public partial class SetupUI : MySingleton<SetupUI> {
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void ToggleColorPicker(bool isOn) {
-        if (PlayerSetup.i.selectedNation.nationId >= 0) return;
+        if (PlayerSetup.i.selectedNation.nationId < 0) return;
 
         _colorPicker.gameObject.SetActive(isOn);
-        _colorPicker.Initialize();
+        _colorPicker.OverhaulColor(PlayerSetup.i.selectedNation.color);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -445,17 +434,15 @@ public partial class SetupUI : MySingleton<SetupUI> {
         _nationName.color = Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].foregroundColor;
         _renameButton.interactable = (Database.i.lobbyData.currentLocalPlayer.nationId == PlayerSetup.i.selectedNation.nationId) || Database.i.lobbyData.currentLocalPlayer.isLobbyLeader;
 
-        _colorPicker.UpdateInfo();
-
         UpdateFlag();
 
         _deleteButton.interactable = Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].cities.Count > PlayerSetup.i.selectedNation.coveredCities.Count || Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].neutralCounter > 0;
 
         _goldInput.text = $"{(int)Math.Round(Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].treasury):n0}";
 
-        _ceText.text = $"{Math.Round(NationManager.i.CalculateRelativeConstraint(Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId], Database.i.lobbyData.currentLocalPlayer.nationId, Database.i.lobbyData.currentLocalPlayer.isLobbyLeader), 1):g}";
-        _ceMinus.interactable = NationManager.i.CalculateRelativeConstraint(Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId], Database.i.lobbyData.currentLocalPlayer.nationId, Database.i.lobbyData.currentLocalPlayer.isLobbyLeader) > -1000;
-        _cePlus.interactable = NationManager.i.CalculateRelativeConstraint(Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId], Database.i.lobbyData.currentLocalPlayer.nationId, Database.i.lobbyData.currentLocalPlayer.isLobbyLeader) < 1000;
+        _ceText.text = $"{Math.Round((double)Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].combatEfficiency, 1):g}";
+        _ceMinus.interactable = (double)Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].combatEfficiency > -1000;
+        _cePlus.interactable = (double)Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].combatEfficiency < 1000;
         ceLock.interactable = Database.i.lobbyData.currentLocalPlayer.isLobbyLeader;
 
         bool isMine = Database.i.lobbyData.currentLocalPlayer.nationId == PlayerSetup.i.selectedNation.nationId;
@@ -481,7 +468,7 @@ public partial class SetupUI : MySingleton<SetupUI> {
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void ClearPuppets() {
-        List<Nation> targetNations = new List<Nation>(Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].territory);
+        List<Nation> targetNations = new List<Nation>(Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].puppets);
         targetNations.RemoveAll((n) => n.liege != Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId]);
         $"Are you sure you want to release your entire puppet empire ({targetNations.Count} nations)? They are not going to be happy...".AlertCondition(
             condition: Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].HasWars() == false,
@@ -498,15 +485,15 @@ public partial class SetupUI : MySingleton<SetupUI> {
             condition: Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].HasWars() == false,
             alertMessage: "Can't revolt while you're involved in a war!",
             confirmAction: () => {
-                NationManager.i.RemoveLiege(PlayerSetup.i.selectedNation);
+                PlayerSetup.i.selectedNation.liege.Disband(PlayerSetup.i.selectedNation);
                 UpdateNationViewUI();
             });
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void DisbandAlliance() {
-        $"Are you sure you want to leave <color=#{ColorUtility.ToHtmlStringRGB(PlayerSetup.i.selectedNation.liege.backgroundColor)}>{PlayerSetup.i.selectedNation.liege.name}</color>'s alliance?".AlertCondition(
-            condition: Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].HasFriendlyWars(Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].liege) == false,
+        $"Are you sure you want to leave <color=#{ColorUtility.ToHtmlStringRGB(PlayerSetup.i.selectedNation.ally.backgroundColor)}>{PlayerSetup.i.selectedNation.ally.name}</color>'s alliance?".AlertCondition(
+            condition: Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].HasFriendlyWars(Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].ally) == false,
             alertMessage: "Can't leave battle mid-alliance!",
             confirmAction: () => {
                 NationManager.i.DisbandAlliance(Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId]);
@@ -521,7 +508,7 @@ public partial class SetupUI : MySingleton<SetupUI> {
                 condition: Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].diplomacy.wars.Count == 0,
                 alertMessage: "Can't leave battle mid-alliance!",
                 confirmAction: () => {
-                    NationManager.i.LeaveAlliance(Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId]);
+                    Events.instance.ManualBreakAlly(Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId]);
                     UpdateNationViewUI();
                 });
             return;
@@ -531,7 +518,7 @@ public partial class SetupUI : MySingleton<SetupUI> {
             condition: Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].diplomacy.wars.Count == 0,
             alertMessage: "Can't leave battle mid-alliance!",
             confirmAction: () => {
-                NationManager.i.LeaveAlliance(Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId]);
+                Events.instance.ManualBreakAlly(Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId]);
                 UpdateNationViewUI();
             });
     }
@@ -541,7 +528,7 @@ public partial class SetupUI : MySingleton<SetupUI> {
         if (Database.i.lobbyData.currentLocalPlayer.isLobbyLeader == false)
             return;
         
-        PopupRenameAlliance.i.Open((string name) => {
+        ModalInputPanel.instance.Show("Rename Alliance", "", PlayerSetup.i.selectedNation.allianceName, 1, (string name) => {
             for (int i = 0; i < Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].terrNations.Count; i++) {
                 Nation nation = Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].terrNations[i];
                 nation.allianceName = name;
@@ -575,7 +562,7 @@ public partial class SetupUI : MySingleton<SetupUI> {
             condition: Database.i.lobbyData.phase < 4,
             alertMessage: "Can't remove nations once the game has started.",
             confirmAction: () => {
-                NationManager.i.DisableNation(Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId]);
+                Events.instance.DestroyNation(Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId]);
                 CloseNationView();
             });
     }
@@ -585,7 +572,7 @@ public partial class SetupUI : MySingleton<SetupUI> {
         if (Database.i.lobbyData.currentLocalPlayer.isLobbyLeader == false)
             return;
         
-        PopupRenameNation.i.Open((string name) => {
+        ModalInputPanel.instance.Show("Rename Nation", "", PlayerSetup.i.selectedNation.name, 1, (string name) => {
             PlayerSetup.i.selectedNation.name = name;
             UpdateNationViewUI();
         });
@@ -599,7 +586,7 @@ public partial class SetupUI : MySingleton<SetupUI> {
     public void InitRandomSimulationUI() {
         _randomSimulationView.SetActive(true);
 
-        _playRandomButton.interactable = SetupDatabase.i.GenerateNations();
+        _playRandomButton.interactable = Events.instance.GenerateNations();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -609,10 +596,10 @@ public partial class SetupUI : MySingleton<SetupUI> {
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void BeginRandomSetup() {
-        SceneManager.i.sceneName.text = "Random Simulation";
-        SceneManager.i.colors[0] = new Color(0.62f, 0.62f, 0.62f);
-        SceneManager.i.colors[1] = new Color(0.41f, 0.41f, 0.41f);
-        SetupDatabase.i.BeginRandomSetup();
+        sceneName.text = "Random Simulation";
+        sceneColors[0] = new Color(0.62f, 0.62f, 0.62f);
+        sceneColors[1] = new Color(0.41f, 0.41f, 0.41f);
+        BeginScenario();
     }
 
     #endregion
@@ -651,7 +638,7 @@ public partial class SetupUI : MySingleton<SetupUI> {
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void ToggleAutoSave() {
-        if (LoadMessage.i.scenarioName != "") {
+        if (_scenarioName != "") {
             autoSaveOn = !autoSaveOn;
         }
     }
@@ -668,18 +655,17 @@ public partial class SetupUI : MySingleton<SetupUI> {
             if (nation.cities.Count == 0)
                 continue;
 
-            if (nation.flag != Texture2D.whiteTexture)
+            if (nation.flag != null)
                 continue;
 
             if (nation.rank != -1)
                 continue;
 
-            if (nation.capital.ownerId != nation.nationId)
+            if (nation.capital.owner != nation)
                 continue;
             
-            nation.foregroundColor = GetRandomSaturatedColor();
-            nation.backgroundColor = GetReadableBackgroundColor(nation.foregroundColor);
-            NationManager.i.RandomizeFlag(nation);
+            nation.backgroundColor = GetReadableBackgroundColor(GetRandomSaturatedColor());
+            nation.SetFlag(FlagGenerator.Instance.GetRandomFlag());
         }
         
         ScenarioAssetBuilder.i.SetupAssetBuilder();
@@ -747,9 +733,9 @@ public partial class SetupUI : MySingleton<SetupUI> {
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void BeginScenarioSetup() {
-        SceneManager.i.sceneName.text = "Scenario Creator";
-        SceneManager.i.colors[0] = new Color(1f, 0.6f, 0f);
-        SceneManager.i.colors[1] = new Color(0.7f, 0.49f, 0.1f);
+        sceneName.text = "Scenario Creator";
+        sceneColors[0] = new Color(1f, 0.6f, 0f);
+        sceneColors[1] = new Color(0.7f, 0.49f, 0.1f);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -844,15 +830,15 @@ public partial class SetupUI : MySingleton<SetupUI> {
                     condition: true,
                     alertMessage: "",
                     confirmAction: () => {
-                        SetupDatabase.i.BeginScenario();
+                        BeginScenario();
                     }),
                 cancelAction: () => {
                     ScenarioAssetBuilder.i.CheckReadyState();
-                    LoadMessage.i.LoadSpecificMessage(Language.i.LoadMessages[17]);
+                    PushErrorMessage("Not all requirements are in order.");
                 });
         }
         else {
-            SetupDatabase.i.BeginScenario();
+            BeginScenario();
         }
     }
 
@@ -878,7 +864,7 @@ public partial class SetupUI : MySingleton<SetupUI> {
                     }),
                 cancelAction: () => {
                     ScenarioAssetBuilder.i.CheckReadyState();
-                    LoadMessage.i.LoadSpecificMessage(Language.i.LoadMessages[17]);
+                    PushErrorMessage("Not all requirements are in order.");
                 });
         }
         else {
@@ -896,7 +882,7 @@ public partial class SetupUI : MySingleton<SetupUI> {
                 if (name.Substring(0, Mathf.Min(2, name.Length)).Equals("0_"))
                     name = name.Substring(Mathf.Min(2, name.Length));
                 
-                PopupRenameMap.i.OpenSpecific(name, (name) => {
+                ModalInputPanel.instance.Show("Save Map", "", name, 1, (name) => {
                     SaveMap(name);
                     PushActionMessage($"Map '{name}' saved!");
                 });
@@ -906,20 +892,14 @@ public partial class SetupUI : MySingleton<SetupUI> {
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void SaveMap(string name) {
         var mapName = StepManager.i.MakeFileNameSafeString(StepManager.i.RemoveRichTxt(name), true);
-        if (File.Exists($"{Application.persistentDataPath}/Maps/{mapName}.map")) 
-            File.Delete($"{Application.persistentDataPath}/Maps/{mapName}.map");
-        
-        var worldData = JsonConvert.SerializeObject(Database.i.worldData, Formatting.Indented, new JsonSerializerSettings {
-            ReferenceLoopHandling = ReferenceLoopHandling.Ignore
-        });
-        File.WriteAllText($"{Application.persistentDataPath}/Maps/{mapName}.map", worldData);
+        SaveToDisk(mapName, false);
     }
 
-    public bool isAllying => (Camera.main.ScreenPointToRay(Input.mousePosition).origin.y + 2) / 4 < Map.WORLD_POSITION_HEIGHT ?
+    public bool isAllying => (Camera.main.ScreenPointToRay(Input.mousePosition).origin.y + 2) / 4 < Map.MAX_COORDS ?
         (NationManager.i.territoryTool == true && NationManager.i.allyTerritoryTool == true && Input.GetKey(KeyCode.LeftControl)) || (NationManager.i.territoryTool == true && NationManager.i.allyPaintMode == true) :
         (NationManager.i.territoryTool == true && NationManager.i.allyTerritoryTool == true && Input.GetKey(KeyCode.LeftControl)) || (NationManager.i.territoryTool == true && NationManager.i.allyPaintMode == true);
 
-    public bool isAttacking => (Camera.main.ScreenPointToRay(Input.mousePosition).origin.y + 2) / 4 < Map.WORLD_POSITION_HEIGHT ?
+    public bool isAttacking => (Camera.main.ScreenPointToRay(Input.mousePosition).origin.y + 2) / 4 < Map.MAX_COORDS ?
         (NationManager.i.territoryTool == true && NationManager.i.warTerritoryTool == true && Input.GetKey(KeyCode.LeftControl)) || (NationManager.i.territoryTool == true && NationManager.i.warPaintMode == true) :
         (NationManager.i.territoryTool == true && NationManager.i.warTerritoryTool == true && Input.GetKey(KeyCode.LeftControl)) || (NationManager.i.territoryTool == true && NationManager.i.warPaintMode == true);
 

@@ -32,7 +32,7 @@ public class SetupWar : MonoBehaviour
 
     public void LeftClickOverrideCheck(LandTile tile)
     {
-        NationManager.i.DiplomaticStateChange(Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId], war.sides[0][0], war.sides[1][0], 4);
+        Events.instance.MakePeace(war.sides[0][0], war.sides[1][0]);
     }
 
     public void Initialize(Nation openedNation, War war, ToggleGroup toggleGroup)
@@ -56,7 +56,7 @@ public class SetupWar : MonoBehaviour
         nation2allies.text = "";
         nation2allies.color = war.sides[1][0].backgroundColor;
 
-        float elapsedTime = war.globalTimer - war.showStartDate;
+        float elapsedTime = Timeline.year - war.startTime;
         int years = (int)(elapsedTime / (GameDatabase.i.scoreMonth * 12));
         elapsedTime -= years * GameDatabase.i.scoreMonth * 12;
         int months = (int)(elapsedTime / GameDatabase.i.scoreMonth);
@@ -65,8 +65,8 @@ public class SetupWar : MonoBehaviour
         elapsedTime -= days * GameDatabase.i.scoreDay;
         int hours = (int)(elapsedTime / (GameDatabase.i.scoreHour));
 
-        nation1tooltip.content = $"{war.sides[0][0].name}\nProvoked: {StepManager.i.ConvertDateToString(war.showStartDate)}\nTime Elapsed: {years:D2}:{months:D2}:{days:D2}:{hours:D2}";
-        nation2tooltip.content = $"{war.sides[1][0].name}\nProvoked: {StepManager.i.ConvertDateToString(war.showStartDate)}\nTime Elapsed: {years:D2}:{months:D2}:{days:D2}:{hours:D2}";
+        nation1tooltip.content = $"{war.sides[0][0].name}\nProvoked: {StepManager.i.ConvertDateToString(war.startTime)}\nTime Elapsed: {years:D2}:{months:D2}:{days:D2}:{hours:D2}";
+        nation2tooltip.content = $"{war.sides[1][0].name}\nProvoked: {StepManager.i.ConvertDateToString(war.startTime)}\nTime Elapsed: {years:D2}:{months:D2}:{days:D2}:{hours:D2}";
 
         for (int i = 0; i < war.sides[0].Count; i++)
         {
@@ -127,14 +127,12 @@ public class SetupWar : MonoBehaviour
 
     public void OnDeletePressed()
     {
-        PopupActionMessage.i.GenerateMessage("Are you sure?");
-        Confirm.i.Initialize(() => 
+        "Are you sure?".AlertCondition(condition: true, alertMessage: "", confirmAction: () => 
         {
-            PlayerSetup.i.uiSelect.Play();
 
-            NationManager.i.DiplomaticStateChange(Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId], war.sides[0][0], war.sides[1][0], 4);
+            Events.instance.MakePeace(war.sides[0][0], war.sides[1][0]);
 
             gameObject.SetActive(false);
-        }, "Peace");
+        });
     }
 }

@@ -23,6 +23,9 @@ public class GameManager : MySingleton<GameManager>
         }
     }
 
+    /// <summary>The game has begun: false while the world is being set up (the menu clears it before a setup).</summary>
+    public static bool isPlaying;
+
     /// <summary>Single player unless a match is joined.</summary>
     public static bool isSinglePlayer = true;
     public static bool IsCurrentlyMultiplayer() => !isSinglePlayer;

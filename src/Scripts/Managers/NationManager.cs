@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>The state of the nations' start-up checks; the nations themselves are in Events.</summary>
-public class NationManager : MySingleton<NationManager>
+public partial class NationManager : MySingleton<NationManager>
 {
     /// <summary>The nation whose land is being filled in.</summary>
     public Nation settleNation;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 
-public class City
+public partial class City
 {
     public Nation nation;
     public Nation rightfulNation;
