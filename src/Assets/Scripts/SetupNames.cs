@@ -97,11 +97,19 @@ public class PlayerSetup : MySingleton<PlayerSetup>
     /// <summary>The next of <paramref name="nations"/> the player selects goes to <paramref name="selected"/>.</summary>
     public void SelectSpecificNations(List<Nation> nations, Action<Nation> selected) => SelectSingleNation(nations.Contains, selected);
 
+    /// <summary>A nation the player selects answers the open request, or else opens in a fresh nation view.</summary>
     public void Update()
     {
-        if (onSelected == null || selectedNation == selectedBefore) return;
+        if (selectedNation == selectedBefore) return;
         selectedBefore = selectedNation;
-        if (selectedNation == null || !selectable(selectedNation)) return;
+        if (selectedNation == null) return;
+        if (onSelected == null)
+        {
+            SetupUI.instance.DisableNationViewUI();
+            SetupUI.instance.ActivateNationView(selectedNation);
+            return;
+        }
+        if (!selectable(selectedNation)) return;
         Action<Nation> selected = onSelected;
         onSelected = null;
         selected(selectedNation);
