@@ -228,7 +228,8 @@ public class SetupScreenTests
         Press(ui._playScenarioButton);
         Press(ui._saveScenarioButton);
         Assert.False(GameManager.isPlaying || ModalWindowPanel.instance.isActive);
-        Assert.Equal("Not all requirements are in order.", ModalAlertPanel.instance._titleText.text);
+        Assert.Equal("#WARNING: NOT ALL REQUIREMENTS ARE IN ORDER", ModalAlertPanel.instance._titleText.text);
+        Assert.StartsWith("1) Create the required map masks.", ModalAlertPanel.instance._description.text);
 
         ui.hostCheckRequirements = false;
         Press(ui._playScenarioButton);

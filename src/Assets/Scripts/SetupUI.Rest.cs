@@ -120,12 +120,12 @@ public partial class SetupUI {
 public static class SetupDialogs {
     /// <summary>
     /// When <paramref name="condition"/> holds, asks to confirm <paramref name="title"/> (the confirmed action runs once the
-    /// dialog has closed, so it may open the next one); otherwise the alert message is shown and the cancel action runs.
+    /// dialog has closed, so it may open the next one); otherwise the cancel action runs and the alert message is shown.
     /// </summary>
     public static void AlertCondition(this string title, bool condition, string alertMessage, Action confirmAction, Action cancelAction = null) {
         if (condition == false) {
-            ModalAlertPanel.instance.Show(title, alertMessage, true);
             cancelAction?.Invoke();
+            ModalAlertPanel.instance.Show(title, alertMessage, true);
             return;
         }
 
