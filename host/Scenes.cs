@@ -137,5 +137,6 @@ public static partial class Scenes
 
         // Saves: the data the menu chose (kept from the menu when there was one).
         new GameObject("Persistent Data", typeof(PersistentDataManager));
+        SetupScreen();                     // the setup screen: host/Scenes.Setup.cs
     }
 }

@@ -167,6 +167,15 @@ namespace UnityEngine
         public static void SetAxis(string name, float value) => axes[name] = value;
         public static float GetAxis(string name) => axes.TryGetValue(name, out float v) ? v : 0f;
         internal static void Reset() { held.Clear(); keys.Clear(); axes.Clear(); }
+        /// <summary>Where the mouse is, in pixels, as the host or a test moves it.</summary>
+        public static Vector3 mousePosition;
+    }
+
+    public enum DeviceType { Unknown, Handheld, Console, Desktop }
+
+    public static class SystemInfo
+    {
+        public static DeviceType deviceType => Application.isMobilePlatform ? DeviceType.Handheld : DeviceType.Desktop;
     }
 
     public enum KeyCode { None, LeftShift, RightShift, LeftControl, RightControl, LeftAlt, Escape, Space, Return }

@@ -60,6 +60,7 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable
     {
+        public bool interactable = true;
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged = new ToggleEvent();
         bool value;
