@@ -240,6 +240,25 @@ public class SetupScreenTests
     }
 
     [Fact]
+    public void E5_ANewScenarioIsNamedAndSavedAndTheMapSavedBesideIt()
+    {
+        Setup(2);
+        SetupUI ui = SetupUI.instance;
+        ui.InitScenarioToolsUI();
+        Press(ui._fillEmptyFlags);
+
+        Press(ui._saveScenarioButton);
+        Enter("Border Dispute");
+        Assert.True(PersistentDataManager.Instance.DoesCustomFileExist("Border_Dispute", true));
+
+        Press(ui._saveMapButton);
+        Confirm();
+        Enter("Two Shores");
+        Assert.True(PersistentDataManager.Instance.DoesCustomMapExist("Two_Shores"));
+        Assert.Equal("Map 'Two Shores' saved!", ModalAlertPanel.instance._titleText.text);
+    }
+
+    [Fact]
     public void E5_TheRandomSimulationSpawnsNationsAndStarts()
     {
         GameManager.isPlaying = false;

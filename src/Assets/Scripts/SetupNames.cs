@@ -193,8 +193,22 @@ public class StepManager
         return replaceSpaces ? safe.Replace(' ', '_') : safe;
     }
 
-    /// <summary>Saving the scenario to disk: see SetupUI.SaveToDisk.</summary>
-    public void SaveCustomScenario() => SetupUI.instance.SaveToDisk(SetupUI.instance._scenarioName, true);
+    /// <summary>Saves the scenario under the name it is edited as; a new scenario is named first.</summary>
+    public void SaveCustomScenario()
+    {
+        SetupUI ui = SetupUI.instance;
+        if (!string.IsNullOrEmpty(ui._scenarioName))
+        {
+            ui.SaveToDisk(ui._scenarioName, true);
+            ui.PushActionMessage($"Scenario '{ui._scenarioName}' saved!");
+            return;
+        }
+        ModalInputPanel.instance.Show("Save Scenario", "", "", 1, name =>
+        {
+            ui._scenarioName = MakeFileNameSafeString(RemoveRichTxt(name), true);
+            SaveCustomScenario();
+        });
+    }
 }
 
 /// <summary>The lobby model's clock units, in Timeline's years.</summary>

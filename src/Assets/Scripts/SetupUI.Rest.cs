@@ -99,12 +99,14 @@ public partial class SetupUI {
         CloseAnySetupUI();
     }
 
-    /// <summary>
-    /// Where a scenario (or a map) is written to disk. Saving belongs to issue 7 (PersistentDataManager.SaveGame,
-    /// FileDataHandler.Save), which this branch does not have yet: until it is joined here the player is told so.
-    /// </summary>
+    /// <summary>Writes the world on the setup screen to disk as the named scenario, or its terrain as the named map.</summary>
     public void SaveToDisk(string name, bool scenario) {
-        PushErrorMessage($"Saving '{name}' as a {(scenario ? "scenario" : "map")} is not available in this version yet.");
+        var data = new GameData();
+        if (scenario) Events.instance.SaveData(data, true);
+        else Map.instance.SaveTerrain(data);
+        PersistentDataManager.Instance.PlayEditDataFromMenu(new DataCollection { dataType = scenario ? DataType.SCENARIO : DataType.MAP, gameData = data });
+        PersistentDataManager.Instance.SetFilename(name);
+        PersistentDataManager.Instance.SaveGame(scenario);
     }
 
     public void PushErrorMessage(string message) => ModalAlertPanel.instance.Show(message, "", true);
