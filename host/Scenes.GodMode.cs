@@ -8,7 +8,8 @@ public static partial class Scenes
     static void GodMode()
     {
         // The screens the painter reports to (the in-game screens add them when they come first).
-        if (Object.FindObjectOfType<MapManager>() == null) new GameObject("Map Manager", typeof(MapManager));
+        MapManager manager = Object.FindObjectOfType<MapManager>() ?? new GameObject("Map Manager").AddComponent<MapManager>();
+        manager.waterNoiseTexture = new[] { new Texture2D(1, 1) };   // the water's noise art: a blank placeholder
 
 
         var painter = new GameObject("Area Painter").AddComponent<AreaPainter>();
@@ -25,12 +26,14 @@ public static partial class Scenes
 
         var canvas = new GameObject("God Mode Canvas", typeof(Canvas));
         var panel = Child<GodModePanel>(canvas, "God Mode Panel");
+        (panel._viewObject = Child<RectTransform>(panel.gameObject, "View").gameObject).SetActive(false);   // the panel opens closed
         foreach (var (slider, min, max) in new[] { ("_spawnSize", 1, 20), ("_t_territorySlider", 1, 50), ("_t_terrainSlider", 1, 10), ("_wai_allianceSize", 2, 20) })
         {
             var s = Child<Slider>(panel.gameObject, slider);
             (s.minValue, s.maxValue, s.wholeNumbers) = (min, max, true);
             typeof(GodModePanel).GetField(slider).SetValue(panel, s);
         }
+        (panel.bucketTool = Child<Toggle>(panel.gameObject, "Bucket")).onValueChanged.AddListener(panel.BucketToolSwitched);
         Pressing(canvas, "God Mode", () => panel.SetActive(!panel.IsActive()));
         Child<StatsPanel>(canvas, "Stats Panel");
     }

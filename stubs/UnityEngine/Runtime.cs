@@ -154,21 +154,19 @@ namespace UnityEngine
 
         public static bool GetMouseButtonDown(int button) => pressFrame == Time.frameCount && pressed.Contains(button);
 
-        static readonly HashSet<int> held = new HashSet<int>();
         static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
-        /// <summary>A mouse button is held down (or let go) until the host or a test changes it.</summary>
-        public static void HoldMouseButton(int button, bool down) { if (down) held.Add(button); else held.Remove(button); }
-        public static bool GetMouseButton(int button) => held.Contains(button);
+        /// <summary>A mouse button is held on the one mouse the input system reads too.</summary>
+        public static bool GetMouseButton(int button) => (button == 0 ? InputSystem.Mouse.current.leftButton : InputSystem.Mouse.current.rightButton).isPressed;
         public static void HoldKey(KeyCode key, bool down) { if (down) keys.Add(key); else keys.Remove(key); }
         public static bool GetKey(KeyCode key) => keys.Contains(key);
         /// <summary>An axis ("Mouse ScrollWheel"...) keeps the value the host or a test gives it.</summary>
         public static void SetAxis(string name, float value) => axes[name] = value;
         public static float GetAxis(string name) => axes.TryGetValue(name, out float v) ? v : 0f;
-        internal static void Reset() { held.Clear(); keys.Clear(); axes.Clear(); }
+        internal static void Reset() { keys.Clear(); axes.Clear(); }
         /// <summary>Where the mouse is, in pixels, as the host or a test moves it.</summary>
-        public static Vector3 mousePosition;
+        public static Vector3 mousePosition => InputSystem.Mouse.current.position.ReadValue();
     }
 
     public enum DeviceType { Unknown, Handheld, Console, Desktop }

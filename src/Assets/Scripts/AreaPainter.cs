@@ -397,6 +397,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
         if (mask != t.nation)
         {
             mask = t.nation;
+            if (mask == null) return; // free land belongs to no nation here: no mask to draw
 
             List<LandTile> tiles = t.area.landTiles;
 
@@ -470,7 +471,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
                     terrainMaskSprite.gameObject.SetActive(true);
 
                     terrainColorSprite.gameObject.SetActive(true);
-                    terrainColorSprite.GetComponent<SpriteRenderer>().material.SetInt("_NationID", t.nation.id);
+                    terrainColorSprite.GetComponent<SpriteRenderer>().material.SetInt("_NationID", t.nation?.id ?? -1); // free land: no nation
                 }
                 else
                 {

@@ -222,7 +222,7 @@ public class GodModePanel : MySingleton<GodModePanel>{
                 // Set data for token
                 LandTile tokenData = Map.instance.mouseToTile;
                 // Add token for placing
-                if (tokenData?.owner != null && tokenData.city == null) GameLogic.instance.CreateCityAtTile(tokenData, Vector2.one);
+                if (tokenData?.owner != null && tokenData.HasSufficientDistanceFromSettlements(AreaPainter.instance.spawnSize, true)) GameLogic.instance.CreateCityAtTile(tokenData, Vector2.one);
                 // Clear handled token
                 tokenData = null;
             }
