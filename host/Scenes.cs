@@ -17,6 +17,7 @@ public static partial class Scenes
         Engine.RegisterScene("SampleScene", SampleScene);
         Engine.RegisterScene("Flags", Flags);
         Engine.RegisterScene("MapEditorScene", MapEditorScene);
+        Engine.RegisterScene("Game_LoadingScreen", LoadingScreen);
     }
 
     /// <summary>Registers the scenes and loads the first one (or the one named).</summary>
@@ -96,6 +97,7 @@ public static partial class Scenes
 
         new GameObject("Persistent Data", typeof(PersistentDataManager));
         new GameObject("Menu Data", typeof(MenuDataManager));
+        Menu(canvas);
     }
 
     static void SampleScene()
@@ -103,6 +105,11 @@ public static partial class Scenes
         var camera = new GameObject("Main Camera", typeof(Camera), typeof(CameraFollowZoom));
         camera.tag = "MainCamera";
         camera.GetComponent<CameraFollowZoom>().mainCamera = camera.GetComponent<Camera>();
+        camera.AddComponent<BoarderManager>();
+
+        // Game sounds, louder near the map and by the game volume.
+        var sounds = new GameObject("Game Sounds", typeof(AudioSource)).AddComponent<GameSounds>();
+        sounds.zoomSoundCurve = AnimationCurve.Linear(0f, 1f, 1f, 0.2f);
 
         // The world comes first: the map, then the events that spawn nations on it.
         var terrainEditor = new GameObject("Terrain Editor").AddComponent<TerrainEditor>();

@@ -16,12 +16,12 @@ namespace DG.Tweening
 
     public abstract class Tween
     {
-        internal float duration, elapsed;
+        internal float duration, elapsed, delay;
         internal int loops = 1;
         internal LoopType loopType;
         internal Ease ease = Ease.Linear;
         internal bool independentUpdate, killed, begun;
-        public TweenCallback onComplete;
+        public TweenCallback onComplete, onStart;
 
         internal abstract void Begin();
         /// <summary>Sets the value for an eased position (0..1) inside loop number <paramref name="loop"/>.</summary>
@@ -47,7 +47,7 @@ namespace DG.Tweening
         internal void Finish()
         {
             if (killed) return;
-            if (!begun) { begun = true; Begin(); }
+            if (!begun) { begun = true; Begin(); onStart?.Invoke(); }
             killed = true;
             Apply(1f, Math.Max(loops, 1) - 1);
             onComplete?.Invoke();
@@ -57,11 +57,13 @@ namespace DG.Tweening
         internal void Seek(float time)
         {
             if (killed) return;
-            if (!begun) { begun = true; Begin(); }
             elapsed = time;
-            int loop = duration <= 0 ? int.MaxValue : (int)(elapsed / duration);
+            if (elapsed < delay) return;
+            if (!begun) { begun = true; Begin(); onStart?.Invoke(); }
+            float played = elapsed - delay;
+            int loop = duration <= 0 ? int.MaxValue : (int)(played / duration);
             if (loops >= 0 && loop >= loops) { Finish(); return; }
-            float t = elapsed / duration - loop;
+            float t = played / duration - loop;
             if (loopType == LoopType.Yoyo && loop % 2 == 1) t = 1f - t;
             Apply(Eased(t), loop);
         }
@@ -246,6 +248,18 @@ namespace DG.Tweening
             t.onComplete = action;
             return t;
         }
+
+        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween
+        {
+            t.onStart = action;
+            return t;
+        }
+
+        public static T SetDelay<T>(this T t, float delay) where T : Tween
+        {
+            t.delay = delay;
+            return t;
+        }
     }
 
     public static class TweenExtensions
@@ -271,6 +285,15 @@ namespace DG.Tweening
 
         public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration)
             => DOTween.Add(new Tweener(() => (Vector3)target.anchoredPosition, v => target.anchoredPosition = (Vector3)v, (Vector3)endValue, duration));
+
+        public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration)
+            => DOTween.To(() => target.anchoredPosition.x, x => target.anchoredPosition = new Vector2(x, target.anchoredPosition.y), endValue, duration);
+
+        public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration)
+            => DOTween.To(() => target.anchoredPosition.y, y => target.anchoredPosition = new Vector2(target.anchoredPosition.x, y), endValue, duration);
+
+        public static Tweener DOFade(this AudioSource target, float endValue, float duration)
+            => DOTween.To(() => target.volume, v => target.volume = v, endValue, duration);
 
         public static Tweener DOColor(this Graphic target, Color endValue, float duration)
             => DOTween.Add(new Tweener(() => target.color, v => target.color = v, endValue, duration));

@@ -48,6 +48,7 @@ namespace StandIn
             activeScene = default;
             Time.Reset();
             DG.Tweening.DOTween.KillAll();
+            SceneManager.Reset();
             PlayerPrefs.Reload();
         }
 
@@ -75,6 +76,7 @@ namespace StandIn
             pendingScene = -1;
             foreach (var go in objects.ToList())
                 if (go.transform.parent == null && !go.dontDestroy) DestroyNow(go);
+            Scene previous = activeScene;
             activeScene = new Scene(scenes[index].name, nextSceneHandle++);
             Time.levelLoadTime = Time.time;
             building = new List<Component>();
@@ -87,6 +89,8 @@ namespace StandIn
                 foreach (var c in built.ToList())
                     if (!c.destroyed && c.gameObject.activeInHierarchy) Activate(c);
             }
+            // As in Unity: after the scene's Awake and OnEnable, before its first Start.
+            Guard(() => SceneManager.RaiseLoaded(previous, activeScene));
         }
 
 
@@ -187,6 +191,13 @@ namespace StandIn
 
         /// <summary>Set when the game asks to quit: no further frames run.</summary>
         public static bool quit;
+
+        internal static void Quit()
+        {
+            foreach (var c in Live())
+                if (c is MonoBehaviour) Call(c, "OnApplicationQuit");
+            quit = true;
+        }
 
         public static void Run(int frames)
         {

@@ -1,11 +1,14 @@
-// Stand-in for UnityEngine.Events: UnityEvent and UnityAction, holding runtime listeners.
+// Stand-in for UnityEngine.Events: UnityEvent and UnityAction, holding runtime listeners and the persistent
+// ones a scene sets (UnityEditor.Events.UnityEventTools), which RemoveAllListeners keeps, as in Unity.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     /// <summary>Serialized data that Instantiate copies into the clone instead of sharing it.</summary>
     internal interface ICopiedOnInstantiate { object Copy(); }
@@ -14,34 +17,50 @@ namespace UnityEngine.Events
     public class UnityEvent : ICopiedOnInstantiate
     {
         List<UnityAction> listeners = new List<UnityAction>();
+        internal List<UnityAction> persistent = new List<UnityAction>();
 
         // The clone keeps the listeners the original had (as a prefab's persistent ones), in a list of its own.
         object ICopiedOnInstantiate.Copy()
         {
             var copy = (UnityEvent)MemberwiseClone();
             copy.listeners = new List<UnityAction>(listeners);
+            copy.persistent = new List<UnityAction>(persistent);
             return copy;
         }
         public void AddListener(UnityAction call) => listeners.Add(call);
         public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public void RemoveAllListeners() => listeners.Clear();
-        public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
+        public void Invoke() { foreach (var l in persistent.Concat(listeners).ToArray()) l(); }
     }
 
     [Serializable]
     public class UnityEvent<T0> : ICopiedOnInstantiate
     {
         List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+        internal List<UnityAction<T0>> persistent = new List<UnityAction<T0>>();
 
         object ICopiedOnInstantiate.Copy()
         {
             var copy = (UnityEvent<T0>)MemberwiseClone();
             copy.listeners = new List<UnityAction<T0>>(listeners);
+            copy.persistent = new List<UnityAction<T0>>(persistent);
             return copy;
         }
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
         public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
         public void RemoveAllListeners() => listeners.Clear();
-        public void Invoke(T0 arg0) { foreach (var l in listeners.ToArray()) l(arg0); }
+        public void Invoke(T0 arg0) { foreach (var l in persistent.Concat(listeners).ToArray()) l(arg0); }
+    }
+}
+
+namespace UnityEditor.Events
+{
+    using UnityEngine.Events;
+
+    /// <summary>How a scene wires an event in the inspector: a persistent listener.</summary>
+    public static class UnityEventTools
+    {
+        public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) => unityEvent.persistent.Add(call);
+        public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) => unityEvent.persistent.Add(call);
     }
 }

@@ -65,6 +65,14 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer { }
 
+    /// <summary>A particle emitter that keeps whether it plays; nothing is drawn.</summary>
+    public class ParticleSystem : Component
+    {
+        public bool isPlaying { get; private set; }
+        public void Play() => isPlaying = true;
+        public void Stop() => isPlaying = false;
+    }
+
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;

@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json;
 using StandIn;
 
@@ -44,13 +45,36 @@ namespace UnityEngine
         public static int vSyncCount = 1;
     }
 
+    /// <summary>The window: its size and mode are kept in PlayerPrefs, as Unity's player keeps them.</summary>
     public static class Screen
     {
-        public static int width { get; internal set; } = 1920;
-        public static int height { get; internal set; } = 1080;
+        public static int width => PlayerPrefs.GetInt("Screenmanager Resolution Width", 1920);
+        public static int height => PlayerPrefs.GetInt("Screenmanager Resolution Height", 1080);
+        public static bool fullScreen { get => PlayerPrefs.GetInt("Screenmanager Fullscreen mode", 1) == 1; set => PlayerPrefs.SetInt("Screenmanager Fullscreen mode", value ? 1 : 0); }
+        /// <summary>The part of the screen no notch or bar covers: all of it here.</summary>
+        public static Rect safeArea => new Rect(0, 0, width, height);
+        /// <summary>The display's modes, smallest first.</summary>
+        public static Resolution[] resolutions => new[] { new Resolution { width = 1280, height = 720 }, new Resolution { width = 1600, height = 900 }, new Resolution { width = 1920, height = 1080 } };
+
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            PlayerPrefs.SetInt("Screenmanager Resolution Width", width);
+            PlayerPrefs.SetInt("Screenmanager Resolution Height", height);
+            fullScreen = fullscreen;
+        }
     }
 
-    public enum SystemLanguage { English, French, German, Spanish, Russian, Japanese, ChineseSimplified, ChineseTraditional, Unknown }
+    public struct Resolution
+    {
+        public int width, height;
+    }
+
+    public enum RuntimePlatform { WindowsEditor, WindowsPlayer, OSXPlayer, LinuxPlayer, Android, IPhonePlayer }
+
+    public enum SystemLanguage { Chinese, English, Finnish, French, German, Italian, Japanese, Polish, Portuguese, Russian, Spanish, Turkish, Ukrainian, ChineseSimplified, ChineseTraditional, Unknown }
+
+    /// <summary>The script's messages also run in the Unity editor; nothing changes here.</summary>
+    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
 
     public static class Application
     {
@@ -58,8 +82,9 @@ namespace UnityEngine
         public static bool isMobilePlatform => false;
         /// <summary>The player runs outside the Unity editor.</summary>
         public static bool isEditor => false;
-        /// <summary>Ends the run after this frame.</summary>
-        public static void Quit() => Engine.quit = true;
+        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        /// <summary>Ends the run after this frame; OnApplicationQuit reaches every script first.</summary>
+        public static void Quit() => Engine.Quit();
         /// <summary>From the LANGUAGE setting of the environment (e.g. "fr_FR.UTF-8"), English when unset.</summary>
         public static SystemLanguage systemLanguage => (Environment.GetEnvironmentVariable("LANGUAGE") ?? Environment.GetEnvironmentVariable("LANG") ?? "en") switch
         {
@@ -70,6 +95,10 @@ namespace UnityEngine
             var l when l.StartsWith("es") => SystemLanguage.Spanish,
             var l when l.StartsWith("ru") => SystemLanguage.Russian,
             var l when l.StartsWith("ja") => SystemLanguage.Japanese,
+            var l when l.StartsWith("pl") => SystemLanguage.Polish,
+            var l when l.StartsWith("uk") => SystemLanguage.Ukrainian,
+            var l when l.StartsWith("it") => SystemLanguage.Italian,
+            var l when l.StartsWith("pt") => SystemLanguage.Portuguese,
             _ => SystemLanguage.English,
         };
         public static string persistentDataPath
@@ -135,6 +164,8 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { Values[key] = value; Save(); }
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) ? Convert.ToString(v) : defaultValue;
         public static void SetString(string key, string value) { Values[key] = value; Save(); }
+        public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out var v) ? Convert.ToSingle(v) : defaultValue;
+        public static void SetFloat(string key, float value) { Values[key] = value; Save(); }
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values, Formatting.Indented));
     }
@@ -215,6 +246,10 @@ namespace UnityEngine
             }
             return null;
         }
+
+        /// <summary>Every loaded object of the type, active or not.</summary>
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object => Object.Live<T>(true).ToArray();
+        public static Object[] FindObjectsOfTypeAll(Type type) => Object.Live<Object>(true).Where(type.IsInstanceOfType).ToArray();
 
         /// <summary>Every asset of type T in the folder, by name; a ScriptableObject is kept as a .json file of its fields.</summary>
         public static T[] LoadAll<T>(string path) where T : Object

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.SceneManagement: scenes are the host's builders, loaded by StandIn.Engine.
 using StandIn;
+using UnityEngine.Events;
 
 namespace UnityEngine
 {
@@ -29,9 +30,24 @@ namespace UnityEngine.SceneManagement
         public override int GetHashCode() => handle;
     }
 
+    public enum LoadSceneMode { Single, Additive }
+
     public static class SceneManager
     {
         public static Scene GetActiveScene() => Engine.activeScene;
+
+        /// <summary>The active scene changed (the one before, the new one).</summary>
+        public static event UnityAction<Scene, Scene> activeSceneChanged;
+        /// <summary>A scene was loaded: its objects are awake and enabled, none has started.</summary>
+        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+
+        internal static void Reset() { activeSceneChanged = null; sceneLoaded = null; }
+
+        internal static void RaiseLoaded(Scene previous, Scene loaded)
+        {
+            activeSceneChanged?.Invoke(previous, loaded);
+            sceneLoaded?.Invoke(loaded, LoadSceneMode.Single);
+        }
 
         public static void LoadScene(string sceneName) => Engine.LoadScene(sceneName);
 

@@ -77,6 +77,8 @@ namespace UnityEngine
         public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
+        /// <summary>The lower left and upper right corners' offsets from the anchors; kept, not laid out.</summary>
+        public Vector2 offsetMin, offsetMax;
 
         public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
 

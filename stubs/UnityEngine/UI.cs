@@ -55,6 +55,15 @@ namespace UnityEngine.UI
         public enum Transition { None, ColorTint, SpriteSwap, Animation }
         public Transition transition = Transition.ColorTint;
         public bool interactable = true;
+        /// <summary>Which selectable the arrow keys move to.</summary>
+        public Navigation navigation;
+    }
+
+    public struct Navigation
+    {
+        public enum Mode { None, Horizontal, Vertical, Automatic, Explicit }
+        public Mode mode;
+        public Selectable selectOnUp, selectOnDown;
     }
 
     public class Toggle : Selectable

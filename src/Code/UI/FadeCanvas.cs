@@ -50,11 +50,10 @@ public class FadeCanvas : MySingleton<FadeCanvas>
     public void FadeToScene(int sceneId)
     {
         fadeMusicOut = true;
-        if (BackgroundMusic.Instance)
+        if (MusicStarter.Instance)
         {
-            BackgroundMusic.Instance.ManuallyMakeReferences();
-            if(BackgroundMusic.Instance.mainMenuMusicSrc.isPlaying)
-                BackgroundMusic.Instance.RotateIntroMainMenuMusic();
+            if(MusicStarter.Instance.audioSource.isPlaying)
+                MusicStarter.Instance.FadeMusicOut();
         }
 
         

@@ -57,3 +57,27 @@ public class Loc
 
     public static string t(string key) => Localization.Get(key);
 }
+
+/// <summary>The menu's name for Localization: the language as one of those the menu offers, by its file's name.</summary>
+public class LocalizationSystem
+{
+    public enum Language { English, Chinese_simplified, German, Polish, Russian, Ukrainian, Italian, French, Spanish, Spanish_latam, Portuguese, Finnish, Turkish, Japanese }
+
+    public static Language language
+    {
+        get => System.Enum.TryParse(Localization.language, out Language chosen) ? chosen : Language.English;
+        set => Localization.language = value.ToString();
+    }
+}
+
+/// <summary>The languages whose fonts differ (FontManager), as Localization.language names them.</summary>
+public static class AllLanguages
+{
+    public const string Chinese = nameof(LocalizationSystem.Language.Chinese_simplified), Chinese_Traditional = "Chinese_traditional", Japanese = nameof(LocalizationSystem.Language.Japanese);
+}
+
+/// <summary>The fonts' name for the language switch: MyLocalizationToggle, which counts the times it put the texts in a language.</summary>
+public static class LocalizationManager
+{
+    public static MyLocalizationToggle Instance => MyLocalizationToggle.instance;
+}

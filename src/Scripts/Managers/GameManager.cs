@@ -39,4 +39,8 @@ public class GameManager : MySingleton<GameManager>
 
     /// <summary>The player may act: the game is running.</summary>
     public static bool CanPlayerInteract() => Time.timeScale > 0f;
+
+    /// <summary>The scene the loading screen opens (the menu sets it), and whether a game is running or over.</summary>
+    public static string sceneToLoad = "SampleScene";
+    public static bool isPlaying, gameOver;
 }

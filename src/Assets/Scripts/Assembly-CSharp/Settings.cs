@@ -37,7 +37,7 @@ public static class Settings
 
     // Debug Settings
     public static bool performanceBoost;
-    public static bool mobile60fps;
+    public static bool mobile60fps { get => PlayerPrefs.GetInt(FPSPanel.TARGET_FPS_KEY, 60) == 60; set => PlayerPrefs.SetInt(FPSPanel.TARGET_FPS_KEY, value ? 60 : 30); }
     public static bool usePixelFont;
     public static bool safeZone;
     public static bool flagOverlay;
@@ -94,6 +94,9 @@ public static class Settings
     public static bool saveHistory = true;
 
     public static bool richPresence = true;
+
+    /// <summary>Sound levels, 0 to 1: game sounds, interface clicks, music.</summary>
+    public static float gameVolume = 1f, uiVolume = 1f, musicVolume = 1f;
 
     /// <summary>
     /// Should a small name be displayed

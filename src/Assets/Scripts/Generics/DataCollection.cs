@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 [System.Serializable]
-public class DataCollection
+public partial class DataCollection
 {
     public DataType dataType;
     public DataSource dataSource;

@@ -163,6 +163,8 @@ public class GameData
     public bool seizedPlayer;
     /// <summary>The save being played, by its name under Saves.</summary>
     public static string dataSavePath;
+    /// <summary>The folder of the save being played.</summary>
+    public static string dataFolderPath;
     /// <summary>The name of the game's own map: saves on other maps are kept apart, under Customs.</summary>
     public static string mapVersion;
 

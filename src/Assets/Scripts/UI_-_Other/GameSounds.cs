@@ -16,20 +16,20 @@ public class GameSounds : MySingleton<GameSounds>
     {
         base.Awake();
         audioSource = GetComponent<AudioSource>();
-        GameSettings.Instance.onVolumeChanged += UpdatePopupVolume;
-        UpdatePopupVolume(Camera.main.orthographicSize, new Vector2(MapMaker.Instance.settings.minCameraSize, MapMaker.Instance.settings.maxCameraSize));
+        BoarderManager.Instance.OnZoom += UpdatePopupVolume;
+        UpdatePopupVolume(Camera.main.orthographicSize, new Vector2(BoarderManager.Instance.zoomMin, BoarderManager.Instance.zoomMax));
     }
 
     public void OnDisable()
     {
-        GameSettings.Instance.onVolumeChanged -= UpdatePopupVolume;
+        BoarderManager.Instance.OnZoom -= UpdatePopupVolume;
     }
 
     public void UpdatePopupVolume(float zoom, Vector2 limits)
     {
         if (audioSource == null) // Doesn't exist in menu
             return;
-        audioSource.volume = zoomSoundCurve.Evaluate(Mathf.InverseLerp(limits.x, limits.y, zoom)) * GameSettings.Instance.effectVolume;
+        audioSource.volume = zoomSoundCurve.Evaluate(Mathf.InverseLerp(limits.x, limits.y, zoom)) * Settings.gameVolume;
     }
 
     public void PlayWarSound()

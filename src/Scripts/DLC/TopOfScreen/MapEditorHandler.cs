@@ -25,8 +25,16 @@ public class MapEditorHandler : MySingleton<MapEditorHandler>
 
         // The editor opens on the new map the menu set up, painted by the editor's own land "nation", with its controls on.
         GameManager.instance.playerNation = new Nation { name = MapEditor.Instance.title };
-        TerrainEditor.Inst.CreateEmptyMap(MapEditor.Instance.width, MapEditor.Instance.height);
-        Map.instance.CreateEmptyMap();
+        if (MapEditor.Instance.gameData != null)
+        {
+            Map.instance.CreateMapFromTexture(Map.TerrainImage(MapEditor.Instance.gameData));
+            MapEditor.Instance.gameData = null;                  // the next new map starts blank
+        }
+        else
+        {
+            TerrainEditor.Inst.CreateEmptyMap(MapEditor.Instance.width, MapEditor.Instance.height);
+            Map.instance.CreateEmptyMap();
+        }
         MapEditorControls.Instance.EnableInputs();
 
         QualitySettings.vSyncCount = 0;

@@ -32,6 +32,26 @@ public class MenuListRow : MonoBehaviour
     [SerializeField]
     public Sprite customIcon, workshopIcon;
 
+    /// <summary>Marks an entry new since the player last looked.</summary>
+    [SerializeField]
+    public Image newMapIcon;
+
+    public Toggle toggle => selfToggle;
+
+    public DataCollection GetDataCollection() => collection;
+
+    /// <summary>
+    /// The row of a listing page: shows the collection, is one of the page's toggles and tells the page when it is
+    /// selected, and is hidden unless its title matches the page's search.
+    /// </summary>
+    public void Initialize(string searchText, ToggleGroup group, System.Action<bool, MenuListRow> onSelected, DataCollection collection, ListingPage.ListType listType)
+    {
+        Init(collection);
+        selfToggle.group = group;
+        selfToggle.onValueChanged.AddListener(isOn => onSelected(isOn, this));
+        gameObject.SetActive(title.text.ToLower().Contains(searchText.ToLower()));
+    }
+
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void SelectNeighbour_And_UpdateTheirNeighbours()
     {
@@ -39,7 +59,7 @@ public class MenuListRow : MonoBehaviour
 
         if (this.previous == null)
         {
-            row = GUIManager.Instance.customOptionsContent.GetChild(GUIManager.Instance.customOptionsContent.childCount - 1).GetComponent<MenuListRow>();
+            row = transform.parent.GetChild(transform.parent.childCount - 1).GetComponent<MenuListRow>();
             this.previous = row;
             row.next = this;
 
@@ -86,7 +106,7 @@ public class MenuListRow : MonoBehaviour
     public void Init(DataCollection collection)
     {
         this.collection = collection;
-        title.text = collection.metaData.name;
+        title.text = collection.GetNameLocalized();
 
         warning.SetActive(!collection.hashIsValid);
         // make icon
@@ -94,7 +114,7 @@ public class MenuListRow : MonoBehaviour
         if (collection != null)
         {
             // add file to icon
-            if ((collection.iconTexture != null && collection.type != DataType.SteamMap && collection.type != DataType.SteamScenario))
+            if ((collection.iconTexture != null && collection.source != DataCollection.DataSource.WORKSHOP))
             {
                 icon.sprite = Sprite.Create(
                     collection.iconTexture,
@@ -105,12 +125,12 @@ public class MenuListRow : MonoBehaviour
             }
             else
             {
-                if ((collection.type == DataType.SteamMap || collection.type == DataType.SteamScenario))
+                if ((collection.source == DataCollection.DataSource.WORKSHOP))
                 {
                     icon.sprite = workshopIcon;
                     icon.color = Color.white;
                 }
-                else icon.sprite = collection.path.Contains(General.steamPath) ? customIcon : defaultIcon;
+                else icon.sprite = collection.source == DataCollection.DataSource.CUSTOM ? customIcon : defaultIcon;
             }
         }
     }

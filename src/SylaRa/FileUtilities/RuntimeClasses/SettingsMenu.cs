@@ -98,37 +98,12 @@ public class SettingsMenu : MonoBehaviour
         {
             if (General.useNewRandomNameGenerator && General.rngCultureCustomConfig != null)
             {
-
-                CustomRNGModal.Instance.Refresh(General.rngCultureCustomConfig);
-                CustomRNGModal.Instance.gameObject.SetActive(true);
+                ModalRandomNames.Instance.Show();
             }
             else if (General.useNewRandomNameGenerator)
             {
-                General.rngCultureCustomConfig = new CustomCulture
-                {
-                    metadata = new CustomCulture.Metadata(new String[]{"üñúüñúüñúüñúüñúüñúüñúüñú",
-                                "99999999999999999999999999999999"}),
-                    aggressiveness = 1,
-                    expansiveness = 0,
-                    information = 0,
-                    lore = 1,
-                    lengthMin = 4,
-                    lengthMax = 15,
-                    characterRules = new List<CustomCulture.CharacterRule>
-                    {
-                        new CustomCulture.CharacterRule(new char[] {'V'}, new int[]{0}, CustomCulture.CharacterRuleType.CHARACTER)
-                    },
-                    valueDictionary = new Dictionary<string, string[]>
-                    {
-                        {"C", new string[] {"q", "w", "r", "t", "p", "s", "d", "f", "g", "h", "j", "k", "l", "z", "x", "c", "v", "b", "n", "m"}},
-                        {"V", new string[] {"a", "e", "i", "o", "u", "y"}},
-                    }
-                };
-
                 UpdateRandomNameCultureSetting(rnCustom.isOn, 3);
-                CustomRNGModal.Instance.Load();
-                CustomRNGModal.Instance.Refresh(General.rngCultureCustomConfig);
-                CustomRNGModal.Instance.gameObject.SetActive(true);
+                ModalRandomNames.Instance.Show();
             }
 
         });
@@ -189,11 +164,11 @@ public class SettingsMenu : MonoBehaviour
 
         this.resolutionDropdown.value = currentResolutionIdx;
 
-        this.zoomSensitivity.value = FindObjectOfType<MouseController>().zoomSensitivity;
-        this.uiScale.value = FindObjectOfType<CanvasScaler>().scaleFactor;
-        this.gameVolume.value = FindObjectOfType<AudioManager>().volumeSFX;
-        this.uiVolume.value = FindObjectOfType<AudioManager>().volumeUI;
-        this.musicVolume.value = FindObjectOfType<AudioManager>().volumeMusic;
+        this.zoomSensitivity.value = Settings.scrollSensitivity;
+        this.uiScale.value = Settings.uiScale;
+        this.gameVolume.value = Settings.gameVolume;
+        this.uiVolume.value = Settings.uiVolume;
+        this.musicVolume.value = Settings.musicVolume;
 
         SetScreenSafeZone(GUIManager.uiScreenSafeZone);
         SetHideMobileJoysticks(GUIManager.hideMobileJoysticks);
@@ -264,7 +239,6 @@ public class SettingsMenu : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetColorScheme(int value)
     {
-        GUIManager.Instance.LoadColorScheme(value);
         ColorCache.colorScheme = value;
         colorSchemeDropdown.SetValueWithoutNotify(ColorCache.colorScheme);
     }
@@ -286,36 +260,40 @@ public class SettingsMenu : MonoBehaviour
     public void SetUIScale(float value)
     {
         FindObjectOfType<CanvasScaler>().scaleFactor = value;
+        Settings.uiScale = value;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetScrollSensitivity(float value)
     {
-        FindObjectOfType<MouseController>().zoomSensitivity = value;
+        Settings.scrollSensitivity = value;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetMusicVolume(float value)
     {
-        FindObjectOfType<AudioManager>().volumeMusic = value;
+        Settings.musicVolume = value;
+        AudioLevelManager.Apply();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetUIVolume(float value)
     {
-        FindObjectOfType<AudioManager>().volumeUI = value;
+        Settings.uiVolume = value;
+        AudioLevelManager.Apply();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetGameVolume(float value)
     {
-        FindObjectOfType<AudioManager>().volumeSFX = value;
+        Settings.gameVolume = value;
+        AudioLevelManager.Apply();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnCancel()
     {
-        GameObject.FindObjectOfType<LevelManager>().LoadMenu();
+        UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -369,8 +347,6 @@ public class SettingsMenu : MonoBehaviour
             scrollBar.offsetMin = new Vector2(scrollBar.offsetMin.x, 16f);
             closeButton.transform.Find("Debug  Menu Open Button Collider").GetComponent<RectTransform>().offsetMax = new Vector2(closeButton.transform.Find("Debug  Menu Open Button Collider").GetComponent<RectTransform>().offsetMax.x, 0f);
         }
-
-        GUIManager.Instance.RefreshScreenSafeZone();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -380,7 +356,7 @@ public class SettingsMenu : MonoBehaviour
 
         if (GUIManager.Instance != null)
         {
-            GUIManager.Instance.mobileJoysticks.SetActive(GUIManager.hideMobileJoysticks);
+            GUIManager.Instance.mobileJoysticks.SetActive(!GUIManager.hideMobileJoysticks);
         }
     }
 

@@ -62,6 +62,30 @@ public class BackgroundManager : MonoBehaviour
         snowParticles2.gameObject.SetActive(false);
     }
 
+    /// <summary>The background as it looks now: its particles (snow in winter) playing and the glow of the time of day.</summary>
+    public void ApplyNewBackground()
+    {
+        mainBackground.gameObject.SetActive(true);
+        if (isWinter)
+        {
+            snowParticles1.Play();
+            snowParticles2.Play();
+        }
+        else
+        {
+            basicParticles.Play();
+        }
+        SetBackgroundBrightness();
+    }
+
+    /// <summary>Every particle stops.</summary>
+    public void KillAll()
+    {
+        basicParticles.Stop();
+        snowParticles1?.Stop();
+        snowParticles2?.Stop();
+    }
+
     public void OnDestroy()
     {
         Destroy(basicParticles.gameObject, 1);

@@ -2,7 +2,7 @@ using TMPro;
 using UnityEngine;
 
 /// <summary>The editor's top bar: how much land the map has.</summary>
-public class GUIManager : MySingleton<GUIManager>
+public partial class GUIManager : MySingleton<GUIManager>
 {
     [SerializeField] public TextMeshProUGUI topBarText;
 

@@ -2,10 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using DG.Tweening;
-using ES3Internal;
 using UnityEngine;
 using UnityEngine.UI;
+#if STEAM_WORKSHOP
 using Steamworks;
+#endif
 using TMPro;
 using UnityEngine.SceneManagement;
 
@@ -69,6 +70,7 @@ public class DataShowcase : MonoBehaviour
     [SerializeField] public Button rulesButton;
     [SerializeField] public Button cancelButton;
 
+#if STEAM_WORKSHOP
     public void OnEnable()
     {
         Main.instance.steamManager.onWorkshopItemsRecieved += BuildCreatedItemsListOptions;
@@ -78,6 +80,8 @@ public class DataShowcase : MonoBehaviour
     {
         Main.instance.steamManager.onWorkshopItemsRecieved -= BuildCreatedItemsListOptions;
     }
+
+#endif
 
     /// <summary>
     /// whether to show the updating screen with the preset workshop options
@@ -94,6 +98,7 @@ public class DataShowcase : MonoBehaviour
 
     }
 
+#if STEAM_WORKSHOP
     /// <summary>
     /// When a steam query is completed, this creates all the workshop options for the author to choose between
     /// </summary>
@@ -160,6 +165,7 @@ public class DataShowcase : MonoBehaviour
         });
 
     }
+#endif
     /// <summary>
     /// Updates the right half of the menu with the inputted scenario/game data
     /// </summary>
@@ -271,6 +277,7 @@ public class DataShowcase : MonoBehaviour
         }
         
         
+#if STEAM_WORKSHOP
         if (dataCollection.workshopID != 0 && listType != ListingPage.ListType.Scenarios)
         {
             string ItemSubscriptionStatusView = "";
@@ -321,6 +328,9 @@ public class DataShowcase : MonoBehaviour
             showcaseInfo.text += "\nVisibility: " + visibilityString;
         }
         else openWorkshopPageButton.gameObject.SetActive(false);
+#else
+        openWorkshopPageButton.gameObject.SetActive(false);
+#endif
 
         if (listType == ListingPage.ListType.Scenarios)
         {
@@ -329,7 +339,7 @@ public class DataShowcase : MonoBehaviour
                 // Attach only one ScenarioData asset to the 'LoadGameManager' within the GameData.
                 // This refers to the Scenario to load when they click the 'Play Game' button
                 Main.instance.dataLibrary.loadedData = dataCollection.scenarioData;
-                Main.instance.dataLibrary.customSettings = new DataContainer_CustomSettings();
+                Main.instance.dataLibrary.currentlyLoadedData = dataCollection;
 
                 GameManager.sceneToLoad = "SampleScene";
                 SceneManager.LoadScene("Game_LoadingScreen");
@@ -341,6 +351,7 @@ public class DataShowcase : MonoBehaviour
             // This refers to the save to load when they click the 'Play Game' button
             playButton.onClick.AddListener(() => PlayButtonLock.Lock(0.69f, playButtonLock));
             
+#if STEAM_WORKSHOP
             if (dataCollection.workshopID != 0)
             {
                 Main.instance.steamManager.steamLoadedSaveFile = dataCollection.file;
@@ -358,15 +369,18 @@ public class DataShowcase : MonoBehaviour
                     presetDiplomacy.SetActive(false);
                 }
             }
+#endif
             
             playButton.onClick.AddListener(delegate
             {
                 // - Fill in the save info in the back
-                Main.instance.dataLibrary.loadedData = ES3.Load<ScenarioData>("loadedData", dataCollection.file);
+                Main.instance.dataLibrary.loadedData = dataCollection.gameData;
+#if STEAM_WORKSHOP
                 if (dataCollection.workshopID != 0)
                 {
                     Main.instance.dataLibrary.loadedData.id = "steam_" + dataCollection.file;
                 }
+#endif
                 Main.instance.dataLibrary.source = dataCollection.source;
                 
                 Main.instance.dataLibrary.currentlyLoadedData = dataCollection;
@@ -380,6 +394,7 @@ public class DataShowcase : MonoBehaviour
 
         if (listType == ListingPage.ListType.Scenarios)
         {
+#if STEAM_WORKSHOP
             // If the User is playing a scenario and they collapse it and pick a save from the saves menu,
             // then pick an editable scenario, we neeed to clear that new selected scenario's data
             if (Main.instance.dataLibrary.currentlyLoadedData.workshopID != 0)
@@ -399,12 +414,13 @@ public class DataShowcase : MonoBehaviour
                 Main.instance.dataLibrary.currentTileDictionary = tempCurrentTileDictionary;
                 Main.instance.dataLibrary.loadedData.id = "";
             }
+#endif
         }
 
 
         deleteButton.onClick.AddListener(delegate
         {
-            Main.instance.menu.listingPageLoadGame.DeleteItem();
+            listingPage.DeleteItem();
         });
 
         infoButton.onClick.AddListener(delegate
@@ -449,6 +465,7 @@ public class DataShowcase : MonoBehaviour
         return totalInfo;
     }
 
+#if STEAM_WORKSHOP
     /// <summary>
     /// Shows a popup with the rules of the current scenario and its required mods
     /// </summary>
@@ -512,6 +529,7 @@ public class DataShowcase : MonoBehaviour
             + edictString
             + diplomaticRelationString);
     }
+#endif
 
     /// <summary>
     /// Hides the showcase page

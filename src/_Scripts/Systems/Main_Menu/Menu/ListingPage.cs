@@ -122,7 +122,7 @@ public class ListingPage : MonoBehaviour
                 continue;
             }
 
-            if (child.gameObject.GetComponentInChildren<TMP_Text>().text.ToLower().Contains(searchText.ToLower()))
+            if (child.gameObject.GetComponentInChildren<TMP_Text>(true).text.ToLower().Contains(searchText.ToLower()))
             {
                 child.gameObject.SetActive(true);
             }
@@ -131,6 +131,24 @@ public class ListingPage : MonoBehaviour
                 child.gameObject.SetActive(false);
             }
         }
+    }
+
+    /// <summary>The row of a deleted item leaves the list, and the first row left is selected.</summary>
+    public void RemoveRow(DataCollection collection)
+    {
+        dataCollections?.Remove(collection);
+        var rows = new List<MenuListRow>();
+        foreach (Transform child in listContent)
+        {
+            var row = child.GetComponent<MenuListRow>();
+            if (row != null && row.GetDataCollection() == collection) rows.Add(row);
+        }
+        foreach (var row in rows)
+        {
+            row.transform.SetParent(null);
+            Destroy(row.gameObject);
+        }
+        SelectFirst();
     }
 
     public void CreateRows()
@@ -148,7 +166,9 @@ public class ListingPage : MonoBehaviour
         if (isOn)
         {
             showcase.UpdateViewWithGameData(current.GetDataCollection());
+#if STEAM_WORKSHOP
             showcase.BuildCreatedItemsListOptions(Main.instance.steamManager.userAccountWorkshopItems);
+#endif
             showcase.SetWorkshopPageOn(false);
 
             selectedRow = current;
@@ -168,6 +188,7 @@ public class ListingPage : MonoBehaviour
                     SceneManager.LoadScene("Game_LoadingScreen");
                 });
 
+#if STEAM_WORKSHOP
                 if (current.GetDataCollection().workshopState is WorkshopState.Published or WorkshopState.Loaded)
                 {
                     showcase.updateButton.gameObject.SetActive(true);
@@ -189,6 +210,9 @@ public class ListingPage : MonoBehaviour
                     });
                 }
                 else showcase.updateButton.gameObject.SetActive(false); // only local if it hasn't been Publish to the Workshop.
+#else
+                showcase.updateButton.gameObject.SetActive(false);
+#endif
 
                 showcase.editButton.gameObject.SetActive(true);
             }
@@ -206,6 +230,7 @@ public class ListingPage : MonoBehaviour
     public void SelectFirst()
     {
         // Adjustment for workshop updating state
+#if STEAM_WORKSHOP
         if (Main.instance.workshopState.state != WorkshopState.None)
         {
             foreach (Transform trans in listContent)
@@ -218,6 +243,7 @@ public class ListingPage : MonoBehaviour
                 }
             }
         }
+#endif
         
         // Select the first option in the list
         if (listContent != null)

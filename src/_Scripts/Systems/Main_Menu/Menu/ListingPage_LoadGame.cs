@@ -4,10 +4,10 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using ES3Internal;
 using Newtonsoft.Json;
-using Notifications;
+#if STEAM_WORKSHOP
 using Steamworks;
+#endif
 using UnityEngine.Events;
 
 /// <summary>
@@ -69,24 +69,17 @@ public class ListingPage_LoadGame : ListingPage
             return;
         }
         
-        modalManager.NewModal(showcase.deleteButton.gameObject, ModalManager.ModalType.BigNotification, new Notification() {blurb = "I delete the save file", buttonMod = ModalButton.PopButtonColor.Bad});
-        ModalButton modalButtonCancel = modalManager.modalButtons[0].GetComponent<ModalButton>();
-        modalButtonCancel.gameObject.SetActive(true);
-        modalButtonCancel.onClickFunction = delegate { modalManager.DestroyModal(); };
-        modalButtonCancel.popButtonColor = ModalButton.PopButtonColor.Good;
-        modalButtonCancel.buttonText.text = "Cancel";
-
         DataCollection fileData = selectedRow.GetDataCollection();
 
-        ModalButton modalButtonDelete = modalManager.modalButtons[1].GetComponent<ModalButton>();
-        modalButtonDelete.gameObject.SetActive(true);
-        modalButtonDelete.onClickFunction = delegate
+        ModalWindowPanel.current.Show("Delete", null, "I delete the save file", "DELETE", "CANCEL", null, delegate
         {
-            SaveManager.DeleteFile(fileData.file);
+            MenuDataManager.Instance.DeleteSaveOrScenario(fileData, false);
             Debug.Log("File was deleted: " + fileData.file);
+            RemoveRow(fileData);
 
             // if workshop, delete workshop too
             if (fileData.workshopID == 0) return;
+#if STEAM_WORKSHOP
             
             // Delete the current item.
             Main.instance.steamManager.UnsubscribeFromAndDeleteWorkshopItem(fileData.workshopID);
@@ -94,10 +87,7 @@ public class ListingPage_LoadGame : ListingPage
             // Refresh the user's workshop items
             loadingBall.gameObject.SetActive(true);
             Main.instance.steamManager.StartLocalUserItemsQuery();
-        };
-        modalButtonDelete.popButtonColor = ModalButton.PopButtonColor.Neutral;
-        modalButtonDelete.buttonText.text = "Delete";
-        
-        modalManager.modalLayouts[2].SetActive(true);
+#endif
+        });
     }
 }

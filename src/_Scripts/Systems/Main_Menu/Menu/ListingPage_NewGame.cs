@@ -1,6 +1,7 @@
 using System.Collections.Generic;
-using Notifications;
+#if STEAM_WORKSHOP
 using Steamworks;
+#endif
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -12,7 +13,7 @@ public class ListingPage_NewGame : ListingPage
 {
     public override void SetupUIComponents()
     {
-        dataCollections = null;
+        dataCollections = Main.instance.saveManager.FindMapsIn(Main.instance.saveManager.mainPath);
 
         base.SetupUIComponents();
     }
@@ -20,7 +21,9 @@ public class ListingPage_NewGame : ListingPage
     public override void CreateNewItem()
     {
         var modalManager = Main.instance.modalManager;
+#if STEAM_WORKSHOP
         Main.instance.workshopState.SetState(WorkshopState.None, true);
+#endif
         Debug.Log("Create new map");
 
         if (Main.playtest)
@@ -31,15 +34,13 @@ public class ListingPage_NewGame : ListingPage
         {
             Main.instance.dataLibrary.currentlyLoadedData = null;
             
-            Main.instance.dataLibrary.loadedData = new ScenarioData();
+            MapEditor.Instance.gameData = null;
             Main.instance.dataLibrary.loadedDataContainer = new DataContainer_ViewCustomMap();
-            Main.instance.dataLibrary.loadedData.id = "editorMode";
-            Main.instance.dataLibrary.loadedData.gameName = showcase.itemTitleInput.text;
-            Main.instance.dataLibrary.loadedData.maxPlayers = 32;
+            MapEditor.Instance.title = showcase.itemTitleInput.text;
             
             GameManager.isPlaying = false;
             GameManager.gameOver = false;
-            GameManager.sceneToLoad = "SampleScene";
+            GameManager.sceneToLoad = "MapEditorScene";
             SceneManager.LoadScene("Game_LoadingScreen");
         }
     }
@@ -58,12 +59,12 @@ public class ListingPage_NewGame : ListingPage
             return;
         }
         
-        Main.instance.dataLibrary.loadedData = ES3.Load<ScenarioData>("loadedData:shouldEdit", selectedRow.GetDataCollection().file);
-        Main.instance.dataLibrary.loadedData.id = "";   // Never make a steam published map an actual 'scenarios' in the game files
+        MapEditor.Instance.gameData = selectedRow.GetDataCollection().gameData;
+        MapEditor.Instance.title = selectedRow.GetDataCollection().name;
         Main.instance.dataLibrary.source = selectedRow.GetDataCollection().source;
         GameManager.isPlaying = false;
         GameManager.gameOver = false;
-        GameManager.sceneToLoad = "SampleScene";
+        GameManager.sceneToLoad = "MapEditorScene";
         Main.instance.dataLibrary.currentlyLoadedData = selectedRow.GetDataCollection();
         // Add dynamically scripted load data container
         Main.instance.dataLibrary.loadedDataContainer = new DataContainer_ViewCustomMap
@@ -87,21 +88,14 @@ public class ListingPage_NewGame : ListingPage
             return;
         }
         
-        modalManager.NewModal(showcase.deleteButton.gameObject, ModalManager.ModalType.BigNotification, new Notification() {blurb = "I delete the custom map", buttonMod = ModalButton.PopButtonColor.Bad});
-        ModalButton modalButtonCancel = modalManager.modalButtons[0].GetComponent<ModalButton>();
-        modalButtonCancel.gameObject.SetActive(true);
-        modalButtonCancel.onClickFunction = delegate { modalManager.DestroyModal(); };
-        modalButtonCancel.popButtonColor = ModalButton.PopButtonColor.Good;
-        modalButtonCancel.buttonText.text = "Cancel";
-
         DataCollection fileData = selectedRow.GetDataCollection();
 
-        ModalButton modalButtonDelete = modalManager.modalButtons[1].GetComponent<ModalButton>();
-        modalButtonDelete.gameObject.SetActive(true);
-        modalButtonDelete.onClickFunction = delegate
+        ModalWindowPanel.current.Show("Delete", null, "I delete the custom map", "DELETE", "CANCEL", null, delegate
         {
-            SaveManager.DeleteCustomMap(fileData.file, fileData.customMapFile);
+            SaveManager.DeleteCustomMap(fileData);
+            RemoveRow(fileData);
             // delete the upload too
+#if STEAM_WORKSHOP
             
             // Delete the current item.
             Main.instance.steamManager.UnsubscribeFromAndDeleteWorkshopItem(fileData.workshopID);
@@ -109,13 +103,11 @@ public class ListingPage_NewGame : ListingPage
             // Refresh the user's workshop items
             loadingBall.gameObject.SetActive(true);
             Main.instance.steamManager.StartLocalUserItemsQuery();
-        };
-        modalButtonDelete.popButtonColor = ModalButton.PopButtonColor.Neutral;
-        modalButtonDelete.buttonText.text = "Delete";
-        
-        modalManager.modalLayouts[2].SetActive(true);
+#endif
+        });
     }
 
+#if STEAM_WORKSHOP
     public override void PublishToWorkshop()
     {
         if (!ModalManager.isLoading)
@@ -188,4 +180,5 @@ public class ListingPage_NewGame : ListingPage
         
         return tags;
     }
+#endif
 }

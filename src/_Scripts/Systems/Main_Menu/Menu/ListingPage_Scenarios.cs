@@ -3,8 +3,9 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using Newtonsoft.Json;
-using Notifications;
+#if STEAM_WORKSHOP
 using Steamworks;
+#endif
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -71,12 +72,11 @@ public class ListingPage_Scenarios : ListingPage
             return;
         }
         
-        Main.instance.dataLibrary.loadedData = ES3.Load<ScenarioData>("loadedData:shouldEdit", selectedRow.GetDataCollection().file);
+        Main.instance.dataLibrary.loadedData = selectedRow.GetDataCollection().gameData;
         string file = selectedRow.GetDataCollection().file;
         if (file.StartsWith("steam_")) file = file.Substring("steam_".Length); // remove steam prefix
         Main.instance.dataLibrary.source = selectedRow.GetDataCollection().source;
-        Main.instance.dataLibrary.loadedData.id = "";
-        Main.instance.dataLibrary.loadedData.gameName = file;
+        selectedRow.GetDataCollection().name = file;
         Main.instance.dataLibrary.currentlyLoadedData = selectedRow.GetDataCollection();
         GameManager.isPlaying = false;
         GameManager.gameOver = false;
@@ -92,6 +92,7 @@ public class ListingPage_Scenarios : ListingPage
             modalManager.NewModal(showcase.deleteButton.gameObject, ModalManager.ModalType.BigNotificationWithNoElements, "Playtests can't delete scenarios.");
             return;
         }
+#if STEAM_WORKSHOP
         else if (selectedRow.GetDataCollection().source == Source.Stock)
         {
             // Are you sure you want to unsubscribe from this collection or scenario?
@@ -119,26 +120,20 @@ public class ListingPage_Scenarios : ListingPage
 
             modalManager.modalLayouts[2].SetActive(true);
         }
+#endif
         else
         {
-            modalManager.NewModal(showcase.deleteButton.gameObject, ModalManager.ModalType.BigNotification, new Notification() { blurb = "I delete the scenario file", buttonMod = ModalButton.PopButtonColor.Bad });
-            ModalButton modalButtonCancel = modalManager.modalButtons[0].GetComponent<ModalButton>();
-            modalButtonCancel.gameObject.SetActive(true);
-            modalButtonCancel.onClickFunction = delegate { modalManager.DestroyModal(); };
-            modalButtonCancel.popButtonColor = ModalButton.PopButtonColor.Good;
-            modalButtonCancel.buttonText.text = "Cancel";
-
             DataCollection fileData = selectedRow.GetDataCollection();
 
-            ModalButton modalButtonDelete = modalManager.modalButtons[1].GetComponent<ModalButton>();
-            modalButtonDelete.gameObject.SetActive(true);
-            modalButtonDelete.onClickFunction = delegate
+            ModalWindowPanel.current.Show("Delete", null, "I delete the scenario file", "DELETE", "CANCEL", null, delegate
             {
-                SaveManager.DeleteFile(fileData.file);
+                MenuDataManager.Instance.DeleteSaveOrScenario(fileData, true);
                 Debug.Log("File was deleted: " + fileData.file);
+                RemoveRow(fileData);
 
                 // if workshop, delete workshop too
                 if (fileData.workshopID == 0) return;
+#if STEAM_WORKSHOP
 
                 // Unsubscribe from the item.
                 Main.instance.steamManager.UnsubscribeFromAndDeleteWorkshopItem(fileData);
@@ -146,14 +141,12 @@ public class ListingPage_Scenarios : ListingPage
                 // Refresh the subscribed items
                 loadingBall.gameObject.SetActive(true);
                 Main.instance.steamManager.StartSubscribedItemsQuery();
-            };
-            modalButtonDelete.popButtonColor = ModalButton.PopButtonColor.Neutral;
-            modalButtonDelete.buttonText.text = "Delete";
-
-            modalManager.modalLayouts[2].SetActive(true);
+#endif
+            });
         }
     }
 
+#if STEAM_WORKSHOP
     public override void PublishToWorkshop()
     {
         //get selected map for scenarioData
@@ -281,4 +274,5 @@ public class ListingPage_Scenarios : ListingPage
         
         return tags;
     }
+#endif
 }
