@@ -46,14 +46,6 @@ public static partial class Scenes
         var canvas = new GameObject("Canvas", typeof(Canvas));
         canvas.transform.localPosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
 
-        var generator = new GameObject("Flag Generator").AddComponent<FlagGenerator>();
-        generator.flagBases = new List<Sprite> { Blank(30, 20) };
-        generator.icons = new List<Sprite> { Blank(8, 8) };
-        var scheme = ScriptableObject.CreateInstance<SO_ColorScheme>();
-        scheme.patternColor = Color.white;
-        scheme.iconColor = new Color(1f, 0.84f, 0f);
-        generator.colorSchemes = new List<SO_ColorScheme> { scheme };
-        generator.colorBases = new List<Color> { new Color(0.8f, 0.1f, 0.15f), new Color(0f, 0.2f, 0.6f), new Color(0f, 0.5f, 0.25f) };
         Child<Image>(canvas, "Nation Flag").gameObject.AddComponent<FlagImage>();
 
         Dialogs(canvas);
@@ -63,10 +55,25 @@ public static partial class Scenes
         trigger.message = "A new world awaits";
         trigger.gameObject.SetActive(false);
 
-
         var names = Child<ModalRandomNames>(canvas, "Modal Random Names");
         names.confirmButton = Pressing(names.gameObject, "Confirm", names.Confirm);
         names.declineButton = Pressing(names.gameObject, "Decline", names.Decline);
+
+        FlagWindow(canvas);
+    }
+
+
+    /// <summary>The flag window (painter, colour picker and flag packs) and the random flag generator.</summary>
+    static void FlagWindow(GameObject canvas)
+    {
+        var generator = new GameObject("Flag Generator").AddComponent<FlagGenerator>();
+        generator.flagBases = new List<Sprite> { Blank(30, 20) };
+        generator.icons = new List<Sprite> { Blank(8, 8) };
+        var scheme = ScriptableObject.CreateInstance<SO_ColorScheme>();
+        scheme.patternColor = Color.white;
+        scheme.iconColor = new Color(1f, 0.84f, 0f);
+        generator.colorSchemes = new List<SO_ColorScheme> { scheme };
+        generator.colorBases = new List<Color> { new Color(0.8f, 0.1f, 0.15f), new Color(0f, 0.2f, 0.6f), new Color(0f, 0.5f, 0.25f) };
 
         // The flag window: painter, colour picker and flag packs.
         var window = Child<ModalFlagWindow>(canvas, "Modal Flag Window");
@@ -98,16 +105,7 @@ public static partial class Scenes
         painter.clearFlagButton = Pressing(painter.gameObject, "Clear", painter.ClearFlag);
         painter.toggleGridButton = Pressing(painter.gameObject, "Grid", painter.ToggleGrid);
 
-        var picker = painter.colorPicker = Child<ColorPicker>(painter.gameObject, "Color Picker");
-        picker.hueSlider = Child<Slider>(picker.gameObject, "Hue");
-        picker.hueSlider.onValueChanged.AddListener(_ => picker.OnHueSliderMoved());
-        picker.hexInputField = Child<TMP_InputField>(picker.gameObject, "Hex");
-        picker.hexInputField.onEndEdit.AddListener(_ => picker.OnTextInput());
-        var square = picker.pickerDotControl = Child<ColorPickerSVControl>(picker.gameObject, "SV Square", new Vector2(100, 100));
-        ((RectTransform)square.transform).pivot = Vector2.zero;
-        square.rectTransform = (RectTransform)square.transform;
-        square.pickerImage = Child<Image>(square.gameObject, "Picker Dot");
-        square.pickerTransform = square.pickerImage.rectTransform;
+        painter.colorPicker = Picker(painter.gameObject);
 
         var packs = window.defaultFlags = Child<ModalFlagDefaultFlags>(window.gameObject, "Flag Packs");
         packs.painter = painter;
@@ -139,5 +137,22 @@ public static partial class Scenes
         flagToggle.toggle = flagToggle.gameObject.AddComponent<Toggle>();
         flagToggle.image = Child<AspectRawImage>(flagToggle.gameObject, "Flag", new Vector2(0, 40));
         packs.flagTogglePrefab = flagToggle.gameObject;
+    }
+
+    /// <summary>A colour picker: hue slider, hex field and saturation-value square.</summary>
+    static ColorPicker Picker(GameObject parent)
+    {
+        var picker = Child<ColorPicker>(parent, "Color Picker");
+        picker.hueSlider = Child<Slider>(picker.gameObject, "Hue");
+        picker.hueSlider.onValueChanged.AddListener(_ => picker.OnHueSliderMoved());
+        picker.hexInputField = Child<TMP_InputField>(picker.gameObject, "Hex");
+        picker.hexInputField.onEndEdit.AddListener(_ => picker.OnTextInput());
+        var square = picker.pickerDotControl = Child<ColorPickerSVControl>(picker.gameObject, "SV Square", new Vector2(100, 100));
+        ((RectTransform)square.transform).pivot = Vector2.zero;
+        square.rectTransform = (RectTransform)square.transform;
+        square.pickerImage = Child<Image>(square.gameObject, "Picker Dot");
+        square.pickerTransform = square.pickerImage.rectTransform;
+        square.mainColorPicker = picker;
+        return picker;
     }
 }

@@ -37,7 +37,6 @@ public static partial class Scenes
     {
         managers.AddComponent<TempManager>();
         managers.AddComponent<MapManager>();
-        managers.AddComponent<BoarderManager>();
         managers.AddComponent<DisplayOptions>();
 
         // Map labels: nation and alliance names on their land, the biggest nation's highlight.

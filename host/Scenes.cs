@@ -16,6 +16,8 @@ public static partial class Scenes
         Engine.RegisterScene("MainMenu", MainMenu);
         Engine.RegisterScene("SampleScene", SampleScene);
         Engine.RegisterScene("Flags", Flags);
+        Engine.RegisterScene("MapEditorScene", MapEditorScene);
+        Engine.RegisterScene("Game_LoadingScreen", LoadingScreen);
     }
 
     /// <summary>Registers the scenes and loads the first one (or the one named).</summary>
@@ -79,19 +81,48 @@ public static partial class Scenes
 
         var preview = Child<ImageScalerEditor>(canvas, "Map Preview");
         preview.maskTransform = Child<RectTransform>(preview.gameObject, "Mask", new Vector2(300, 200));
+
+        // The map editor's setup: the new map's size, previewed, and the button that opens the editor.
+        new GameObject("Map Editor", typeof(MapEditor));
+        var setup = Child<MapEditorSetup>(canvas, "Map Editor Setup");
+        setup.previewImage = preview;
+        foreach (var (slider, update) in new[] { ("Width", (UnityEngine.Events.UnityAction<float>)setup.UpdateWidth), ("Height", setup.UpdateHeight) })
+        {
+            var s = Child<Slider>(setup.gameObject, slider);
+            (s.minValue, s.maxValue, s.wholeNumbers) = (3, 600, true);
+            s.onValueChanged.AddListener(update);
+            if (slider == "Width") setup.widthSlider = s; else setup.heightSlider = s;
+        }
+        setup.startMapButton = Pressing(setup.gameObject, "Start", setup.CreateEmptyMap);
+
+        new GameObject("Persistent Data", typeof(PersistentDataManager));
+        new GameObject("Menu Data", typeof(MenuDataManager));
+        Menu(canvas);
     }
 
     static void SampleScene()
     {
-        new GameObject("Main Camera", typeof(Camera), typeof(CameraFollowZoom)).tag = "MainCamera";
+        var camera = new GameObject("Main Camera", typeof(Camera), typeof(CameraFollowZoom));
+        camera.tag = "MainCamera";
+        camera.GetComponent<CameraFollowZoom>().mainCamera = camera.GetComponent<Camera>();
+        camera.AddComponent<BoarderManager>();
+
+        // Game sounds, louder near the map and by the game volume.
+        var sounds = new GameObject("Game Sounds", typeof(AudioSource)).AddComponent<GameSounds>();
+        sounds.zoomSoundCurve = AnimationCurve.Linear(0f, 1f, 1f, 0.2f);
 
         // The world comes first: the map, then the events that spawn nations on it.
         var terrainEditor = new GameObject("Terrain Editor").AddComponent<TerrainEditor>();
         terrainEditor.map = new GameObject("Map Mesh", typeof(MeshRenderer), typeof(MeshFilter));
         terrainEditor.map.transform.SetParent(terrainEditor.transform, false);
 
-        var map = new GameObject("Map").AddComponent<Map>();
+        var map = new GameObject("Map", typeof(BoxCollider2D)).AddComponent<Map>();
+        map.gameObject.layer = DLCV2.MapUtils.mapLayerIndex;                  // clicks find the map on its layer
         Engine.LeaveUnassigned(map, nameof(Map.defaultTexture));
+
+        // Input: the map's actions, the event system and the on-screen joysticks.
+        new GameObject("Inputs", typeof(Inputs), typeof(UnityEngine.EventSystems.EventSystem), typeof(DLCV2.ChangingTurns));
+        new GameObject("Mobile Joysticks", typeof(MobileJoysticks));
 
         var managers = new GameObject("Managers", typeof(GameManager), typeof(GameLogic), typeof(NationManager), typeof(TileManager),
             typeof(OpinionManager), typeof(EconomyManager), typeof(SkipManager), typeof(UIManager));
@@ -110,5 +141,10 @@ public static partial class Scenes
         perlin.scale = 4f;
 
         InGameScreens(managers, events);   // the screens: host/Scenes.Screens.cs
+        GodMode();                         // god mode: host/Scenes.GodMode.cs
+
+        // Saves: the data the menu chose (kept from the menu when there was one).
+        new GameObject("Persistent Data", typeof(PersistentDataManager));
+        SetupScreen();                     // the setup screen: host/Scenes.Setup.cs
     }
 }

@@ -21,6 +21,7 @@ namespace StandIn
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static List<Component> building;
         static int pendingScene = -1;
+        internal static bool ScenePending => pendingScene >= 0;
         internal static Scene activeScene;
         internal static bool inFrame;
         static int nextSceneHandle = 1;
@@ -43,10 +44,12 @@ namespace StandIn
             foreach (var go in objects.ToList()) go.destroyed = true;
             foreach (var c in components) c.destroyed = true;
             objects.Clear(); components.Clear(); unassigned.Clear(); destroyQueue.Clear(); coroutines.Clear(); exceptions.Clear();
-            scenes.Clear(); pendingScene = -1; building = null; inFrame = false;
+            scenes.Clear(); pendingScene = -1; building = null; inFrame = false; quit = false;
+            UnityEngine.Input.Reset();
             activeScene = default;
             Time.Reset();
             DG.Tweening.DOTween.KillAll();
+            SceneManager.Reset();
             PlayerPrefs.Reload();
         }
 
@@ -74,7 +77,9 @@ namespace StandIn
             pendingScene = -1;
             foreach (var go in objects.ToList())
                 if (go.transform.parent == null && !go.dontDestroy) DestroyNow(go);
+            Scene previous = activeScene;
             activeScene = new Scene(scenes[index].name, nextSceneHandle++);
+            Time.levelLoadTime = Time.time;
             building = new List<Component>();
             try { scenes[index].build(); }
             finally
@@ -85,6 +90,8 @@ namespace StandIn
                 foreach (var c in built.ToList())
                     if (!c.destroyed && c.gameObject.activeInHierarchy) Activate(c);
             }
+            // As in Unity: after the scene's Awake and OnEnable, before its first Start.
+            Guard(() => SceneManager.RaiseLoaded(previous, activeScene));
         }
 
 
@@ -183,9 +190,19 @@ namespace StandIn
             ProcessPendingScene();
         }
 
+        /// <summary>Set when the game asks to quit: no further frames run.</summary>
+        public static bool quit;
+
+        internal static void Quit()
+        {
+            foreach (var c in Live())
+                if (c is MonoBehaviour) Call(c, "OnApplicationQuit");
+            quit = true;
+        }
+
         public static void Run(int frames)
         {
-            for (int i = 0; i < frames; i++) Step();
+            for (int i = 0; i < frames && !quit; i++) Step();
         }
 
         static List<Component> Live() => components.Where(c => !c.destroyed).ToList();
@@ -225,21 +242,25 @@ namespace StandIn
             if (o is null || o.destroyed) return;
             if (o is GameObject go)
             {
-                // As Unity does, the whole tree is disabled before any of it is destroyed.
-                if (go.activeInHierarchy)
-                    foreach (var c in go.GetComponentsInChildren<Component>(true)) Deactivate(c);
-                foreach (Transform child in go.transform.children.ToList()) DestroyNow(child.gameObject);
-                bool wasActive = go.activeInHierarchy;
-                foreach (var c in go.components.ToList())
+                // As Unity does: the whole tree is disabled first, while every part is still there, then destroyed.
+                var tree = new List<GameObject>();
+                void Collect(GameObject g) { tree.Add(g); foreach (Transform child in g.transform.children) Collect(child.gameObject); }
+                Collect(go);
+                foreach (var g in tree)
+                    if (g.activeInHierarchy)
+                        foreach (var c in g.components.ToList()) Deactivate(c);
+                foreach (var g in Enumerable.Reverse(tree))
                 {
-                    if (wasActive) Deactivate(c);
-                    if (c.awakened) Call(c, "OnDestroy");
-                    c.destroyed = true;
-                    components.Remove(c);
+                    foreach (var c in g.components.ToList())
+                    {
+                        if (c.awakened) Call(c, "OnDestroy");
+                        c.destroyed = true;
+                        components.Remove(c);
+                    }
+                    if (g == go) g.transform.SetParent(null, false);
+                    g.destroyed = true;
+                    objects.Remove(g);
                 }
-                go.transform.SetParent(null, false);
-                go.destroyed = true;
-                objects.Remove(go);
                 return;
             }
             if (o is Component comp)

@@ -42,7 +42,7 @@ namespace StandIn
         static object Make(Type type, string name, Component owner, int depth)
         {
             if (type == typeof(string)) return "";
-            if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+            if (type.IsArray) return type.GetArrayRank() == 1 ? Array.CreateInstance(type.GetElementType(), 0) : null;   // Unity keeps no multidimensional arrays
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
             if (typeof(Component).IsAssignableFrom(type))
             {
@@ -135,7 +135,8 @@ namespace StandIn
         static object Remap(object value, Dictionary<UnityEngine.Object, UnityEngine.Object> map)
         {
             if (value is UnityEngine.Object o && map.TryGetValue(o, out var inside)) return inside;
-            if (value is UnityEngine.Events.ICopiedOnInstantiate serialized) return serialized.Copy();
+            if (value is UnityEngine.Events.ICopiedOnInstantiate serialized)
+                return serialized.Copy(d => d.Target is UnityEngine.Object target && map.TryGetValue(target, out var copy) ? Delegate.CreateDelegate(d.GetType(), copy, d.Method) : d);
             if (value is Array array && typeof(UnityEngine.Object).IsAssignableFrom(array.GetType().GetElementType()))
             {
                 var copy = (Array)array.Clone();

@@ -236,9 +236,9 @@ public class InGameScreensTests
     }
 
     [Fact]
-    public void F7_PauseResumeMenuControlsRestartAndQuit()
+    public void F7_PauseResumeMenuSaveControlsRestartAndQuit()
     {
-        Worlds.Generate(3);
+        Nation[] n = Worlds.Generate(3);
         PauseManager pause = PauseManager.instance;
         Press(BottomCanvas.instance.pause);
         float year = Timeline.year;
@@ -255,6 +255,11 @@ public class InGameScreensTests
         Press(pause.controls);
         Assert.Equal("Learn", ModalWindowPanel.instance.headerText.text);
         Assert.Contains("- Esc: Cancel and close.", ModalWindowPanel.instance.contentText.text);
+        Press(pause.save);
+        ModalInputPanel.instance._inputField.text = "Long Peace";
+        Press(ModalInputPanel.instance._confirmButton);
+        GameData saved = PersistentDataManager.Instance.dataHandler.LoadSaveDirectory("Long Peace", true).gameData;
+        Assert.Equal(n.Select(x => x.name), saved.nations.Select(x => x.name));
         Press(pause.resume);
         Assert.False(pause.menu.activeSelf || pause.paused);
 
@@ -298,7 +303,7 @@ public class InGameScreensTests
         actions.PerformOrCancelAction(n[1].tiles.First());          // its own land
         Assert.Empty(n[1].wars);
         Assert.False(TempManager.instance.canAttackAnyNation);
-        Assert.Equal("toast_conquer_error", ModalAlertPanel.instance._titleText.text);
+        Assert.Equal(Loc.t("toast_conquer_error"), ModalAlertPanel.instance._titleText.text);
         Assert.Equal(1000, n[0].gold);                               // nothing paid
 
         n[0].gold = 0;

@@ -22,10 +22,16 @@ namespace UnityEngine.EventSystems
     public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
 
-    /// <summary>The object the player last pressed; a test or the host sets it as a press would.</summary>
-    public class EventSystem
+    /// <summary>The scene's event system: what is selected, and the UI object the pointer is over, if any (set as a pointer moves onto one).</summary>
+    public class EventSystem : MonoBehaviour
     {
-        public static EventSystem current = new EventSystem();
+        /// <summary>The scene's event system; one is made when the scene has none.</summary>
+        public static EventSystem current => Object.FindObjectOfType<EventSystem>() ?? new GameObject("EventSystem").AddComponent<EventSystem>();
+
         public GameObject currentSelectedGameObject;
+        public GameObject pointerOverGameObject;
+
+        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
+        public bool IsPointerOverGameObject() => pointerOverGameObject != null && pointerOverGameObject.activeInHierarchy;
     }
 }

@@ -13,6 +13,7 @@ namespace UnityEngine
         public static Vector2 down => new Vector2(0, -1);
         public static Vector2 up => new Vector2(0, 1);
         public static Vector2 zero => new Vector2(0, 0);
+        public static Vector2 one => new Vector2(1, 1);
 
         /// <summary>The unsigned angle in degrees between two vectors.</summary>
         public static float Angle(Vector2 from, Vector2 to)
@@ -61,6 +62,7 @@ namespace UnityEngine
         public float sqrMagnitude => x * x + y * y + z * z;
 
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
+        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
 
         /// <summary>Moves towards the target as a critically damped spring that takes about smoothTime seconds, over this frame.</summary>
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
@@ -94,6 +96,7 @@ namespace UnityEngine
         public int x, y;
         public Vector2Int(int x, int y) { this.x = x; this.y = y; }
         public int sqrMagnitude => x * x + y * y;
+        public static Vector2Int zero => new Vector2Int(0, 0);
 
         public static Vector2Int operator +(Vector2Int a, Vector2Int b) => new Vector2Int(a.x + b.x, a.y + b.y);
         public static Vector2Int operator -(Vector2Int a, Vector2Int b) => new Vector2Int(a.x - b.x, a.y - b.y);
@@ -180,11 +183,18 @@ namespace UnityEngine
         public Keyframe(float time, float value) { this.time = time; this.value = value; }
     }
 
+    public struct Ray
+    {
+        public Vector3 origin, direction;
+        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
+    }
+
     [Serializable, JsonObject(MemberSerialization.Fields)]
     public struct Rect
     {
         public float x, y, width, height;
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+        public float yMax => y + height;
     }
 
     [Serializable, JsonObject(MemberSerialization.Fields)]
@@ -287,6 +297,7 @@ namespace UnityEngine
         public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => Clamp(v, 0f, 1f);
         public static float Sign(float f) => f >= 0f ? 1f : -1f;
+        public static float Log10(float f) => (float)Math.Log10(f);
         public static float InverseLerp(float a, float b, float value) => a == b ? 0f : Clamp01((value - a) / (b - a));
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;

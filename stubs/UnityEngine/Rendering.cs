@@ -28,6 +28,16 @@ namespace UnityEngine
             Vector3 d = world - transform.position;
             return new Vector3(Screen.width / 2f + d.x * scale, Screen.height / 2f + d.y * scale, d.z);
         }
+
+        /// <summary>The world point under a pixel: the inverse of WorldToScreenPoint, on the camera's plane.</summary>
+        public Vector3 ScreenToWorldPoint(Vector3 screen)
+        {
+            float scale = Screen.height / (2f * orthographicSize);
+            return new Vector3(transform.position.x + (screen.x - Screen.width / 2f) / scale, transform.position.y + (screen.y - Screen.height / 2f) / scale, transform.position.z + screen.z);
+        }
+
+        /// <summary>The ray from the camera's plane through a pixel, looking where the camera looks.</summary>
+        public Ray ScreenPointToRay(Vector3 screen) => new Ray(ScreenToWorldPoint(screen), new Vector3(0, 0, 1));
     }
 
     public class Shader : Object
@@ -43,6 +53,9 @@ namespace UnityEngine
 
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public void SetColor(string name, Color value) => colors[name] = value;
+        readonly Dictionary<string, int> ints = new Dictionary<string, int>();
+        public void SetInt(string name, int value) => ints[name] = value;
+        public int GetInt(string name) => ints.TryGetValue(name, out var v) ? v : 0;
         public Color GetColor(string name) => colors.TryGetValue(name, out var c) ? c : Color.white;
         public void SetTexture(string name, Texture value) => textures[name] = value;
         public Texture GetTexture(string name) => textures.TryGetValue(name, out var t) ? t : null;
@@ -58,10 +71,19 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer { }
 
+    /// <summary>A particle emitter that keeps whether it plays; nothing is drawn.</summary>
+    public class ParticleSystem : Component
+    {
+        public bool isPlaying { get; private set; }
+        public void Play() => isPlaying = true;
+        public void Stop() => isPlaying = false;
+    }
+
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
         public Color color = Color.white;
+        public uint renderingLayerMask = 1;
     }
 
     public class Mesh : Object
@@ -119,5 +141,14 @@ namespace UnityEngine
         public float alpha = 1f;
         public bool interactable = true;
         public bool blocksRaycasts = true;
+    }
+}
+
+namespace UnityEngine.Rendering
+{
+    /// <summary>Draws a tree of renderers together at one sorting order.</summary>
+    public class SortingGroup : Behaviour
+    {
+        public int sortingOrder;
     }
 }

@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json;
 using StandIn;
 
@@ -19,6 +20,9 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float fixedTime => time;
         public static float realtimeSinceStartup => unscaledTime;
+        internal static float levelLoadTime;
+        /// <summary>Seconds since the active scene was loaded.</summary>
+        public static float timeSinceLevelLoad => time - levelLoadTime;
 
         internal static void Advance()
         {
@@ -35,13 +39,42 @@ namespace UnityEngine
         }
     }
 
-    public static class Screen
+    public static class QualitySettings
     {
-        public static int width { get; internal set; } = 1920;
-        public static int height { get; internal set; } = 1080;
+        /// <summary>Frames to wait for the screen's refresh; 0 lets targetFrameRate rule.</summary>
+        public static int vSyncCount = 1;
     }
 
-    public enum SystemLanguage { English, French, German, Spanish, Russian, Japanese, ChineseSimplified, ChineseTraditional, Unknown }
+    /// <summary>The window: its size and mode are kept in PlayerPrefs, as Unity's player keeps them.</summary>
+    public static class Screen
+    {
+        public static int width => PlayerPrefs.GetInt("Screenmanager Resolution Width", 1920);
+        public static int height => PlayerPrefs.GetInt("Screenmanager Resolution Height", 1080);
+        public static bool fullScreen { get => PlayerPrefs.GetInt("Screenmanager Fullscreen mode", 1) == 1; set => PlayerPrefs.SetInt("Screenmanager Fullscreen mode", value ? 1 : 0); }
+        /// <summary>The part of the screen no notch or bar covers: all of it here.</summary>
+        public static Rect safeArea => new Rect(0, 0, width, height);
+        /// <summary>The display's modes, smallest first.</summary>
+        public static Resolution[] resolutions => new[] { new Resolution { width = 1280, height = 720 }, new Resolution { width = 1600, height = 900 }, new Resolution { width = 1920, height = 1080 } };
+
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            PlayerPrefs.SetInt("Screenmanager Resolution Width", width);
+            PlayerPrefs.SetInt("Screenmanager Resolution Height", height);
+            fullScreen = fullscreen;
+        }
+    }
+
+    public struct Resolution
+    {
+        public int width, height;
+    }
+
+    public enum RuntimePlatform { WindowsEditor, WindowsPlayer, OSXPlayer, LinuxPlayer, Android, IPhonePlayer }
+
+    public enum SystemLanguage { Chinese, English, Finnish, French, German, Italian, Japanese, Polish, Portuguese, Russian, Spanish, Turkish, Ukrainian, ChineseSimplified, ChineseTraditional, Unknown }
+
+    /// <summary>The script's messages also run in the Unity editor; nothing changes here.</summary>
+    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
 
     public static class Application
     {
@@ -49,6 +82,9 @@ namespace UnityEngine
         public static bool isMobilePlatform => false;
         /// <summary>The player runs outside the Unity editor.</summary>
         public static bool isEditor => false;
+        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        /// <summary>Ends the run after this frame; OnApplicationQuit reaches every script first.</summary>
+        public static void Quit() => Engine.Quit();
         /// <summary>From the LANGUAGE setting of the environment (e.g. "fr_FR.UTF-8"), English when unset.</summary>
         public static SystemLanguage systemLanguage => (Environment.GetEnvironmentVariable("LANGUAGE") ?? Environment.GetEnvironmentVariable("LANG") ?? "en") switch
         {
@@ -59,6 +95,10 @@ namespace UnityEngine
             var l when l.StartsWith("es") => SystemLanguage.Spanish,
             var l when l.StartsWith("ru") => SystemLanguage.Russian,
             var l when l.StartsWith("ja") => SystemLanguage.Japanese,
+            var l when l.StartsWith("pl") => SystemLanguage.Polish,
+            var l when l.StartsWith("uk") => SystemLanguage.Ukrainian,
+            var l when l.StartsWith("it") => SystemLanguage.Italian,
+            var l when l.StartsWith("pt") => SystemLanguage.Portuguese,
             _ => SystemLanguage.English,
         };
         public static string persistentDataPath
@@ -123,6 +163,10 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) ? Convert.ToInt32(v) : defaultValue;
         public static void SetInt(string key, int value) { Values[key] = value; Save(); }
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) ? Convert.ToString(v) : defaultValue;
+        public static void SetString(string key, string value) { Values[key] = value; Save(); }
+        public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out var v) ? Convert.ToSingle(v) : defaultValue;
+        public static void SetFloat(string key, float value) { Values[key] = value; Save(); }
+        public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values, Formatting.Indented));
     }
 
@@ -140,7 +184,30 @@ namespace UnityEngine
         }
 
         public static bool GetMouseButtonDown(int button) => pressFrame == Time.frameCount && pressed.Contains(button);
+
+        static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
+        static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+
+        /// <summary>A mouse button is held on the one mouse the input system reads too.</summary>
+        public static bool GetMouseButton(int button) => (button == 0 ? InputSystem.Mouse.current.leftButton : InputSystem.Mouse.current.rightButton).isPressed;
+        public static void HoldKey(KeyCode key, bool down) { if (down) keys.Add(key); else keys.Remove(key); }
+        public static bool GetKey(KeyCode key) => keys.Contains(key);
+        /// <summary>An axis ("Mouse ScrollWheel"...) keeps the value the host or a test gives it.</summary>
+        public static void SetAxis(string name, float value) => axes[name] = value;
+        public static float GetAxis(string name) => axes.TryGetValue(name, out float v) ? v : 0f;
+        internal static void Reset() { keys.Clear(); axes.Clear(); }
+        /// <summary>Where the mouse is, in pixels, as the host or a test moves it.</summary>
+        public static Vector3 mousePosition => InputSystem.Mouse.current.position.ReadValue();
     }
+
+    public enum DeviceType { Unknown, Handheld, Console, Desktop }
+
+    public static class SystemInfo
+    {
+        public static DeviceType deviceType => Application.isMobilePlatform ? DeviceType.Handheld : DeviceType.Desktop;
+    }
+
+    public enum KeyCode { None, LeftShift, RightShift, LeftControl, RightControl, LeftAlt, Escape, Space, Return }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
@@ -202,5 +269,44 @@ namespace UnityEngine
             }
             return null;
         }
+
+        /// <summary>Every loaded object of the type, active or not.</summary>
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object => Object.Live<T>(true).ToArray();
+        public static Object[] FindObjectsOfTypeAll(Type type) => Object.Live<Object>(true).Where(type.IsInstanceOfType).ToArray();
+
+        /// <summary>Every asset of type T in the folder, by name; a ScriptableObject is kept as a .json file of its fields.</summary>
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            string folder = Root() == null ? null : Path.Combine(Root(), path);
+            if (folder == null || !Directory.Exists(folder)) return new T[0];
+            var assets = new List<T>();
+            string[] files = Directory.GetFiles(folder, "*.json");
+            Array.Sort(files, StringComparer.Ordinal);
+            foreach (var file in files)
+            {
+                T asset = JsonConvert.DeserializeObject<T>(File.ReadAllText(file));
+                asset.name = Path.GetFileNameWithoutExtension(file);
+                assets.Add(asset);
+            }
+            return assets.ToArray();
+        }
+    }
+
+    /// <summary>JSON of an object's data, through Newtonsoft.Json; as in Unity, no object gives an empty string.</summary>
+    public static class JsonUtility
+    {
+        public static string ToJson(object obj) => obj == null ? "" : JsonConvert.SerializeObject(obj);
+        public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json);
+    }
+}
+
+namespace UnityEngine.Serialization
+{
+    /// <summary>The field's name in older scene files.</summary>
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class FormerlySerializedAsAttribute : Attribute
+    {
+        public readonly string oldName;
+        public FormerlySerializedAsAttribute(string oldName) { this.oldName = oldName; }
     }
 }

@@ -21,6 +21,7 @@ namespace UnityEngine.UI
     {
         /// <summary>Lays out dirty canvases in Unity; nothing is laid out here.</summary>
         public static void ForceUpdateCanvases() { }
+        public Camera worldCamera;
     }
 
     public class CanvasScaler : MonoBehaviour
@@ -55,10 +56,20 @@ namespace UnityEngine.UI
         public enum Transition { None, ColorTint, SpriteSwap, Animation }
         public Transition transition = Transition.ColorTint;
         public bool interactable = true;
+        /// <summary>Which selectable the arrow keys move to.</summary>
+        public Navigation navigation;
+    }
+
+    public struct Navigation
+    {
+        public enum Mode { None, Horizontal, Vertical, Automatic, Explicit }
+        public Mode mode;
+        public Selectable selectOnUp, selectOnDown;
     }
 
     public class Toggle : Selectable
     {
+        public bool interactable = true;
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged = new ToggleEvent();
         bool value;
@@ -125,6 +136,9 @@ namespace UnityEngine.UI
             foreach (var t in toggles.ToArray())
                 if (t != on) t.isOn = false;
         }
+
+        public bool AnyTogglesOn() => toggles.Exists(t => t.isOn);
+        public Toggle GetFirstActiveToggle() => toggles.Find(t => t.isOn);
     }
 
     public class RawImage : Graphic

@@ -3,6 +3,8 @@ using UnityEngine;
 public class PersistentDataManager : MySingletonPersistent<PersistentDataManager>
 {
     public DataCollection dataCollection;
+    /// <summary>A saved world is being rebuilt.</summary>
+    public bool loadingGame;
     public FileDataHandler dataHandler;
 
     public override void Awake()
@@ -56,16 +58,16 @@ public class PersistentDataManager : MySingletonPersistent<PersistentDataManager
 
     public void SaveGame(bool isScenario)
     {
-        dataHandler.SaveCollection(dataCollection, isScenario);
+        dataHandler.Save(dataCollection, isScenario);
     }
 
     public bool DoesCustomFileExist(string filename, bool isScenario)
     {
-        return dataHandler.DoesSaveOrScenarioExist(filename, isScenario);
+        return dataHandler.DoesCustomFileExist(filename, isScenario);
     }
 
     public bool DoesCustomMapExist(string filename)
     {
-        return dataHandler.DoesSaveOrScenarioExist(filename, false);
+        return dataHandler.DoesCustomMapExist(filename);
     }
 }

@@ -19,7 +19,7 @@ public partial class Events
         nation.lives.Add(new Life { s = (int)Timeline.year, k = -1 });
         if (!activeNations.Contains(nation)) activeNations.Add(nation);
         TakeHome(nation, home, from);
-        if (!System.Array.Exists(Object.FindObjectsOfType<NationLogic>(), l => l.me == nation)) StartBot(nation);
+        if (!System.Array.Exists(Object.FindObjectsOfType<NationLogic>(), l => l.me == nation)) WakeNations(new[] { nation });
         if (from != null) RecordRevolt(nation, from);
     }
 
@@ -36,7 +36,7 @@ public partial class Events
         OpinionManager.opinions[revolt] = new Dictionary<Nation, float>();
         TakeHome(revolt, home, from);
         revolt.RandomizeCE();
-        StartBot(revolt);
+        WakeNations(new[] { revolt });
         RecordRevolt(revolt, from);
         return revolt;
     }
@@ -74,12 +74,5 @@ public partial class Events
                 nation.nameUI = label.GetComponent<TextMeshProUGUI>();
                 label.GetComponent<BigNationName>().Initialize(nation);
             }
-    }
-
-    static void StartBot(Nation nation)
-    {
-        var logic = new GameObject(nation.name, typeof(NationLogic));
-        logic.transform.SetParent(instance.nationLogicParent, false);
-        logic.GetComponent<NationLogic>().Initialize(nation);
     }
 }

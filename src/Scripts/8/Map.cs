@@ -86,6 +86,7 @@ public class Map : MySingleton<Map>
     {
         mainTexture = new Texture2D(TerrainEditor.Inst.drawTexture.width, TerrainEditor.Inst.drawTexture.height);
         SetupMeshAndTexture();
+        FitClickArea(mainTexture.width, mainTexture.height);
     }
 
     public void SetupMeshAndTexture()
@@ -883,6 +884,7 @@ public class Map : MySingleton<Map>
 
         UpdateWholeMap();
         CreateMapFromGameData();
+        FitClickArea(width, height);
     }
 
     public List<LandTile> FindLandTilesWithOwner(Nation owner)
@@ -930,6 +932,43 @@ public class Map : MySingleton<Map>
         return false;
     }
 
+    /// <summary>How wide the map is in tiles; none before a map is made.</summary>
+    public int tilemap_width => mainTexture == null ? 0 : mainTexture.width;
+    /// <summary>The empty space the map sits in before it has tiles.</summary>
+    public Vector2 blankSpaceScale;
+    /// <summary>The map shows the nations as they are, not god mode's masks.</summary>
+    public bool _useRealNations = true;
+    public bool territoryBorder, overlayColor;
+    public LandTile mouseToTile => Inputs.instance?.tileUnderMouse;
+    public Vector2Int currentTilePos => mouseToTile?.position ?? Vector2Int.zero;
+
+    public void EnableTerritoryBorder(bool shown) { territoryBorder = shown; UpdateWholeMap(); }
+
+    /// <summary>Cores show their colour over the map.</summary>
+    public void ShowOverlayColor(bool shown) { overlayColor = shown; UpdateWholeMap(); }
+
+    /// <summary>The nation's land is cleared: it lies free.</summary>
+    public void ClearMap(int nationId)
+    {
+        foreach (LandTile tile in FindLandTilesWithOwner(Events.GetN(nationId)))
+            tile.nation = null;
+    }
+
+    /// <summary>What a redraw of the map is for.</summary>
+    public enum UpdatePriority { Terrain, Borders }
+
+    /// <summary>The terrain is drawn anew.</summary>
+    public void RefreshTerrain() => UpdateWholeMap();
+
+    /// <summary>The tile is drawn anew.</summary>
+    public void SetMapTile(LandTile tile) => AddToUpdateTiles(tile);
+
+    /// <summary>Which layer of the map a terrain is painted on.</summary>
+    public enum LandType { Terra }
+
+    /// <summary>The map being shown is the map editor's.</summary>
+    public static bool InMapEditor => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "MapEditorScene";
+
     /// <summary>The highest tile coordinate: the camera zooms out to see it.</summary>
     public int heighestTile => MAX_COORDS;
     /// <summary>The map's tiles are being edited (map editor).</summary>
@@ -942,11 +981,57 @@ public class Map : MySingleton<Map>
         tileZoom = zoom;
     }
 
+    /// <summary>The tile at a world position (tile x, y sits at world x, y), or null off the map.</summary>
+    public LandTile GetTileAt(Vector2 worldPosition)
+    {
+        return grid[Mathf.RoundToInt(worldPosition.x / DLCV2.MapUtils.cellSize), Mathf.RoundToInt(worldPosition.y / DLCV2.MapUtils.cellSize)];
+    }
+
+    /// <summary>The map's click area (its 2D collider, if the scene gives it one) covers its tiles.</summary>
+    public void FitClickArea(int width, int height)
+    {
+        if (GetComponent<BoxCollider2D>() is not BoxCollider2D area) return;
+        area.offset = new Vector2(width - 1, height - 1) * DLCV2.MapUtils.cellSize / 2f;
+        area.size = new Vector2(width, height) * DLCV2.MapUtils.cellSize;
+    }
+
     /// <summary>Stops filling in the settling nation's land.</summary>
     public void CancelFill()
     {
         _settleQueue = null;
         settlingTiles.Clear();
         fillAmount = 0;
+    }
+
+    // ========================
+    // THE TERRAIN IN SAVED DATA (saves, scenarios and maps on disk)
+    // ========================
+
+    /// <summary>The map's size, name and terrain into <paramref name="data"/>: a tile a value, row by row from the bottom.</summary>
+    public void SaveTerrain(GameData data)
+    {
+        data.width = GameData.Inst.width;
+        data.height = GameData.Inst.height;
+        data.mapName = mapName;
+        data.terrain = Enumerable.Range(0, data.width * data.height).Select(i => grid[i % data.width, i / data.width].type).ToList();
+    }
+
+    /// <summary>The terrain of saved data as a terrain image, in the colours LandTile.SetType reads (CreateMapFromTexture builds the map from it).</summary>
+    public static Texture2D TerrainImage(GameData data)
+    {
+        var image = new Texture2D(data.width, data.height) { name = data.mapName };
+        for (int i = 0; i < data.terrain.Count; i++)
+            image.SetPixel(i % data.width, i / data.width, data.terrain[i] switch
+            {
+                Terrain.Land => new Color32(0, 200, 0, 255),
+                Terrain.Forest => new Color32(47, 0, 0, 255),
+                Terrain.Hills => new Color32(95, 0, 0, 255),
+                Terrain.Desert => new Color32(143, 0, 0, 255),
+                Terrain.Tundra => new Color32(191, 0, 0, 255),
+                Terrain.Water => new Color32(239, 0, 0, 255),
+                Terrain.CrossingTile => Color.Lerp(new Color(1f, 0.75294117647f, 0.79607843137f, 1f), Color.white, 0.42f),
+                _ => Color.white,
+            });
+        return image;
     }
 }

@@ -5,14 +5,12 @@ using UnityEngine.SceneManagement;
 /// <summary>Whether the game's time runs freely, at its pace, or not at all.</summary>
 public enum Mode { Paused, Timed, Unlimited }
 
-/// <summary>The game as a whole: whether time runs and for how long it has, and the restart, save and quit it tells the managers about.</summary>
+/// <summary>The game as a whole: whether time runs and for how long it has, its save, and the restart and quit it tells the managers about.</summary>
 public class GameController
 {
     public static readonly GameController Instance = new GameController();
 
     public static event Action onRestart;
-    /// <summary>Raised when the player saves the running game; the save system answers it.</summary>
-    public static event Action onSave;
     /// <summary>Leaves the game for the scene named, the main menu when none is.</summary>
     public static Action<string> onQuit = scene => SceneManager.LoadScene(scene ?? "MainMenu");
 
@@ -23,5 +21,22 @@ public class GameController
     /// <summary>The days the world has run.</summary>
     public int cycle => Events.instance == null ? 0 : Mathf.FloorToInt(Events.instance.inGameTime / GameplaySettings.secondsPerYear * 365f);
 
-    public void SaveGame() => onSave?.Invoke();
+    /// <summary>The running game is written as a save under the name of what is being played, or under the name the player gives.</summary>
+    public void SaveGame()
+    {
+        DataCollection played = PersistentDataManager.Instance.GetDataCollection();
+        if (played != null && !string.IsNullOrEmpty(played.name))
+            Save(played.name);
+        else
+            ModalInputPanel.current.Show(Loc.t("Save"), Loc.t("Name"), "", 1, Save);
+    }
+
+    static void Save(string name)
+    {
+        var data = new GameData();
+        Events.instance.SaveData(data, false);
+        PersistentDataManager.Instance.PlayEditDataFromMenu(new DataCollection { dataType = DataType.SAVE, gameData = data });
+        PersistentDataManager.Instance.SetFilename(name);
+        PersistentDataManager.Instance.SaveGame(false);
+    }
 }

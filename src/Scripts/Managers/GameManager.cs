@@ -25,4 +25,25 @@ public class GameManager : MySingleton<GameManager>
             action();
         }
     }
+
+    /// <summary>The game has begun: false while the world is being set up (the menu clears it before a setup).</summary>
+    public static bool isPlaying;
+
+    /// <summary>Single player unless a match is joined.</summary>
+    public static bool isSinglePlayer = true;
+    public static bool IsCurrentlyMultiplayer() => !isSinglePlayer;
+
+    /// <summary>The player takes over another nation.</summary>
+    public static void SwitchPlayerNation(Nation nation) => instance.playerNation = nation;
+
+    /// <summary>The camera was sent to a tile.</summary>
+    public static event Action<Vector2Int> onFocusCamera;
+    public static void InvokeFocusCameraEvent(Vector2Int position) => onFocusCamera?.Invoke(position);
+
+    /// <summary>The player may act: the game is running.</summary>
+    public static bool CanPlayerInteract() => Time.timeScale > 0f;
+
+    /// <summary>The scene the loading screen opens (the menu sets it), and whether the game is over.</summary>
+    public static string sceneToLoad = "SampleScene";
+    public static bool gameOver;
 }

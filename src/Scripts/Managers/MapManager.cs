@@ -30,20 +30,14 @@ public class BoarderManager : MySingleton<BoarderManager>
     }
 }
 
-/// <summary>The older name for the camera that follows the map (CameraFollowZoom) and for the selected nation's player.</summary>
+/// <summary>The older name for the camera's focus (Inputs holds it) and for the selected nation's player.</summary>
 public class ScreenSpaceCameraManager
 {
     public static readonly ScreenSpaceCameraManager Instance = new ScreenSpaceCameraManager();
 
     public Player selectedPlayer => GameLogic.instance.selectedNation?.player;
 
-    public void FocusOn(Nation nation) => FocusOn(nation?.capital);
+    public void FocusOn(Nation nation) => Inputs.instance.FocusNationCamera(nation);
 
-    /// <summary>The camera moves over the tile.</summary>
-    public void FocusOn(LandTile tile)
-    {
-        CameraFollowZoom camera = UnityEngine.Object.FindObjectOfType<CameraFollowZoom>();
-        if (tile != null && camera != null)
-            camera.SetFollowPosition(tile.GetCenter());
-    }
+    public void FocusOn(LandTile tile) => Inputs.instance.FocusPoint(tile.position);
 }

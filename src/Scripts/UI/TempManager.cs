@@ -34,23 +34,20 @@ public class TempManager : MySingleton<TempManager>
         set => SetClickedNation(value);
     }
 
-    Nation followed;
+    public void SetClickedNation(Nation nation) => GameLogic.instance.selectedNation = nation;
 
-    /// <summary>Selects the nation (or none): the nation panel opens on it, or closes.</summary>
-    public void SetClickedNation(Nation nation)
+    public void Start()
     {
-        GameLogic.instance.selectedNation = followed = nation;
+        GameLogic.instance.onSelectedNationChanged.AddListener(OpenNationView);
+    }
+
+    /// <summary>Whatever selects a nation (a click on the map, a row of a list), the nation panel opens on it, or closes with none.</summary>
+    public void OpenNationView(Nation nation)
+    {
         NationView view = FindObjectOfType<NationView>(true);
         if (view == null) return;
         if (nation != null) view.gameObject.SetActive(true);
         view.OpenView(nation != null);
-    }
-
-    /// <summary>A selection made elsewhere (a click on the map) opens the panel as well.</summary>
-    public void LateUpdate()
-    {
-        if (GameLogic.instance != null && GameLogic.instance.selectedNation != followed)
-            SetClickedNation(GameLogic.instance.selectedNation);
     }
 
     /// <summary>The player's nation can pay for a deed by hand; while only watching the player pays nothing.</summary>

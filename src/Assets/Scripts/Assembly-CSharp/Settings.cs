@@ -32,9 +32,22 @@ public static class Settings
 
     public static List<Texture2D> customMaps = new List<Texture2D>();
 
+    // World AI: what the bots and the world may do, as god mode sets it
+    public static bool loopingMap, startWars = true, alwaysAnnex, joinAlliances = true, createAlliances = true, leaveAlliances = true;
+    public static int allianceSize = 8;
+    public static bool revolts = true, revoltNewNations = true, coresFromRevolts, createPuppets = true, puppetIntegration = true, puppetRevolts = true;
+    public static int revoltGeneration, combatEfficiency;
+    public static bool maximumGold, corePurchases = true, donations = true, unions = true, allowRazing = true;
+
+    /// <summary>God mode spawns new nations' cities as cores.</summary>
+    public static bool nationSpawnAsCore = true;
+
+    /// <summary>The on-screen joysticks are hidden.</summary>
+    public static bool hideMobileJoysticks;
+
     // Debug Settings
     public static bool performanceBoost;
-    public static bool mobile60fps;
+    public static bool mobile60fps { get => PlayerPrefs.GetInt(FPSPanel.TARGET_FPS_KEY, 60) == 60; set => PlayerPrefs.SetInt(FPSPanel.TARGET_FPS_KEY, value ? 60 : 30); }
     public static bool usePixelFont;
     public static bool safeZone;
     public static bool flagOverlay;
@@ -91,6 +104,9 @@ public static class Settings
     public static bool saveHistory = true;
 
     public static bool richPresence = true;
+
+    /// <summary>Sound levels, 0 to 1: game sounds, interface clicks, music.</summary>
+    public static float gameVolume = 1f, uiVolume = 1f, musicVolume = 1f;
 
     /// <summary>
     /// Should a small name be displayed

@@ -60,10 +60,10 @@ public class MapEditorControls : MySingleton<MapEditorControls>
             LandTile lt = otherthings.collider.GetComponent<LandTile>();
             if (lt != null)
             {
-                if (Nation.nations.TryGetValue(lt.ownerUID, out Nation nation))
-                    UIElementHandler.UpdateSelector(UIElementHandler.selectedTileSelected, null, lt.GetComponent<SpriteRenderer>(), nation.color.color);
+                if (lt.owner is Nation nation)
+                    UIElementHandler.UpdateSelector(UIElementHandler.selectedTileSelected, null, null, nation.color);
                 else
-                    UIElementHandler.UpdateSelector(UIElementHandler.selectedTileSelected, null, lt.GetComponent<SpriteRenderer>(), Color.white);
+                    UIElementHandler.UpdateSelector(UIElementHandler.selectedTileSelected, null, null, Color.white);
             }
         }
         else if(hit.collider == null)
@@ -100,6 +100,11 @@ public class MapEditorControls : MySingleton<MapEditorControls>
         {
             return;
         }
+
+        // A click on the map paints with the brush when it is out, else fills with the bucket (map x, y is the editor's x, z).
+        Vector3 editorPosition = new Vector3(mouseWorldPosition.x, 0f, mouseWorldPosition.y);
+        if (TerrainEditor.Inst.brush.gameObject.activeSelf) TerrainEditor.Inst.Paint(editorPosition);
+        else TerrainEditor.Inst.Bucket(editorPosition);
         
         
     }
