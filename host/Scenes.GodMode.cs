@@ -1,5 +1,5 @@
 // God mode in the game scene: the painter with its brush and masks, the god mode panel (world AI toggles and the
-// tools), the statistics panel, and the button that opens the panel, as the game scene holds them.
+// tools), the statistics panel, the button that opens the panel, and the city labels with their popup.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -36,5 +36,13 @@ public static partial class Scenes
         (panel.bucketTool = Child<Toggle>(panel.gameObject, "Bucket")).onValueChanged.AddListener(panel.BucketToolSwitched);
         Pressing(canvas, "God Mode", () => panel.SetActive(!panel.IsActive()));
         Child<StatsPanel>(canvas, "Stats Panel");
+
+        // The cities' labels on the map, and the popup a press on one opens.
+        manager.cityLabelPrefab = Prefab("City Label", typeof(CityLogic)).GetComponent<CityLogic>();
+        manager.cityLabelParent = new GameObject("City Labels", typeof(Canvas)).transform;
+        var menu = new GameObject("City Menu").AddComponent<városMenü>();
+        menu.popupPrefab = Prefab("City Popup", typeof(CityPopup)).GetComponent<CityPopup>();
+        menu.popupPrefab.nationLink = LinkRow<NationLink>(menu.popupPrefab.gameObject, "Rightful Owner");
+        menu.popupParent = canvas.transform;
     }
 }

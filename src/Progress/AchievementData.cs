@@ -57,6 +57,10 @@ public class AchievementData
         progress[key] = count + amount;
     }
 
+    /// <summary>How far the player has come with god-mode city actions.</summary>
+    public int actionHero;
+    public void IncreaseActionAchievement(int amount) => IncrementAchievement("level_up_actions", amount);
+
     public void IncrementAchievementLocalized(Loc achievement, int amount) => IncrementAchievement(achievement.key, amount);
 
     public bool HasAchievement(string key) => progress.TryGetValue(key, out int count) && count > 0;

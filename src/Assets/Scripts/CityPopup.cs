@@ -45,12 +45,12 @@ public class CityPopup : MySingleton<CityPopup>, IPointerEnterHandler, IPointerE
         revoltProgressMinus.onClick.AddListener(DecreaseRevolt);
     }
 
-    public void SelectRightfulOwner() => SelectionPopup.Instance.Activate((Nation nation) => cityToFollow.SetRightfulOwner(nation));
+    public void SelectRightfulOwner() => ModalNationSelect.instance.Show("Rightful Owner", cityToFollow.rightfulOwner, (Nation nation) => { cityToFollow.SetRightfulOwner(nation); CheckRightfulOwner(); });
     public void DecreaseRevolt()
     {
         if (cityToFollow.revoltProgress > 0)
         {
-            Sound.Play(SoundType.BUTTON_2);
+            GameSounds.instance.PlayClickSound();
             cityToFollow.revoltProgress = Mathf.Max(0, cityToFollow.revoltProgress - (Input.GetKey(KeyCode.LeftShift) ? 10 : 1));
             revoltProgress.text = cityToFollow.revoltProgress + "%";
         }
@@ -59,7 +59,7 @@ public class CityPopup : MySingleton<CityPopup>, IPointerEnterHandler, IPointerE
     {
         if (cityToFollow.revoltProgress < 100)
         {
-            Sound.Play(SoundType.BUTTON_2);
+            GameSounds.instance.PlayClickSound();
             cityToFollow.revoltProgress = Mathf.Min(100, cityToFollow.revoltProgress + (Input.GetKey(KeyCode.LeftShift) ? 10 : 1));
             revoltProgress.text = cityToFollow.revoltProgress + "%";
         }
@@ -67,13 +67,13 @@ public class CityPopup : MySingleton<CityPopup>, IPointerEnterHandler, IPointerE
 
     public void OnEnable()
     {
-        ProvinceEditor.onRightClick += ClosePopup;
+        Inputs.onNonUIClick += ClosePopup;
         MapManager.onLeftClick += ClosePopup;
         MapManager.onRightClick += ClosePopup;
     }
     public void OnDisable()
     {
-        ProvinceEditor.onRightClick -= ClosePopup;
+        Inputs.onNonUIClick -= ClosePopup;
         MapManager.onLeftClick -= ClosePopup;
         MapManager.onRightClick -= ClosePopup;
     }
@@ -107,25 +107,25 @@ public class CityPopup : MySingleton<CityPopup>, IPointerEnterHandler, IPointerE
 
     public void RenameCity()
     {
-        InputPopup.Instance.Activate(TextInputContext.RENAME_CITY, (v) => cityToFollow.name = v);
+        ModalInputPanel.instance.Show("Rename City", "", cityToFollow.name, 1, (v) => cityToFollow.name = v);
     }
     public void DeleteCity()
     {
         TerrainChanger.DeleteCity(cityToFollow);
-        CanvasManager.Instance.FocusOn(cityToFollow.tile);
-        Sound.Play(SoundType.REMOVE_CITY);
+        ScreenSpaceCameraManager.Instance.FocusOn(cityToFollow.tile);
+        GameSounds.instance.PlayDeathSound();
     }
 
     public void SpawnRevolt()
     {
-        Sound.Play(SoundType.SPAWN_PEASANTS);
+        GameSounds.instance.PlaySpawnSound();
         if (cityToFollow.owner != null)
         {
             Nation nation = new Nation(NationSetup.revMod, cityToFollow.owner.color.HueSatRandom().Hue(), "rebelliousNation", cityToFollow);
-            GameManager.Instance.nations.Add(nation);
+            Events.allNations.Add(nation);
             Alliance newAlliance = new Alliance();
             newAlliance.AddToAlliance(nation);
-            GameManager.Instance.alliances.Add(newAlliance);
+            Events.alliances.Add(newAlliance);
             EventManager.Instance.InvokeOnNationsSpawned();
             cityToFollow.SetRightfulOwner(nation);
             cityToFollow.revoltProgress = 0f;
@@ -138,14 +138,14 @@ public class CityPopup : MySingleton<CityPopup>, IPointerEnterHandler, IPointerE
 
     public void SpawnPuppet()
     {
-        Sound.Play(SoundType.SPAWN_PEASANTS);
+        GameSounds.instance.PlaySpawnSound();
         if (cityToFollow.owner != null)
         {
             Nation nation = new Nation(NationSetup.indMod, cityToFollow.owner.color.HueSatRandom().Hue(), "indepNation", cityToFollow);
-            GameManager.Instance.nations.Add(nation);
+            Events.allNations.Add(nation);
             Alliance newAlliance = new Alliance();
             newAlliance.AddToAlliance(nation);
-            GameManager.Instance.alliances.Add(newAlliance);
+            Events.alliances.Add(newAlliance);
             EventManager.Instance.InvokeOnNationsSpawned();
             cityToFollow.rightfulOwner = (nation);
             cityToFollow.revoltProgress = 0f;
@@ -162,21 +162,8 @@ public class CityPopup : MySingleton<CityPopup>, IPointerEnterHandler, IPointerE
         {
             IncrementActionAchievement();
         }
-        if (cityToFollow.type == City.CityType.Militaristic)
-        {
-            GameManager.Instance.cores.militaristicCities.Remove(cityToFollow);
-            GameManager.Instance.innerMilitaristicCities.Remove(cityToFollow);
-        }
-        if (cityToFollow.type == City.CityType.Economic)
-        {
-            GameManager.Instance.cores.economicCities.Remove(cityToFollow);
-            GameManager.Instance.innerEconomicCities.Remove(cityToFollow);
-        }
-
         cityToFollow.type = (City.CityType.Political);
-        GameManager.Instance.cores.politicalCities.Add(cityToFollow);
-        GameManager.Instance.innerPoliticalCities.Add(cityToFollow);
-        Sound.Play(SoundType.ADD_CORE);
+        GameSounds.instance.PlayCoinSound();
         EventManager.Instance.InvokeOnCityDataChanged(cityToFollow);
         EventManager.Instance.InvokeOnMapChanged();
     }
@@ -188,44 +175,33 @@ public class CityPopup : MySingleton<CityPopup>, IPointerEnterHandler, IPointerE
         {
             cityToFollow.revoltProgress = 0;
         }
-        Sound.Play(SoundType.ADD_CORE);
+        GameSounds.instance.PlayCoinSound();
         EventManager.Instance.InvokeOnCityDataChanged(cityToFollow);
         EventManager.Instance.InvokeOnMapChanged();
     }
 
     public void TurnIntoCapital()
     {
-        GameManager.Instance.cores.capitalCities.Add(cityToFollow);
-        if (cityToFollow.type == City.CityType.Economic)
-        {
-            GameManager.Instance.cores.economicCities.Remove(cityToFollow);
-            GameManager.Instance.innerEconomicCities.Remove(cityToFollow);
-        }
-        if (cityToFollow.type == City.CityType.Militaristic)
-        {
-            GameManager.Instance.cores.militaristicCities.Remove(cityToFollow);
-            GameManager.Instance.innerMilitaristicCities.Remove(cityToFollow);
-        }
-        
+        cityToFollow.ChangeCapital(true);
         cityToFollow.type = (City.CityType.Political);
 
-        s.Pulse(cityToFollow.tile.transform.Find("Details"), 1.3f, 0.225f);
-        Sound.Play(SoundType.ADD_CORE);
+        s.Pulse(transform, 1.3f, 0.225f);
+        GameSounds.instance.PlayCoinSound();
         EventManager.Instance.InvokeOnCityDataChanged(cityToFollow);
         EventManager.Instance.InvokeOnMapChanged();
     }
 
     public void IncrementActionAchievement()
     {
-        if (GameAchievements.Instance.actionHero == 0)
+        if (Events.instance.achievementData.actionHero == 0)
         {
-            GameAchievements.Instance.IncreaseActionAchievement(10);
-            GameAchievements.Instance.actionHero++;
+            Events.instance.achievementData.IncreaseActionAchievement(10);
+            Events.instance.achievementData.actionHero++;
         }
-        else if (GameAchievements.Instance.actionHero == 10)
+        else if (Events.instance.achievementData.actionHero == 10)
         {
-            GameAchievements.Instance.actionHero = 40;
-            GameAchievements.Instance.IncreaseActionAchievement(30);
+            Events.instance.achievementData.actionHero = 40;
+            Events.instance.achievementData.IncreaseActionAchievement(30);
         }
     }
 
@@ -241,6 +217,8 @@ public class CityPopup : MySingleton<CityPopup>, IPointerEnterHandler, IPointerE
         cityName.text = city.name;
         CheckRightfulOwner();
     }
+
+    public void CheckRightfulOwner(City city) => CheckRightfulOwner();
 
     public void CheckRightfulOwner()
     {

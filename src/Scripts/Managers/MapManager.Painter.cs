@@ -26,9 +26,31 @@ public partial class MapManager
     [SerializeField] public Material waterMaterial;
     [SerializeField] public Texture2D[] waterNoiseTexture;
 
-    /// <summary>A left or right click landed on the map.</summary>
-    public static event Action onLeftClick, onRightClick;
+    /// <summary>A tap landed on the map (Inputs.ActionForTap).</summary>
+    public static event Action onLeftClick;
     public static void InvokeLeftClick() => onLeftClick?.Invoke();
+    /// <summary>A click landed off the UI (Inputs tells of those).</summary>
+    public static event Action onRightClick { add => Inputs.onNonUIClick += value; remove => Inputs.onNonUIClick -= value; }
+
+    /// <summary>The label a city shows on the map (its name, gold and icons; a press opens its popup).</summary>
+    [SerializeField] public CityLogic cityLabelPrefab;
+    [SerializeField] public Transform cityLabelParent;
+    public readonly Dictionary<City, CityLogic> cityLabels = new Dictionary<City, CityLogic>();
+
+    /// <summary>Each new city gets its label over its tile; a razed city's label is hidden.</summary>
+    public void LateUpdate()
+    {
+        foreach (City city in Events.allCities.Where(c => !cityLabels.ContainsKey(c)).ToList())
+        {
+            CityLogic label = Instantiate(cityLabelPrefab, cityLabelParent);
+            label.gameObject.SetActive(true);
+            label.transform.position = new Vector3(city.tile.x, city.tile.y, 0);
+            label.mainCamera = Camera.main;
+            label.Initialize(city);
+            city.onCityDestroyed += label.CityDestroyed;
+            cityLabels[city] = label;
+        }
+    }
 
     public LandTile GetTileAt(Vector2 worldPosition) => Map.instance.GetTileAt(worldPosition);
 

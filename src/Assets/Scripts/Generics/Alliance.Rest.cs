@@ -14,6 +14,13 @@ public partial class Alliance
         this.ne = ne;
     }
 
+    /// <summary>The nation joins the alliance.</summary>
+    public void AddToAlliance(Nation nation)
+    {
+        ids.AddDistinct(nation.id);
+        nation.alliance = this;
+    }
+
     /// <summary>The first member leads.</summary>
     [JsonIgnore] public Nation leader => ids.Count > 0 ? Events.GetN(ids[0]) : null;
 

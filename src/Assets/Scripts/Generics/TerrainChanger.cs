@@ -6,4 +6,7 @@ public static class TerrainChanger
         city.type = type;
         EventManager.Instance.InvokeOnCityDataChanged(city);
     }
+
+    /// <summary>The city is razed from the map.</summary>
+    public static void DeleteCity(City city) => city.PickForDeletion();
 }

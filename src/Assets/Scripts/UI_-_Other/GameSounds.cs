@@ -10,6 +10,7 @@ public class GameSounds : MySingleton<GameSounds>
     public AudioClip death;
     public AudioClip spawn;
     public AudioClip coins;
+    public AudioClip click;
     public AudioSource audioSource;
 
     public override void Awake()
@@ -63,5 +64,10 @@ public class GameSounds : MySingleton<GameSounds>
     public void PlayPuppetSound()
     {
         audioSource.PlayOneShot(puppetSound);
+    }
+
+    public void PlayClickSound()
+    {
+        audioSource.PlayOneShot(click);
     }
 }

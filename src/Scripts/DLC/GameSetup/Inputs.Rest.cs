@@ -40,6 +40,7 @@ public partial class Inputs
     public void ActionForTap(MapUtils.ClickTarget target)
     {
         GameLogic.instance.selectedNation = target == MapUtils.ClickTarget.Map ? tileUnderMouse?.owner : null;
+        if (target == MapUtils.ClickTarget.Map) MapManager.InvokeLeftClick();
         Map.instance.UpdateWholeMap();
     }
 
