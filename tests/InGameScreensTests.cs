@@ -146,7 +146,7 @@ public class InGameScreensTests
     }
 
     [Fact]
-    public void F4_MapLabelsSitOnTheirLandAndTheBiggestNationIsHighlighted()
+    public void F4_NationAllianceAndCityLabelsSitOnTheirLandAndTheBiggestNationIsHighlighted()
     {
         Nation[] n = Game(2, 30, 20);
         Events.instance.DoAlliance(n[0], n[1]);
@@ -157,6 +157,8 @@ public class InGameScreensTests
             Assert.Equal(nation.name, nation.nameUI.text);
             Assert.Equal(nation.center.GetCenter(), label.position);
         }
+        foreach (City city in Events.allCities)
+            Assert.Equal(new Vector3(city.tile.x, city.tile.y, 0), MapManager.instance.cityLabels[city].transform.position);
         BigAllianceName allianceLabel = Events.alliances[0].displayName.GetComponent<BigAllianceName>();
         Vector3 at = allianceLabel.transform.position;
         Assert.Same(Events.alliances[0], allianceLabel.alliance);
