@@ -10,10 +10,10 @@ using Xunit;
 
 public class MenuTests
 {
-    static MainMenu Menu => Play.Find<MainMenu>();
+    internal static MainMenu Menu => Play.Find<MainMenu>();
 
     /// <summary>A press as the player's pointer gives it: the click sound, then the button's action or the toggle's switch.</summary>
-    static void Press(Component control)
+    internal static void Press(Component control)
     {
         control.GetComponent<ButtonSoundTrigger>()?.OnPointerDown(new PointerEventData());
         if (control is Toggle toggle) toggle.isOn = !toggle.isOn;
@@ -24,14 +24,14 @@ public class MenuTests
     static MenuListRow[] Rows(ListingPage page) => page.listContent.GetComponentsInChildren<MenuListRow>(true);
     static string[] Shown(ListingPage page) => Rows(page).Where(r => r.gameObject.activeSelf).Select(r => r.title.text).ToArray();
 
-    static void Pick(ListingPage page, string title)
+    internal static void Pick(ListingPage page, string title)
     {
         Rows(page).Single(r => r.title.text == title).toggle.isOn = true;
         Play.Frames(1);
     }
 
     /// <summary>A played world kept on disk as the save "Autumn", the scenario "Border Dispute" and the map "Plains", then the game started again.</summary>
-    static GameData SavedGameThenRestart()
+    internal static GameData SavedGameThenRestart()
     {
         Worlds.Generate(2, 12, 8);
         var data = new GameData();

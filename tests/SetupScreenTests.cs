@@ -259,6 +259,35 @@ public class SetupScreenTests
     }
 
     [Fact]
+    public void E5_TheMenuOpensAScenarioToEditInTheToolsAndAMapInTheRandomSimulation()
+    {
+        MenuTests.SavedGameThenRestart();
+        MenuTests.Press(MenuTests.Menu.scenariosTgl);
+        var scenarios = MenuTests.Menu.scenariosView.GetComponent<ListingPage>();
+        MenuTests.Pick(scenarios, "Border Dispute");
+        MenuTests.Press(scenarios.showcase.editButton);
+        Play.Frames(120);
+        SetupUI ui = SetupUI.instance;
+        Assert.True(ui._scenarioView.activeSelf);
+        Press(ui._fillEmptyFlags);
+        Press(ui._saveScenarioButton);                      // saved under its own name
+        Assert.Equal("Scenario 'Border Dispute' saved!", ModalAlertPanel.instance._titleText.text);
+
+        Scenes.Start();
+        Play.Frames(1);
+        MenuTests.Press(MenuTests.Menu.newGameTgl);
+        var maps = MenuTests.Menu.newGameView.GetComponent<ListingPage>();
+        MenuTests.Pick(maps, "Plains");
+        MenuTests.Press(maps.showcase.playButton);
+        Play.Frames(120);
+        ui = SetupUI.instance;
+        Assert.True(ui._randomSimulationView.activeSelf && !ui._scenarioView.activeSelf);
+        Assert.NotEmpty(Events.activeNations);
+        Press(ui._playRandomButton);
+        Assert.True(GameManager.isPlaying);
+    }
+
+    [Fact]
     public void E5_TheRandomSimulationSpawnsNationsAndStarts()
     {
         GameManager.isPlaying = false;

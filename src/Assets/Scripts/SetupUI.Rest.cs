@@ -21,6 +21,11 @@ public partial class SetupUI {
             PlayerSetup.i.selectedNation.backgroundColor = color;
             _nationNameBackground.color = color;
         };
+        // A scenario the menu opened for editing comes up in the scenario tools, under its name.
+        if (Settings.initState != Settings.InitState.EditScenario) return;
+        Settings.initState = Settings.InitState.PlayScenario;
+        _scenarioName = PersistentDataManager.Instance.GetDataCollection().name;
+        InitScenarioToolsUI();
     }
 
     public void ApplyFlags(Texture2D flag, Texture2D overlay) {

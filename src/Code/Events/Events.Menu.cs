@@ -14,7 +14,7 @@ public partial class Events
     }
 
     /// <summary>
-    /// A save or scenario is rebuilt (LoadData); a map gets its world from its terrain and nations spawn on it.
+    /// A save or scenario is rebuilt (LoadData); a map gets its world from its terrain and nations spawn on it (the random simulation).
     /// Nothing is chosen when the scene starts on its own (the collection a scene load gives is nameless).
     /// </summary>
     public void StartChosenWorld(Scene scene, LoadSceneMode mode)
@@ -26,7 +26,7 @@ public partial class Events
         if (chosen.dataType == DataType.MAP)
         {
             Map.instance.CreateMapFromTexture(chosen.mapTexture);
-            GenerateNations();
+            SetupUI.instance.InitRandomSimulationUI();      // nations spawn; the random simulation's Play starts it
         }
         else
             LoadData(chosen.gameData);

@@ -80,6 +80,7 @@ public class ListingPage_Scenarios : ListingPage
         Main.instance.dataLibrary.currentlyLoadedData = selectedRow.GetDataCollection();
         GameManager.isPlaying = false;
         GameManager.gameOver = false;
+        Settings.initState = Settings.InitState.EditScenario;
         GameManager.sceneToLoad = "SampleScene";
         SceneManager.LoadScene("Game_LoadingScreen");
     }
