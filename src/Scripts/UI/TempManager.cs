@@ -36,9 +36,11 @@ public class TempManager : MySingleton<TempManager>
 
     public void SetClickedNation(Nation nation) => GameLogic.instance.selectedNation = nation;
 
+    /// <summary>In the game scene (the one with a GameLogic) the selection is followed.</summary>
     public void Start()
     {
-        GameLogic.instance.onSelectedNationChanged.AddListener(OpenNationView);
+        if (GameLogic.instance)
+            GameLogic.instance.onSelectedNationChanged.AddListener(OpenNationView);
     }
 
     /// <summary>Whatever selects a nation (a click on the map, a row of a list), the nation panel opens on it, or closes with none.</summary>
