@@ -10,6 +10,8 @@ public class BigAllianceName : MonoBehaviour
     public AnimationCurve curve;
     [SerializeField]
     public TextMeshProUGUI text;
+    [SerializeField]
+    public FontSwitcher fontSwitcher;
 
     public float updateTimer;
     public Alliance alliance;

@@ -7,6 +7,8 @@ public class BigNationName : MonoBehaviour
     public AnimationCurve curve;
     [SerializeField]
     public TextMeshProUGUI text;
+    [SerializeField]
+    public FontSwitcher fontSwitcher;
 
     public Nation nation;
     public int cachedCityCount;
