@@ -68,6 +68,7 @@ public static partial class Scenes
         var actions = Child<NationActionsView>(canvas, "Nation Actions");
         GameObject a = actions.gameObject;
         actions._wars_attack = Switching(a, "Attack", on => TempManager.instance.canAttackAnyNation = on);
+        actions._wars_attack.group = Object.FindObjectOfType<Inputs>().leftClickPreventerToggles = a.AddComponent<ToggleGroup>();   // while on, a map click goes to the action
         actions._alliance_leave = Pressing(a, "Leave Alliance", actions.LeaveAlliance);
         actions._self_name = Labelled(a, "Rename", actions.Rename);
         actions._self_color = Switching(a, "Colour", actions.Recolor);

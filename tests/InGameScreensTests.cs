@@ -67,7 +67,10 @@ public class InGameScreensTests
 
         Nation foe = n.Skip(2).First(x => Events.instance.NationsCanFight(target, x, true));
         actions._wars_attack.isOn = true;
-        actions.PerformOrCancelAction(foe.tiles.First(t => t != foe.capital));   // the next click on the map
+        LandTile tile = foe.tiles.First(t => t != foe.capital);               // the next click on the map
+        Inputs.instance.inputs.Land.Mouse.Trigger((Vector2)Camera.main.WorldToScreenPoint(new Vector3(tile.x, tile.y, 0)));
+        Play.Frames(1);
+        Inputs.instance.inputs.Land.Click.Trigger();
         Assert.True(target.IsWarEnemyOf(foe));
         Assert.False(TempManager.instance.canAttackAnyNation);
         Assert.Equal(1000 - TempManager.MANUAL_ACTION_COST, n[0].gold);

@@ -98,11 +98,13 @@ public class NationActionsView : MySingleton<NationActionsView> {
 
 
   public void Start() {	
+    Inputs.leftClickWhileToggleOn += PerformOrCancelAction;
     selectedNation?.onDiplomacyChanges.AddListener(FollowNationChanges);
     selectedNation?.onRevolt.AddListener(OnSelectedNationChanged);
   }	
 
   public void OnDisable() {
+    Inputs.leftClickWhileToggleOn -= PerformOrCancelAction;
     selectedNation?.onDiplomacyChanges.RemoveListener(FollowNationChanges);
     selectedNation?.onRevolt.RemoveListener(OnSelectedNationChanged);
   }

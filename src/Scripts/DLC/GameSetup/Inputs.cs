@@ -87,6 +87,7 @@ public partial class Inputs : MySingleton<Inputs>
     public void EnableInputs()
     {
         inputs.Land.Click.started += OnLeftStarted;
+        inputs.Land.Click.performed += OnLeftClick;
         inputs.Land.Hold.started += OnLeftHold;
         inputs.Land.Tap.performed += OnLeftTap;
         inputs.Land.RightClick.performed += OnRightClick;
