@@ -136,6 +136,7 @@ public static partial class Scenes
         flagToggle.toggle = flagToggle.gameObject.AddComponent<Toggle>();
         flagToggle.image = Child<AspectRawImage>(flagToggle.gameObject, "Flag", new Vector2(0, 40));
         packs.flagTogglePrefab = flagToggle.gameObject;
+        WorkshopShare(canvas);
     }
 
     /// <summary>A colour picker: hue slider, hex field and saturation-value square.</summary>

@@ -114,6 +114,7 @@ public static partial class Scenes
 
         Child<ModalRandomNames>(canvas, "Random Names");
         Dialogs(canvas);
+        StoreAndLocks(canvas);
     }
 
     /// <summary>A listing page: the search field, the list and its row, the showcase with its buttons.</summary>
@@ -147,6 +148,7 @@ public static partial class Scenes
             showcase.itemTitleInput = Child<TMP_InputField>(showcase.gameObject, "Title");
             MenuButton(page.gameObject, "New Map", page.CreateNewItem);
         }
+        WorkshopPage(page);
         page.gameObject.SetActive(false);
         return page;
     }

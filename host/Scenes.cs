@@ -123,6 +123,7 @@ public static partial class Scenes
         // Input: the map's actions, the event system and the on-screen joysticks.
         new GameObject("Inputs", typeof(Inputs), typeof(UnityEngine.EventSystems.EventSystem), typeof(DLCV2.ChangingTurns));
         new GameObject("Mobile Joysticks", typeof(MobileJoysticks));
+        new GameObject("Rich Presence", typeof(RichPresenceTimer));
 
         var managers = new GameObject("Managers", typeof(GameManager), typeof(GameLogic), typeof(NationManager), typeof(TileManager),
             typeof(OpinionManager), typeof(EconomyManager), typeof(SkipManager), typeof(UIManager), typeof(RandomNamesV2));

@@ -1,5 +1,6 @@
 // Stand-in for what a Unity scene file and the serializer provide: after a host builder has made a scene,
-// every unassigned serialized reference is filled as a scene would have it, and Instantiate clones a tree.
+// every unassigned serialized reference is filled as a scene would have it, and Instantiate clones a tree
+// (or a texture's pixels).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -88,6 +89,12 @@ namespace StandIn
     {
         public static UnityEngine.Object Clone(UnityEngine.Object original, Transform parent)
         {
+            if (original is Texture2D texture)                        // a texture: a copy of its pixels
+            {
+                var pixels = new Texture2D(texture.width, texture.height) { name = texture.name, filterMode = texture.filterMode };
+                pixels.SetPixels(texture.GetPixels());
+                return pixels;
+            }
             GameObject source = original is Component c ? c.gameObject : (GameObject)original;
             var map = new Dictionary<UnityEngine.Object, UnityEngine.Object>();
             var made = new List<Component>();

@@ -96,6 +96,9 @@ namespace UnityEngine
             return stream.ToArray();
         }
 
+        /// <summary>No JPEG encoder here: the pixels come PNG-encoded, which LoadImage reads back as it reads a JPEG in Unity.</summary>
+        public byte[] EncodeToJPG() => EncodeToPNG();
+
         public bool LoadImage(byte[] data)
         {
             Png png;

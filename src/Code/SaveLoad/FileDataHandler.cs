@@ -420,6 +420,9 @@ public class FileDataHandler
     static DataCollection FromFolder(DataCollection collection, string folder)
     {
         collection.internalName = folder;
+        // A WORKSHOP ITEM'S FOLDER IS NAMED BY ITS ITEM ID
+        if (collection.dataSource == DataCollection.DataSource.WORKSHOP && ulong.TryParse(folder, out ulong item))
+            (collection.workshopItemId, collection.workshopState) = (item, WorkshopState.Loaded);
         return collection;
     }
 }

@@ -9,6 +9,6 @@ public class LockWithAd : MonoBehaviour, IPointerClickHandler
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        ModalCreator.Instance.Create(ModalType.BUTTON_IS_LOCKED);
+        ModalWindowPanel.current.ShowLoc(titleLoc, "BUTTON_IS_LOCKED", null);
     }
 }

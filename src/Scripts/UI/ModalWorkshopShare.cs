@@ -58,6 +58,7 @@ public class ModalWorkshopShare : MySingleton<ModalWorkshopShare> {
     isActive = false;
     modalWindow.localScale = Vector3.zero;
     darkBackground.gameObject.SetActive(false);
+    SteamManager.Instance.CreatedItemsLoaded += CreatedItemsLoaded;
   }
 
   public void Rules() {

@@ -6,6 +6,9 @@ using UnityEngine.UI;
 
 public static class ExtensionMethods
 {
+    /// <summary>"AltHistory" as "Alt History": a space before each capital that follows a small letter.</summary>
+    public static string AddSpacesBeforeUpperCase(this string text) => System.Text.RegularExpressions.Regex.Replace(text, "(?<=[a-z])(?=[A-Z])", " ");
+
     #region Color
     public static Color WithAlpha(this Color c, float alpha) => new Color(c.r, c.g, c.b, alpha);
 

@@ -188,9 +188,7 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
         string flags = Convert.ToBase64String(selectedGroup.groupTexture.EncodeToPNG());
         string itemContent = new WorkshopItemContent(name, author, version, flags, WorkshopContentType.DefaultFlag).ToJson();
         Debug.Log(itemContent);
-        string upload = System.IO.Path.Combine(Application.persistentDataPath, "WorkshopUploads", System.IO.Path.GetRandomFileName());
-        System.IO.Directory.CreateDirectory(upload);
-        System.IO.File.WriteAllText(System.IO.Path.Combine(upload, "item.json"), itemContent);
+        SteamWorkshop.BeginUpload(System.IO.Path.GetRandomFileName(), itemContent, selectedGroup.groupTexture);
     }
 
     public Color[] GetFlagColorsAtIndex(int index, Texture2D flagCanvas)

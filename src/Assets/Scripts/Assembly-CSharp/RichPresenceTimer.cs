@@ -36,7 +36,7 @@ public class RichPresenceTimer : MonoBehaviour
 
     public void Update()
     {
-        if (!Settings.fullVersion || PauseMenu.IsGamePaused()) return;
+        if (!Settings.fullVersion || PauseManager.instance.paused) return;
 
         if(!Settings.richPresence)
         {
@@ -44,14 +44,15 @@ public class RichPresenceTimer : MonoBehaviour
             return;
         }
 
+        if (!startTimeSet) StartNewTimer();
         timer -= Time.deltaTime;
 
-        if (timer <= 0f && mc != null)
+        if (timer <= 0f && Events.allNations?.Count > 0)
         {
-            if (IsTranslationLanguageEnglish())
-                SteamFriends.SetRichPresence("status", $"Year {mc.worldTime.year}: {mc.nationsRepository.allNations.Max(o => o.cities.Count)} cities");
+            if (RandomNamesV2.IsTranslationLanguageEnglish())
+                SteamFriends.SetRichPresence("status", $"Year {WorldTime.instance.GetYearText()}: {Events.allNations.Max(o => o.cities.Count)} cities");
             else
-            SteamFriends.SetRichPresence("status", $"{Localize("statistics.year")} {mc.worldTime.year}: {Localize("customNations.cities", mc.nationsRepository.allNations.Max(o => o.cities.Count))}");
+            SteamFriends.SetRichPresence("status", $"{Localization.Get("statistics.year")} {WorldTime.instance.GetYearText()}: {Localization.Format("customNations.cities", Events.allNations.Max(o => o.cities.Count))}");
 
             timer = 5f;
         }

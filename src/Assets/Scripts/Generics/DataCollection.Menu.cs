@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 
@@ -11,7 +12,7 @@ public partial class DataCollection
     public string file => name;
     public DataSource source => dataSource;
     public GameData scenarioData => gameData;
-    public string gameName => GetNameLocalized();
+    public string gameName { get => GetNameLocalized(); set => filename = value; }
     public string saveTitle => name;
     public string saveDescription => GetTypeText();
     public ulong workshopID { get => workshopItemId; set => workshopItemId = value; }
@@ -26,6 +27,22 @@ public partial class DataCollection
     /// <summary>Made by a version of the game this one reads.</summary>
     public bool hashIsValid => gameData?.version == null || FileDataHandler.GetCombatableVersions().Contains(gameData.version);
     public int unixDateCreated => lastEdited == default ? 0 : (int)new System.DateTimeOffset(lastEdited).ToUnixTimeSeconds();
+
+    /// <summary>The file it is kept in: under Saves/, Scenarios/ or Maps/ (the Workshop's under workshop/), in its folder when it has one.</summary>
+    public string path => Path.Combine(Application.persistentDataPath, dataSource == DataSource.WORKSHOP ? "workshop" : isMap() ? "Maps" : dataType == DataType.SAVE ? "Saves" : "Scenarios",
+        string.IsNullOrEmpty(internalName) ? name + ".json" : Path.Combine(internalName, name + ".json"));
+    /// <summary>The picture its Workshop item shows: the map's image, or the scenario's map drawn from its data.</summary>
+    public Texture2D mapThumbnailBase => mapTexture ?? Map.TerrainImage(gameData);
+
+    /// <summary>Where it stands with the Workshop, and what the Workshop page's button does with it next.</summary>
+    public WorkshopState workshopState;
+    public ButtonAttachment buttonAttachment;
+    /// <summary>Its place among the Workshop items the game plays with; 9999 while it is not one of them.</summary>
+    public int loadOrder = 9999;
+
+    public enum VisibilityTypes { Public, FriendsOnly, Private, Unlisted }
+    /// <summary>Who sees its Workshop item, as the account's items were last listed.</summary>
+    public VisibilityTypes Visibility => (VisibilityTypes)SteamWorkshop.publishedWorkshopItems.Find(item => item.m_nPublishedFileId.m_PublishedFileId == workshopID).m_eVisibility;
 
     public MapSize size
     {

@@ -23,7 +23,7 @@ public static class SteamWorkshop
     public const string TAG_F_FLAGPACKS = "Flag Packs";
 
     public static Steamworks.CallResult<CreateItemResult_t> itemCreatedResult = new Steamworks.CallResult<CreateItemResult_t>();
-    public static Steamworks.CallResult<SubmitItemUpdateResult_t> itemSubmittedResult = new Steamworks.CallResult<SubmitItemUpdateResult_t>();
+    public static Steamworks.CallResult<SubmitItemUpdateResult_t> itemSubmittedResult = new Steamworks.CallResult<SubmitItemUpdateResult_t>(OnSubmitItem);
     public static Steamworks.CallResult<SteamUGCQueryCompleted_t> loadCreatedItemsResult = new Steamworks.CallResult<SteamUGCQueryCompleted_t>();
     public static Steamworks.CallResult<SteamUGCQueryCompleted_t> metadataLoadResult = new Steamworks.CallResult<SteamUGCQueryCompleted_t>();
 
@@ -90,7 +90,7 @@ public static class SteamWorkshop
         {
             Debug.Log("Updating " + item.itemTitle);
             SteamAPICall_t call = SteamUGC.SubmitItemUpdate(itemUpdateHandle, null);
-            SteamWorkshopController.Instance.ui.SetStatusMessage("Uploading...");
+            SetStatusMessage("Uploading...");
             itemSubmittedResult.Set(call);
         }
         else
@@ -99,7 +99,7 @@ public static class SteamWorkshop
             SteamUGC.SetItemVisibility(itemUpdateHandle, item.visibility);
             SteamUGC.SetItemTags(itemUpdateHandle, item.itemTags);
             SteamAPICall_t call = SteamUGC.SubmitItemUpdate(itemUpdateHandle, null);
-            SteamWorkshopController.Instance.ui.SetStatusMessage("Uploading...");
+            SetStatusMessage("Uploading...");
             itemSubmittedResult.Set(call);
         }
     }
@@ -121,7 +121,7 @@ public static class SteamWorkshop
 
             List<string> stringList = new List<string>();
             // Always
-            if (itemToSubmit.contentType == ContentType.Map)
+            if (itemToSubmit.type == WorkshopContentType.Map)
                 stringList.Add("Map");
             else
                 stringList.Add("Scenario");
@@ -162,13 +162,13 @@ public static class SteamWorkshop
                 stringList.Add(s);
             }
 
-            if (itemToSubmit.contentType == ContentType.Map && !itemToSubmit.denyAscendantContent)
+            if (itemToSubmit.type == WorkshopContentType.Map && !itemToSubmit.denyAscendantContent)
             {
                 stringList.Add("Starting Area " + (hasStartingArea ? "yes" : "no"));
                 stringList.Add("Unclaimed Area " + (hasUnclaimedArea ? "yes" : "no"));
                 stringList.Add("Claimed Area " + (hasClaimedArea ? "yes" : "no"));
             }
-            SteamWorkshopController.Instance.ui.SetStatusMessage("Gathering information...");
+            SetStatusMessage("Gathering information...");
             Debug.Log("What the shit");
             #endregion
             #region Thumbnail
@@ -191,7 +191,7 @@ public static class SteamWorkshop
                                   thumbnailTexture.height +
                                   "px > 512px x 512px. Resizing to Max Width\nSave Path: " + Application.persistentDataPath +
                                   "/temp_thumbnail.jpg");
-                        thumbnailTexture = Texture2DExtensions.ResizedByWidth(thumbnailTexture, 512);
+                        thumbnailTexture = thumbnailTexture.ScaleImage(512, thumbnailTexture.height * 512 / thumbnailTexture.width);
                         File.Delete(Application.persistentDataPath +
                                     "/temp_thumbnail.jpg"); // remove temporary resized jpg elsewhere
                         byte[] bytesJPG = thumbnailTexture.EncodeToJPG();
@@ -221,7 +221,7 @@ public static class SteamWorkshop
                     Debug.Log(itemToSubmit.itemTitle + " thumbnail size too large: " + thumbnailTexture.width + "px x " + thumbnailTexture.height +
                    "px > 512px x 512px. Resizing to Max Width\nSave Path: " + Application.persistentDataPath +
                    "/temp_thumbnail" + (type.Contains(".png") ? ".png" : ".jpg"));
-                    thumbnailTexture = Texture2DExtensions.ResizedByWidth(thumbnailTexture, 512);
+                    thumbnailTexture = thumbnailTexture.ScaleImage(512, thumbnailTexture.height * 512 / thumbnailTexture.width);
                     File.Delete(Application.persistentDataPath +
                                 "/temp_thumbnail" + (type.Contains(".png") ? ".png" : ".jpg")); // remove temporary resized jpg elsewhere
                     byte[] bytesJPG = thumbnailTexture.EncodeToJPG();
@@ -249,12 +249,12 @@ public static class SteamWorkshop
         if (pCallback.m_eResult == EResult.k_EResultOK)
         {
             Debug.Log("Item Updated or Created");
-            SteamWorkshopController.Instance.ui.SetStatusMessage("Your submission is now being reviewed!");
+            SetStatusMessage("Your submission is now being reviewed!");
         }
         else
         {
             Debug.LogWarning("Something went wrong when trying to submit an item! Result: " + pCallback.m_eResult);
-            SteamWorkshopController.Instance.ui.SetStatusMessage("Submission has failed!");
+            SetStatusMessage("Submission has failed!");
         }
         LoadCreatedItems();
     }
@@ -267,17 +267,17 @@ public static class SteamWorkshop
 
         switch (dataType)
         {
-            case DataType.SteamMap:
-                foreach (DataCollection map in GameScenes.SteamMaps.All)
+            case DataType.MAP:
+                foreach (DataCollection map in MenuDataManager.Instance.workshopMaps.Values)
                 {
-                    metaPath = map.path.Replace("Map.json", Globalization.METAFILE_NAME);
+                    metaPath = map.path.Replace("Map.json", "_metadata.txt");
 
                     if (File.Exists(metaPath)) paths.Add(map.path);
                 }
                 return paths;
 
-            case DataType.SteamScenario:
-                foreach (DataCollection scenario in GameScenes.SteamMaps.All)
+            case DataType.SCENARIO:
+                foreach (DataCollection scenario in MenuDataManager.Instance.workshopMaps.Values)
                 {
                     metaPath = scenario.path.Replace("Map.json", "_metadata.txt");
 
@@ -290,8 +290,8 @@ public static class SteamWorkshop
         }
     }
 
-    public static List<SteamUGCDetails_t> publishedWorkshopItems;
-    public static List<SteamUGCDetails_t> subscribedWorkshopItems;
+    public static List<SteamUGCDetails_t> publishedWorkshopItems = new List<SteamUGCDetails_t>();
+    public static List<SteamUGCDetails_t> subscribedWorkshopItems = new List<SteamUGCDetails_t>();
 
     private static Action<List<SteamUGCDetails_t>> onItemRequestComplete;
 
@@ -386,4 +386,96 @@ public static class SteamWorkshop
             return path;
         return "";
     }
+
+    // ---- What the game's other names for the Workshop ask of it (SteamManager, LevelManager.BeginUpload,
+    // SteamWorkshopController's status line): the same items and calls, kept here.
+
+    /// <summary>The Workshop's last word to the player ("Uploading...", "Submission has failed!"), shown on the alert banner.</summary>
+    public static string statusMessage;
+
+    public static void SetStatusMessage(string message)
+    {
+        statusMessage = message;
+        Debug.Log("Workshop: " + message);
+        if (ModalAlertPanel.Instance != null) ModalAlertPanel.Instance.Show("Steam Workshop", message, false);
+    }
+
+    /// <summary>Creates a new item for the content; once created, OnCreateItem readies it, its title, description, content, preview, visibility and tags are submitted, and the caller learns its id.</summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static void CreateItem(WorkshopItemContent item, Action<PublishedFileId_t> onCreated = null)
+    {
+        itemToSubmit = item;
+        SetStatusMessage("Creating item...");
+        SteamAPICall_t call = SteamUGC.CreateItem(SteamUtils.GetAppID(), EWorkshopFileType.k_EWorkshopFileTypeCommunity);
+        itemCreatedResult.Set(call, delegate (CreateItemResult_t result, bool ioFailure)
+        {
+            OnCreateItem(result, ioFailure);
+            if (result.m_eResult != EResult.k_EResultOK)
+            {
+                SetStatusMessage("Submission has failed!");
+                return;
+            }
+            item.itemId = result.m_nPublishedFileId;
+            SubmitToWorkshop(item, false, 0);
+            onCreated?.Invoke(item.itemId);
+        });
+    }
+
+    /// <summary>
+    /// Shares content made in the game (a flag pack): its file and preview go in an upload folder, the share modal
+    /// lists the account's items, and its confirm creates a new item from the folder, or updates the item picked.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static void BeginUpload(string folderName, string content, Texture2D preview)
+    {
+        string upload = Path.Combine(Application.persistentDataPath, "WorkshopUploads", folderName);
+        Directory.CreateDirectory(upload);
+        File.WriteAllText(Path.Combine(upload, "item.json"), content);
+        File.WriteAllBytes(Path.Combine(upload, "preview.png"), preview.EncodeToPNG());
+
+        SteamManager.Instance.SelectedMod = null;
+        ModalWorkshopShare.Instance.Show(folderName, delegate (WorkshopItemContent item, int itemIndex)
+        {
+            item.type = WorkshopContentType.DefaultFlag;
+            item.itemContentFolder = upload;
+            item.itemPreviewFile = Path.Combine(upload, "preview.png");
+            item.itemTags = new List<string> { TAG_F_FLAGPACKS };
+            if (SteamManager.Instance.SelectedMod == null)
+            {
+                CreateItem(item);
+                return;
+            }
+            item.itemId = SteamManager.Instance.SelectedMod.details.m_nPublishedFileId;
+            SubmitToWorkshop(item, true, itemIndex);
+        });
+        LoadCreatedItems();
+    }
+
+    /// <summary>Lists the items this account is subscribed to (installed), into subscribedWorkshopItems.</summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static void LoadSubscribedItems()
+    {
+        UGCQueryHandle_t handle = SteamUGC.CreateQueryUserUGCRequest(SteamUser.GetSteamID().GetAccountID(), EUserUGCList.k_EUserUGCList_Subscribed, EUGCMatchingUGCType.k_EUGCMatchingUGCType_All, EUserUGCListSortOrder.k_EUserUGCListSortOrder_TitleAsc, SteamUtils.GetAppID(), SteamUtils.GetAppID(), 1);
+        Steamworks.CallResult<SteamUGCQueryCompleted_t>.Create(OnItemQueryCompleted).Set(SteamUGC.SendQueryUGCRequest(handle));
+    }
+
+    /// <summary>Unsubscribes from the item (its content leaves the disk) and deletes it from the Workshop.</summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static void UnsubscribeAndDelete(PublishedFileId_t itemId)
+    {
+        SteamUGC.UnsubscribeItem(itemId);
+        SteamUGC.DeleteItem(itemId);
+    }
+
+    /// <summary>Gives the item the tags of a comma-separated list.</summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public static void UpdateTags(PublishedFileId_t itemId, string tags)
+    {
+        UGCUpdateHandle_t handle = SteamUGC.StartItemUpdate(SteamUtils.GetAppID(), itemId);
+        SteamUGC.SetItemTags(handle, tags.Split(','));
+        itemSubmittedResult.Set(SteamUGC.SubmitItemUpdate(handle, null));
+    }
+
+    /// <summary>Opens a web page in the Steam overlay.</summary>
+    public static void OpenUrl(string url) => SteamFriends.ActivateGameOverlayToWebPage(url);
 }

@@ -4,9 +4,7 @@ using System.IO;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-#if STEAM_WORKSHOP
 using Steamworks;
-#endif
 using TMPro;
 using UnityEngine.SceneManagement;
 
@@ -70,7 +68,6 @@ public class DataShowcase : MonoBehaviour
     [SerializeField] public Button rulesButton;
     [SerializeField] public Button cancelButton;
 
-#if STEAM_WORKSHOP
     public void OnEnable()
     {
         Main.instance.steamManager.onWorkshopItemsRecieved += BuildCreatedItemsListOptions;
@@ -81,7 +78,6 @@ public class DataShowcase : MonoBehaviour
         Main.instance.steamManager.onWorkshopItemsRecieved -= BuildCreatedItemsListOptions;
     }
 
-#endif
 
     /// <summary>
     /// whether to show the updating screen with the preset workshop options
@@ -98,7 +94,6 @@ public class DataShowcase : MonoBehaviour
 
     }
 
-#if STEAM_WORKSHOP
     /// <summary>
     /// When a steam query is completed, this creates all the workshop options for the author to choose between
     /// </summary>
@@ -106,7 +101,7 @@ public class DataShowcase : MonoBehaviour
     public void BuildCreatedItemsListOptions(List<SteamUGCDetails_t> publishedItems)
     {
         List<TMP_Dropdown.OptionData> options = new List<TMP_Dropdown.OptionData>();
-        bool isAGameToSave = Main.instance.dataLibrary.loadedData.id != "";
+        bool isAGameToSave = !string.IsNullOrEmpty(Main.instance.dataLibrary.currentlyLoadedData?.name);
         string fileName = "";
         if (isAGameToSave)
         {
@@ -118,7 +113,7 @@ public class DataShowcase : MonoBehaviour
             }
             else
             {
-                fileName = Main.instance.dataLibrary.currentlyLoadedData.id;
+                fileName = Main.instance.dataLibrary.currentlyLoadedData.name;
             }
             options.Add(new TMP_Dropdown.OptionData("Create New Workshop Item: " + fileName, null));
         }
@@ -165,7 +160,6 @@ public class DataShowcase : MonoBehaviour
         });
 
     }
-#endif
     /// <summary>
     /// Updates the right half of the menu with the inputted scenario/game data
     /// </summary>
@@ -277,7 +271,6 @@ public class DataShowcase : MonoBehaviour
         }
         
         
-#if STEAM_WORKSHOP
         if (dataCollection.workshopID != 0 && listType != ListingPage.ListType.Scenarios)
         {
             string ItemSubscriptionStatusView = "";
@@ -328,9 +321,6 @@ public class DataShowcase : MonoBehaviour
             showcaseInfo.text += "\nVisibility: " + visibilityString;
         }
         else openWorkshopPageButton.gameObject.SetActive(false);
-#else
-        openWorkshopPageButton.gameObject.SetActive(false);
-#endif
 
         if (listType == ListingPage.ListType.Scenarios)
         {
@@ -351,12 +341,11 @@ public class DataShowcase : MonoBehaviour
             // This refers to the save to load when they click the 'Play Game' button
             playButton.onClick.AddListener(() => PlayButtonLock.Lock(0.69f, playButtonLock));
             
-#if STEAM_WORKSHOP
             if (dataCollection.workshopID != 0)
             {
                 Main.instance.steamManager.steamLoadedSaveFile = dataCollection.file;
-                Main.instance.dataLibrary.customSettings = new DataContainer_CustomSettings();
-                DataContainer_Diplomacy diploData = ES3.Load<DataContainer_Diplomacy>("data", dataCollection.file + "_strategy");
+                Main.instance.dataLibrary.loadedDataContainer = new DataContainer_ViewCustomMap();
+                DataContainer_Diplomacy diploData = ES3.KeyExists("data", dataCollection.file + "_strategy") ? ES3.Load<DataContainer_Diplomacy>("data", dataCollection.file + "_strategy") : null;
                 if (diploData != null)
                 {
                     presetDiplomacy.SetActive(true);
@@ -369,18 +358,15 @@ public class DataShowcase : MonoBehaviour
                     presetDiplomacy.SetActive(false);
                 }
             }
-#endif
             
             playButton.onClick.AddListener(delegate
             {
                 // - Fill in the save info in the back
                 Main.instance.dataLibrary.loadedData = dataCollection.gameData;
-#if STEAM_WORKSHOP
                 if (dataCollection.workshopID != 0)
                 {
-                    Main.instance.dataLibrary.loadedData.id = "steam_" + dataCollection.file;
+                    dataCollection.name = "steam_" + dataCollection.file;
                 }
-#endif
                 Main.instance.dataLibrary.source = dataCollection.source;
                 
                 Main.instance.dataLibrary.currentlyLoadedData = dataCollection;
@@ -394,27 +380,18 @@ public class DataShowcase : MonoBehaviour
 
         if (listType == ListingPage.ListType.Scenarios)
         {
-#if STEAM_WORKSHOP
             // If the User is playing a scenario and they collapse it and pick a save from the saves menu,
             // then pick an editable scenario, we neeed to clear that new selected scenario's data
-            if (Main.instance.dataLibrary.currentlyLoadedData.workshopID != 0)
+            if (Main.instance.dataLibrary.currentlyLoadedData?.workshopID > 0)
             {
                 // Clone all tile details
-                var tempCurrentTileDictionary = new Dictionary<Hex, HexDetails>();
-                foreach (KeyValuePair<Hex, HexDetails> entry in Main.instance.dataLibrary.currentTileDictionary)
-                {
-                    var originalTile = entry.Value;
-                    HexDetails newTile = originalTile.CloneData();
-                    tempCurrentTileDictionary.Add(entry.Key, newTile);
-                }
+                var tempCurrentTileDictionary = Main.instance.dataLibrary.loadedData?.DeepCopy();
                 // Used to edit this Steam scenario after the game has started
                 Main.instance.dataLibrary.currentlyLoadedData = dataCollection;
                 Main.instance.dataLibrary.currentlyLoadedData.workshopID = 0;
                 Main.instance.dataLibrary.currentlyLoadedData.gameName += " (Community Modified)";
-                Main.instance.dataLibrary.currentTileDictionary = tempCurrentTileDictionary;
-                Main.instance.dataLibrary.loadedData.id = "";
+                Main.instance.dataLibrary.loadedData = tempCurrentTileDictionary;
             }
-#endif
         }
 
 
@@ -465,7 +442,6 @@ public class DataShowcase : MonoBehaviour
         return totalInfo;
     }
 
-#if STEAM_WORKSHOP
     /// <summary>
     /// Shows a popup with the rules of the current scenario and its required mods
     /// </summary>
@@ -475,28 +451,28 @@ public class DataShowcase : MonoBehaviour
         var nameAndIcons = "";
         if (ES3.KeyExists("key", "scenarioData"))
         {
-            var scenarioData = ES3.Load<ScenarioData>("key", "scenarioData");
+            var scenarioData = Main.instance.dataLibrary.currentlyLoadedData;
 
-            var title = "". AddColor(NationDetails.playerColor);
-            if (scenarioData.title != "") title = scenarioData.title;
+            var title = "";
+            if (scenarioData.saveTitle != "") title = scenarioData.saveTitle;
 
             nameAndIcons = "<indent=10%>"
                 + "<size=140%> <b>" + title + "</size></b>"
                 + "<size=70%> <style=neutralTitle>| " + scenarioData.type.ToString().AddSpacesBeforeUpperCase() + "</></size>"
-                + "\n<size=90%>~ " + scenarioData.author + " ~</size>"
+                + "\n<size=90%>~ " + SteamWorkshop.GetCreatedByUser(scenarioData.workshopID) + " ~</size>"
                 + "\n<size=130%><space=18%><sprite name=flag> <sprite name=globe> <sprite name=citymap></size>";
         }
         else nameAndIcons = "<size=140%><font=\"Minecraft Ten Font SDF\"><color=#ac464f>S<color=#9e4757>Y<color=#9e4858>N<color=#924a59>T<color=#93415d>A<color=#8c485f>X<color=#874a61>T<color=#844963>E<color=#82496a>R</color></font></size>";
 
         var modsString = "";
-        var mods = ModManager.Instance.ActiveMods;
-        if (mods.Length > 0)
+        var mods = Main.instance.dataLibrary.currentlyLoadedData?.requiredMods ?? new List<string>();
+        if (mods.Count > 0)
         {
             modsString = "\n\n" + "<size=105%><b>Required mods:</b></size>";
-            foreach (ModDetails.ModData m in mods)
+            foreach (string m in mods)
             {
                 // Add the mod name to the file name
-                modsString += "\n<indent=5%><style=neutralHeader><b>" + m.name + "</></style>";
+                modsString += "\n<indent=5%><style=neutralHeader><b>" + m + "</></style>";
             }
         }
 
@@ -529,7 +505,6 @@ public class DataShowcase : MonoBehaviour
             + edictString
             + diplomaticRelationString);
     }
-#endif
 
     /// <summary>
     /// Hides the showcase page

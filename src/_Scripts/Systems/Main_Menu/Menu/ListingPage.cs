@@ -166,9 +166,7 @@ public class ListingPage : MonoBehaviour
         if (isOn)
         {
             showcase.UpdateViewWithGameData(current.GetDataCollection());
-#if STEAM_WORKSHOP
             showcase.BuildCreatedItemsListOptions(Main.instance.steamManager.userAccountWorkshopItems);
-#endif
             showcase.SetWorkshopPageOn(false);
 
             selectedRow = current;
@@ -188,7 +186,6 @@ public class ListingPage : MonoBehaviour
                     SceneManager.LoadScene("Game_LoadingScreen");
                 });
 
-#if STEAM_WORKSHOP
                 if (current.GetDataCollection().workshopState is WorkshopState.Published or WorkshopState.Loaded)
                 {
                     showcase.updateButton.gameObject.SetActive(true);
@@ -210,9 +207,6 @@ public class ListingPage : MonoBehaviour
                     });
                 }
                 else showcase.updateButton.gameObject.SetActive(false); // only local if it hasn't been Publish to the Workshop.
-#else
-                showcase.updateButton.gameObject.SetActive(false);
-#endif
 
                 showcase.editButton.gameObject.SetActive(true);
             }
@@ -230,7 +224,6 @@ public class ListingPage : MonoBehaviour
     public void SelectFirst()
     {
         // Adjustment for workshop updating state
-#if STEAM_WORKSHOP
         if (Main.instance.workshopState.state != WorkshopState.None)
         {
             foreach (Transform trans in listContent)
@@ -243,7 +236,6 @@ public class ListingPage : MonoBehaviour
                 }
             }
         }
-#endif
         
         // Select the first option in the list
         if (listContent != null)

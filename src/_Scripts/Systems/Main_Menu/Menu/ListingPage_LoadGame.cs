@@ -5,9 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Newtonsoft.Json;
-#if STEAM_WORKSHOP
 using Steamworks;
-#endif
 using UnityEngine.Events;
 
 /// <summary>
@@ -79,7 +77,6 @@ public class ListingPage_LoadGame : ListingPage
 
             // if workshop, delete workshop too
             if (fileData.workshopID == 0) return;
-#if STEAM_WORKSHOP
             
             // Delete the current item.
             Main.instance.steamManager.UnsubscribeFromAndDeleteWorkshopItem(fileData.workshopID);
@@ -87,7 +84,6 @@ public class ListingPage_LoadGame : ListingPage
             // Refresh the user's workshop items
             loadingBall.gameObject.SetActive(true);
             Main.instance.steamManager.StartLocalUserItemsQuery();
-#endif
         });
     }
 }

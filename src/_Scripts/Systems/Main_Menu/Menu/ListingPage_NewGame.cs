@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-#if STEAM_WORKSHOP
 using Steamworks;
-#endif
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -21,9 +19,7 @@ public class ListingPage_NewGame : ListingPage
     public override void CreateNewItem()
     {
         var modalManager = Main.instance.modalManager;
-#if STEAM_WORKSHOP
         Main.instance.workshopState.SetState(WorkshopState.None, true);
-#endif
         Debug.Log("Create new map");
 
         if (Main.playtest)
@@ -95,7 +91,6 @@ public class ListingPage_NewGame : ListingPage
             SaveManager.DeleteCustomMap(fileData);
             RemoveRow(fileData);
             // delete the upload too
-#if STEAM_WORKSHOP
             
             // Delete the current item.
             Main.instance.steamManager.UnsubscribeFromAndDeleteWorkshopItem(fileData.workshopID);
@@ -103,11 +98,9 @@ public class ListingPage_NewGame : ListingPage
             // Refresh the user's workshop items
             loadingBall.gameObject.SetActive(true);
             Main.instance.steamManager.StartLocalUserItemsQuery();
-#endif
         });
     }
 
-#if STEAM_WORKSHOP
     public override void PublishToWorkshop()
     {
         if (!ModalManager.isLoading)
@@ -142,9 +135,9 @@ public class ListingPage_NewGame : ListingPage
             
             ApplyTags(string.Join(",", tagsList));
                 
-            if (!ModalManager.isLoading)
+            if (ModalManager.isLoading)
             {
-                Main.instance.loadGameManager.CreateWorkshopItem(tempTitle, tempDescription, ES3.Load<ScenarioData>("loadedData", Main.instance.dataLibrary.currentlyLoadedData.file));
+                Main.instance.loadGameManager.CreateWorkshopItem(tempTitle, tempDescription, selectedRow.GetDataCollection());
             }
             else ModalManager.isLoading = false;
         }
@@ -180,5 +173,4 @@ public class ListingPage_NewGame : ListingPage
         
         return tags;
     }
-#endif
 }

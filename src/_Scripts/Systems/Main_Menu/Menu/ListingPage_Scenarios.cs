@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using Newtonsoft.Json;
-#if STEAM_WORKSHOP
 using Steamworks;
-#endif
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -93,35 +91,21 @@ public class ListingPage_Scenarios : ListingPage
             modalManager.NewModal(showcase.deleteButton.gameObject, ModalManager.ModalType.BigNotificationWithNoElements, "Playtests can't delete scenarios.");
             return;
         }
-#if STEAM_WORKSHOP
-        else if (selectedRow.GetDataCollection().source == Source.Stock)
+        else if (selectedRow.GetDataCollection().source == DataCollection.DataSource.WORKSHOP)
         {
             // Are you sure you want to unsubscribe from this collection or scenario?
-            modalManager.NewModal(showcase.deleteButton.gameObject, ModalManager.ModalType.BigNotification, new Notification { blurb = "Are you sure you want to unsubscribe from this <b>stock</b> collection or scenario?", buttonMod = ModalButton.PopButtonColor.Neutral });
-            ModalButton modalButtonCancel = modalManager.modalButtons[0].GetComponent<ModalButton>();
-            modalButtonCancel.gameObject.SetActive(true);
-            modalButtonCancel.onClickFunction = delegate { modalManager.DestroyModal(); };
-            modalButtonCancel.popButtonColor = ModalButton.PopButtonColor.Good;
-            modalButtonCancel.buttonText.text = "No";
-
             DataCollection fileData = selectedRow.GetDataCollection();
 
-            ModalButton modalButtonDelete = modalManager.modalButtons[1].GetComponent<ModalButton>();
-            modalButtonDelete.gameObject.SetActive(true);
-            modalButtonDelete.onClickFunction = delegate
+            ModalWindowPanel.current.Show("Unsubscribe", null, "Are you sure you want to unsubscribe from this <b>stock</b> collection or scenario?", "Yes", "No", null, delegate
             {
                 Main.instance.steamManager.UnsubscribeFromAndDeleteWorkshopItem(fileData);
+                RemoveRow(fileData);
 
                 // Refresh the subscribed items
                 loadingBall.gameObject.SetActive(true);
                 Main.instance.steamManager.StartSubscribedItemsQuery();
-            };
-            modalButtonDelete.popButtonColor = ModalButton.PopButtonColor.Neutral;
-            modalButtonDelete.buttonText.text = "Yes";
-
-            modalManager.modalLayouts[2].SetActive(true);
+            });
         }
-#endif
         else
         {
             DataCollection fileData = selectedRow.GetDataCollection();
@@ -134,7 +118,6 @@ public class ListingPage_Scenarios : ListingPage
 
                 // if workshop, delete workshop too
                 if (fileData.workshopID == 0) return;
-#if STEAM_WORKSHOP
 
                 // Unsubscribe from the item.
                 Main.instance.steamManager.UnsubscribeFromAndDeleteWorkshopItem(fileData);
@@ -142,53 +125,15 @@ public class ListingPage_Scenarios : ListingPage
                 // Refresh the subscribed items
                 loadingBall.gameObject.SetActive(true);
                 Main.instance.steamManager.StartSubscribedItemsQuery();
-#endif
             });
         }
     }
 
-#if STEAM_WORKSHOP
     public override void PublishToWorkshop()
     {
         //get selected map for scenarioData
-        DataContainer_CustomSettings customSettings = ES3.Load<DataContainer_CustomSettings>("data", Main.instance.dataLibrary.currentlyLoadedData.file + "_customsettings");
-        string customMapFile = customSettings.mapFile.ToString();
-        string metadata = File.ReadAllText(customMapFile + "_metadata");
-        Hashtable loadedMeta = JsonConvert.DeserializeObject<Hashtable>(metadata);
-        var spawnOptions = (MapGenerationOption.SpawnOptions) int.Parse(loadedMeta["SpawnOption"].ToString());
-        ScenarioData selectedData;
-        switch (spawnOptions)
-        {
-            case MapGenerationOption.SpawnOptions.Default:
-                var scenario = ES3.Load<ScenarioData>("loadedData", Main.instance.dataLibrary.currentlyLoadedData.file);
-                var customMapData = new MapData();
-                customMapData.title = scenario.title;
-                customMapData.largestCity = scenario.largestCityCoordinate;
-                customMapData.smallestCity = scenario.smallestCityCoordinate;
-                customMapData.gameName = scenario.gameName;
-                customMapData.citiesCoordinates = scenario.dataForCitiesCoordinates;
-                customMapData.amountOfCitiesPercent = float.Parse(loadedMeta["AmountOfCities"].ToString());
-                customMapData.amountOfCapitalsPercent = float.Parse(loadedMeta["AmountOfCitizensPercent"].ToString());
-                customMapData.amountOfLocalities = (int) scenario.localityCoordinates.Count;
-                File.WriteAllText(customMapFile, JsonConvert.SerializeObject(customMapData));
-                if (!Main.instance.dataLibrary.currentlyLoadedData.loaded) // loaded i mark as true for anything I don't want copied from the _upload file
-                {
-                    File.Copy(customMapFile, customMapFile + "_upload", true);
-                }
-                selectedData = scenario;
-                break;
-            case MapGenerationOption.SpawnOptions.Coordinates:
-                selectedData = ES3.Load<ScenarioData>("loadedData:shouldEdit", Main.instance.dataLibrary.currentlyLoadedData.file);
-                if (!Main.instance.dataLibrary.currentlyLoadedData.loaded)
-                {
-                    customMapFile = customSettings.mapFile.ToString() + "_upload";
-                    metadata = File.ReadAllText(customMapFile + "_metadata");
-                    loadedMeta = JsonConvert.DeserializeObject<Hashtable>(metadata);
-                }
-                break;
-            default:
-                return;
-        }
+        DataCollection selectedData = selectedRow.GetDataCollection();
+        Hashtable loadedMeta = new Hashtable { ["Title"] = selectedData.saveTitle, ["Description"] = selectedData.saveDescription, ["SelectedMapSize"] = selectedData.size.ToString() };
         
         
         if (!ModalManager.isLoading)
@@ -201,7 +146,7 @@ public class ListingPage_Scenarios : ListingPage
                 "Scenario", (string)loadedMeta["SelectedMapSize"]
             };
             
-            switch (Main.instance.dataLibrary.currentlyLoadedData.type)
+            switch (selectedData.type)
             {
                 case ScenarioManager.ScenarioType.Fantasy:
                     tagsList.Add("Fantasy");
@@ -227,11 +172,11 @@ public class ListingPage_Scenarios : ListingPage
             if (scenarioTitle != "empty") showcase.itemTitleInput.text = scenarioTitle;
             if (description != "empty") showcase.itemDescriptionInput.text = description;
             ApplyTags(string.Join(",", tagsList));
-            Main.instance.loadGameManager.workshopPreviewImage = Instantiate(Main.instance.dataLibrary.currentlyLoadedData.mapThumbnailBase);
+            Main.instance.loadGameManager.workshopPreviewImage = Instantiate(selectedData.mapThumbnailBase);
 
-            var mods = ES3.Load<List<ModDetails.ModData>>("mods", Main.instance.dataLibrary.currentlyLoadedData.file);
+            var mods = selectedData.requiredMods;
             
-            if (!ModalManager.isLoading)
+            if (ModalManager.isLoading)
             {
                 Main.instance.loadGameManager.CreateWorkshopItem((string)loadedMeta["Title"], (string)loadedMeta["Description"], selectedData, mods);
             }
@@ -255,7 +200,7 @@ public class ListingPage_Scenarios : ListingPage
         List<string> tags = new List<string>();
         tags.Add("Scenario");
         tags.Add(Main.instance.menu.scenarios.scenarioMapSize);
-        switch (Main.instance.dataLibrary.loadedData.scenarioType)
+        switch (Main.instance.dataLibrary.currentlyLoadedData.type)
         {
             case ScenarioManager.ScenarioType.Fantasy:
                 tags.Add("Fantasy");
@@ -275,5 +220,4 @@ public class ListingPage_Scenarios : ListingPage
         
         return tags;
     }
-#endif
 }

@@ -3,8 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The menu's hub, as the menu pages reach it (Main.instance): each member forwards to the holder that keeps it,
 /// the files to MenuDataManager/FileDataHandler/PersistentDataManager, the messages to the dialogs.
-/// The Workshop's members (steamManager, loadGameManager, workshopState) join with SteamWorkshop (area H); until
-/// then the menu's Workshop lines stay out of the build under STEAM_WORKSHOP.
+/// The Workshop's members (steamManager, loadGameManager, workshopState, menu) forward to SteamWorkshop (SteamManager.cs).
 /// </summary>
 public class Main
 {
@@ -19,6 +18,10 @@ public class Main
     public readonly DataLibrary dataLibrary = new DataLibrary();
     public readonly SaveManager saveManager = new SaveManager();
     public readonly ModalManager modalManager = new ModalManager();
+    public SteamManager steamManager => SteamManager.Instance;
+    public readonly LoadGameManager loadGameManager = new LoadGameManager();
+    public readonly WorkshopPageState workshopState = new WorkshopPageState();
+    public readonly MenuPages menu = new MenuPages();
 
     /// <summary>A message with a title, in the dialog window.</summary>
     public void NewPopup(PopupManager.PopUpTypes type, string title, string text) => ModalWindowPanel.current.ShowContinue(title, text, null);
@@ -45,6 +48,9 @@ public class DataLibrary
 public class ModalManager
 {
     public enum ModalType { BigNotification, BigNotificationWithNoElements }
+
+    /// <summary>A Workshop upload is under way: the pages publish one at a time.</summary>
+    public static bool isLoading;
 
     public void NewModal(GameObject source, ModalType type, string text) => ModalAlertPanel.Instance.ShowLoc("notice", text, true);
 }
