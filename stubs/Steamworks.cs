@@ -13,12 +13,13 @@ using UnityEngine;
 
 namespace Steamworks
 {
-    public enum EResult { k_EResultOK = 1, k_EResultFail = 2, k_EResultAccessDenied = 15, k_EResultFileNotFound = 9 }
-    public enum EUserUGCList { k_EUserUGCList_Published = 0, k_EUserUGCList_Subscribed = 7 }
-    public enum EUGCMatchingUGCType { k_EUGCMatchingUGCType_All = -1 }
-    public enum EUserUGCListSortOrder { k_EUserUGCListSortOrder_TitleAsc = 5 }
-    public enum EWorkshopFileType { k_EWorkshopFileTypeCommunity = 0 }
-    public enum ERemoteStoragePublishedFileVisibility { k_ERemoteStoragePublishedFileVisibilityPublic, k_ERemoteStoragePublishedFileVisibilityFriendsOnly, k_ERemoteStoragePublishedFileVisibilityPrivate, k_ERemoteStoragePublishedFileVisibilityUnlisted }
+    public enum EResult { k_EResultOK, k_EResultFail, k_EResultFileNotFound }
+    public enum EUserUGCList { k_EUserUGCList_Published, k_EUserUGCList_Subscribed }
+    public enum EUGCMatchingUGCType { k_EUGCMatchingUGCType_All }
+    public enum EUserUGCListSortOrder { k_EUserUGCListSortOrder_TitleAsc }
+    public enum EWorkshopFileType { k_EWorkshopFileTypeCommunity }
+    /// <summary>Who sees an item: the kinds the game names (DataCollection.VisibilityTypes, in this order).</summary>
+    public enum ERemoteStoragePublishedFileVisibility { k_ERemoteStoragePublishedFileVisibilityPublic, k_ERemoteStoragePublishedFileVisibilityUnlisted, k_ERemoteStoragePublishedFileVisibilityFriendsOnly }
 
     public struct AppId_t { public uint m_AppId; public AppId_t(uint value) => m_AppId = value; public override string ToString() => m_AppId.ToString(); }
     public struct AccountID_t { public uint m_AccountID; public AccountID_t(uint value) => m_AccountID = value; }
@@ -28,7 +29,6 @@ namespace Steamworks
         public ulong m_SteamID;
         public CSteamID(ulong id) => m_SteamID = id;
         public AccountID_t GetAccountID() => new AccountID_t((uint)(m_SteamID & 0xFFFFFFFF));
-        public override string ToString() => m_SteamID.ToString();
     }
 
     public struct PublishedFileId_t

@@ -40,7 +40,7 @@ public partial class DataCollection
     /// <summary>Its place among the Workshop items the game plays with; 9999 while it is not one of them.</summary>
     public int loadOrder = 9999;
 
-    public enum VisibilityTypes { Public, FriendsOnly, Private, Unlisted }
+    public enum VisibilityTypes { Public, Unlisted, FriendsOnly }
     /// <summary>Who sees its Workshop item, as the account's items were last listed.</summary>
     public VisibilityTypes Visibility => (VisibilityTypes)SteamWorkshop.publishedWorkshopItems.Find(item => item.m_nPublishedFileId.m_PublishedFileId == workshopID).m_eVisibility;
 
