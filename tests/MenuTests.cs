@@ -37,11 +37,7 @@ public class MenuTests
         var data = new GameData();
         Events.instance.SaveData(data, true);
         foreach (var (name, type) in new[] { ("Autumn", DataType.SAVE), ("Border Dispute", DataType.SCENARIO), ("Plains", DataType.MAP) })
-        {
-            PersistentDataManager.Instance.PlayEditDataFromMenu(new DataCollection { dataType = type, gameData = data });
-            PersistentDataManager.Instance.SetFilename(name);
-            PersistentDataManager.Instance.SaveGame(type == DataType.SCENARIO);
-        }
+            PersistentDataManager.Instance.SaveAs(name, type, data);
         Scenes.Start();
         Play.Frames(1);
         return data;

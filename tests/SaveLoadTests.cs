@@ -18,12 +18,7 @@ public class SaveLoadTests
         .ToArray();
 
     /// <summary>Saves the data as the named save, scenario or map, as the game's save buttons do.</summary>
-    static void Save(string name, DataType type, GameData data)
-    {
-        PersistentDataManager.Instance.PlayEditDataFromMenu(new DataCollection { dataType = type, gameData = data });
-        PersistentDataManager.Instance.SetFilename(name);
-        PersistentDataManager.Instance.SaveGame(type == DataType.SCENARIO);
-    }
+    static void Save(string name, DataType type, GameData data) => PersistentDataManager.Instance.SaveAs(name, type, data);
 
     [Fact]
     public void C1_ARunningGameIsSavedAndLoadedBack()

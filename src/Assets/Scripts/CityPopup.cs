@@ -45,7 +45,7 @@ public class CityPopup : MySingleton<CityPopup>, IPointerEnterHandler, IPointerE
         revoltProgressMinus.onClick.AddListener(DecreaseRevolt);
     }
 
-    public void SelectRightfulOwner() => ModalNationSelect.instance.Show("Rightful Owner", cityToFollow.rightfulOwner, (Nation nation) => { cityToFollow.SetRightfulOwner(nation); CheckRightfulOwner(); });
+    public void SelectRightfulOwner() => ModalNationSelect.instance.Show("Rightful Owner", cityToFollow.rightfulOwner, (Nation nation) => cityToFollow.SetRightfulOwner(nation));
     public void DecreaseRevolt()
     {
         if (cityToFollow.revoltProgress > 0)
@@ -67,13 +67,11 @@ public class CityPopup : MySingleton<CityPopup>, IPointerEnterHandler, IPointerE
 
     public void OnEnable()
     {
-        Inputs.onNonUIClick += ClosePopup;
         MapManager.onLeftClick += ClosePopup;
         MapManager.onRightClick += ClosePopup;
     }
     public void OnDisable()
     {
-        Inputs.onNonUIClick -= ClosePopup;
         MapManager.onLeftClick -= ClosePopup;
         MapManager.onRightClick -= ClosePopup;
     }
@@ -210,6 +208,8 @@ public class CityPopup : MySingleton<CityPopup>, IPointerEnterHandler, IPointerE
         EventManager.Instance.InvokeOnCityPopupCreated(city);
         EventManager.Instance.onCityDataChanged -= CheckRightfulOwner;
         EventManager.Instance.onCityDataChanged += CheckRightfulOwner;
+        EventManager.Instance.onCityRightfulnessChanged -= CheckRightfulOwner;
+        EventManager.Instance.onCityRightfulnessChanged += CheckRightfulOwner;
         city.onCityDestroyed -= CityDestroyed;
         city.onCityDestroyed += CityDestroyed;
 
@@ -252,6 +252,7 @@ public class CityPopup : MySingleton<CityPopup>, IPointerEnterHandler, IPointerE
     public void ClosePopup()
     {
         EventManager.Instance.onCityDataChanged -= CheckRightfulOwner;
+        EventManager.Instance.onCityRightfulnessChanged -= CheckRightfulOwner;
         if (cityToFollow != null)
         {
             cityToFollow.onCityDestroyed -= CityDestroyed;

@@ -61,6 +61,14 @@ public class PersistentDataManager : MySingletonPersistent<PersistentDataManager
         dataHandler.Save(dataCollection, isScenario);
     }
 
+    /// <summary>The data becomes the current collection and is written to disk as the named save, scenario or map.</summary>
+    public void SaveAs(string filename, DataType dataType, GameData gameData)
+    {
+        PlayEditDataFromMenu(new DataCollection { dataType = dataType, gameData = gameData });
+        SetFilename(filename);
+        SaveGame(dataType == DataType.SCENARIO);
+    }
+
     public bool DoesCustomFileExist(string filename, bool isScenario)
     {
         return dataHandler.DoesCustomFileExist(filename, isScenario);

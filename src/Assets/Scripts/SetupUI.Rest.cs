@@ -109,9 +109,7 @@ public partial class SetupUI {
         var data = new GameData();
         if (scenario) Events.instance.SaveData(data, true);
         else Map.instance.SaveTerrain(data);
-        PersistentDataManager.Instance.PlayEditDataFromMenu(new DataCollection { dataType = scenario ? DataType.SCENARIO : DataType.MAP, gameData = data });
-        PersistentDataManager.Instance.SetFilename(name);
-        PersistentDataManager.Instance.SaveGame(scenario);
+        PersistentDataManager.Instance.SaveAs(name, scenario ? DataType.SCENARIO : DataType.MAP, data);
     }
 
     public void PushErrorMessage(string message) => ModalAlertPanel.instance.Show(message, "", true);

@@ -35,8 +35,6 @@ public class GameController
     {
         var data = new GameData();
         Events.instance.SaveData(data, false);
-        PersistentDataManager.Instance.PlayEditDataFromMenu(new DataCollection { dataType = DataType.SAVE, gameData = data });
-        PersistentDataManager.Instance.SetFilename(name);
-        PersistentDataManager.Instance.SaveGame(false);
+        PersistentDataManager.Instance.SaveAs(name, DataType.SAVE, data);
     }
 }

@@ -40,8 +40,9 @@ public partial class MapManager
     /// <summary>Each new city gets its label over its tile; a razed city's label is hidden.</summary>
     public void LateUpdate()
     {
-        foreach (City city in Events.allCities.Where(c => !cityLabels.ContainsKey(c)).ToList())
+        foreach (City city in Events.allCities)
         {
+            if (cityLabels.ContainsKey(city)) continue;
             CityLogic label = Instantiate(cityLabelPrefab, cityLabelParent);
             label.gameObject.SetActive(true);
             label.transform.position = new Vector3(city.tile.x, city.tile.y, 0);

@@ -699,8 +699,6 @@ public class TerrainEditor : MySingleton<TerrainEditor>
             width = width, height = height, mapName = name, mapTexture = GetFinalImage().EncodeToPNG(),
             terrain = Enumerable.Range(0, width * height).Select(i => grid[i % width, i / width]).ToList(),
         };
-        PersistentDataManager.Instance.PlayEditDataFromMenu(new DataCollection { dataType = DataType.MAP, gameData = data });
-        PersistentDataManager.Instance.SetFilename(name);
-        PersistentDataManager.Instance.SaveGame(false);
+        PersistentDataManager.Instance.SaveAs(name, DataType.MAP, data);
     }
 }
