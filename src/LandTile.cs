@@ -741,7 +741,7 @@ public class LandTile : ILandTileListener {
 
     public void SetTerrain(Terrain terrain) {
         type = terrain;
-        isLand = terrain != Terrain.Empty && terrain < Terrain.CrossingTile;
+        isLand = terrain < Terrain.CrossingTile;
         if (TerrainEditor.grid != null) TerrainEditor.grid[x, y] = terrain;
         Map.instance.AddToUpdateTiles(this);
     }

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;
@@ -35,6 +36,15 @@ public class MapEditorTests
         TerrainEditor.Inst.undoButton.onClick.Invoke();
     }
 
+    static void Save(string name)
+    {
+        MapEditorHandler.Instance.saveBtn.onClick.Invoke();
+        var input = ModalInputPanel.instance;
+        input._inputField.text = name;
+        input.Confirm();
+        Play.Frames(2);
+    }
+
     [Fact]
     public void E1_ANewMapIsPaintedUndoneSavedAndListed()
     {
@@ -60,13 +70,25 @@ public class MapEditorTests
         Assert.Equal(Terrain.Hills, TerrainEditor.grid[10, 6]);
         Assert.Equal(Terrain.CrossingTile, TerrainEditor.grid[0, 0]);
 
-        MapEditorHandler.Instance.saveBtn.onClick.Invoke();
-        var input = ModalInputPanel.instance;
-        input._inputField.text = "Hill Country";
-        input.Confirm();
-        Play.Frames(2);
+        Save("Hill Country");
         Assert.Equal("MainMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         MenuDataManager.Instance.LoadCustomMaps();                 // as the menu's map list does
         Assert.Equal((12, 8), (MenuDataManager.Instance.customMaps["Hill Country"].mapTexture.width, MenuDataManager.Instance.customMaps["Hill Country"].mapTexture.height));
+    }
+
+    [Fact]
+    public void E1_AnEditorMapPlaysWithItsLand()
+    {
+        OpenEditor(9, 9);
+        Save("Lake Isle");
+        MenuTests.Press(MenuTests.Menu.newGameTgl);
+        var maps = MenuTests.Menu.newGameView.GetComponent<ListingPage>();
+        MenuTests.Pick(maps, "Lake Isle");
+        MenuTests.Press(maps.showcase.playButton);
+        Play.Frames(120);
+
+        Assert.Equal("SampleScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal(49, Map.grid.allTheList.Count(t => t.isLand));      // the inside within the crossing border
+        Assert.NotEmpty(Events.activeNations);
     }
 }

@@ -23,7 +23,7 @@ public class WorldTests
             Assert.Equal(expected[x], TerrainEditor.grid[x, 1]);
             Assert.Equal((Color32)expected[x].GetColor(), (Color32)Map.instance.mainTexture.GetPixel(x, 1)); // the map shows the terrain
         }
-        Assert.True(Map.grid[0, 0].isLand && !Map.grid[5, 1].isLand && !Map.grid[7, 1].isLand);
+        Assert.True(Map.grid[0, 0].isLand && !Map.grid[5, 1].isLand && Map.grid[7, 1].isLand);   // Empty is plain land, as the editor paints it
         Assert.Same(Map.grid[1, 1], Map.grid[0, 1].pright);
         Assert.Same(Map.grid[0, 0], Map.grid[0, 1].pdown);
     }

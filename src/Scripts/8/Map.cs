@@ -868,7 +868,7 @@ public class Map : MySingleton<Map>
             {
                 var tile = new LandTile(x, y);
                 tile.SetType(terrainImage.GetPixel(x, y));
-                tile.isLand = tile.isOwnable = tile.type != Terrain.Empty && tile.type < Terrain.CrossingTile;
+                tile.isLand = tile.isOwnable = tile.type < Terrain.CrossingTile;
                 grid[x, y] = tile;
                 TerrainEditor.grid[x, y] = tile.type;
                 TerrainEditor.Inst.drawTexture.SetPixel(x, y, TerrainEditor.Inst.GetTileColor(tile.type));

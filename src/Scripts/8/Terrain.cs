@@ -1,5 +1,5 @@
 /// <summary>
-/// What a map cell is. Empty is no land; land kinds come next, then what cannot be owned
+/// What a map cell is. Empty is plain land (the map editor's "Land"); land kinds come next, then what cannot be owned
 /// (crossings, water, ice): the map editor compares against CrossingTile.
 /// The lower-case and upper-case names are the ones other files use for the same kinds.
 /// </summary>
