@@ -24,6 +24,14 @@ public static partial class Scenes
         return row;
     }
 
+    /// <summary>A link to a nation with its flag on a child of its own, as the link's prefab holds it.</summary>
+    static NationLink2 FlagLink(GameObject parent, string name)
+    {
+        var link = Child<NationLink2>(parent, name);
+        link.flagImage = Child<Image>(link.gameObject, "Flag").gameObject.AddComponent<FlagImage>();
+        return link;
+    }
+
     /// <summary>A button with its label as its first child.</summary>
     static Button Labelled(GameObject parent, string name, UnityEngine.Events.UnityAction action)
     {
@@ -52,6 +60,7 @@ public static partial class Scenes
 
         var canvas = new GameObject("Game Canvas", typeof(Canvas));
         Dialogs(canvas);
+        Child<NotificationOverlay>(canvas, "Notification Overlay");
         canvas.AddComponent<PopupCommands>();
         Child<NationHighlight>(canvas, "Nation Highlight").gameObject.AddComponent<CanvasGroup>();
         var toggles = Child<DoubleToggleManager>(canvas, "Double Toggles");
@@ -63,7 +72,7 @@ public static partial class Scenes
         view.gameObject.SetActive(false);
         view.gold = Child<TextMeshProUGUI>(Child<Button>(view.gameObject, "Gold Button").gameObject, "Gold");
         view.crownList = new[] { Blank(8, 8), Blank(8, 8), Blank(8, 8) };
-        view.puppetMaster = Child<NationLink2>(view.gameObject, "Puppet Master");
+        view.puppetMaster = FlagLink(view.gameObject, "Puppet Master");
 
         var actions = Child<NationActionsView>(canvas, "Nation Actions");
         GameObject a = actions.gameObject;
@@ -117,6 +126,10 @@ public static partial class Scenes
 
         // The bottom bar and the pause menu.
         var pause = Child<PauseManager>(canvas, "Pause Menu");
+        pause.menu = Child<RectTransform>(pause.gameObject, "Menu").gameObject;       // hidden while the game runs
+        pause.pauseIcon = Child<RectTransform>(pause.gameObject, "Pause Icon").gameObject;
+        pause.menu.SetActive(false);
+        pause.pauseIcon.SetActive(false);
         var bar = Child<BottomCanvas>(canvas, "Bottom Canvas");
         GameObject b = bar.gameObject;
         var display = managers.GetComponent<DisplayOptions>();

@@ -24,7 +24,7 @@ public static partial class Scenes
         }
         // Links wake with their view, once the scene has filled them.
         ui.rightfulOwnerLink = Child<NationLink>(ui.cityView, "Rightful Owner");
-        ui.puppetMaster = Child<NationLink2>(ui.puppetView, "Liege");
+        ui.puppetMaster = FlagLink(ui.puppetView, "Liege");
         ui._colorPicker = Picker(go);
         ui._colorPicker.gameObject.SetActive(false);
 

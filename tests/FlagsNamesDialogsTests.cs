@@ -335,6 +335,8 @@ public class FlagsNamesDialogsTests
         panel._inputField.onSubmit.Invoke("Abc");
         Assert.Equal("Abc", entered);
         Assert.Equal("CONFIRM", panel._confirmText.text);
+        Play.Frames(40);
+        Assert.False(panel.isActive || panel.gameObject.activeSelf);     // an accepted confirm closes the dialog
     }
 
     [Fact]

@@ -35,10 +35,13 @@ public class InGameScreensTests
     public void F1_TheSelectedNationFillsThePanelAndItsEditsChangeTheNation()
     {
         Nation me = Game(3)[0];
+        me.flag = new Texture2D(4, 2);
         Select(me);
         NationView view = NationView.instance;
         Assert.True(view.panelObject.activeSelf);
         Assert.Equal(me.name, view.nationName.text);
+        Assert.Same(me.flag, view.puppetMaster.flagImage.image.sprite.texture);       // its link shows it with its flag
+        Assert.True(view.puppetMaster.gameObject.activeSelf && view.puppetMaster.flagImage.gameObject.activeSelf);
         Assert.Equal(me.tiles.Count.ToString("N0") + " km²", view.area.text);
 
         int gold = me.gold, luck = me.luck;
@@ -245,6 +248,7 @@ public class InGameScreensTests
     {
         Nation[] n = Worlds.Generate(3);
         PauseManager pause = PauseManager.instance;
+        Assert.False(pause.menu.activeSelf || pause.pauseIcon.activeSelf);     // hidden while the game runs
         Press(BottomCanvas.instance.pause);
         float year = Timeline.year;
         Play.Frames(60);
@@ -269,11 +273,29 @@ public class InGameScreensTests
         Assert.False(pause.menu.activeSelf || pause.paused);
 
         Assert.NotEmpty(OpinionManager.opinions);
+        Events.instance.DestroyNation(n[2]);
+        Press(BottomCanvas.instance.menu);
         Press(pause.restart);
         Assert.Empty(OpinionManager.opinions);
+        Play.Frames(120);
+        Assert.Equal("SampleScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal(n.Select(x => x.name), Events.activeNations.Select(x => x.name));   // the game played again from its data
+        Assert.NotSame(pause, PauseManager.instance);
+
+        pause = PauseManager.instance;
+        Press(BottomCanvas.instance.menu);
         Press(pause.quit);
         Play.Frames(1);
         Assert.Equal("MainMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal((1f, Mode.Timed), (Time.timeScale, GameController.Instance.runMode));   // time runs for the menu and the next game
+
+        var saves = MenuTests.Menu.loadGameView.GetComponent<ListingPage>();
+        MenuTests.Press(MenuTests.Menu.loadGameTgl);
+        MenuTests.Pick(saves, "Long Peace");
+        MenuTests.Press(saves.showcase.playButton);
+        Play.Frames(120);
+        Assert.Equal("SampleScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.False(PauseManager.instance.paused);
     }
 
     [Fact]

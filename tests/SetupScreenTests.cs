@@ -128,6 +128,12 @@ public class SetupScreenTests
         Assert.False(ui.puppetView.activeSelf);            // puppets are handled once the game has begun
         ui.BeginScenario();
 
+        n[0].flag = new Texture2D(4, 2);
+        Tap(n[1]);
+        Assert.Equal(n[0].name, ui.puppetMaster.nationName.text);                    // the liege with its flag
+        Assert.Same(n[0].flag, ui.puppetMaster.flagImage.image.sprite.texture);
+        Assert.True(ui.puppetMaster.gameObject.activeSelf && ui.puppetMaster.flagImage.gameObject.activeSelf);
+
         Tap(n[2]);
         Assert.True(ui.removeLiegeButton.gameObject.activeSelf);
         Press(ui.removeLiegeButton);

@@ -97,6 +97,36 @@ public class SimulationTests
     }
 
     [Fact]
+    public void B4_AnAttackThroughATruceEndsItAndRaisesAWarSoon()
+    {
+        Nation[] n = Worlds.Generate(2);
+        Nation a = n[0], b = n[1];
+        b.truces.Add(new Truce(b.id, a.id, 50));
+        LandTile tile = b.tiles.First(t => t != b.capital);
+        tile.AttemptToTakeTile(a);                                 // as a bot's attack takes a tile
+        Assert.True(b.raisingAttack);
+        int wars = b.wars.Count;
+
+        Play.Frames(60 * 13);                                      // the delayed answer, with its notifications
+
+        Assert.Empty(b.truces);
+        Assert.True(b.wars.Count > wars);
+        Assert.False(b.raisingAttack);
+    }
+
+    [Fact]
+    public void B4_ABotAlliesOnlyWhereTheAllianceRuleAllows()
+    {
+        Nation[] n = Worlds.Generate(3);
+        Events.instance.TryWar(n[0], n[1], true);
+        n[0].player.MakeAlliance(n[1]);                            // not with an enemy
+        Assert.Empty(Events.alliances);
+        for (int i = 0; i < 1000 && n[2].alliance == null; i++)
+            n[0].player.MakeAlliance(n[2]);                        // by the distance chance
+        Assert.Same(n[0].alliance, n[2].alliance);
+    }
+
+    [Fact]
     public void B4_TryWarBringsInAlliesAndPuppetsAndJoinsNeighboursWars()
     {
         Nation[] n = Worlds.Generate(5, 30, 10);

@@ -94,7 +94,10 @@ public class Player {
         if (puppet != null) nation.Disband(puppet);
     }
 
-    public void MakeAlliance(Nation other) => Events.instance.DoAlliance(nation, other);
+    /// <summary>The alliance is made when the other nation may be allied (Nation.CanGetAlliedTo).</summary>
+    public void MakeAlliance(Nation other) {
+        if (nation.CanGetAlliedTo(other)) Events.instance.DoAlliance(nation, other);
+    }
 
     /// <summary>The alliance the nation leads becomes a union.</summary>
     public void TryUnion() {

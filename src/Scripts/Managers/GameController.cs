@@ -12,9 +12,27 @@ public class GameController
 
     public static event Action onRestart;
     /// <summary>Leaves the game for the scene named, the main menu when none is.</summary>
-    public static Action<string> onQuit = scene => SceneManager.LoadScene(scene ?? "MainMenu");
+    public static Action<string> onQuit = scene =>
+    {
+        SceneManager.sceneLoaded += RunTime;
+        SceneManager.LoadScene(scene ?? "MainMenu");
+    };
 
-    public static void Restart() => onRestart?.Invoke();
+    /// <summary>Time runs again in the scene left for (leaving the game pauses it: AreaPainter.OnDisable); the menu and the next game run on scaled time.</summary>
+    static void RunTime(Scene scene, LoadSceneMode mode)
+    {
+        SceneManager.sceneLoaded -= RunTime;
+        Time.timeScale = 1f;
+        Instance.runMode = Mode.Timed;
+    }
+
+    /// <summary>The managers forget the game, then it is played again from its data (PersistentDataManager's), as the menu's Play loads it.</summary>
+    public static void Restart()
+    {
+        onRestart?.Invoke();
+        GameManager.sceneToLoad = "SampleScene";
+        onQuit("Game_LoadingScreen");
+    }
 
     public Mode runMode = Mode.Timed;
 

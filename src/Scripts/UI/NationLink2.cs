@@ -31,7 +31,7 @@ public class NationLink2 : MonoBehaviour {
   }
 
   public void Initialize() {
-    flagImage = GetComponent<FlagImage>();
+    if (flagImage == null) flagImage = GetComponent<FlagImage>();
     if (flagImage == null)
     {
         flagImage = gameObject.AddComponent<FlagImage>();
@@ -39,7 +39,7 @@ public class NationLink2 : MonoBehaviour {
 
     if (nation.flag != null) flagImage.UpdateFlag(nation.flag);
 
-    flagImage.gameObject.SetActive(false);
+    flagImage.gameObject.SetActive(nation.flag != null);
 
     if (onClickAction != null) {
       button.interactable = true;
@@ -60,12 +60,14 @@ public class NationLink2 : MonoBehaviour {
   public void SetNation(Nation n, Action onClick = null) {
     nation = n;
     onClickAction = onClick;
+    nationName.text = n.name;
     if (initialized == false)
     {
         Initialize();
     } else
     {
         if (nation.flag != null) flagImage.UpdateFlag(nation.flag);
+        flagImage.gameObject.SetActive(nation.flag != null);
         initialized = true;
     }
   }

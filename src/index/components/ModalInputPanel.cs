@@ -71,6 +71,7 @@ public class ModalInputPanel : MySingleton<ModalInputPanel> {
     {
         if(onConfirmAction != null)
             onConfirmAction(_inputField.text);
+        Close();
     }
     public void Decline()
     {
