@@ -53,21 +53,22 @@ namespace StandIn
             PlayerPrefs.Reload();
         }
 
-        /// <summary>Loads a scene now, outside a frame (the start), or at the end of the frame when called inside one.</summary>
-        public static void LoadScene(int index)
+        /// <summary>Loads a scene now, outside a frame (the start), or at the end of the frame when called inside one
+        /// or by the game (whose presses a frame would hold).</summary>
+        public static void LoadScene(int index, bool now = true)
         {
             if (index < 0 || index >= scenes.Count)
                 throw new ArgumentException($"Scene with build index {index} couldn't be loaded because it has not been added to the host's builders");
             pendingScene = index;
-            if (!inFrame) ProcessPendingScene();
+            if (now && !inFrame) ProcessPendingScene();
         }
 
-        public static void LoadScene(string name)
+        public static void LoadScene(string name, bool now = true)
         {
             int index = SceneIndex(name);
             if (index < 0)
                 throw new ArgumentException($"Scene '{name}' couldn't be loaded because it has not been added to the host's builders");
-            LoadScene(index);
+            LoadScene(index, now);
         }
 
         static void ProcessPendingScene()

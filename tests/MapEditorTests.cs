@@ -77,6 +77,17 @@ public class MapEditorTests
     }
 
     [Fact]
+    public void E1_QuitAsksThenReturnsToTheMenu()
+    {
+        OpenEditor(6, 6);
+        MapEditorHandler.Instance.quitBtn.onClick.Invoke();
+        Assert.True(ModalWindowPanel.instance.confirmButton.gameObject.activeSelf);
+        ModalWindowPanel.instance.confirmButton.onClick.Invoke();
+        Play.Frames(1);
+        Assert.Equal("MainMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
     public void E1_AnEditorMapPlaysWithItsLand()
     {
         OpenEditor(9, 9);

@@ -70,6 +70,7 @@ public class StartAndUiTests
         Assert.Equal(60, Application.targetFrameRate);                    // nothing saved yet
         PlayerPrefs.SetInt(FPSPanel.TARGET_FPS_KEY, 30);
         UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
+        Play.Frames(1);                                                   // it loads at the frame's end
         Assert.Equal(30, Application.targetFrameRate);
         var counter = Play.Find<FPSCounter>();
         Play.Frames(70);

@@ -49,14 +49,14 @@ namespace UnityEngine.SceneManagement
             sceneLoaded?.Invoke(loaded, LoadSceneMode.Single);
         }
 
-        public static void LoadScene(string sceneName) => Engine.LoadScene(sceneName);
+        public static void LoadScene(string sceneName) => Engine.LoadScene(sceneName, false);
 
-        public static void LoadScene(int sceneBuildIndex) => Engine.LoadScene(sceneBuildIndex);
+        public static void LoadScene(int sceneBuildIndex) => Engine.LoadScene(sceneBuildIndex, false);
 
         /// <summary>Loads as LoadScene does, at the end of the frame; the operation is done once it has loaded.</summary>
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
-            Engine.LoadScene(sceneName);
+            Engine.LoadScene(sceneName, false);
             return new AsyncOperation();
         }
     }

@@ -43,12 +43,12 @@ public class MapEditorHandler : MySingleton<MapEditorHandler>
 
     public void QuitToMenu()
     {
-       ModalWindowPanel.current.Show("Quit to menu", "Leave the map editor? What is not saved is lost.", () => SceneManager.LoadScene("MainMenu"));
+       ModalWindowPanel.current.Show("Quit to menu", null, "Leave the map editor? What is not saved is lost.", "Continue", "CANCEL", null, () => SceneManager.LoadScene("MainMenu"));
     }
 
     public void Quit()
     {
-        ModalWindowPanel.current.Show("Quit", "Quit the game? What is not saved is lost.", Application.Quit);
+        ModalWindowPanel.current.Show("Quit", null, "Quit the game? What is not saved is lost.", "Continue", "CANCEL", null, Application.Quit);
     }
 
     /// <summary>
