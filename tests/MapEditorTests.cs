@@ -54,10 +54,10 @@ public class MapEditorTests
         Assert.Equal(Terrain.CrossingTile, TerrainEditor.grid[0, 3]);   // a crossing border round the new map
         Assert.Equal(Terrain.Empty, TerrainEditor.grid[5, 3]);
 
-        TerrainEditor.Inst.forestTgl.isOn = true;
         TerrainEditor.Inst.brushTgl.isOn = true;
+        TerrainEditor.Inst.forestTgl.isOn = true;                   // the brush stays on while a terrain is chosen
         ClickTile(5, 3);
-        Assert.Equal(Terrain.Forest, TerrainEditor.grid[5, 3]);
+        Assert.Equal((Terrain.Forest, Terrain.Empty), (TerrainEditor.grid[5, 3], TerrainEditor.grid[1, 1]));
         Assert.Equal((Color32)TerrainEditor.Inst.GetTileColor(Terrain.Forest), (Color32)TerrainEditor.Inst.drawTexture.GetPixel(5, 3));
 
         PressUndo();
