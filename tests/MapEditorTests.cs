@@ -69,6 +69,9 @@ public class MapEditorTests
         Assert.Equal(Terrain.Hills, TerrainEditor.grid[1, 1]);       // the whole empty inside, not the border
         Assert.Equal(Terrain.Hills, TerrainEditor.grid[10, 6]);
         Assert.Equal(Terrain.CrossingTile, TerrainEditor.grid[0, 0]);
+        Assert.Same(TerrainEditor.Inst.drawTexture, TerrainEditor.Inst.map.GetComponent<MeshRenderer>().material.GetTexture("_BaseMap"));
+        Texture2D final = TerrainEditor.Inst.GetFinalImage();      // the image Save exports: each pixel its tile's terrain
+        Assert.All(Enumerable.Range(0, 12 * 8), i => Assert.Equal((Color32)TerrainEditor.Inst.GetTileColor(TerrainEditor.grid[i % 12, i / 12]), (Color32)final.GetPixel(i % 12, i / 12)));
 
         Save("Hill Country");
         Assert.Equal("MainMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);

@@ -608,7 +608,7 @@ public class TerrainEditor : MySingleton<TerrainEditor>
         undoSections.Remove(undoSections[^1]);
 
         //Undo to previous section
-        Texture2D tex = new Texture2D(grid.MAX_POS, grid.MAX_POS);
+        Texture2D tex = new Texture2D(drawTexture.width, drawTexture.height);
 
         bool isUndoingOnlyWater = true;
         foreach (var cell in section)
@@ -635,6 +635,7 @@ public class TerrainEditor : MySingleton<TerrainEditor>
         }
         tex.Apply();
         drawTexture = tex;
+        map.GetComponent<MeshRenderer>().material.SetTexture("_BaseMap", drawTexture);
 
         LandCount = undoLandCounts[^2];
         undoLandCounts.Remove(undoLandCounts[^1]);
