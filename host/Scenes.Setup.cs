@@ -54,6 +54,10 @@ public static partial class Scenes
         (ui._territoryBrushSize = Child<Slider>(go, "Territory Brush")).onValueChanged.AddListener(ui.TerritorySizeChanged);
         (ui._terrainBrushSize = Child<Slider>(go, "Terrain Brush")).onValueChanged.AddListener(ui.TerrainSizeChanged);
         (ui.bucketTool = Child<Toggle>(go, "Bucket")).onValueChanged.AddListener(ui.BucketToolSwitched);
+        (ui._spawnToggle = Child<Toggle>(go, "Spawn Nations")).onValueChanged.AddListener(on => { ActiveScenarioInitializer.i.spawnNations = on; ui.ToolSwitched(); });
+        (ui._territoryToggle = Child<Toggle>(go, "Territory")).onValueChanged.AddListener(on => { NationManager.i.territoryTool = on; ui.ToolSwitched(); });
+        (ui._spawnCitiesToggle = Child<Toggle>(go, "Spawn Cities")).onValueChanged.AddListener(on => { ActiveScenarioInitializer.i.spawnCities = on; ui.ToolSwitched(); });
+        (ui._terrainToggle = Child<Toggle>(go, "Terrain")).onValueChanged.AddListener(on => { EditTerrainTool.Instance.editTerrainTool = on; ui.ToolSwitched(); });
         ui._playRandomButton = Pressing(go, "Play Random", ui.BeginRandomSetup);
 
     }

@@ -28,7 +28,7 @@ public class GodModeTests
         Play.Frames(1);
     }
 
-    static void Click(LandTile tile, bool right = false)
+    internal static void Click(LandTile tile, bool right = false)
     {
         Point(tile);
         var button = right ? Mouse.current.rightButton : Mouse.current.leftButton;

@@ -196,6 +196,18 @@ public class SetupScreenTests
         Nation[] nations = Setup(3);
         SetupUI ui = SetupUI.instance;
         ui.InitScenarioToolsUI();
+        foreach (var (toggle, tool) in new[] { (ui._territoryToggle, AreaPainter.PaintType.Territory), (ui._spawnCitiesToggle, AreaPainter.PaintType.City), (ui._terrainToggle, AreaPainter.PaintType.Terrain) })
+        {
+            toggle.isOn = true;
+            Assert.Equal(tool, AreaPainter.instance.paintType);
+            toggle.isOn = false;
+        }
+        Events.instance.DestroyNation(nations[2]);          // its land is free
+        ui._spawnToggle.isOn = true;
+        LandTile free = Map.grid.allTheList.First(t => t.owner == null && t.isLand && t.HasSufficientDistanceFromSettlements(AreaPainter.instance.spawnSize, false));
+        GodModeTests.Click(free);                           // spawns a nation on free land
+        Assert.Same(free, free.owner.capital);
+        ui._spawnToggle.isOn = false;
 
         ui._territoryBrushSize.value = 0.5f;
         ui._terrainBrushSize.value = 0.25f;
@@ -210,7 +222,7 @@ public class SetupScreenTests
 
         Assert.False(ui._requirementCheckmark.activeSelf);
         Press(ui._fillEmptyFlags);
-        Assert.All(nations, n => Assert.NotNull(n.flag));
+        Assert.All(Events.activeNations, n => Assert.NotNull(n.flag));
         Assert.True(ui._requirementCheckmark.activeSelf);
 
         Press(ui._playScenarioButton);

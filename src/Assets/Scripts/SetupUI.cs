@@ -754,6 +754,8 @@ public partial class SetupUI : MySingleton<SetupUI> {
         _targetMaskGroup_Mobile.SetActive(_spawnCitiesToggle.isOn && SystemInfo.deviceType == DeviceType.Handheld);
 
         _renameButton.gameObject.SetActive(Database.i.lobbyData.phase != 5);
+        AreaPainter.instance.SelectPaintTool(ActiveScenarioInitializer.i.spawnNations ? AreaPainter.PaintType.Nation : NationManager.i.territoryTool ? AreaPainter.PaintType.Territory
+            : ActiveScenarioInitializer.i.spawnCities ? AreaPainter.PaintType.City : EditTerrainTool.Instance.editTerrainTool ? AreaPainter.PaintType.Terrain : AreaPainter.PaintType.None);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
