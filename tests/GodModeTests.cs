@@ -106,6 +106,7 @@ public class GodModeTests
         Input.SetAxis("Mouse ScrollWheel", 0);
         Assert.True(AreaPainter.instance.transformOffset < reach);
 
+        Assert.Equal((true, Settings.allianceSize), (panel._wai_startWars.isOn, (int)panel._wai_allianceSize.value));   // they open showing the Settings
         panel._wai_startWars.isOn = !panel._wai_startWars.isOn;
         panel._wai_allianceSize.value = 7;
         Assert.Equal(panel._wai_startWars.isOn, Settings.startWars);

@@ -98,6 +98,7 @@ public class GodModePanel : MySingleton<GodModePanel>{
             _maskObject_PC.SetActive(AreaPainter.instance.isDesktop);
             _maskObject_Mobile.SetActive(!AreaPainter.instance.isDesktop);
             TurnOffAllTools();
+            ShowWorldAISettings();
             Map.instance._useRealNations = false;
             Map.instance.EnableTerritoryBorder(true);
         } else {
@@ -146,6 +147,34 @@ public class GodModePanel : MySingleton<GodModePanel>{
         _wai_unions.onValueChanged.AddListener((isOn) => { Settings.unions = isOn; });
         _wai_allowRazing.onValueChanged.AddListener((isOn) => { Settings.allowRazing = isOn; });
         _wai_combatEfficiency.onValueChanged.AddListener((valueIndex) => { Settings.combatEfficiency = valueIndex; });
+    }
+
+    /// <summary>The world AI controls show the Settings they change.</summary>
+    public void ShowWorldAISettings() {
+        _wai_loopingMap.SetIsOnWithoutNotify(Settings.loopingMap);
+        _wai_startWars.SetIsOnWithoutNotify(Settings.startWars);
+        _wai_alwaysAnnex.SetIsOnWithoutNotify(Settings.alwaysAnnex);
+
+        _wai_joinAlliances.SetIsOnWithoutNotify(Settings.joinAlliances);
+        _wai_createAlliances.SetIsOnWithoutNotify(Settings.createAlliances);
+        _wai_leaveAlliances.SetIsOnWithoutNotify(Settings.leaveAlliances);
+        _wai_allianceSize.value = Settings.allianceSize;
+
+        _wai_revolts.SetIsOnWithoutNotify(Settings.revolts);
+        _wai_revoltNewNations.SetIsOnWithoutNotify(Settings.revoltNewNations);
+        _wai_coresFromRevolts.SetIsOnWithoutNotify(Settings.coresFromRevolts);
+        _wai_revoltGeneration.SetValueWithoutNotify(Settings.revoltGeneration);
+
+        _wai_createPuppets.SetIsOnWithoutNotify(Settings.createPuppets);
+        _wai_puppetIntegration.SetIsOnWithoutNotify(Settings.puppetIntegration);
+        _wai_puppetRevolts.SetIsOnWithoutNotify(Settings.puppetRevolts);
+
+        _wai_maximumGold.SetIsOnWithoutNotify(Settings.maximumGold);
+        _wai_corePurchases.SetIsOnWithoutNotify(Settings.corePurchases);
+        _wai_donations.SetIsOnWithoutNotify(Settings.donations);
+        _wai_unions.SetIsOnWithoutNotify(Settings.unions);
+        _wai_allowRazing.SetIsOnWithoutNotify(Settings.allowRazing);
+        _wai_combatEfficiency.SetValueWithoutNotify(Settings.combatEfficiency);
     }
 
     public void SetupTools() {
