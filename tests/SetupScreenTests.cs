@@ -56,6 +56,7 @@ public class SetupScreenTests
     static void Confirm()
     {
         Assert.True(ModalWindowPanel.instance.isActive);
+        Assert.False(ModalWindowPanel.instance.contentArea.activeSelf);   // the title asks; the refusal is not shown
         Press(ModalWindowPanel.instance.confirmButton);
         Play.Frames(35);
     }

@@ -135,7 +135,7 @@ public static class SetupDialogs {
         }
 
         ModalWindowPanel panel = ModalWindowPanel.current;
-        panel.Show(title, null, alertMessage, "CONFIRM", "CANCEL", null, () => panel.StartCoroutine(AfterClosing(confirmAction)), cancelAction);
+        panel.Show(title, null, "", "CONFIRM", "CANCEL", null, () => panel.StartCoroutine(AfterClosing(confirmAction)), cancelAction);
     }
 
     static IEnumerator AfterClosing(Action action) {
