@@ -43,7 +43,7 @@ public class CityPopupTests
         Press(popup.renameButton);
         ModalInputPanel.instance._inputField.text = "Port Royal";
         Press(ModalInputPanel.instance._confirmButton);
-        Assert.Equal("Port Royal", city.name);
+        Assert.Equal(("Port Royal", "Port Royal"), (city.name, popup.cityName.text));
 
         Press(popup.revoltProgressPlus);
         Input.HoldKey(KeyCode.LeftShift, true);                // Shift moves it by ten

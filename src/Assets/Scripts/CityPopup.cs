@@ -105,7 +105,7 @@ public class CityPopup : MySingleton<CityPopup>, IPointerEnterHandler, IPointerE
 
     public void RenameCity()
     {
-        ModalInputPanel.instance.Show("Rename City", "", cityToFollow.name, 1, (v) => cityToFollow.name = v);
+        ModalInputPanel.instance.Show("Rename City", "", cityToFollow.name, 1, (v) => cityToFollow.name = cityName.text = v);
     }
     public void DeleteCity()
     {
