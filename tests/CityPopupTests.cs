@@ -85,7 +85,7 @@ public class CityPopupTests
 
         Press(popup.puppetButton);
         Nation movement = city.rightfulOwner;
-        Assert.Equal(city.name + " " + Localization.Get("indepNation"), movement.name);
+        Assert.Equal(city.name + " Independence Movement", movement.name);
         Assert.Contains(movement, Events.allNations);
         Assert.Equal(new[] { movement }, movement.alliance.nations);
         Play.Frames(1);
@@ -93,7 +93,7 @@ public class CityPopupTests
 
         popup = Open(city);
         Press(popup.revoltButton);
-        Assert.True(city.rightfulOwner.rebels);
+        Assert.Equal((true, city.name + " Rebels"), (city.rightfulOwner.rebels, city.rightfulOwner.name));
         Assert.Contains(city.rightfulOwner.id, nations[0].revoltIds);
     }
 

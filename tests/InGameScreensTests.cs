@@ -139,6 +139,7 @@ public class InGameScreensTests
         Assert.Contains(n[3], Listed(diplomacy.enemiesTgl));
         Assert.Equal(new[] { n[4] }, Listed(diplomacy.killsTgl));
         Assert.Equal(new[] { me, revolt }, Listed(diplomacy.revoltsTgl));
+        Assert.Equal(("Ally", "Enemy", "Kill", "Revolt"), (diplomacy.allies.text, diplomacy.enemies.text, diplomacy.kills.text, diplomacy.revolts.text));
         diplomacy.alliesTgl.isOn = diplomacy.enemiesTgl.isOn = diplomacy.killsTgl.isOn = false;
         Assert.Empty(Listed(diplomacy.revoltsTgl, false));                  // the last list turned off empties it
 

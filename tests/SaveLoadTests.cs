@@ -118,6 +118,20 @@ public class SaveLoadTests
 
         Assert.Equal(new[] { "Good" }, menu.saves.Keys);
         Assert.Equal(new[] { "Log_Warning_SaveLoadingFailed_Folder", "Log_Warning_SaveDirectoryMissingFiles", "Log_Warning_SaveLoadingFailed_Folder" }, logged);   // Broken, Empty, then Good after Copy
+
+        string root = Application.persistentDataPath;
+        Directory.CreateDirectory(root + "/Scenarios/Empty");
+        foreach (string kind in new[] { "/Scenarios/", "/Maps/" })
+        {
+            Directory.CreateDirectory(root + kind + "Broken");
+            File.WriteAllText(root + kind + "Broken/Broken.json", "{ not json");
+        }
+        logged.Clear();
+        Debug.logged += log;
+        menu.LoadCustomScenarios();
+        menu.LoadCustomMaps();
+        Debug.logged -= log;
+        Assert.Equal(new[] { "The scenario folder Broken could not be loaded.", "The scenario folder Empty lacks its file.", "The map folder Broken could not be loaded." }, logged);
     }
 
     [Fact]
