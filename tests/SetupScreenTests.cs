@@ -208,7 +208,6 @@ public class SetupScreenTests
         LandTile free = Map.grid.allTheList.First(t => t.owner == null && t.isLand && t.HasSufficientDistanceFromSettlements(AreaPainter.instance.spawnSize, false));
         GodModeTests.Click(free);                           // spawns a nation on free land
         Assert.Same(free, free.owner.capital);
-        ui._spawnToggle.isOn = false;
 
         ui._territoryBrushSize.value = 0.5f;
         ui._terrainBrushSize.value = 0.25f;
@@ -229,6 +228,7 @@ public class SetupScreenTests
         Press(ui._playScenarioButton);
         Assert.True(GameManager.isPlaying);
         Assert.False(ui._scenarioView.activeSelf);
+        Assert.Equal(AreaPainter.PaintType.None, AreaPainter.instance.paintType);   // the spawn tool ends with the setup
     }
 
     [Fact]

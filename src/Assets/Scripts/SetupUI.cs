@@ -679,6 +679,7 @@ public partial class SetupUI : MySingleton<SetupUI> {
 
         if (ActiveScenarioInitializer.i != null)
             ActiveScenarioInitializer.i.ResetScenarioTools();
+        AreaPainter.instance.SelectPaintTool(AreaPainter.PaintType.None);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
