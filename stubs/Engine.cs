@@ -53,8 +53,8 @@ namespace StandIn
             PlayerPrefs.Reload();
         }
 
-        /// <summary>Loads a scene now, outside a frame (the start), or at the end of the frame when called inside one
-        /// or by the game (whose presses a frame would hold).</summary>
+        /// <summary>Loads a scene now, outside a frame (the start), or at the end of the frame when called inside one or
+        /// through SceneManager, which Unity never loads at once (a test's press stands for one made inside a frame).</summary>
         public static void LoadScene(int index, bool now = true)
         {
             if (index < 0 || index >= scenes.Count)
