@@ -28,7 +28,7 @@ public class GodModeTests
         Play.Frames(1);
     }
 
-    static void Click(LandTile tile, bool right = false)
+    internal static void Click(LandTile tile, bool right = false)
     {
         Point(tile);
         var button = right ? Mouse.current.rightButton : Mouse.current.leftButton;
@@ -106,6 +106,7 @@ public class GodModeTests
         Input.SetAxis("Mouse ScrollWheel", 0);
         Assert.True(AreaPainter.instance.transformOffset < reach);
 
+        Assert.Equal((true, Settings.allianceSize), (panel._wai_startWars.isOn, (int)panel._wai_allianceSize.value));   // they open showing the Settings
         panel._wai_startWars.isOn = !panel._wai_startWars.isOn;
         panel._wai_allianceSize.value = 7;
         Assert.Equal(panel._wai_startWars.isOn, Settings.startWars);

@@ -54,10 +54,10 @@ public class MapEditorTests
         Assert.Equal(Terrain.CrossingTile, TerrainEditor.grid[0, 3]);   // a crossing border round the new map
         Assert.Equal(Terrain.Empty, TerrainEditor.grid[5, 3]);
 
-        TerrainEditor.Inst.forestTgl.isOn = true;
         TerrainEditor.Inst.brushTgl.isOn = true;
+        TerrainEditor.Inst.forestTgl.isOn = true;                   // the brush stays on while a terrain is chosen
         ClickTile(5, 3);
-        Assert.Equal(Terrain.Forest, TerrainEditor.grid[5, 3]);
+        Assert.Equal((Terrain.Forest, Terrain.Empty), (TerrainEditor.grid[5, 3], TerrainEditor.grid[1, 1]));
         Assert.Equal((Color32)TerrainEditor.Inst.GetTileColor(Terrain.Forest), (Color32)TerrainEditor.Inst.drawTexture.GetPixel(5, 3));
 
         PressUndo();
@@ -69,11 +69,25 @@ public class MapEditorTests
         Assert.Equal(Terrain.Hills, TerrainEditor.grid[1, 1]);       // the whole empty inside, not the border
         Assert.Equal(Terrain.Hills, TerrainEditor.grid[10, 6]);
         Assert.Equal(Terrain.CrossingTile, TerrainEditor.grid[0, 0]);
+        Assert.Same(TerrainEditor.Inst.drawTexture, TerrainEditor.Inst.map.GetComponent<MeshRenderer>().material.GetTexture("_BaseMap"));
+        Texture2D final = TerrainEditor.Inst.GetFinalImage();      // the image Save exports: each pixel its tile's terrain
+        Assert.All(Enumerable.Range(0, 12 * 8), i => Assert.Equal((Color32)TerrainEditor.Inst.GetTileColor(TerrainEditor.grid[i % 12, i / 12]), (Color32)final.GetPixel(i % 12, i / 12)));
 
         Save("Hill Country");
         Assert.Equal("MainMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         MenuDataManager.Instance.LoadCustomMaps();                 // as the menu's map list does
         Assert.Equal((12, 8), (MenuDataManager.Instance.customMaps["Hill Country"].mapTexture.width, MenuDataManager.Instance.customMaps["Hill Country"].mapTexture.height));
+    }
+
+    [Fact]
+    public void E1_QuitAsksThenReturnsToTheMenu()
+    {
+        OpenEditor(6, 6);
+        MapEditorHandler.Instance.quitBtn.onClick.Invoke();
+        Assert.True(ModalWindowPanel.instance.confirmButton.gameObject.activeSelf);
+        ModalWindowPanel.instance.confirmButton.onClick.Invoke();
+        Play.Frames(1);
+        Assert.Equal("MainMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }
 
     [Fact]

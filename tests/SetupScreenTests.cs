@@ -56,6 +56,7 @@ public class SetupScreenTests
     static void Confirm()
     {
         Assert.True(ModalWindowPanel.instance.isActive);
+        Assert.False(ModalWindowPanel.instance.contentArea.activeSelf);   // the title asks; the refusal is not shown
         Press(ModalWindowPanel.instance.confirmButton);
         Play.Frames(35);
     }
@@ -202,6 +203,17 @@ public class SetupScreenTests
         Nation[] nations = Setup(3);
         SetupUI ui = SetupUI.instance;
         ui.InitScenarioToolsUI();
+        foreach (var (toggle, tool) in new[] { (ui._territoryToggle, AreaPainter.PaintType.Territory), (ui._spawnCitiesToggle, AreaPainter.PaintType.City), (ui._terrainToggle, AreaPainter.PaintType.Terrain) })
+        {
+            toggle.isOn = true;
+            Assert.Equal(tool, AreaPainter.instance.paintType);
+            toggle.isOn = false;
+        }
+        Events.instance.DestroyNation(nations[2]);          // its land is free
+        ui._spawnToggle.isOn = true;
+        LandTile free = Map.grid.allTheList.First(t => t.owner == null && t.isLand && t.HasSufficientDistanceFromSettlements(AreaPainter.instance.spawnSize, false));
+        GodModeTests.Click(free);                           // spawns a nation on free land
+        Assert.Same(free, free.owner.capital);
 
         ui._territoryBrushSize.value = 0.5f;
         ui._terrainBrushSize.value = 0.25f;
@@ -216,12 +228,13 @@ public class SetupScreenTests
 
         Assert.False(ui._requirementCheckmark.activeSelf);
         Press(ui._fillEmptyFlags);
-        Assert.All(nations, n => Assert.NotNull(n.flag));
+        Assert.All(Events.activeNations, n => Assert.NotNull(n.flag));
         Assert.True(ui._requirementCheckmark.activeSelf);
 
         Press(ui._playScenarioButton);
         Assert.True(GameManager.isPlaying);
         Assert.False(ui._scenarioView.activeSelf);
+        Assert.Equal(AreaPainter.PaintType.None, AreaPainter.instance.paintType);   // the spawn tool ends with the setup
     }
 
     [Fact]
