@@ -146,6 +146,8 @@ public class InGameScreensTests
         Press(diplomacy.kingdomListContent.GetComponentInChildren<NationLink>().button);
         Assert.Same(n[4], GameLogic.instance.selectedNation);
         Assert.Equal(n[4].name, NationView.instance.nationName.text);
+        Play.Frames(1);
+        Assert.Empty(diplomacy.kingdomListContent.GetComponentsInChildren<NationLink>());   // the list follows: n[4] killed none
     }
 
     [Fact]

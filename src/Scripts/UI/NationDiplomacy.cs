@@ -36,7 +36,13 @@ public class NationDiplomacy : MySingleton<NationDiplomacy> {
     public GameObject rowPrefab;
 
     public void Start() {
-      
+      GameLogic.instance.onSelectedNationChanged.AddListener(FollowSelection);
+    }
+
+    /// <summary>The lists that are on show the newly selected nation's rows, as the nation panel follows the selection.</summary>
+    public void FollowSelection(Nation nation) {
+      if (nation == null) return;
+      ListAllies(alliesTgl.isOn); ListEnemies(enemiesTgl.isOn); ListKills(killsTgl.isOn); ListRevolts(revoltsTgl.isOn);
     }
 
     public void CheckDiplomacyUpdate(Nation nation) {
