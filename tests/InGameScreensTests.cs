@@ -167,6 +167,7 @@ public class InGameScreensTests
         BigAllianceName allianceLabel = Events.alliances[0].displayName.GetComponent<BigAllianceName>();
         Vector3 at = allianceLabel.transform.position;
         Assert.Same(Events.alliances[0], allianceLabel.alliance);
+        Assert.Equal(Events.alliances[0].name, allianceLabel.text.text);
         Assert.True(allianceLabel.text.enabled);
         Assert.Contains(Map.grid[(int)at.x, (int)at.y].owner, n);
 

@@ -30,6 +30,8 @@ public partial class Alliance
     [JsonIgnore] public List<int> allyIds => ids;
     [JsonIgnore] public List<Nation> allies => nations;
     [JsonIgnore] public string data_displayName => name;
+    /// <summary>An alliance reads as its name (the label on the map shows it).</summary>
+    public override string ToString() => name;
     /// <summary>The alliance's name on the map.</summary>
     [JsonIgnore] public TMPro.TextMeshProUGUI displayName;
 
