@@ -57,6 +57,8 @@ public static partial class Scenes
         var toggles = Child<DoubleToggleManager>(canvas, "Double Toggles");
         toggles.nationNamesInGame = Switching(toggles.gameObject, "Nation Names", on => Settings.displayNationNames = on);
         toggles.cityNamesInGame = Switching(toggles.gameObject, "City Names", on => Settings.displayCityNames = on);
+        toggles.nationNamesInGame.isOn = Settings.displayNationNames;
+        toggles.cityNamesInGame.isOn = Settings.displayCityNames;
 
         // The nation panel opens on the first nation selected.
         var view = Child<NationView>(canvas, "Nation View");

@@ -192,7 +192,8 @@ public class InGameScreensTests
         Play.Frames(730);                                  // a year of 12 seconds
         Assert.Equal((int.Parse(year) + 1).ToString(), bar.yearCount.text);
         Assert.Equal("2 / 3", bar.nationCount.text);
-
+        DoubleToggleManager names = DoubleToggleManager.instance;
+        Assert.True(names.nationNamesInGame.isOn && names.cityNamesInGame.isOn);   // as the settings have them
         try
         {
             bar.settingsToggle.isOn = true;
