@@ -24,7 +24,7 @@ public class GodModeTests
     {
         Vector2 screen = Camera.main.WorldToScreenPoint(new Vector3(tile.x, tile.y, 0));
         Mouse.current.position.Set(screen);
-        Inputs.instance.inputs.Land.Mouse.Trigger(screen);
+        Inputs.instance.inputs.Land.Mouse.Press(screen);
         Play.Frames(1);
     }
 

@@ -68,7 +68,7 @@ public class InGameScreensTests
         Nation foe = n.Skip(2).First(x => Events.instance.NationsCanFight(target, x, true));
         actions._wars_attack.isOn = true;
         LandTile tile = foe.tiles.First(t => t != foe.capital);               // the next click on the map
-        Inputs.instance.inputs.Land.Mouse.Trigger((Vector2)Camera.main.WorldToScreenPoint(new Vector3(tile.x, tile.y, 0)));
+        Inputs.instance.inputs.Land.Mouse.Press((Vector2)Camera.main.WorldToScreenPoint(new Vector3(tile.x, tile.y, 0)));
         Play.Frames(1);
         Inputs.instance.inputs.Land.Click.Trigger();
         Assert.True(target.IsWarEnemyOf(foe));
@@ -194,6 +194,7 @@ public class InGameScreensTests
         Assert.Equal("2 / 3", bar.nationCount.text);
         DoubleToggleManager names = DoubleToggleManager.instance;
         Assert.True(names.nationNamesInGame.isOn && names.cityNamesInGame.isOn);   // as the settings have them
+
         try
         {
             bar.settingsToggle.isOn = true;

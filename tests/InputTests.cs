@@ -16,6 +16,9 @@ public class InputTests
         Play.Frames(5);
         land.Move.Release();
         Assert.True(camera.transform.position.x > start.x);
+        Vector3 released = Inputs.instance.cameraFollowPosition;
+        Play.Frames(5);
+        Assert.Equal(released, Inputs.instance.cameraFollowPosition);   // a released move stops
 
         float zoom = Inputs.instance.zoom;
         land.Move.Press(new Vector2(0, 1));                        // the move's vertical part zooms
@@ -26,7 +29,7 @@ public class InputTests
         Assert.Equal(Mathf.Max(Inputs.instance.zoom, 6.4024f), camera.orthographicSize, 3); // the game camera zooms in no closer
 
         LandTile target = nations[1].capital;
-        land.Mouse.Trigger((Vector2)camera.WorldToScreenPoint(new Vector3(target.x, target.y, 0)));
+        land.Mouse.Press((Vector2)camera.WorldToScreenPoint(new Vector3(target.x, target.y, 0)));
         Play.Frames(1);
         land.Tap.Trigger();                                         // a tap on the map selects the tile's nation
         Assert.Same(nations[1], GameLogic.instance.selectedNation);

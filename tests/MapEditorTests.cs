@@ -22,7 +22,7 @@ public class MapEditorTests
     static void ClickTile(int x, int y)
     {
         InputControls.LandActions land = MapEditorControls.Instance.inputs.Land;
-        land.Mouse.Trigger((Vector2)Camera.main.WorldToScreenPoint(new Vector3(x, y, 0)));
+        land.Mouse.Press((Vector2)Camera.main.WorldToScreenPoint(new Vector3(x, y, 0)));
         UnityEngine.Input.PressMouseButton(0);
         Play.Frames(1);
         land.Click.Trigger();

@@ -26,7 +26,7 @@ public class SetupScreenTests
     static void Tap(Nation nation)
     {
         InputControls.LandActions land = Inputs.instance.inputs.Land;
-        land.Mouse.Trigger((Vector2)Camera.main.WorldToScreenPoint(new Vector3(nation.capital.x, nation.capital.y, 0)));
+        land.Mouse.Press((Vector2)Camera.main.WorldToScreenPoint(new Vector3(nation.capital.x, nation.capital.y, 0)));
         Play.Frames(1);
         land.Tap.Trigger();
         Play.Frames(1);

@@ -1,6 +1,6 @@
 // Stand-in for the Input System package (UnityEngine.InputSystem): action assets, maps and actions. An action
 // raises started, performed and canceled when the host or a test triggers it while it is enabled; ReadValue
-// returns the last value given. No devices are read.
+// returns the value it was pressed with, and its default once released. No devices are read.
 using System;
 using System.Collections.Generic;
 
@@ -97,6 +97,7 @@ namespace UnityEngine.InputSystem
         {
             if (!pressed) return;
             pressed = false;
+            value = null;
             canceled?.Invoke(Context(device));
         }
 
