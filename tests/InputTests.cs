@@ -39,6 +39,10 @@ public class InputTests
         Play.Frames(300);
         Vector3 capital = new Vector3(nations[0].capital.x, nations[0].capital.y, camera.transform.position.z);
         Assert.True((camera.transform.position - capital).magnitude < 0.5f);
+        land.Move.Press(new Vector2(1, 0));                        // once the focus is over the camera pans again
+        Play.Frames(5);
+        land.Move.Release();
+        Assert.True(Inputs.instance.cameraFollowPosition.x > capital.x);
     }
 
     [Fact]

@@ -9,7 +9,7 @@ namespace DLCV2
         public bool inBattle;
     }
 
-    /// <summary>Holds the player's turn while an effect plays, until a condition is met.</summary>
+    /// <summary>Holds the player's turn while an effect plays, until a condition is met; then the camera moves again.</summary>
     public class ChangingTurns : MySingleton<ChangingTurns>
     {
         public bool locked;
@@ -28,6 +28,7 @@ namespace DLCV2
             if (!locked || until == null || !until()) return;
             locked = false;
             until = null;
+            Inputs.instance.allowCameraMovement = true;
         }
     }
 }
