@@ -216,21 +216,35 @@ public class InGameScreensTests
     [Fact]
     public void F6_TheHistoryLogRecordsEventsFiltersThemAndExportsThem()
     {
-        Nation[] n = Worlds.Generate(4);
-        Events.instance.TryWar(n[1], n[2], true);
-        Events.instance.DoAlliance(n[2], n[3]);
-        Events.instance.ManualBreakAlly(n[2]);
+        Nation[] n = Worlds.Generate(6);
+        Events events = Events.instance;
+        events.TryWar(n[1], n[2], true);
+        events.DoAlliance(n[2], n[3]);
+        string union = n[2].alliance.name;
+        events.DoAlliance(n[4], n[2]);
+        n[2].player.TryUnion();
+        events.ManualBreakAlly(n[4]);                      // the union splits, then is down to one nation
+        events.ManualBreakAlly(n[3]);
+        events.DoAlliance(n[0], n[1]);
+        string pact = n[0].alliance.name;
+        events.DoAlliance(n[0], n[4]);
+        events.ManualBreakAlly(n[0]);                      // an alliance a member leaves is gone
         n[3].liege = n[0];
         n[0].puppets.Add(n[3]);
         n[0].Disband(n[3]);
+        n[5].imageName = "flag_custom";                    // a conquered nation with a flag of its own and no leader serves its conqueror
+        events.DestroyNation(n[5], n[0]);
+        events.DestroyNation(n[1].CreateNewNation(null, Color.white), n[1]);
         HistoryLogManager log = HistoryLogManager.instance;
         Press(BottomCanvas.instance.history);
         Play.Frames(40);
         Assert.True(log.isActive);
         string[] Shown() => log.rowItems.Where(row => row.gameObject.activeSelf).Select(row => row.mainText.text).ToArray();
-        Assert.Contains($"{n[1].name} declared war on {n[2].name}", Shown());
-        Assert.Contains(Shown(), text => text.StartsWith($"{n[2].name} left "));
-        Assert.Contains($"{n[3].name} was set free by {n[0].name}", Shown());
+        Assert.Empty(new[] { $"{n[1].name} declared war on {n[2].name}", $"{union} was formed by {n[2].name}", $"{n[4].name} joined {union}",
+            $"The union {union} was formed", $"The union {union} split", $"{n[4].name} left {union}", $"The union {union} became one nation",
+            $"{n[4].name} joined {pact}", $"{pact} was disbanded by {n[0].name}", $"{n[3].name} was set free by {n[0].name}",
+            $"{n[0].name} made {n[5].name} its puppet", $"{n[5].name} was conquered by {n[0].name}", $"{n[1].name} was united again",
+        }.Except(Shown()));                                // each deed's row, as the log shows it
 
         log.warToggle.isOn = false;
         Assert.DoesNotContain(Shown(), text => text.Contains(" declared war on "));

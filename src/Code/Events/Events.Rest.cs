@@ -300,6 +300,8 @@ public partial class Events
         {
             nation.killerId = killer.id;
             (killer.killedIds ??= new List<int>()).AddDistinct(nation.id);
+            HistoryLogManager.instance?.AddEvent(HistoryLogItem.HistoryLogType.ConqueredBy, nation.id, killer.id);
+            if (nation.originId == killer.id) HistoryLogManager.instance?.AddEvent(HistoryLogItem.HistoryLogType.NationUnited, killer.id);   // a nation that takes back its revolt is whole again
         }
         foreach (City city in nation.cities.ToList())
             if (killer != null) SeizeTerritory(killer, nation, city);

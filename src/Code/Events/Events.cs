@@ -139,7 +139,10 @@ public partial class Events : MySingleton<Events>
 
             // GIVE LEADER TO ATTACKER
             if (nation.leader == "" && nation.imageName != "flag_default")
+            {
                 attacker.vassals.Add(nation);
+                HistoryLogManager.instance?.AddEvent(HistoryLogItem.HistoryLogType.GainedPuppet, attacker.id, nation.id);
+            }
             else
             {
                 if (nation.leader == "")
@@ -872,6 +875,7 @@ public partial class Events : MySingleton<Events>
                 newAlliance.namer(true);
 
                 SpawnAllianceName(newAlliance);
+                HistoryLogManager.instance?.AddEvent(HistoryLogItem.HistoryLogType.FormedAlliance, newAlliance.name, a.id, b.id, a.id);
             }
             else
             {
@@ -882,7 +886,7 @@ public partial class Events : MySingleton<Events>
                     b.alliance.allyIds.Add(a.id);
                     a.alliance = b.alliance;
                     (a.liege ?? a).allianceHistory.Add(b.liege ?? b);
-
+                    HistoryLogManager.instance?.AddEvent(HistoryLogItem.HistoryLogType.JoinedAlliance, a.id, a.alliance.name);
                 }
                 else if (b.alliance == null)
                 {
@@ -890,6 +894,7 @@ public partial class Events : MySingleton<Events>
                     a.alliance.allyIds.Add(b.id);
                     b.alliance = a.alliance;
                     (b.liege ?? b).allianceHistory.Add(a.liege ?? a);
+                    HistoryLogManager.instance?.AddEvent(HistoryLogItem.HistoryLogType.JoinedAlliance, b.id, b.alliance.name);
                 }
                  
             }

@@ -35,6 +35,7 @@ public partial class Alliance
     {
         unified = true;
         unity = 10f;
+        HistoryLogManager.instance?.AddEvent(HistoryLogItem.HistoryLogType.UnionFormed, name);
         EventManager.Instance.InvokeOnAllianceNameChanged(this);
         EventManager.Instance.InvokeOnAllianceUnityChanged(this);
     }
@@ -45,11 +46,14 @@ public partial class Alliance
         if (unified == false)
         {
             Events.alliances.Remove(this);
+            HistoryLogManager.instance?.AddEvent(HistoryLogItem.HistoryLogType.AllianceDisband, name, null, null, nation.id);
         }
         else if (ids.Count < 2)
         {
+            HistoryLogManager.instance?.AddEvent(HistoryLogItem.HistoryLogType.UnionUnified, name);   // the union is down to one nation
             Disband();
         }
+        else HistoryLogManager.instance?.AddEvent(HistoryLogItem.HistoryLogType.UnionSplit, name);
         if (GetNationCount() <= 1)
         {
             unity = 0f;
