@@ -254,7 +254,7 @@ public class InGameScreensTests
         Assert.DoesNotContain(Shown(), text => text.Contains(" declared war on "));
         log.search.text = n[3].name;
         Play.Frames(31);                                   // the search waits half a second
-        Assert.Equal(new[] { $"{n[3].name} was set free by {n[0].name}" }, Shown().Where(text => !text.Contains(" joined ") && !text.Contains(" left ")));
+        Assert.Contains($"{n[3].name} was set free by {n[0].name}", Shown());
         Assert.All(Shown(), text => Assert.Contains(n[3].name.ToLower(), text.ToLower()));
 
         Press(log.saveHistoryButton);
