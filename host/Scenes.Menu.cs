@@ -112,7 +112,9 @@ public static partial class Scenes
             if (page != null) Wired(toggle, isOn => { if (isOn) page.SetupUIComponents(); });
         }
 
-        Child<ModalRandomNames>(canvas, "Random Names");
+        new GameObject("Random Names", typeof(RandomNamesV2));
+        var names = Child<ModalRandomNames>(canvas, "Random Names");
+        names.confirmButton = MenuButton(names.gameObject, "Confirm", names.Confirm);
         Dialogs(canvas);
         StoreAndLocks(canvas);
     }

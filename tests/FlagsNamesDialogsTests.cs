@@ -248,18 +248,21 @@ public class FlagsNamesDialogsTests
     [Fact]
     public void G4_CustomNameListsAreSavedAndUsed()
     {
-        Play.Start("Flags");
+        Play.Start();                                    // the menu's Settings open the lists
         Play.Frames(1);
-        Events.NewWorld();
+        MenuTests.Press(MenuTests.Menu.settingsTgl);
+        MenuTests.Press(Play.Find<SettingsMenu>().rnCustomEdit);
         var modal = ModalRandomNames.instance;
+        Assert.True(modal.isActive);
         modal.prefixes.text = "Ar\nBel";
         modal.suffixes.text = "dor\nmun";
         modal.fullNames.text = "Old Realm";
         modal.allianceNames.text = "Iron Pact\nSun League";
-        modal.confirmButton.onClick.Invoke();
+        MenuTests.Press(modal.confirmButton);
 
         Scenes.Start("Flags");                           // the next run reads them back
         Play.Frames(1);
+        Events.NewWorld();
         RandomNamesV2 names = RandomNamesV2.instance;
         string[] nationNames = { "Ar dor", "Ar mun", "Bel dor", "Bel mun", "Old Realm" };
         for (int i = 0; i < 10; i++)
