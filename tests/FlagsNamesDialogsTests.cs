@@ -141,11 +141,17 @@ public class FlagsNamesDialogsTests
     public void G2_APackFlagAppliedGoesToThePlayersNation()
     {
         Nation player = World.Nation("Karvia", Color.red);
+        var errors = new System.Collections.Generic.List<string>();
+        System.Action<string, LogType> log = (message, type) => { if (type == LogType.Error) errors.Add(message); };
+        Debug.logged += log;
         ModalFlagPainter painter = OpenPainter(player);
+        Debug.logged -= log;
+        Assert.Empty(errors);                             // no broken group among the game's own packs
         GameManager.instance.playerNation = player;
         ModalFlagDefaultFlags packs = ModalFlagWindow.instance.defaultFlags;
 
         Pick(packs, "FLAG", "FLAG_2");
+        Shows(new Color32(0xC8, 0x10, 0x2E, 255), painter.flag.GetPixel(0, 15));   // the picked flag, previewed
         Press(packs.applyFlagButton);
 
         Shows(new Color32(0xC8, 0x10, 0x2E, 255), player.flag.GetPixel(0, 15));

@@ -256,7 +256,7 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
         Texture2D newFlagCanvas = GetNewFlagCanvas(selectedGroup.flagNames.Count);
         string newName = selectedGroup.groupName + "_" + selectedGroup.flagNames.Count;
         int suffix = selectedGroup.flagNames.Count;
-        while (Land.defaultFlags.ContainsKey(newName))
+        while (Land.deprecatedFlags.ContainsKey(newName))
         {
             newName = selectedGroup.groupName + "_" + (++suffix);
         }
@@ -354,7 +354,7 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
                 dataSource = flags.dataSource,
                 flagNames = new List<string>()
             };
-            foreach (string flagName in Land.defaultFlags.Keys)
+            foreach (string flagName in Land.deprecatedFlags.Keys)
             {
                 if (!newGroup.flagNames.Contains(flagName) && flagName.Split("_")[0] == flags.name) {
                     newGroup.flagNames.Add(flagName);
@@ -493,8 +493,8 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
             painter.OverrideFlag(
                 selectedGroup.groupName == "WORKSHOP_FLAG" ?
                 painter.baseFlagTexture :
-                Land.deprecatedFlags[name.Contains("_") ? name.Substring(0, name.LastIndexOf("_")) : name].texture != null ?
-                (Texture2D)Land.deprecatedFlags[name.Contains("_") ? name.Substring(0, name.LastIndexOf("_")) : name].texture :
+                Land.deprecatedFlags[name].texture != null ?
+                (Texture2D)Land.deprecatedFlags[name].texture :
                 new Texture2D(1, 1, TextureFormat.ARGB32, false, false)
             );
 

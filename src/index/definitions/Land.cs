@@ -8,9 +8,9 @@ using Random = UnityEngine.Random;
 
 /// <summary>
 /// The flag packs by name: the default packs of Resources/FlagPacks/packs (tricolour flags given by their band
-/// colours) and the custom packs saved under persistentDataPath/FlagPacks. A pack is listed under its name, which
-/// is also its first flag, and its other flags under "name_n". deprecatedFlags holds the same flags for the
-/// painter's lookups and the flags added since. Applying a flag gives it to the player's nation.
+/// colours) and the custom packs saved under persistentDataPath/FlagPacks. defaultFlags lists the packs by name;
+/// deprecatedFlags holds their flags, a pack's first under its name and the others under "name_n", for the
+/// painter's lookups, and the flags added since. Applying a flag gives it to the player's nation.
 /// </summary>
 public static class Land
 {
@@ -69,7 +69,7 @@ public static class Land
     /// (the flags it keeps keep their place).</summary>
     public static DefaultFlagPack SetPack(string name, DataSource source, Texture2D groupTexture, IList<string> names, IList<Texture2D> textures)
     {
-        foreach (string key in packs.Keys.Where(k => (k == name || k.StartsWith(name + "_")) && !names.Contains(k)).ToList())
+        foreach (string key in flags.Keys.Where(k => (k == name || k.StartsWith(name + "_")) && !names.Contains(k)).ToList())
         {
             packs.Remove(key);
             flags.Remove(key);
@@ -81,9 +81,9 @@ public static class Land
             entry.texture = texture;
             entry.icons.Add(icon);
             entry.dataSource = source;
-            return packs[key] = flags[key] = entry;
+            return flags[key] = entry;
         }
-        DefaultFlagPack pack = Entry(name, groupTexture);
+        DefaultFlagPack pack = packs[name] = Entry(name, groupTexture);
         for (int i = 0; i < names.Count; i++)
             if (names[i] != name) Entry(names[i], textures[i]);
         return pack;
