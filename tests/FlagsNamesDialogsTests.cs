@@ -276,6 +276,7 @@ public class FlagsNamesDialogsTests
             Assert.Contains(names.GenerateAnyNationName(out _, forCity: true), nationNames);
             Assert.Contains(names.GetAllianceName(WithCapital("Karvia", "Tarn")), new[] { "Iron Pact", "Sun League" });
         }
+        Settings.randomCityNames = true;                 // Edit with the custom choice off turned it off: the default back
     }
 
     [Fact]
