@@ -106,6 +106,7 @@ public static partial class Scenes
         painter.toggleGridButton = Pressing(painter.gameObject, "Grid", painter.ToggleGrid);
 
         painter.colorPicker = Picker(painter.gameObject);
+        painter.colorPicker.onColorChanged += color => painter.brushImage.color = color;
 
         var packs = window.defaultFlags = Child<ModalFlagDefaultFlags>(window.gameObject, "Flag Packs");
         packs.painter = painter;

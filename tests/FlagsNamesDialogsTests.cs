@@ -65,8 +65,7 @@ public class FlagsNamesDialogsTests
     public void G1_CircleLineAndBucketToolsPaintWithTheBrushColour()
     {
         ModalFlagPainter painter = OpenPainter(World.Nation("Karvia", Color.red));
-        Type(painter.colorPicker.hexInputField, "0000FF");
-        Stroke(painter, (0, 0));
+        Type(painter.colorPicker.hexInputField, "0000FF");   // no stroke first: the picked colour is the brush's
 
         painter.circleToggle.isOn = true;
         Stroke(painter, (12, 8));
@@ -80,9 +79,10 @@ public class FlagsNamesDialogsTests
         Shows(Color.red, painter.flag.GetPixel(22, 10));   // on the line from the press to the pointer
         Shows(Color.white, painter.flag.GetPixel(21, 6));  // one pixel wide, whatever the brush
 
+        Type(painter.colorPicker.hexInputField, "00FF00");
         painter.bucketToggle.isOn = true;
         Stroke(painter, (5, 12));
-        Shows(Color.red, painter.flag.GetPixel(23, 15));
+        Shows(Color.green, painter.flag.GetPixel(23, 15));
         Shows(Color.white, painter.flag.GetPixel(12, 9));  // walled in by the circle
         Shows(Color.blue, painter.flag.GetPixel(11, 9));
     }
