@@ -82,8 +82,10 @@ public static partial class Scenes
         var preview = Child<ImageScalerEditor>(canvas, "Map Preview");
         preview.maskTransform = Child<RectTransform>(preview.gameObject, "Mask", new Vector2(300, 200));
 
-        // The map editor's setup: the new map's size, previewed, and the button that opens the editor.
-        new GameObject("Map Editor", typeof(MapEditor));
+        // The map editor's setup: the new map's size, previewed, and the button that opens the editor. It opens
+        // hidden (its Start sets the editor's 30 FPS), until the player opens it; a new map is 20 x 15 until then.
+        var editor = new GameObject("Map Editor").AddComponent<MapEditor>();
+        (editor.width, editor.height) = (20, 15);
         var setup = Child<MapEditorSetup>(canvas, "Map Editor Setup");
         setup.previewImage = preview;
         foreach (var (slider, update) in new[] { ("Width", (UnityEngine.Events.UnityAction<float>)setup.UpdateWidth), ("Height", setup.UpdateHeight) })
@@ -94,6 +96,8 @@ public static partial class Scenes
             if (slider == "Width") setup.widthSlider = s; else setup.heightSlider = s;
         }
         setup.startMapButton = Pressing(setup.gameObject, "Start", setup.CreateEmptyMap);
+        setup.gameObject.SetActive(false);
+        Pressing(canvas, "Open Map Editor", () => setup.gameObject.SetActive(true));
 
         new GameObject("Persistent Data", typeof(PersistentDataManager));
         new GameObject("Menu Data", typeof(MenuDataManager));

@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.InputSystem;
+using UnityEngine.UI;
 using Xunit;
 
 public class MapEditorTests
@@ -11,7 +12,7 @@ public class MapEditorTests
     {
         Play.Start("MainMenu");
         var setup = Play.Find<MapEditorSetup>();
-        Play.Frames(1);
+        MenuTests.Press(setup.transform.parent.Find("Open Map Editor").GetComponent<Button>());
         setup.widthSlider.value = width;
         setup.heightSlider.value = height;
         setup.startMapButton.onClick.Invoke();

@@ -67,7 +67,8 @@ public class StartAndUiTests
     public void A4_FpsCounterShowsFramesPerSecondAndTheLimitComesFromTheSavedTarget()
     {
         Play.Start();
-        Assert.Equal(60, Application.targetFrameRate);                    // nothing saved yet
+        Play.Frames(1);
+        Assert.Equal(60, Application.targetFrameRate);                    // nothing saved yet, and it holds past the first frame
         PlayerPrefs.SetInt(FPSPanel.TARGET_FPS_KEY, 30);
         UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
         Assert.Equal(30, Application.targetFrameRate);
