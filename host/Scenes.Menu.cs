@@ -139,11 +139,13 @@ public static partial class Scenes
         page.mapRowPrefab = row.gameObject;
 
         var showcase = page.showcase = Child<DataShowcase>(page.gameObject, "Showcase");
+        GameObject shown = showcase.showcasePage = Child<RectTransform>(showcase.gameObject, "Page").gameObject;   // the selected item
+        (showcase.showcaseName, showcase.showcaseInfo) = (Child<TextMeshProUGUI>(shown, "Name"), Child<TextMeshProUGUI>(shown, "Info"));
         showcase.mapSprites = new[] { Blank(8, 8), Blank(8, 8), Blank(8, 8), Blank(8, 8), Blank(8, 8), Blank(8, 8), Blank(8, 8) };
-        showcase.playButtonLock = Child<AutoLock>(showcase.gameObject, "Play Lock");
-        showcase.playButton = showcase.playButtonLock.button = Child<Button>(showcase.gameObject, "Play");
-        showcase.editButton = MenuButton(showcase.gameObject, "Edit", page.EditItem);
-        showcase.deleteButton = Child<Button>(showcase.gameObject, "Delete");
+        showcase.playButtonLock = Child<AutoLock>(shown, "Play Lock");
+        showcase.playButton = showcase.playButtonLock.button = Child<Button>(shown, "Play");
+        showcase.editButton = MenuButton(shown, "Edit", page.EditItem);
+        showcase.deleteButton = Child<Button>(shown, "Delete");
         page.createNewMapButton = Child<Button>(page.gameObject, "Play On Map");
         if (type == ListingPage.ListType.Maps)
         {

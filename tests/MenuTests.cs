@@ -141,6 +141,7 @@ public class MenuTests
         Press(ModalWindowPanel.instance.confirmButton);
         Assert.False(Directory.Exists(Application.persistentDataPath + "/Saves/Autumn"));
         Assert.DoesNotContain("Autumn", Shown(saves));
+        Assert.False(saves.showcase.showcaseName.gameObject.activeInHierarchy || saves.showcase.deleteButton.gameObject.activeInHierarchy);   // the showcase is empty
     }
 
     [Fact]

@@ -133,7 +133,7 @@ public class ListingPage : MonoBehaviour
         }
     }
 
-    /// <summary>The row of a deleted item leaves the list, and the first row left is selected.</summary>
+    /// <summary>The row of a deleted item leaves the list and the showcase, and the first row left is selected.</summary>
     public void RemoveRow(DataCollection collection)
     {
         dataCollections?.Remove(collection);
@@ -148,6 +148,7 @@ public class ListingPage : MonoBehaviour
             row.transform.SetParent(null);
             Destroy(row.gameObject);
         }
+        showcase.showcasePage.SetActive(false);
         SelectFirst();
     }
 
