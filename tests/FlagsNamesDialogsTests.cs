@@ -65,8 +65,7 @@ public class FlagsNamesDialogsTests
     public void G1_CircleLineAndBucketToolsPaintWithTheBrushColour()
     {
         ModalFlagPainter painter = OpenPainter(World.Nation("Karvia", Color.red));
-        Type(painter.colorPicker.hexInputField, "0000FF");
-        Stroke(painter, (0, 0));
+        Type(painter.colorPicker.hexInputField, "0000FF");   // no stroke first: the picked colour is the brush's
 
         painter.circleToggle.isOn = true;
         Stroke(painter, (12, 8));
@@ -80,9 +79,10 @@ public class FlagsNamesDialogsTests
         Shows(Color.red, painter.flag.GetPixel(22, 10));   // on the line from the press to the pointer
         Shows(Color.white, painter.flag.GetPixel(21, 6));  // one pixel wide, whatever the brush
 
+        Type(painter.colorPicker.hexInputField, "00FF00");
         painter.bucketToggle.isOn = true;
         Stroke(painter, (5, 12));
-        Shows(Color.red, painter.flag.GetPixel(23, 15));
+        Shows(Color.green, painter.flag.GetPixel(23, 15));
         Shows(Color.white, painter.flag.GetPixel(12, 9));  // walled in by the circle
         Shows(Color.blue, painter.flag.GetPixel(11, 9));
     }
@@ -141,11 +141,17 @@ public class FlagsNamesDialogsTests
     public void G2_APackFlagAppliedGoesToThePlayersNation()
     {
         Nation player = World.Nation("Karvia", Color.red);
+        var errors = new System.Collections.Generic.List<string>();
+        System.Action<string, LogType> log = (message, type) => { if (type == LogType.Error) errors.Add(message); };
+        Debug.logged += log;
         ModalFlagPainter painter = OpenPainter(player);
+        Debug.logged -= log;
+        Assert.Empty(errors);                             // no broken group among the game's own packs
         GameManager.instance.playerNation = player;
         ModalFlagDefaultFlags packs = ModalFlagWindow.instance.defaultFlags;
 
         Pick(packs, "FLAG", "FLAG_2");
+        Shows(new Color32(0xC8, 0x10, 0x2E, 255), painter.flag.GetPixel(0, 15));   // the picked flag, previewed
         Press(packs.applyFlagButton);
 
         Shows(new Color32(0xC8, 0x10, 0x2E, 255), player.flag.GetPixel(0, 15));
@@ -248,18 +254,21 @@ public class FlagsNamesDialogsTests
     [Fact]
     public void G4_CustomNameListsAreSavedAndUsed()
     {
-        Play.Start("Flags");
+        Play.Start();                                    // the menu's Settings open the lists
         Play.Frames(1);
-        Events.NewWorld();
+        MenuTests.Press(MenuTests.Menu.settingsTgl);
+        MenuTests.Press(Play.Find<SettingsMenu>().rnCustomEdit);
         var modal = ModalRandomNames.instance;
+        Assert.True(modal.isActive);
         modal.prefixes.text = "Ar\nBel";
         modal.suffixes.text = "dor\nmun";
         modal.fullNames.text = "Old Realm";
         modal.allianceNames.text = "Iron Pact\nSun League";
-        modal.confirmButton.onClick.Invoke();
+        MenuTests.Press(modal.confirmButton);
 
         Scenes.Start("Flags");                           // the next run reads them back
         Play.Frames(1);
+        Events.NewWorld();
         RandomNamesV2 names = RandomNamesV2.instance;
         string[] nationNames = { "Ar dor", "Ar mun", "Bel dor", "Bel mun", "Old Realm" };
         for (int i = 0; i < 10; i++)
@@ -267,6 +276,7 @@ public class FlagsNamesDialogsTests
             Assert.Contains(names.GenerateAnyNationName(out _, forCity: true), nationNames);
             Assert.Contains(names.GetAllianceName(WithCapital("Karvia", "Tarn")), new[] { "Iron Pact", "Sun League" });
         }
+        Settings.randomCityNames = true;                 // Edit with the custom choice off turned it off: the default back
     }
 
     [Fact]
