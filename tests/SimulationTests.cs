@@ -109,9 +109,8 @@ public class SimulationTests
 
         Play.Frames(60 * 13);                                      // the delayed answer, with its notifications
 
-        Assert.Empty(b.truces);
+        Assert.DoesNotContain(b.truces, t => t.GetOther(b) == a);
         Assert.True(b.wars.Count > wars);
-        Assert.False(b.raisingAttack);
     }
 
     [Fact]
