@@ -9,6 +9,10 @@ public partial class AreaPainter
     public bool isEditing;
     public bool isDesktop => !Application.isMobilePlatform;
 
+    /// <summary>The tool a panel's toggles select: the first on of nations, territory, cities and terrain, or none.</summary>
+    public static PaintType ToolFor(bool nations, bool territory, bool cities, bool terrain) =>
+        nations ? PaintType.Nation : territory ? PaintType.Territory : cities ? PaintType.City : terrain ? PaintType.Terrain : PaintType.None;
+
     /// <summary>
     /// The first press of a stroke, before it paints: on free land the nation tool spawns a nation there (if no city
     /// is within the spawn size); on a nation's land, with no nation chosen, it picks that nation to paint with.

@@ -755,8 +755,8 @@ public partial class SetupUI : MySingleton<SetupUI> {
         _targetMaskGroup_Mobile.SetActive(_spawnCitiesToggle.isOn && SystemInfo.deviceType == DeviceType.Handheld);
 
         _renameButton.gameObject.SetActive(Database.i.lobbyData.phase != 5);
-        AreaPainter.instance.SelectPaintTool(ActiveScenarioInitializer.i.spawnNations ? AreaPainter.PaintType.Nation : NationManager.i.territoryTool ? AreaPainter.PaintType.Territory
-            : ActiveScenarioInitializer.i.spawnCities ? AreaPainter.PaintType.City : EditTerrainTool.Instance.editTerrainTool ? AreaPainter.PaintType.Terrain : AreaPainter.PaintType.None);
+        AreaPainter.instance.SelectPaintTool(AreaPainter.ToolFor(ActiveScenarioInitializer.i.spawnNations, NationManager.i.territoryTool,
+            ActiveScenarioInitializer.i.spawnCities, EditTerrainTool.Instance.editTerrainTool));
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

@@ -886,6 +886,7 @@ public partial class Events : MySingleton<Events>
                     b.alliance.allyIds.Add(a.id);
                     a.alliance = b.alliance;
                     (a.liege ?? a).allianceHistory.Add(b.liege ?? b);
+
                     HistoryLogManager.instance?.AddEvent(HistoryLogItem.HistoryLogType.JoinedAlliance, a.id, a.alliance.name);
                 }
                 else if (b.alliance == null)

@@ -221,8 +221,7 @@ public class GodModePanel : MySingleton<GodModePanel>{
         }
 
         // The painter takes the tool the toggles now show.
-        AreaPainter.instance.SelectPaintTool(_t_spawnNations.isOn ? AreaPainter.PaintType.Nation : _t_editTerritory.isOn ? AreaPainter.PaintType.Territory
-            : _t_spawnCities.isOn ? AreaPainter.PaintType.City : _t_editTerrain.isOn ? AreaPainter.PaintType.Terrain : AreaPainter.PaintType.None, _t_territorySlider.value);
+        AreaPainter.instance.SelectPaintTool(AreaPainter.ToolFor(_t_spawnNations.isOn, _t_editTerritory.isOn, _t_spawnCities.isOn, _t_editTerrain.isOn), _t_territorySlider.value);
     }
 
     public void TurnOffAllTools() {
