@@ -115,6 +115,7 @@ public static partial class Scenes
         new GameObject("Random Names", typeof(RandomNamesV2));
         var names = Child<ModalRandomNames>(canvas, "Random Names");
         names.confirmButton = MenuButton(names.gameObject, "Confirm", names.Confirm);
+        names.declineButton = MenuButton(names.gameObject, "Decline", names.Decline);
         Dialogs(canvas);
         StoreAndLocks(canvas);
     }

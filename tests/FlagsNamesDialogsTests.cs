@@ -280,6 +280,27 @@ public class FlagsNamesDialogsTests
     }
 
     [Fact]
+    public void G4_TheNamesDialogShowsOnEveryEditAndDeclineClosesIt()
+    {
+        Play.Start();
+        Play.Frames(1);
+        MenuTests.Press(MenuTests.Menu.settingsTgl);
+        var settings = Play.Find<SettingsMenu>();
+        MenuTests.Press(settings.rnCustom);
+        MenuTests.Press(settings.rnCustomEdit);
+        var modal = ModalRandomNames.instance;
+        modal.prefixes.text = modal.suffixes.text = modal.fullNames.text = modal.allianceNames.text = "Ar";
+        MenuTests.Press(modal.confirmButton);
+        Assert.False(modal.modalWindow.gameObject.activeInHierarchy);
+
+        MenuTests.Press(settings.rnCustomEdit);
+        Assert.True(modal.isActive && modal.modalWindow.gameObject.activeInHierarchy);
+        MenuTests.Press(modal.declineButton);
+        Assert.False(modal.isActive || modal.modalWindow.gameObject.activeInHierarchy);
+        General.rngCulture = -1;                         // the default cultures back
+    }
+
+    [Fact]
     public void G4_AListLeftEmptyIsRefusedAndCultureNamesAreUsed()
     {
         Play.Start("Flags");

@@ -55,8 +55,8 @@ public class MapEditorTests
         Assert.Equal(Terrain.CrossingTile, TerrainEditor.grid[0, 3]);   // a crossing border round the new map
         Assert.Equal(Terrain.Empty, TerrainEditor.grid[5, 3]);
 
-        TerrainEditor.Inst.brushTgl.isOn = true;
-        TerrainEditor.Inst.forestTgl.isOn = true;                   // the brush stays on while a terrain is chosen
+        TerrainEditor.Inst.forestTgl.isOn = true;                   // choosing a terrain puts the brush away
+        TerrainEditor.Inst.brushTgl.isOn = true;                    // the brush toggle takes it out: a click paints
         ClickTile(5, 3);
         Assert.Equal((Terrain.Forest, Terrain.Empty), (TerrainEditor.grid[5, 3], TerrainEditor.grid[1, 1]));
         Assert.Equal((Color32)TerrainEditor.Inst.GetTileColor(Terrain.Forest), (Color32)TerrainEditor.Inst.drawTexture.GetPixel(5, 3));
@@ -65,7 +65,9 @@ public class MapEditorTests
         Assert.Equal(Terrain.Empty, TerrainEditor.grid[5, 3]);
 
         TerrainEditor.Inst.hillsTgl.isOn = true;
-        TerrainEditor.Inst.brushTgl.isOn = false;                   // without the brush a click fills
+        TerrainEditor.Inst.brushTgl.isOn = true;
+        TerrainEditor.Inst.bucketTgl.isOn = true;                   // the bucket, pressed with the brush out: a click fills
+        Assert.False(TerrainEditor.Inst.brushTgl.isOn);
         ClickTile(5, 3);
         Assert.Equal(Terrain.Hills, TerrainEditor.grid[1, 1]);       // the whole empty inside, not the border
         Assert.Equal(Terrain.Hills, TerrainEditor.grid[10, 6]);

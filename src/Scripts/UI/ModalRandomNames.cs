@@ -71,6 +71,7 @@ public class ModalRandomNames : MySingleton<ModalRandomNames> {
     
     
 
+    modalWindow.gameObject.SetActive(true);
     _sequence = DOTween.Sequence();
 
     _sequence.Insert(0f, darkBackground.gameObject.TweenColor(Color.clear, new Color(0f, 0f, 0f, 0.9f * 1f), UI_TRANSITION_TIME * revScaleTime));

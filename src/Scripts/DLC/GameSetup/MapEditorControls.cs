@@ -101,9 +101,9 @@ public class MapEditorControls : MySingleton<MapEditorControls>
             return;
         }
 
-        // A click on the map paints while the brush toggle is on, else fills with the bucket (map x, y is the editor's x, z).
+        // A click on the map paints with the brush when it is out, else fills with the bucket (map x, y is the editor's x, z).
         Vector3 editorPosition = new Vector3(mouseWorldPosition.x, 0f, mouseWorldPosition.y);
-        if (TerrainEditor.Inst.brushTgl.isOn) TerrainEditor.Inst.Paint(editorPosition);
+        if (TerrainEditor.Inst.brush.gameObject.activeSelf) TerrainEditor.Inst.Paint(editorPosition);
         else TerrainEditor.Inst.Bucket(editorPosition);
         
         

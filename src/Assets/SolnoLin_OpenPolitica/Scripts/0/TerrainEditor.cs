@@ -662,6 +662,7 @@ public class TerrainEditor : MySingleton<TerrainEditor>
         if (use) UseBucket(false);
 
         brush.gameObject.SetActive(use);
+        brushTgl.SetIsOnWithoutNotify(use);
     }
 
     public void UseBucket(bool use)
