@@ -79,6 +79,22 @@ public class GodModeTests
     }
 
     [Fact]
+    public void E2_ClosingGodModeEndsItsTool()
+    {
+        GodModePanel panel = Open(Land);
+        panel._t_spawnNations.isOn = true;
+        Click(Tile(2, 2));
+        GameObject.Find("God Mode").GetComponent<Button>().onClick.Invoke();
+        Click(Tile(15, 2));
+        Assert.Single(Events.activeNations);
+
+        GameObject.Find("God Mode").GetComponent<Button>().onClick.Invoke();   // opened again, its tool paints again
+        panel._t_spawnNations.isOn = true;
+        Click(Tile(15, 2));
+        Assert.Equal(2, Events.activeNations.Count);
+    }
+
+    [Fact]
     public void E2_TheBucketFillsOnlyTheConnectedLand()
     {
         GodModePanel panel = Open("LLLWLLL", "LLLWLLL");

@@ -116,6 +116,7 @@ public class GodModePanel : MySingleton<GodModePanel>{
             _maskNationBackground_Mobile.color = Color.white;
             _t_terrainSlider.value = 2;
             AreaPainter.instance.isEditing = false;
+            AreaPainter.instance.SelectPaintTool(AreaPainter.PaintType.None);
             StatsPanel.Instance.SetActive(false);
             Map.instance.EnableTerritoryBorder(false);
             Map.instance._useRealNations = false;
