@@ -169,6 +169,7 @@ public class FlagsNamesDialogsTests
         Assert.False(packs.addFlagBtn.interactable || packs.removeFlagBtn.interactable || packs.deleteGroupBtn.interactable);
 
         Press(packs.newGroupBtn);
+        Assert.Equal("The new flag pack's name", ModalInputPanel.instance._description.text);
         Type(ModalInputPanel.instance._inputField, "Mine");
         Press(ModalInputPanel.instance._confirmButton);
         Press(ModalWindowPanel.instance.confirmButton);
@@ -365,7 +366,7 @@ public class FlagsNamesDialogsTests
         Assert.Equal("Abc", panel._inputField.text);
         panel._inputField.onSubmit.Invoke("Abc");
         Assert.Equal("Abc", entered);
-        Assert.Equal("CONFIRM", panel._confirmText.text);
+        Assert.Equal("Confirm", panel._confirmText.text);
         Play.Frames(40);
         Assert.False(panel.isActive || panel.gameObject.activeSelf);     // an accepted confirm closes the dialog
     }

@@ -117,7 +117,7 @@ public class SaveLoadTests
         Debug.logged -= log;
 
         Assert.Equal(new[] { "Good" }, menu.saves.Keys);
-        Assert.Equal(new[] { "Log_Warning_SaveLoadingFailed_Folder", "Log_Warning_SaveDirectoryMissingFiles", "Log_Warning_SaveLoadingFailed_Folder" }, logged);   // Broken, Empty, then Good after Copy
+        Assert.Equal(new[] { "The save folder Broken could not be loaded.", "The save folder Empty lacks its file.", "The save folder Good could not be loaded." }, logged);   // Broken, Empty, then Good after Copy
 
         string root = Application.persistentDataPath;
         Directory.CreateDirectory(root + "/Scenarios/Empty");
