@@ -38,6 +38,19 @@ public class GodModeTests
         Play.Frames(1);
     }
 
+    // A nation spawned on the capital tile, then given the free land the territory tool's click on the other tile reaches.
+    static Nation SpawnWithLand(GodModePanel panel, LandTile capital, LandTile land)
+    {
+        panel._t_spawnNations.isOn = true;
+        Click(capital);
+        panel._t_spawnNations.isOn = false;
+        panel._t_editTerritory.isOn = true;
+        Click(capital);
+        Click(land);
+        panel._t_editTerritory.isOn = false;
+        return capital.owner;
+    }
+
     // Rows y = 4 (top) to 0: land, with water at x = 9 in the lower three rows, forest and hills at the right edge.
     static readonly string[] Land = { "LLLLLLLLLLLLLLLLLLLL", "LLLLLLLLLLLLLLLLLLLL", "LLLLLLLLLWLLLLLLLLLL", "LLLLLLLLLWLLLLLLLLLF", "LLLLLLLLLWLLLLLLLLLH" };
 
@@ -92,6 +105,16 @@ public class GodModeTests
         panel._t_spawnNations.isOn = true;
         Click(Tile(15, 2));
         Assert.Equal(2, Events.activeNations.Count);
+
+        panel._t_spawnNations.isOn = false;
+        panel._t_editTerritory.isOn = true;
+        Click(Tile(2, 2));
+        Click(Tile(6, 4));                                   // the first nation takes the free land
+        panel._t_editTerritory.isOn = false;
+        panel._t_spawnCities.isOn = true;
+        GameObject.Find("God Mode").GetComponent<Button>().onClick.Invoke();   // the city tool ends with it too
+        Click(Tile(6, 4));
+        Assert.Single(Tile(2, 2).owner.cities);
     }
 
     [Fact]
@@ -103,6 +126,9 @@ public class GodModeTests
         panel._t_spawnNations.isOn = false;
         panel.bucketTool.isOn = true;
         panel._t_editTerritory.isOn = true;
+        Click(Tile(2, 1));                                   // free land, no nation chosen: the fill ends and clicks go on
+        Play.Frames(10);
+        Assert.False(AreaPainter.instance.bucketInProgress || AreaPainter.instance.loadingScreen.activeSelf);
         Click(Tile(0, 0));                                   // picks the nation; its own land is filled first
         Play.Frames(10);
         Click(Tile(5, 1));
@@ -110,6 +136,36 @@ public class GodModeTests
         Nation nation = Tile(0, 0).owner;
         Assert.All(Map.grid.allTheList.Where(t => t.x > 3), t => Assert.Same(nation, t.owner));
         Assert.Null(Tile(2, 1).owner);
+    }
+
+    [Fact]
+    public void E2_AStrokeWithNoNationChosenPaintsNothing()
+    {
+        GodModePanel panel = Open("LLLWLLL", "LLLWLLL");
+        Nation nation = SpawnWithLand(panel, Tile(0, 0), Tile(2, 1));   // its side of the water
+        panel._t_editTerritory.isOn = true;                  // the tool anew: no nation chosen
+        Point(Tile(5, 1));
+        Mouse.current.leftButton.Press();                    // pressed on free land...
+        Play.Frames(1);
+        Point(Tile(1, 1));                                   // ...and held over the nation's land
+        Mouse.current.leftButton.Release();
+        Play.Frames(1);
+        Assert.Equal(6, nation.tiles.Count);
+        Assert.All(Map.grid.allTheList.Where(t => t.x > 3), t => Assert.Null(t.owner));
+    }
+
+    [Fact]
+    public void E2_HoldingTheCityToolSpawnsOneCityAPress()
+    {
+        GodModePanel panel = Open(Land);
+        Nation nation = SpawnWithLand(panel, Tile(2, 2), Tile(6, 4));
+        panel._t_spawnCities.isOn = true;
+        Point(Tile(3, 2));                                   // too near the capital: a city goes further off
+        Mouse.current.leftButton.Press();
+        Play.Frames(6);
+        Mouse.current.leftButton.Release();
+        Play.Frames(1);
+        Assert.Equal(2, nation.cities.Count);
     }
 
     [Fact]

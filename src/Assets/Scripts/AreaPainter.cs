@@ -131,7 +131,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
                  onTerrainRightCLicked?.Invoke(selectedTerrain);
             }
 
-            if (Mouse.current.leftButton.isPressed && type != PaintType.None && !isOverCanvas)
+            if (Mouse.current.leftButton.isPressed && type != PaintType.None && !isOverCanvas && (type != PaintType.City || Mouse.current.leftButton.wasPressedThisFrame)) // a city a press
             {
                 PerformClick(t);
             }
@@ -191,7 +191,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
             bucketInProgress = true;
             StartCoroutine(BucketAsync(t));
         }
-        else if ((currentPaintType == PaintType.Nation || currentPaintType == PaintType.Territory) && t.nation != GameLogic.instance.selectedNation && !GameLogic.instance.AreAllied(t.nation, GameLogic.instance.selectedNation) && PersistentDataManager.Instance.loadingGame == false &&
+        else if ((currentPaintType == PaintType.Nation || currentPaintType == PaintType.Territory) && GameLogic.instance.selectedNation != null && t.nation != GameLogic.instance.selectedNation && !GameLogic.instance.AreAllied(t.nation, GameLogic.instance.selectedNation) && PersistentDataManager.Instance.loadingGame == false &&
               (!LandTile.CheckIsBorder(t, ref t.area.borders) || MapManager.instance.owner.landForm == MapManager.LandForm.Circle || MapManager.instance.owner.landForm == MapManager.LandForm.Hexagon) && t.neighbours.Where(x => x.nation == t.nation).Count() > 1)
         {
             LandArea newArea = LandArea.JoinAreas(new List<LandArea>() { GameLogic.instance.selectedNation.areas.Last(), t.area }, currentPaintType == PaintType.Nation ? true : false); // To prevent vanilla lands breaking, set containsSeaTiles if Nation paintType, this is to prevent vanilla nations acquiring seas in "islands"
@@ -203,7 +203,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
                 DoManualSpawn(t);
             }
         }
-        else if ((currentPaintType == PaintType.Nation || currentPaintType == PaintType.Territory || currentPaintType == PaintType.City) && t.nation == GameLogic.instance.selectedNation)
+        else if ((currentPaintType == PaintType.Nation || currentPaintType == PaintType.Territory || currentPaintType == PaintType.City) && t.nation != null && t.nation == GameLogic.instance.selectedNation)
         {
             if (currentPaintType == PaintType.Nation) // This will never be called if Inputs.instance.alt from previous check
             {
@@ -218,7 +218,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
                         List<Nation> qualifiedNations = new List<Nation>();
                         foreach (LandArea a in t.neighbours.Select(x => x.area).ToList())
                         {
-                            if (a != t.area)
+                            if (a != t.area && a.nation != null) // free land has no nation to merge with
                             {
                                 qualifiedNations.Add(a.nation);
                             }
@@ -531,7 +531,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
         List<LandTile> area = t.area.landTiles;
         Nation n = GameLogic.instance.selectedNation;
 
-        List<LandTile> landTiles = n.areas.SelectMany(x => x.landTiles.Where(y => y != null)).ToList();
+        List<LandTile> landTiles = (n?.areas ?? new List<LandArea>()).SelectMany(x => x.landTiles.Where(y => y != null)).ToList();
         List<LandTile> tilesToMerge = new List<LandTile>(); // All tiles associated with other countries and are adjacent to item.nation
 
         // Set all tiles to area nation

@@ -229,6 +229,7 @@ public class GodModePanel : MySingleton<GodModePanel>{
         
         _t_spawnNations.SetIsOnWithoutNotify(false);
         _t_editTerritory.SetIsOnWithoutNotify(false);
+        _t_spawnCities.SetIsOnWithoutNotify(false);
         _t_editTerrain.SetIsOnWithoutNotify(false);
     }
 
@@ -255,7 +256,7 @@ public class GodModePanel : MySingleton<GodModePanel>{
                 // Clear handled token
                 tokenData = null;
             }
-            else {
+            else if (Input.GetMouseButtonDown(0)) { // a city panel a touch, not one a frame
                 NationManager.Instance.CreateCityPanel(
                     new City(
                         UnityEngine.Random.Range(100000, 999999).ToString(),
