@@ -39,6 +39,8 @@ public static partial class Scenes
         terrainEditor.brush.gameObject.SetActive(false);
         foreach (var field in new[] { "landTgl", "forestTgl", "hillsTgl", "grasslandTgl", "desertTgl", "tundraTgl", "mountainsTgl", "crossingTgl", "waterTgl" })
             typeof(TerrainEditor).GetField(field).SetValue(terrainEditor, LabelledToggle(canvas, field));
+        var brushSize = terrainEditor.brushSlider = Child<Slider>(canvas, "Brush Size");
+        (brushSize.minValue, brushSize.maxValue, brushSize.wholeNumbers) = (1, 10, true);
 
         var map = new GameObject("Map", typeof(BoxCollider2D)).AddComponent<Map>();
         map.gameObject.layer = DLCV2.MapUtils.mapLayerIndex;

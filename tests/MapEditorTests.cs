@@ -46,6 +46,17 @@ public class MapEditorTests
         Play.Frames(2);
     }
 
+    /// <summary>A new 9 x 9 map saved as "Lake Isle", then picked in the menu's list of maps.</summary>
+    static ListingPage SavedAndPicked()
+    {
+        OpenEditor(9, 9);
+        Save("Lake Isle");
+        MenuTests.Press(MenuTests.Menu.newGameTgl);
+        var maps = MenuTests.Menu.newGameView.GetComponent<ListingPage>();
+        MenuTests.Pick(maps, "Lake Isle");
+        return maps;
+    }
+
     [Fact]
     public void E1_ANewMapIsPaintedUndoneSavedAndListed()
     {
@@ -83,6 +94,45 @@ public class MapEditorTests
     }
 
     [Fact]
+    public void E1_UndoOnAnOpenedMapTakesBackEachTileOnce()
+    {
+        MenuTests.Press(SavedAndPicked().showcase.editButton);
+        Play.Frames(120);
+        TerrainEditor editor = TerrainEditor.Inst;
+        editor.brushSlider.value = 3;
+        editor.forestTgl.isOn = true;
+        editor.brushTgl.isOn = true;
+        ClickTile(4, 4);
+        editor.landTgl.isOn = true;
+        editor.brushTgl.isOn = true;
+        ClickTile(4, 4);                                            // the 3 x 3 forest is land again
+        Nation land = GameManager.instance.playerNation;
+        int area = land.area;
+
+        PressUndo();
+        Assert.Equal((Terrain.Forest, area + 9), (TerrainEditor.grid[3, 5], land.area));   // once for each of the 9 tiles
+        PressUndo();
+        Assert.Equal((Terrain.Empty, 0), (TerrainEditor.grid[3, 5], Map.grid[3, 5].levelOfDevelopment));   // its development starts again
+    }
+
+    [Fact]
+    public void E1_TheWheelZoomsTheEditorCameraAndTheMoveKeysDoNot()
+    {
+        OpenEditor(12, 8);
+        MapEditorCameraControl control = MapEditorCameraControl.Instance;
+        float zoom = control.cameraFollowZoom.zoom;
+        control.inputs.Land.Move.Press(new Vector2(0, 1));
+        Play.Frames(2);
+        control.inputs.Land.Move.Release();
+        Assert.Equal(zoom, control.cameraFollowZoom.zoom);
+
+        UnityEngine.Input.SetAxis("Mouse ScrollWheel", 1);
+        Play.Frames(1);
+        UnityEngine.Input.SetAxis("Mouse ScrollWheel", 0);
+        Assert.NotEqual(zoom, control.cameraFollowZoom.zoom);
+    }
+
+    [Fact]
     public void E1_QuitAsksThenReturnsToTheMenu()
     {
         OpenEditor(6, 6);
@@ -96,12 +146,7 @@ public class MapEditorTests
     [Fact]
     public void E1_AnEditorMapPlaysWithItsLand()
     {
-        OpenEditor(9, 9);
-        Save("Lake Isle");
-        MenuTests.Press(MenuTests.Menu.newGameTgl);
-        var maps = MenuTests.Menu.newGameView.GetComponent<ListingPage>();
-        MenuTests.Pick(maps, "Lake Isle");
-        MenuTests.Press(maps.showcase.playButton);
+        MenuTests.Press(SavedAndPicked().showcase.playButton);
         Play.Frames(120);
 
         Assert.Equal("SampleScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);

@@ -310,7 +310,9 @@ public class SetupScreenTests
     public void E5_TheRandomSimulationSpawnsNationsAndStarts()
     {
         GameManager.isPlaying = false;
+        TerrainEditor.grid = null;                          // the scene starts and runs before any map, as when it is the first
         Play.Start("SampleScene");
+        Play.Frames(1);
         SetupUI ui = SetupUI.instance;
         Map.instance.CreateMapFromTexture(World.Image("Sea", "WWWW", "WWWW"));
         ui.InitRandomSimulationUI();

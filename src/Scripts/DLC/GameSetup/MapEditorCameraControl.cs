@@ -64,7 +64,7 @@ public class MapEditorCameraControl : MySingleton<MapEditorCameraControl>
     public void InitializeCamera(int width, int height, Vector2 mapCenter, float cellSize)
     {
         moveLimitX = new Vector2(-(cellSize * (width - 1)) / 2 + mapCenter.x, (cellSize * (width - 1)) / 2 + mapCenter.x);
-        moveLimitY = new Vector2((cellSize * (height - 1)) / 2 + mapCenter.y, -(cellSize * (height - 1)) / 2 + mapCenter.y);
+        moveLimitY = new Vector2(-(cellSize * (height - 1)) / 2 + mapCenter.y, (cellSize * (height - 1)) / 2 + mapCenter.y);
         zoomLimit = new Vector2(5f, cellSize * Mathf.Max(width, height) * 0.4f);
     }
 
@@ -82,7 +82,9 @@ public class MapEditorCameraControl : MySingleton<MapEditorCameraControl>
             return;
         }
         Vector2 moveInput = inputs.Land.Move.ReadValue<Vector2>();
-        cameraFollowPosition += new Vector3(moveInput.x, moveInput.y, 0f) * cameraFollowZoom.zoom;
+        cameraFollowPosition += new Vector3(moveInput.x, moveInput.y, 0f) * cameraFollowZoom.zoom * Time.deltaTime;
+        cameraFollowPosition.x = Mathf.Clamp(cameraFollowPosition.x, moveLimitX.x, moveLimitX.y);
+        cameraFollowPosition.y = Mathf.Clamp(cameraFollowPosition.y, moveLimitY.x, moveLimitY.y);
         cameraFollowZoom.SetCameraFollowPosition(cameraFollowPosition);
     }
     public void HandleCameraDragInput()
@@ -150,6 +152,7 @@ public class MapEditorCameraControl : MySingleton<MapEditorCameraControl>
     }
     #endregion
 
-    public Vector3 my() => inputs.Land.Move.ReadValue<Vector2>();
+    /// <summary>The scroll wheel: y zooms.</summary>
+    public Vector3 my() => new Vector2(0f, Input.GetAxis("Mouse ScrollWheel"));
     public float mz() => inputs.Land.Move.ReadValue<float>();
 }

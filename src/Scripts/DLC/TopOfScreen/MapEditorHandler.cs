@@ -75,16 +75,20 @@ public class MapEditorHandler : MySingleton<MapEditorHandler>
         editorCanvas.gameObject.SetActive(true);
     }
 
+    /// <summary>The tiles that have their sprite: each is drawn once.</summary>
+    public readonly System.Collections.Generic.HashSet<LandTile> drawnTiles = new System.Collections.Generic.HashSet<LandTile>();
+
     public void Update()
     {
         foreach(LandTile lt in GameManager.instance.playerNation.GetTiles())
         {
+            if (!drawnTiles.Add(lt)) continue;
             Vector2 tileLocation = lt.position;
             GameObject tileGO = new GameObject("tile" + name + ".png");
             tileGO.transform.position = tileLocation;
             SpriteRenderer spriteRenderer = tileGO.AddComponent<SpriteRenderer>();
             spriteRenderer.sprite = MapEditor.Instance.mapSprite;
-            spriteRenderer.transform.localPosition = MapUtils.cellSize * new Vector3(0.972f, 0.972f, 0f);
+            spriteRenderer.transform.localScale = MapUtils.cellSize * new Vector3(0.972f, 0.972f, 0f);
             spriteRenderer.color = GameManager.instance.playerNation.color;
             spriteRenderer.renderingLayerMask = (uint)MapUtils.mapLayer;
             tileGO.layer = MapUtils.mapLayerIndex;

@@ -209,7 +209,7 @@ public class TerrainEditor : MySingleton<TerrainEditor>
                 x = sum - (size - i) - grid.smallestX;
                 z = grid.smallestX;
                 if (Mathf.Abs(x) > grid.MAX_POS) continue;
-                if (IsMapTileTaken(x, z)) continue;
+                if (!IsMapTileTaken(x, z)) continue;
 
                 Map.grid[x + grid.smallestX, z].levelOfDevelopment = 5;
                 grid[x, z] = Terrain.CrossingTile;
@@ -220,9 +220,9 @@ public class TerrainEditor : MySingleton<TerrainEditor>
                 x = grid.MAX_POS + grid.smallestX - 1;
                 z = sum - (size * 1 - (i - size * 1)) - grid.smallestX;
                 if (Mathf.Abs(z) > grid.MAX_POS) continue;
-                if (IsMapTileTaken(x, z)) continue;
+                if (!IsMapTileTaken(x, z)) continue;
 
-                Map.grid[x, z + grid.smallestX].levelOfDevelopment = 5;
+                Map.grid[x + grid.smallestX, z].levelOfDevelopment = 5;
                 grid[x, z] = Terrain.CrossingTile;
             }
             //Left
@@ -231,9 +231,9 @@ public class TerrainEditor : MySingleton<TerrainEditor>
                 x = grid.smallestX;
                 z = sum - (size * 3 - (i - size * 2)) - grid.smallestX;
                 if (Mathf.Abs(z) > grid.MAX_POS) continue;
-                if (IsMapTileTaken(x, z)) continue;
+                if (!IsMapTileTaken(x, z)) continue;
 
-                Map.grid[x, z + grid.smallestX].levelOfDevelopment = 5;
+                Map.grid[x + grid.smallestX, z].levelOfDevelopment = 5;
                 grid[x, z] = Terrain.CrossingTile;
             }
             //Up
@@ -242,7 +242,7 @@ public class TerrainEditor : MySingleton<TerrainEditor>
                 x = sum - (size * 4 - (i - size * 3)) - grid.smallestX;
                 z = grid.MAX_POS + grid.smallestX - 1;
                 if (Mathf.Abs(x) > grid.MAX_POS) continue;
-                if (IsMapTileTaken(x, z)) continue;
+                if (!IsMapTileTaken(x, z)) continue;
 
                 Map.grid[x + grid.smallestX, z].levelOfDevelopment = 5;
                 grid[x, z] = Terrain.CrossingTile;
@@ -542,7 +542,7 @@ public class TerrainEditor : MySingleton<TerrainEditor>
             grid[item.Key.x, item.Key.y] = ter;
             drawTexture.SetPixel(item.Key.x, item.Key.y, GetTileColor(ter));
 
-            MyMath.DoForEachTileBrush(item.Key.x, item.Key.y, brushSize, TerrainEditorSoloTilePaint);
+            TerrainEditorSoloTilePaint(item.Key.x, item.Key.y); // once a tile: the undo step holds each tile the brush painted
 
             void TerrainEditorSoloTilePaint(int i, int j)
             {
@@ -595,7 +595,9 @@ public class TerrainEditor : MySingleton<TerrainEditor>
                 else if (ter == Terrain.Empty && previousTer != Terrain.Empty)
                 {
                     if (previousTer >= Terrain.CrossingTile)
+                    {
                         if (Map.grid[item.Key.x, item.Key.y] is LandTile crossing) crossing.eraOwned = GM.era;
+                    }
                     else
                         if (Map.grid[item.Key.x, item.Key.y] is LandTile land) land.levelOfDevelopment = 0;
                 }
@@ -682,6 +684,7 @@ public class TerrainEditor : MySingleton<TerrainEditor>
     public int GetLandCount()
     {
         int count = 0;
+        if (grid == null) return count;                     // the game scene started on its own: no map yet
         for (int i = 0; i < grid.MAX_POS; i++)
         {
             for (int j = 0; j < grid.MAX_POS; j++)
