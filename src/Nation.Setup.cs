@@ -36,9 +36,10 @@ public partial class Nation
     /// <summary>It fights a war on the same side as <paramref name="friend"/>.</summary>
     public bool HasFriendlyWars(Nation friend) => wars.Any(w => friend.wars.Contains(w) && !w.Opposes(this, friend));
 
-    /// <summary>A nation with no painted flag shows a plain flag of its colour.</summary>
+    /// <summary>A nation with no painted flag shows a plain flag of its colour; one with a painted flag shows that.</summary>
     public void GetFlagTexture(ref Texture2D texture)
     {
+        if (flag != null) { texture = flag; return; }
         texture = new Texture2D(Utilities.FLAG_WIDTH, Utilities.FLAG_HEIGHT) { filterMode = FilterMode.Point };
         texture.SetPixels(Enumerable.Repeat(color, texture.width * texture.height).ToArray());
         texture.Apply();

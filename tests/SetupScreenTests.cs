@@ -190,11 +190,40 @@ public class SetupScreenTests
         SetupWar row = ui.warsContainer.GetComponentsInChildren<SetupWar>().Single();
         Assert.Equal((n[0].name, n[1].name), (row.nation1name.text, row.nation2name.text));
 
+        NationActionsView.instance._wars_attack.isOn = true;      // a map click for another toggle leaves the war be
+        LandTile tile = n[0].tiles.First(t => t != n[0].capital);
+        Inputs.instance.inputs.Land.Mouse.Press((Vector2)Camera.main.WorldToScreenPoint(new Vector3(tile.x, tile.y, 0)));
+        Play.Frames(1);
+        Inputs.instance.inputs.Land.Click.Trigger();
+        Play.Frames(1);
+        Assert.True(n[0].IsWarEnemyOf(n[1]));
+
         Press(row.deleteButton);
         Confirm();
         Assert.Empty(Events.activeWars);
         Assert.False(n[0].IsWarEnemyOf(n[1]) || n[1].IsAtWar());
         Assert.False(Events.instance.NationsCanFight(n[0], n[1], false));   // a truce follows the peace
+    }
+
+    [Fact]
+    public void E4_TheCityViewRevivesTheRightfulOwnerWithItsCitiesOnly()
+    {
+        Nation[] n = Setup(2);
+        Calm(n);
+        City own = n[1].capital.city, capital = n[0].capital.city;
+        own.rightfulOwner = n[1];
+        City cored = GameLogic.instance.CreateCityAtTile(n[0].tiles.OrderByDescending(t => (t.position - n[0].capital.position).sqrMagnitude).First(), Vector2.one);
+        cored.rightfulOwner = n[1];
+        SetupUI ui = SetupUI.instance;
+
+        ui.ActivateCityView(own);
+        Assert.False(ui.reviveButton.interactable);          // its only city is its own
+        ui.ActivateCityView(capital);
+        Assert.True(ui.reviveButton.interactable);           // it holds a city that is rightfully another's
+        ui.ReviveNation();
+        Tap(n[1]);
+        Assert.Same(n[1], cored.nation);
+        Assert.Same(n[0], capital.nation);
     }
 
     [Fact]

@@ -231,7 +231,7 @@ public partial class SetupUI : MySingleton<SetupUI> {
             reviveButton.gameObject.SetActive(true);
             reviveButton.interactable = false;
             foreach (City city in nation.cities) {
-                if (city.targetNationId != nation.nationId)
+                if (city.targetNationId == nation.nationId || city.targetNationId < 0)
                     continue;
                 reviveButton.interactable = true;
                 break;
@@ -310,7 +310,7 @@ public partial class SetupUI : MySingleton<SetupUI> {
         PlayerSetup.i.SelectSpecificNations(nations, (selectedNation) => {
             Database.i.lobbyData.currentLocalPlayer.nationId = selectedNation.nationId;
             City[] revivingCities = Database.i.worldData.nations[PlayerSetup.i.selectedCity.cityData.nationId].cities
-                .Where((city) => city.nationId == PlayerSetup.i.selectedCity.cityData.nationId).ToArray();
+                .Where((city) => city.targetNationId == selectedNation.nationId).ToArray();
             foreach (City city in revivingCities) {
                 city.targetNationId = selectedNation.nationId;
                 city.ChangeTeam(selectedNation.nationId, alert: false);

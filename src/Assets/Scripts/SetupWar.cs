@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -30,9 +31,14 @@ public class SetupWar : MonoBehaviour
         PlayerSetup.i.OnLeftClickOverride -= LeftClickOverrideCheck;
     }
 
+    /// <summary>A map click while one of this war's add-ally toggles is on: the clicked nation joins that side.</summary>
     public void LeftClickOverrideCheck(LandTile tile)
     {
-        Events.instance.MakePeace(war.sides[0][0], war.sides[1][0]);
+        if (!(addAlly1.isOn || addAlly2.isOn) || tile.nation == null || war.GetInvolvedNations().Contains(tile.nation))
+            return;
+        Events.AddToSide(war, tile.nation, addAlly2.isOn);
+        addAlly1.isOn = addAlly2.isOn = false;
+        Initialize(openedNation, war, addAlly1.group);
     }
 
     public void Initialize(Nation openedNation, War war, ToggleGroup toggleGroup)
@@ -73,7 +79,7 @@ public class SetupWar : MonoBehaviour
             nation1allies.text += $"<b>{war.sides[0][i].name}</b>";
             for (int j = 0; j < war.sides[0][i].allies.Count; j++)
             {
-                if (Database.i.worldData.nations[openedNation.nationId].diplomacy.allies.Contains(war.sides[0][i].allies[j]))
+                if (openedNation.diplomacy.allies.Contains(war.sides[0][i].allies[j]))
                     continue;
                 nation1allies.text += $"{(j == 0 ? "\n" : "") + (j + 1 >= war.sides[0][i].allies.Count ? "└ " : "├ ")}<color=#{ColorUtility.ToHtmlStringRGB(war.sides[0][i].backgroundColor)}>{war.sides[0][i].allies[j].name}</color>{(j + 1 >= war.sides[0][i].allies.Count ? "" : "\n")}";
             }
@@ -84,7 +90,7 @@ public class SetupWar : MonoBehaviour
             nation2allies.text += $"<b>{war.sides[1][i].name}</b>";
             for (int j = 0; j < war.sides[1][i].allies.Count; j++)
             {
-                if (Database.i.worldData.nations[openedNation.nationId].diplomacy.allies.Contains(war.sides[1][i].allies[j]))
+                if (openedNation.diplomacy.allies.Contains(war.sides[1][i].allies[j]))
                     continue;
                 nation2allies.text += $"{(j == 0 ? "\n" : "") + (j + 1 >= war.sides[1][i].allies.Count ? "└ " : "├ ")}<color=#{ColorUtility.ToHtmlStringRGB(war.sides[1][i].backgroundColor)}>{war.sides[1][i].allies[j].name}</color>{(j + 1 >= war.sides[1][i].allies.Count ? "" : "\n")}";
             }

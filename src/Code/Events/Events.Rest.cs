@@ -208,7 +208,7 @@ public partial class Events
                 AddToSide(war, puppet, false);
     }
 
-    static void AddToSide(War war, Nation nation, bool defending)
+    public static void AddToSide(War war, Nation nation, bool defending)
     {
         List<int> side = defending ? war.defenders : war.attackers;
         if (side.Contains(nation.id)) return;
