@@ -25,8 +25,9 @@ public class FlagsNamesDialogsTests
     static PointerEventData At(ModalFlagPainter painter, int x, int y)
     {
         RectTransform rect = painter.flagImage.rectTransform;
-        Vector2 corner = (Vector2)rect.position - rect.pivot * rect.sizeDelta;
-        Vector2 texel = new Vector2(rect.sizeDelta.x / painter.flag.width, rect.sizeDelta.y / painter.flag.height);
+        Vector2 size = rect.sizeDelta * (Vector2)rect.localScale;
+        Vector2 corner = (Vector2)rect.position - rect.pivot * size;
+        Vector2 texel = new Vector2(size.x / painter.flag.width, size.y / painter.flag.height);
         return new PointerEventData { pointerCurrentRaycast = new RaycastResult { screenPosition = corner + new Vector2((x + 0.5f) * texel.x, (y + 0.5f) * texel.y) } };
     }
 
@@ -85,6 +86,26 @@ public class FlagsNamesDialogsTests
         Shows(Color.green, painter.flag.GetPixel(23, 15));
         Shows(Color.white, painter.flag.GetPixel(12, 9));  // walled in by the circle
         Shows(Color.blue, painter.flag.GetPixel(11, 9));
+
+        Type(painter.colorPicker.hexInputField, "0000FF");
+        painter.brushToggle.isOn = true;                   // the line ended with its stroke: the brush paints where pressed
+        Stroke(painter, (2, 12));
+        Shows(Color.blue, painter.flag.GetPixel(3, 13));
+        painter.hLineToggle.isOn = true;
+        Stroke(painter, (2, 2), (6, 2), (10, 4));
+        Shows(Color.blue, painter.flag.GetPixel(10, 4));   // on the line from the press to the pointer
+        Shows(Color.green, painter.flag.GetPixel(10, 5));
+    }
+
+    [Fact]
+    public void G1_AFlagShownLargerIsPaintedWherePressed()
+    {
+        ModalFlagPainter painter = OpenPainter(World.Nation("Karvia", Color.red));
+        painter.flagImage.rectTransform.localScale = new Vector3(2, 2, 1);
+        Type(painter.colorPicker.hexInputField, "0000FF");
+        Stroke(painter, (3, 3));
+        Shows(Color.blue, painter.flag.GetPixel(3, 3));
+        Shows(Color.white, painter.flag.GetPixel(7, 7));
     }
 
     [Fact]
@@ -158,6 +179,13 @@ public class FlagsNamesDialogsTests
         Shows(Color.white, player.flag.GetPixel(0, 8));
         Shows(player.flag.GetPixel(0, 8), painter.flag.GetPixel(0, 8));
         Assert.Equal("FLAG", packs.selectedGroupTitle.text);
+
+        var first = (Texture2D)packs.flagListContent.GetComponentsInChildren<FlagToggle>().First(t => t.nationText.text == "FLAG").image.texture;
+        Shows(new Color32(0xCE, 0x11, 0x26, 255), first.GetPixel(0, 0));           // the pack's first flag, bottom band up
+        Shows(new Color32(0xFC, 0xD1, 0x16, 255), first.GetPixel(23, 15));
+        Press(packs.toggleViewBtn);
+        Press(packs.toggleViewBtn);                                                // the packs hidden and shown again
+        Shows(new Color32(0xFC, 0xD1, 0x16, 255), packs.previewImage.sprite.texture.GetPixel(0, 15));   // the pack's picture
     }
 
     [Fact]
@@ -201,6 +229,44 @@ public class FlagsNamesDialogsTests
     }
 
     [Fact]
+    public void G2_ASavedPackOfFiveFlagsIsListedOnTheNextRunAndAnEmptiedPackIsCopied()
+    {
+        Nation karvia = World.Nation("Karvia", Color.red);
+        OpenPainter(karvia);
+        ModalFlagDefaultFlags packs = ModalFlagWindow.instance.defaultFlags;
+        void NewPack(string name)
+        {
+            Press(packs.newGroupBtn);
+            Type(ModalInputPanel.instance._inputField, name);
+            Press(ModalInputPanel.instance._confirmButton);
+            Press(ModalWindowPanel.instance.confirmButton);
+        }
+        Pick(packs, "FLAG");
+        NewPack("Mine");
+        Press(packs.addFlagBtn);
+        Press(packs.saveGroupBtn);
+
+        Scenes.Start("Flags");                                                     // the next run reads it back
+        Play.Frames(60);
+        ModalFlagWindow.instance.Initialize(karvia);
+        ModalFlagWindow.instance.Show(karvia, ModalFlagWindow.instance.Close);
+        Play.Frames(30);
+        packs = ModalFlagWindow.instance.defaultFlags;
+        Assert.Equal(new[] { "Mine", "Mine_1", "Mine_2", "Mine_3", "Mine_4" }, packs.flagGroups.Single(g => g.groupName == "Mine").flagNames);
+
+        Pick(packs, "Mine", "Mine");
+        for (int i = 0; i < 4; i++) Press(packs.removeFlagBtn);
+        Press(packs.transform.Find("Delete Flag").GetComponent<Button>());
+        Press(ModalWindowPanel.instance.confirmButton);
+        Press(packs.saveGroupBtn);
+        Assert.Empty(packs.selectedGroup.flagNames);
+        Texture2D picture = packs.selectedGroup.groupTexture;
+        NewPack("Copy");
+        Assert.Equal("Copy", packs.selectedGroup.groupName);
+        Shows(picture.GetPixel(0, 15), packs.selectedGroup.groupTexture.GetPixel(0, 15));
+    }
+
+    [Fact]
     public void G3_HueSquareAndHexGiveTheColourOut()
     {
         ColorPicker picker = OpenPainter(World.Nation("Karvia", Color.red)).colorPicker;
@@ -212,6 +278,7 @@ public class FlagsNamesDialogsTests
         picker.hueSlider.value = 1 / 3f;
         Shows(Color.green, picker.GetColor());
         Assert.Equal("00FF00", picker.hexInputField.text);
+        Shows(Color.HSVToRGB(1 / 3f, 15 / 16f, 15 / 16f), ((Texture2D)picker.satValImage.texture).GetPixel(15, 15));   // the square in the new hue
         var square = (RectTransform)picker.pickerDotControl.transform;
         picker.pickerDotControl.OnPointerClick(new PointerEventData { position = (Vector2)square.position + new Vector2(50, 100) });
 
@@ -220,6 +287,8 @@ public class FlagsNamesDialogsTests
         Shows(picker.GetColor(), told);
         Assert.Equal("80FF80", picker.hexInputField.text);
         Assert.Equal(new Vector3(50, 100, 0), picker.pickerDotControl.pickerTransform.localPosition);
+        Type(picker.hexInputField, "0000FF");
+        Shows(Color.HSVToRGB(2 / 3f, 15 / 16f, 15 / 16f), ((Texture2D)picker.satValImage.texture).GetPixel(15, 15));
     }
 
     static Nation WithCapital(string name, string capital)
@@ -342,6 +411,14 @@ public class FlagsNamesDialogsTests
         Assert.Equal("decline", pressed);
         Assert.False(panel.isActive || panel.darkBackground.gameObject.activeSelf);
 
+        panel.Show("Saved", "The map is saved", () => pressed = "continue");     // a message with its one button
+        Play.Frames(30);
+        Assert.True(panel.confirmButton.gameObject.activeSelf);
+        panel.confirmButton.onClick.Invoke();
+        Play.Frames(30);
+        Assert.Equal("continue", pressed);
+        Assert.False(panel.isActive || panel.darkBackground.gameObject.activeSelf);
+
         Play.Find<ModalWindowTrigger>().gameObject.SetActive(true);   // a screen with a dialog on enable
         Assert.True(panel.isActive);
         Assert.Equal("Welcome", panel.headerText.text);
@@ -372,6 +449,28 @@ public class FlagsNamesDialogsTests
     }
 
     [Fact]
+    public void G5_AWindowOpenedAgainWhileItClosesStaysOpen()
+    {
+        OpenPainter(World.Nation("Karvia", Color.red));
+        var window = ModalFlagWindow.instance;
+        window.confirmButton.onClick.Invoke();
+        Play.Frames(5);
+        window.Show(window.nation, window.Close);
+        Play.Frames(60);
+        Assert.True(window.isActive && window.gameObject.activeSelf);
+        Assert.Equal(Vector3.one, window.transform.localScale);
+
+        var panel = ModalInputPanel.instance;
+        panel.ShowLoc("RENAME", "RENAME_DESC", "Karvia", 3, _ => { });
+        Press(panel._confirmButton);
+        Play.Frames(5);
+        panel.ShowLoc("RENAME", "RENAME_DESC", "Tarn", 3, _ => { });             // the next prompt right after
+        Play.Frames(60);
+        Assert.True(panel.isActive && panel.gameObject.activeSelf);
+        Assert.Equal(Vector3.one, panel.transform.localScale);
+    }
+
+    [Fact]
     public void G5_TheAlertBannerComesDownInItsColourAndGoesAway()
     {
         Play.Start("Flags");
@@ -387,6 +486,16 @@ public class FlagsNamesDialogsTests
         Play.Frames(120);
         Assert.False(alert._modalWindow.GetComponent<Image>().enabled || alert._titleText.enabled);
         Assert.Equal(227f, alert._modalWindow.localPosition.y);
+
+        alert.ShowLoc("notice", "MODAL_FLAGS_CANT_REMOVE", true);
+        Assert.Equal(("Notice", "This flag can't be removed."), (alert._titleText.text, alert._description.text));
+        Play.Frames(60);
+        alert.Show("Saved", "The map is saved", false);                           // a second alert while the first is down
+        Play.Frames(90);
+        Assert.True(alert._modalWindow.GetComponent<Image>().enabled && alert._titleText.enabled);
+        Assert.Equal(177f, alert._modalWindow.localPosition.y);
+        Play.Frames(90);
+        Assert.False(alert._modalWindow.GetComponent<Image>().enabled);
     }
 
     [Fact]

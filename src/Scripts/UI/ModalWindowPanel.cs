@@ -99,7 +99,7 @@ public class ModalWindowPanel : MySingleton<ModalWindowPanel> {
   }
 
   public void Show(string title, string description, Action confirmAction) {
-    Show(title, null, description, null, null, null, confirmAction);
+    ShowContinue(title, description, confirmAction);
   }
 
   public void Show(string title, Sprite imageToShow, string description, string confirmMsg_key, string declineMsg_key, string alternateMsg_key, Action confirmAction, Action declineAction = null, Action alternateAction = null, bool useScrollview = false) {

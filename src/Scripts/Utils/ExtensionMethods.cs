@@ -214,6 +214,7 @@ public static class FlagAndDialogExtensions
     {
         var flag = new Texture2D(Utilities.FLAG_WIDTH, pixels.Length / Utilities.FLAG_WIDTH) { filterMode = FilterMode.Point };
         flag.SetPixels(pixels);
+        flag.Apply();
         return flag;
     }
 

@@ -46,8 +46,9 @@ public class ModalAlertPanel : MySingleton<ModalAlertPanel>
         new System.Action<string>(delegate(string value)
         {
             _titleText.text = value;
-            _description.text = description_key;
+            _description.text = Localization.Get(description_key);
             _headerArea.color = (isError ? _redTextBackground : _greenTextBackground);
+            StopAllCoroutines();
             StartCoroutine(PullDown(showTime));
         })(Localization.Get(title_key));
     }
@@ -58,6 +59,7 @@ public class ModalAlertPanel : MySingleton<ModalAlertPanel>
         _titleText.text = title;
         _description.text = description;
         _headerArea.color = (isError ? _redTextBackground : _greenTextBackground);
+        StopAllCoroutines();
         StartCoroutine(PullDown(showTime));
     }
 

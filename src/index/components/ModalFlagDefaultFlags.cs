@@ -97,7 +97,7 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
             if (selectedGroup.IsCustom())
                 preview = selectedGroup.groupTexture.GetPixel(0, 0) == Utilities.STRING_FLAG_MARKER.ToColor() ? emptyFlag : selectedGroup.groupTexture;
             else
-                preview = ((Texture2D)Land.defaultFlags[selectedGroup.groupName][flagGroups.IndexOf(selectedGroup)]);
+                preview = ((Texture2D)Land.defaultFlags[selectedGroup.groupName][0]);
             previewImage.sprite = Sprite.Create(preview, new Rect(0, 0, preview.width, preview.height), new Vector2(0.5f, 0.5f));
             if (painter.flag == null)
                 painter.flag = GetNewFlagCanvas(selectedGroup.flagNames.Count);
@@ -201,8 +201,7 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
         for (int i = 0; i < canvasSize.y; i++)
         {
             Color[] slice = colorArray.Skip(i * canvasSize.x).Take(canvasSize.x).ToArray();
-            int sliceIndexChange = i % 2 == 0 ? 0 : -1;
-            Array.Copy(slice, 0, flag, ((i + sliceIndexChange) * canvasSize.x + (int)(canvasSize.x / 2)) % flag.Length, canvasSize.x);
+            Array.Copy(slice, 0, flag, i * canvasSize.x, canvasSize.x);
         }
         return flag;
     }
@@ -214,8 +213,7 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
         for (int i = 0; i < canvasSize.y; i++)
         {
             Color[] slice = colors.Skip(i * canvasSize.x).Take(canvasSize.x).ToArray();
-            int sliceIndexChange = (i % 2 == 0 ? 1 : -1);
-            Array.Copy(slice, 0, newFlag, (((i + sliceIndexChange) * canvasSize.x) + (int)(canvasSize.x / 2)) % newFlag.Length, canvasSize.x);
+            Array.Copy(slice, 0, newFlag, i * canvasSize.x, canvasSize.x);
         }
         newFlag = flagCanvas.GetPixelData<Color32>(0).Select(c => ((Color32)c).ToColor()).ToArray().Take(pixelOffset).ToArray()
             .Concat(newFlag).Concat(flagCanvas.GetPixelData<Color32>(0).Select(c => ((Color32)c).ToColor()).ToArray().Skip(pixelOffset + newFlag.Length)).ToArray();
@@ -360,7 +358,7 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
                     newGroup.flagNames.Add(flagName);
                 }
             }
-            if (newGroup.flagNames.Count != 4)
+            if (newGroup.flagNames.Count != 4 && !newGroup.IsCustom())
             {
                 Debug.LogError($"Incorrect amount of flag slices ({newGroup.flagNames.Count}) in {flags.name}!");
                 newGroup.unsavedChanges = false;

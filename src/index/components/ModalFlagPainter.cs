@@ -309,6 +309,7 @@ public class ModalFlagPainter : MonoBehaviour
 
         if (!drag)
         {
+            lineDirection = LineDirection.Undefined;
             if (vLineToggle.isOn && lineDirection != LineDirection.Horizontal)
             {
                 lineDirection = LineDirection.Vertical;
@@ -333,8 +334,8 @@ public class ModalFlagPainter : MonoBehaviour
         var imageSize = flagImage.rectTransform.sizeDelta;
         pos.x += flagImage.rectTransform.pivot.x * imageSize.x * flagImage.rectTransform.localScale.x;
         pos.y += flagImage.rectTransform.pivot.y * imageSize.y * flagImage.rectTransform.localScale.y;
-        pos.x *= flagImage.rectTransform.localScale.x;
-        pos.y *= flagImage.rectTransform.localScale.y;
+        pos.x /= flagImage.rectTransform.localScale.x;
+        pos.y /= flagImage.rectTransform.localScale.y;
         pos.x *= flag.width / imageSize.x;
         pos.y *= flag.height / imageSize.y;
         return new Vector2Int((int)pos.x, (int)pos.y);

@@ -112,7 +112,7 @@ public class ModalFlagWindow : MySingleton<ModalFlagWindow>
         _sequence = DOTween.Sequence();
         gameObject.SetActive(true);
 
-        Sequence modalClose = DOTween.Sequence();
+        Sequence modalClose = _sequence;
         modalClose
         .Append(darkBackground.DOFade(0, UI_TRANSITION_TIME - .1f))
         .Insert(0, modalWindow.GetComponent<RectTransform>().DOAnchorPos(

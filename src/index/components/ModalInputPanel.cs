@@ -150,7 +150,7 @@ public class ModalInputPanel : MySingleton<ModalInputPanel> {
         _sequence = DOTween.Sequence();
         gameObject.SetActive(true);
 
-        Sequence modalClose = DOTween.Sequence();
+        Sequence modalClose = _sequence;
         modalClose
         .Append(_background.DOFade(0, UI_TRANSITION_TIME - .1f))
         .Insert(0, _modalWindow.DOScale(Vector3.zero, UI_TRANSITION_TIME - .1f))

@@ -84,7 +84,9 @@ public class FlagGroup
     {
         List<string> names = Land.FlagNames(name, flagNames.Count);
         List<Texture2D> flags = flagNames.Select(n => { var c = new Texture2D(1, 1) { filterMode = FilterMode.Point }; c.PixelsFromTexture(Flag(n)); return c; }).ToList();
-        var copy = new FlagGroup { groupName = name, flagNames = names, groupTexture = flags[0], dataSource = DataSource.New };
+        var picture = new Texture2D(1, 1) { filterMode = FilterMode.Point };
+        picture.PixelsFromTexture(groupTexture);
+        var copy = new FlagGroup { groupName = name, flagNames = names, groupTexture = picture, dataSource = DataSource.New };
         Land.SetPack(name, DataSource.New, copy.groupTexture, names, flags);
         return copy;
     }

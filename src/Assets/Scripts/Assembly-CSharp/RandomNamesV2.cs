@@ -62,7 +62,7 @@ public class RandomNamesV2 : MySingletonPersistent<RandomNamesV2>
     {
         if (userSettings == null) LoadCustomSettings();
 
-        if (userSettings.firstNames.Length == 0 || userSettings.lastNames.Length == 0 || userSettings.fullNames.Length == 0) // If user Option is empty, use cultural
+        if (userSettings == null || userSettings.firstNames.Length == 0 || userSettings.lastNames.Length == 0 || userSettings.fullNames.Length == 0) // If user Option is empty, use cultural
             userSettings = null;
     }
 

@@ -30,6 +30,7 @@ public class ColorPicker : MonoBehaviour
 
         Color.RGBToHSV(newColor, out float H, out float S, out float V);
         currentHue = H;
+        CreateSVImage();
         currentSat = S;
         currentVal = V;
         UpdateFinalColor();
@@ -56,6 +57,10 @@ public class ColorPicker : MonoBehaviour
     public void OnHueSliderMoved()
     {
         currentHue = hueSlider.value;
+        float sat = currentSat, val = currentVal;
+        CreateSVImage();
+        currentSat = sat;
+        currentVal = val;
         UpdateFinalColor();
         onColorChanged?.Invoke(GetColor());
         hexInputField.text = GetColor().ColorToHexString();
