@@ -51,11 +51,17 @@ public class LandTile : ILandTileListener {
             case 95:
                 SetType(Terrain.hills);
                 break;
+            case 119:
+                SetType(Terrain.Grassland);
+                break;
             case 143:
                 SetType(Terrain.desert);
                 break;
             case 191:
                 SetType(Terrain.tundra);
+                break;
+            case 215:
+                SetType(Terrain.Mountains);
                 break;
             case 239:
                 SetType(Terrain.water);
@@ -149,10 +155,10 @@ public class LandTile : ILandTileListener {
             List<LandTile> enemyses = Map.instance.FindNeighbouringLandTilesWithoutOwner(newOwner);
             foreach (LandTile tile in enemyses) {
                 if (_insertDelegatesDuringSafetyCheck) {
-                    if (tile.isOwnable && tile.owner != owner && !tile.owner.listeners.Contains(this)) tile.owner.toAdd.Add(this);
+                    if (tile.isOwnable && tile.owner != owner && tile.owner != null && !tile.owner.listeners.Contains(this)) tile.owner.toAdd.Add(this);
                     if (tile.isOwnable && owner != null && tile.owner != null && !tile.owner.IsAlliedTo(owner)) tile.owner.toAdd.Add(this);
                 } else {
-                    if (tile.isOwnable && tile.owner != owner && !tile.owner.listeners.Contains(this)) tile.owner.listeners.Add(this);
+                    if (tile.isOwnable && tile.owner != owner && tile.owner != null && !tile.owner.listeners.Contains(this)) tile.owner.listeners.Add(this);
                     if (tile.isOwnable && owner != null && tile.owner != null && !tile.owner.IsAlliedTo(owner)) tile.owner.listeners.Add(this);
                 }
             }
@@ -168,7 +174,7 @@ public class LandTile : ILandTileListener {
             LandTile[] neighbours = new LandTile[4] { pright, pleft, pup, pdown };
             foreach (LandTile neighbour in neighbours) {
                 if ((neighbour != null) && neighbour.isLand && ((owner == null) ? neighbour.owner != null : neighbour.owner != owner)) {
-                    if (!neighbour.isSafe()) continue;
+                    if (neighbour.isSafe()) continue;
                     if (onlyEnemies && owner != null && neighbour.owner != null && owner.IsAlliedTo(neighbour.owner)) continue;
                     tilesToWakeUp.Enqueue(neighbour);
                 }
@@ -178,7 +184,7 @@ public class LandTile : ILandTileListener {
             neighbours = new LandTile[8] { pright, pleft, pup, pdown, pright?.pup, pleft?.pup, pright?.pdown, pleft?.pdown };
             foreach (LandTile neighbour in neighbours) {
                 if ((neighbour != null) && neighbour.isLand && ((owner == null) ? neighbour.owner != null : neighbour.owner != owner)) {
-                    if (!neighbour.isSafe()) continue;
+                    if (neighbour.isSafe()) continue;
                     if (onlyEnemies && owner != null && neighbour.owner != null && owner.IsAlliedTo(neighbour.owner)) continue;
                     tilesToWakeUp.Enqueue(neighbour);
                 }
@@ -221,8 +227,8 @@ public class LandTile : ILandTileListener {
     public void AnnexTile(Nation attacker) {
         lock (Map.instance) {
             lock (this) {
-                owner.nationAttack -= OnNationAttack;
-                owner.nationMove -= OnNationAttack;
+                owner?.nationAttack -= OnNationAttack;
+                owner?.nationMove -= OnNationAttack;
                 type = Terrain.neutral;
                 isOwnable = true;
                 isLand = false;
@@ -259,8 +265,8 @@ public class LandTile : ILandTileListener {
     public void KillTile() {
         lock (Map.instance) {
             lock (this) {
-                owner.nationAttack -= OnNationAttack;
-                owner.nationMove -= OnNationAttack;
+                owner?.nationAttack -= OnNationAttack;
+                owner?.nationMove -= OnNationAttack;
                 isOwnable = false;
                 isLand = false;
                 type = Terrain.neutral;
@@ -280,8 +286,8 @@ public class LandTile : ILandTileListener {
     public void NukeTile() {
         lock (Map.instance) {
             lock (this) {
-                owner.nationAttack -= OnNationAttack;
-                owner.nationMove -= OnNationAttack;
+                owner?.nationAttack -= OnNationAttack;
+                owner?.nationMove -= OnNationAttack;
                 isOwnable = false;
                 isLand = false;
                 type = Terrain.neutral;
@@ -542,11 +548,12 @@ public class LandTile : ILandTileListener {
                 }
             }
 
+            Nation defender = owner;
             ConquestThisTile(attacker);
 
-            if (owner.alliance != null) {
-                foreach (Nation nation in owner.alliance.nations) {
-                    if (nation == owner) continue;
+            if (defender.alliance != null) {
+                foreach (Nation nation in defender.alliance.nations) {
+                    if (nation == defender) continue;
 
                     Truce t = new() {
                         na = attacker,
@@ -570,15 +577,15 @@ public class LandTile : ILandTileListener {
                     MoveCapitalToNewCore(attacker);
                     UpdateOwner(attacker, true, true, true, true);
                     if (city != null) city.UpdateLandValue();
-                    attacker.truces.RemoveAll(x => x.nb == owner && x.breakTruceOnAttack);
-                    owner.truces.RemoveAll(x => x.na == owner && x.breakTruceOnAttack);
+                    attacker.truces.RemoveAll(x => x.nb == previousOwner && x.breakTruceOnAttack);
+                    previousOwner.truces.RemoveAll(x => x.na == previousOwner && x.breakTruceOnAttack);
                 } else {
                     health--;
                     if (health <= 0) {
                         if (city != null) {
                             city.safe = false;
                             if (city.isCapital) {
-                                GameManager.instance.DelayAction(() => { MoveCapitalToNewCore(attacker); }, attacker == GameManager.instance.playerNation ? 3f : Random.Range(3f, 9f));
+                                MoveCapitalToNewCore(attacker);
                             } else {
                                 if (GameManager.instance.playerNation == attacker) NotificationOverlay.Instance.AddConquest(city);
                             }

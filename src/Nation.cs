@@ -266,15 +266,16 @@ public partial class Nation : NationBase {
     }
 
     public float GoldFromLandScaled() {
-        lock (tiles)
+        lock (tiles) {
             if (tiles == null) return 0f;
-        float income = 0f;
-        foreach (LandTile tile in tiles) {
-            if (tile.city != null) continue;
-            if (tile.landValue <= 10) continue;
-            income += (tile.landValue / 10f);
+            float income = 0f;
+            foreach (LandTile tile in tiles) {
+                if (tile.city != null) continue;
+                if (tile.landValue <= 10) continue;
+                income += (tile.landValue / 10f);
+            }
+            return income;
         }
-        return income;
     }
 
     public float GoldFromCities() {
@@ -300,7 +301,7 @@ public partial class Nation : NationBase {
         }
         if (capital != null && capital.city != null && !capital.city.isCapital) {
             foreach (City city in cities) {
-                if (city.isCapital && city.GetTileCitiesWithin()[0] == capital) {
+                if (city.isCapital && city.GetTileCitiesWithin()[0] != capital) {
                     Map.instance.fillAmount--;
                     if (GetCoreCount() == 1)
                         Events.instance.achievementData.Unlock(Achievement.COME_HOME);

@@ -56,6 +56,69 @@ public class SimulationTests
         Assert.NotEqual(gold, new[] { a.gold, b.gold });
     }
 
+    /// <summary>A land map, three rows of six: column 0 free, Red holding columns 1-2, Blue 3-5, each with its capital on its far side.</summary>
+    static (Nation red, Nation blue) Front()
+    {
+        Play.Start("SampleScene");
+        Map.instance.CreateMapFromTexture(World.Image("Front", "LLLLLL", "LLLLLL", "LLLLLL"));
+        Nation red = World.Nation("Red", Color.red), blue = World.Nation("Blue", Color.blue);
+        World.Give(red, 1, 2);
+        World.Give(blue, 3, 5);
+        TileManager.Instance.AddCity(Map.grid[1, 1]);
+        TileManager.Instance.AddCity(Map.grid[5, 1]);
+        return (red, blue);
+    }
+
+    /// <summary>The attacker attacks the tile until it is taken, as a bot's attacks do.</summary>
+    static void Take(LandTile tile, Nation attacker)
+    {
+        for (int i = 0; i < 5 && tile.owner != attacker; i++) tile.AttemptToTakeTile(attacker);
+        Assert.Same(attacker, tile.owner);
+    }
+
+    [Fact]
+    public void B3_ATileTakenBesideFreeLandWakesTheTilesAroundIt()
+    {
+        var (red, blue) = Front();
+        LandTile corner = Map.grid[4, 2];                          // Blue's, diagonal to the first tile taken
+
+        Take(Map.grid[3, 1], red);                                 // Red also borders the free column
+        Assert.True(corner.safe);                                  // its own four sides are still Blue's
+        Take(Map.grid[3, 2], red);
+        Assert.False(corner.safe);                                 // now Red stands beside it
+    }
+
+    [Fact]
+    public void B3_AFallenCoreMovesAtOnceAndItsOldOwnerIsReinforced()
+    {
+        var (red, blue) = Front();
+        TileManager.Instance.AddCity(Map.grid[3, 1]);
+        blue.player.TryCore(Map.grid[3, 1].city);                  // a second core, not the capital
+        TileManager.Instance.AddCity(Map.grid[4, 0]);
+        Map.grid[4, 0].AttemptToTakeTile(red);                     // a town hit once
+        Assert.Equal(1, Map.grid[4, 0].health);
+
+        Take(Map.grid[3, 1], red);
+        Assert.Same(red, Map.grid[3, 1].city.nation);
+        Play.Frames(60 * 10);
+
+        Assert.Equal(2, Map.grid[4, 0].health);                    // the old owner's towns are garrisoned again
+    }
+
+    [Fact]
+    public void B4_AnAttackTrucesTheAttackerWithTheDefendersAlliesNotItsOwn()
+    {
+        var (red, blue) = Front();
+        Nation redAlly = World.Nation("Green", Color.green), blueAlly = World.Nation("Yellow", Color.yellow);
+        red.alliance = redAlly.alliance = new Alliance(red, new() { redAlly }, false);
+        blue.alliance = blueAlly.alliance = new Alliance(blue, new() { blueAlly }, false);
+
+        Take(Map.grid[3, 1], red);
+
+        Assert.True(red.HasTruceWith(blueAlly, out _));
+        Assert.False(red.HasTruceWith(redAlly, out _));
+    }
+
     [Fact]
     public void B4_WhoMayFight()
     {
@@ -163,8 +226,11 @@ public class SimulationTests
         Assert.Same(alliance, n[0].alliance);
         Assert.Same(alliance, n[1].alliance);
         Assert.NotEmpty(alliance.name);
+        var saved = new GameData();
+        events.SaveData(saved, false);
         events.DoAlliance(n[2], n[0]);                             // a third joins the alliance
         Assert.Equal(new[] { n[0], n[1], n[2] }, alliance.nations);
+        Assert.Equal(new[] { n[0].id, n[1].id }, saved.alliances[0].ids);   // the save keeps the alliance as it was
 
         n[0].player.TryUnion();                                    // its leader makes it a union
         Assert.True(alliance.unified && n[1].IsInUnion());

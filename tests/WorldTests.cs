@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using BriveTor;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -47,6 +49,34 @@ public class WorldTests
     }
 
     [Fact]
+    public void B1_TheBorderAndTheWaterLieOnTheMapsEdge()
+    {
+        Play.Start("SampleScene");
+        Map.instance.CreateMapFromTexture(World.Image("Wide", Enumerable.Repeat(new string('L', 20), 10).ToArray()));
+        float edge = Map.MAX_COORDS;
+        Transform map = Map.instance.transform;
+        List<Vector3> Pieces(GameObject prefab) => Enumerable.Range(0, map.childCount).Select(map.GetChild)
+            .Where(c => c.name == prefab.name + "(Clone)").Select(c => c.localPosition).ToList();
+        List<Vector3> border = Pieces(Map.instance.mapBorber), water = Pieces(Map.instance.water);
+
+        Assert.Equal(border.Where(p => p.z == -edge).Select(p => p.x).Order(), border.Where(p => p.z == edge).Select(p => p.x).Order());   // top over bottom
+        Assert.Equal(border.Where(p => p.x == edge).Select(p => p.z).Order(), border.Where(p => p.x == -edge).Select(p => p.z).Order());   // left beside right
+        Assert.NotEmpty(water);
+        Assert.All(water, p => Assert.Contains(p.y == 0 ? edge : edge + 1, new[] { Mathf.Abs(p.x), Mathf.Abs(p.z) }));   // on the edge, and a tile beyond
+    }
+
+    [Fact]
+    public void B1_GrasslandAndMountainsComeBackFromSavedTerrain()
+    {
+        Play.Start("SampleScene");
+        var saved = new GameData { width = 3, height = 1, mapName = "Steppe", terrain = new() { Terrain.Grassland, Terrain.Mountains, Terrain.Land } };
+        Map.instance.CreateMapFromTexture(Map.TerrainImage(saved));      // as a save, a scenario or a map is loaded
+
+        Assert.Equal(saved.terrain, Enumerable.Range(0, 3).Select(x => Map.grid[x, 0].type));
+        Assert.True(Map.grid[0, 0].isLand && Map.grid[1, 0].isLand);
+    }
+
+    [Fact]
     public void B6_MapModesRecolourTheTilesOfTwoNations()
     {
         Play.Start("SampleScene");
@@ -77,6 +107,24 @@ public class WorldTests
         Shows(Color.Lerp(Color.red, new Color(0.57f, 0.67f, 0.91f), 0.5f), Shown(MapMode.Alliances));
         Assert.Equal(0.3f, Shown(MapMode.Puppets).a, 2);                      // others fade to grey
         Shows(brownMix, map.GetPixel(1, 1));
+    }
+
+    [Fact]
+    public void B6_TheAllianceViewLeavesTheSeaAsItIs()
+    {
+        Play.Start("SampleScene");
+        Map.instance.CreateMapFromTexture(World.Image("Bay", "LLW"));
+        Nation red = World.Nation("Red", Color.red);
+        World.Give(red, 0, 1);
+        GameLogic.instance.selectedNation = red;
+        Color Sea(MapMode mode)
+        {
+            Map.instance.setTargetMapMode(mode);
+            Play.Frames(1);
+            return Map.instance.mainTexture.GetPixel(2, 0);
+        }
+
+        Shows(Sea(MapMode.Political), Sea(MapMode.Alliances));
     }
 
     [Fact]

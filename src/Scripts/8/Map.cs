@@ -163,7 +163,7 @@ public class Map : MySingleton<Map>
             else if (i >= size * 2 && i < size * 3)
             {
                 x = -MAX_COORDS;
-                z = sum - (size * 3 - (i - size * 2));
+                z = sum - (size * 1 - (i - size * 2));
                 newBorder = Instantiate(mapBorber, transform);
                 newBorder.transform.localPosition = new Vector3(x, 0, z);
 
@@ -173,7 +173,7 @@ public class Map : MySingleton<Map>
             //Up
             else if (i >= size * 3 && i < size * 4)
             {
-                x = sum - (size * 4 - (i - size * 3));
+                x = sum - (size * 1 - (i - size * 3));
                 z = MAX_COORDS;
                 newBorder = Instantiate(mapBorber, transform);
                 newBorder.transform.localPosition = new Vector3(x, 0, z);
@@ -191,11 +191,11 @@ public class Map : MySingleton<Map>
             {
                 x = sum - i;
                 y = 0;
-                z = 50;
+                z = MAX_COORDS;
             }
             else if (i >= size && i < size * 2)
             {
-                x = -50;
+                x = -MAX_COORDS;
                 y = 0;
                 z = sum - (i - size);
             }
@@ -203,11 +203,11 @@ public class Map : MySingleton<Map>
             {
                 x = sum - (size * 4 - i);
                 y = 0;
-                z = -50;
+                z = -MAX_COORDS;
             }
             else if (i >= size * 3 && i < size * 4)
             {
-                x = 50;
+                x = MAX_COORDS;
                 y = 0;
                 z = sum - (size * 8 - i);
             }
@@ -215,11 +215,11 @@ public class Map : MySingleton<Map>
             {
                 x = sum - i + size * 4;
                 y = -scaleFloat;
-                z = 51;
+                z = MAX_COORDS + 1;
             }
             else if (i >= size * 5 && i < size * 6)
             {
-                x = -51;
+                x = -MAX_COORDS - 1;
                 y = -scaleFloat;
                 z = sum - (i - size * 5);
             }
@@ -227,11 +227,11 @@ public class Map : MySingleton<Map>
             {
                 x = sum - (size * 4 - i + size * 4);
                 y = -scaleFloat;
-                z = -51;
+                z = -MAX_COORDS - 1;
             }
             else if (i >= size * 7 && i < size * 8)
             {
-                x = 51;
+                x = MAX_COORDS + 1;
                 y = -scaleFloat;
                 z = sum - (size * 8 - i);
             }
@@ -487,7 +487,7 @@ public class Map : MySingleton<Map>
                     }
                 }
             }
-            else if (trueMapMode == MapMode.Alliances && selectedNation != null)
+            else if (trueMapMode == MapMode.Alliances && selectedNation != null && t.hostNation != null)
             {
                 Color selectedCountryColor = selectedNation.color;
                 string selectedCountryRelation = selectedNation.relations[t.hostNation].relationName;
@@ -1026,8 +1026,10 @@ public class Map : MySingleton<Map>
                 Terrain.Land => new Color32(0, 200, 0, 255),
                 Terrain.Forest => new Color32(47, 0, 0, 255),
                 Terrain.Hills => new Color32(95, 0, 0, 255),
+                Terrain.Grassland => new Color32(119, 0, 0, 255),
                 Terrain.Desert => new Color32(143, 0, 0, 255),
                 Terrain.Tundra => new Color32(191, 0, 0, 255),
+                Terrain.Mountains => new Color32(215, 0, 0, 255),
                 Terrain.Water => new Color32(239, 0, 0, 255),
                 Terrain.CrossingTile => Color.Lerp(new Color(1f, 0.75294117647f, 0.79607843137f, 1f), Color.white, 0.42f),
                 _ => Color.white,

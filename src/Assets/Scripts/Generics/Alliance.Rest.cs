@@ -47,7 +47,7 @@ public partial class Alliance
     /// <summary>Members still alive.</summary>
     public int GetNationCount() => nations.Count(n => n != null && !n.destroyed);
 
-    public Nation GetNationOfType(NationClass type) => nations.FirstOrDefault(n => n.type == type);
+    public Nation GetNationOfType(NationClass type) => nations.FirstOrDefault(n => n != null && n.type == type);
 
     /// <summary>Both nations are members of this alliance.</summary>
     public bool BelongsToAllianceLimited(Nation a, Nation b) => HasNation(a) && HasNation(b);

@@ -107,6 +107,7 @@ public partial class Alliance
         {
             p.SetValue(copiedAlliance, p.GetValue((this)));
         }
+        copiedAlliance.ids = new List<int>(ids);
         return copiedAlliance;
     }
 

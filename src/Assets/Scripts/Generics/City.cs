@@ -133,7 +133,8 @@ public partial class City
     /// <summary>Places the marker over the city: it becomes the city's icon.</summary>
     public BriveTor.UI.FullCityIcon SetMarkerAt(UnityEngine.GameObject marker)
     {
-        var icon = marker.GetComponent<BriveTor.UI.FullCityIcon>() ?? marker.AddComponent<BriveTor.UI.FullCityIcon>();
+        var icon = marker.GetComponent<BriveTor.UI.FullCityIcon>();
+        if (icon == null) icon = marker.AddComponent<BriveTor.UI.FullCityIcon>();
         icon.city = this;
         marker.transform.position = new UnityEngine.Vector3(tile.x, tile.y, 0);
         return icon;

@@ -44,7 +44,7 @@ public class GameData
 
     public void ApplyDifferencesFromOlderVersions()
     {
-        if (version.Contains("1"))
+        if (IsVersionOrNewerThan("1.0"))
             return;
 
         try
@@ -101,8 +101,9 @@ public class GameData
 
     public int VersionToInt(string version)
     {
-        Debug.Log($"version: {version} => {version.Replace(".", string.Empty)} ");
-        return int.Parse(version.Replace(".", string.Empty));
+        int number = version.Split('.').Select(int.Parse).Concat(new int[3]).Take(3).Aggregate(0, (n, part) => n * 1000 + part);
+        Debug.Log($"version: {version} => {number} ");
+        return number;
     }
 
     public void ApplyChineseLoc()
