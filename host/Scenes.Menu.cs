@@ -23,12 +23,12 @@ public static partial class Scenes
         return fonts;
     }
 
-    /// <summary>A button wired in the inspector: a click sound, then the action.</summary>
-    static Button MenuButton(GameObject parent, string name, UnityEngine.Events.UnityAction action)
+    /// <summary>A button wired in the inspector: a click sound, then the action (a method of a scene object), when given.</summary>
+    static Button MenuButton(GameObject parent, string name, UnityEngine.Events.UnityAction action = null)
     {
         var button = Child<Button>(parent, name);
         button.gameObject.AddComponent<ButtonSoundTrigger>();
-        UnityEventTools.AddPersistentListener(button.onClick, action);
+        if (action != null) UnityEventTools.AddPersistentListener(button.onClick, action);
         return button;
     }
 
@@ -85,7 +85,7 @@ public static partial class Scenes
 
         menu.languageView = Child<RectTransform>(canvas, "Languages");
         foreach (var language in new[] { "English", "German", "French", "Chinese_simplified", "Japanese" })
-            MenuButton(menu.languageView.gameObject, language, () => menu.ChangeLanguage(language));
+            UnityEventTools.AddStringPersistentListener(MenuButton(menu.languageView.gameObject, language).onClick, menu.ChangeLanguage, language);
         menu.languageView.gameObject.SetActive(false);
 
         menu.newGameView = (RectTransform)Page<ListingPage_NewGame>(canvas, "New Game", ListingPage.ListType.Maps, "MENU_NEW_GAME").transform;
@@ -109,7 +109,7 @@ public static partial class Scenes
             toggle.gameObject.AddComponent<ButtonSoundTrigger>();
             Wired(toggle, show);
             var page = view.GetComponent<ListingPage>();
-            if (page != null) Wired(toggle, isOn => { if (isOn) page.SetupUIComponents(); });
+            if (page != null) toggle.onValueChanged.AddListener(isOn => { if (isOn) page.SetupUIComponents(); });
         }
 
         new GameObject("Random Names", typeof(RandomNamesV2));

@@ -15,8 +15,8 @@ public static partial class Scenes
         showcase.workshopPublishPage = Child<RectTransform>(showcase.gameObject, "Workshop Publish Page").gameObject;
         showcase.workshopPublishPage.SetActive(false);
         GameObject publish = showcase.workshopPublishPage;
-        MenuButton(showcase.gameObject, "Workshop", () => showcase.SetWorkshopPageOn(true));
-        showcase.itemTitleInput ??= Child<TMP_InputField>(publish, "Title");
+        UnityEventTools.AddBoolPersistentListener(MenuButton(showcase.gameObject, "Workshop").onClick, showcase.SetWorkshopPageOn, true);
+        if (showcase.itemTitleInput == null) showcase.itemTitleInput = Child<TMP_InputField>(publish, "Title");
         showcase.itemDescriptionInput = Child<TMP_InputField>(publish, "Description");
         showcase.createdItemsDropdown = Child<TMP_Dropdown>(publish, "Created Items");
         showcase.publishButton = MenuButton(publish, "Publish", page.PublishToWorkshop);
@@ -48,8 +48,8 @@ public static partial class Scenes
         var store = Child<FullVersionStorePage>(canvas, "Full Version Store Page");
         store.fullVersionScreen = Child<RectTransform>(store.gameObject, "Full Version Screen").gameObject;
         store.fullVersionScreen.SetActive(false);
-        store.fullVersionButton = MenuButton(store.gameObject, "Full Version", () => store.fullVersionScreen.SetActive(true));
-        store.cancelButton = MenuButton(store.fullVersionScreen, "Cancel", () => store.fullVersionScreen.SetActive(false));
+        UnityEventTools.AddBoolPersistentListener((store.fullVersionButton = MenuButton(store.gameObject, "Full Version")).onClick, store.fullVersionScreen.SetActive, true);
+        UnityEventTools.AddBoolPersistentListener((store.cancelButton = MenuButton(store.fullVersionScreen, "Cancel")).onClick, store.fullVersionScreen.SetActive, false);
         store.purchaseButton = Child<Button>(store.fullVersionScreen, "Purchase");
         store.purchaseButtonText = Child<TextMeshProUGUI>(store.purchaseButton.gameObject, "Label");
         store.restoreButton = Child<Button>(store.fullVersionScreen, "Restore");

@@ -57,10 +57,18 @@ namespace UnityEditor.Events
 {
     using UnityEngine.Events;
 
-    /// <summary>How a scene wires an event in the inspector: a persistent listener.</summary>
+    /// <summary>How a scene wires an event in the inspector: a persistent listener, a method of a scene object (or a static one), with or without an argument set there.</summary>
     public static class UnityEventTools
     {
-        public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) => unityEvent.persistent.Add(call);
-        public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) => unityEvent.persistent.Add(call);
+        public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) => unityEvent.persistent.Add(Checked(call));
+        public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) => unityEvent.persistent.Add(Checked(call));
+        public static void AddBoolPersistentListener(UnityEvent unityEvent, UnityAction<bool> call, bool argument) => unityEvent.persistent.Add(Bound(Checked(call), argument));
+        public static void AddStringPersistentListener(UnityEvent unityEvent, UnityAction<string> call, string argument) => unityEvent.persistent.Add(Bound(Checked(call), argument));
+
+        static UnityAction Bound<T>(UnityAction<T> call, T argument) => () => call(argument);
+
+        /// <summary>As in Unity, a method of anything but a UnityEngine.Object (a closure, a plain object) is refused.</summary>
+        static T Checked<T>(T call) where T : Delegate => call.Method.IsStatic || call.Target is UnityEngine.Object ? call
+            : throw new ArgumentException($"Could not register callback {call.Method.Name} on {call.Target}. The class {call.Target?.GetType()} does not derive from UnityEngine.Object");
     }
 }
