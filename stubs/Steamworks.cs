@@ -182,10 +182,10 @@ namespace Steamworks
         public static bool SetItemVisibility(UGCUpdateHandle_t handle, ERemoteStoragePublishedFileVisibility eVisibility) => Change(handle, u => u.visibility = eVisibility);
         public static bool SetItemTags(UGCUpdateHandle_t updateHandle, IList<string> pTags) => Change(updateHandle, u => u.tags = string.Join(",", pTags));
 
-        /// <summary>Applies the update's changes to its item; the content folder is copied over the installed one.</summary>
+        /// <summary>Applies the update's changes to its item; the content folder is copied over the installed one. The handle serves this one submit, as in Steam.</summary>
         public static SteamAPICall_t SubmitItemUpdate(UGCUpdateHandle_t handle, string pchChangeNote)
         {
-            if (!Steam.updates.TryGetValue(handle.m_UGCUpdateHandle, out Steam.Update update)) return SteamAPICall_t.Invalid;
+            if (!Steam.updates.Remove(handle.m_UGCUpdateHandle, out Steam.Update update)) return SteamAPICall_t.Invalid;
             List<SteamUGCDetails_t> items = Steam.Items();
             int index = items.FindIndex(i => i.m_nPublishedFileId == update.item);
             if (index < 0 || (update.content != null && !Directory.Exists(update.content)) || (update.preview != null && !File.Exists(update.preview)))

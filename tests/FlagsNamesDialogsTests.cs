@@ -258,14 +258,17 @@ public class FlagsNamesDialogsTests
         Play.Start();                                    // the menu's Settings open the lists
         Play.Frames(1);
         MenuTests.Press(MenuTests.Menu.settingsTgl);
-        MenuTests.Press(Play.Find<SettingsMenu>().rnCustomEdit);
+        var settings = Play.Find<SettingsMenu>();
+        MenuTests.Press(settings.rnCustomEdit);
         var modal = ModalRandomNames.instance;
         Assert.True(modal.isActive);
+        Assert.Equal((true, General.CUSTOM_CULTURE), (Settings.randomCityNames, General.rngCulture));   // no lists yet: Edit turns to the custom names
         modal.prefixes.text = "Ar\nBel";
         modal.suffixes.text = "dor\nmun";
         modal.fullNames.text = "Old Realm";
         modal.allianceNames.text = "Iron Pact\nSun League";
         MenuTests.Press(modal.confirmButton);
+        MenuTests.Press(settings.rn1);                   // back to a culture: alliances take the custom names (beside custom nation names, random ones)
 
         Scenes.Start("Flags");                           // the next run reads them back
         Play.Frames(1);
@@ -277,7 +280,7 @@ public class FlagsNamesDialogsTests
             Assert.Contains(names.GenerateAnyNationName(out _, forCity: true), nationNames);
             Assert.Contains(names.GetAllianceName(WithCapital("Karvia", "Tarn")), new[] { "Iron Pact", "Sun League" });
         }
-        Settings.randomCityNames = true;                 // Edit with the custom choice off turned it off: the default back
+        General.rngCulture = -1;                         // the default cultures back
     }
 
     [Fact]

@@ -70,6 +70,8 @@ public class MenuTests
     [Fact]
     public void D2_TheFirstRunTakesTheSystemLanguageThenThePlayersAndFontsFollow()
     {
+        StartOnASystemIn("zh_TW.UTF-8", Play.FreshData);
+        Assert.Equal(LocalizationSystem.Language.Chinese_simplified, LocalizationSystem.language);
         StartOnASystemIn("de_DE.UTF-8", Play.FreshData);
         Assert.Equal("German", Localization.language);
 

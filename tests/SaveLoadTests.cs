@@ -79,7 +79,7 @@ public class SaveLoadTests
         MenuDataManager.onSavesLoaded -= onSaves;
         MenuDataManager.onScenariosLoaded -= onScenarios;
 
-        Assert.Equal(new[] { "saves: Twin Isles, Plains, Plains", "saves: Autumn", "scenarios: Twin Kingdoms" }, heard);
+        Assert.Equal(new[] { "saves: Twin Isles, Plains, Plains", "saves: Autumn", "scenarios: Twin Kingdoms, Border Dispute, Border Dispute" }, heard);
         Assert.Equal((20, 10), (menu.workshopMaps["Plains"].mapTexture.width, menu.customMaps["Plains"].mapTexture.height));
         Assert.Equal(2, menu.customScenarios["Border Dispute"].gameData.nations.Count);
         Assert.Equal(2, menu.workshopScenarios["Border Dispute"].gameData.GetNationCount());

@@ -68,6 +68,9 @@ public class WorkshopTests
 
         Assert.Equal(new[] { "Border Dispute", "Plains of Karvia", "Red flags" }, SteamWorkshop.publishedWorkshopItems.Select(i => i.m_rgchTitle));
         Assert.Equal("Flags in red, and white", SteamWorkshop.publishedWorkshopItems[2].m_rgchDescription);
+        string year = System.DateTime.Now.Year.ToString();
+        Assert.Equal(new[] { "Scenario," + year + ",World Mode", "Map," + year + ",World Mode,Starting Area no,Unclaimed Area no,Claimed Area no", "Flag Packs" },
+            SteamWorkshop.publishedWorkshopItems.Select(i => i.m_rgchTags));
 
         Scenes.Start();
         Play.Frames(1);
@@ -81,6 +84,44 @@ public class WorkshopTests
         Assert.Equal(("1", installed), (name, SteamWorkshop.GetLongDescription(1)));
         Assert.True(File.Exists(Path.Combine(installed, "Plains.json")));
         Assert.Matches(@"^\d{4}/\d\d/\d\d-\d\d:\d\d$", SteamWorkshop.GetLastEdited(3));
+    }
+
+    [Fact]
+    public void H1_LoadingTheAccountsItemsKeepsTheSubscribedOnesAndTheOtherWayRound()
+    {
+        MenuTests.SavedGameThenRestart();
+        Publish(Menu.newGameTgl, Menu.newGameView, "Plains", "Plains of Karvia", "Flat and green");
+        SteamWorkshop.LoadSubscribedItems();                                // the installed items, as after an unsubscribe
+        Publish(Menu.scenariosTgl, Menu.scenariosView, "Border Dispute");    // its submit lists the account's items again
+        Assert.Equal(new[] { "Plains of Karvia" }, SteamWorkshop.subscribedWorkshopItems.Select(i => i.m_rgchTitle));
+        SteamWorkshop.LoadSubscribedItems();
+        Assert.Equal(new[] { "Border Dispute", "Plains of Karvia" }, SteamWorkshop.publishedWorkshopItems.Select(i => i.m_rgchTitle));
+    }
+
+    [Fact]
+    public void H1_AScenarioNamedAsThePlaceholderIsPublishedUnderTheTitleTyped()
+    {
+        GameData data = MenuTests.SavedGameThenRestart();
+        PersistentDataManager.Instance.SaveAs("empty", DataType.SCENARIO, data);
+        Scenes.Start();
+        Play.Frames(1);
+        Publish(Menu.scenariosTgl, Menu.scenariosView, "empty", "Border Wars");
+        Assert.Equal(new[] { "Border Wars" }, SteamWorkshop.publishedWorkshopItems.Select(i => i.m_rgchTitle));
+    }
+
+    [Fact]
+    public void H1_AfterPlayingAPublishedScenarioItsRowKeepsItsNameAndItemAndGivesItsWorld()
+    {
+        MenuTests.SavedGameThenRestart();
+        ListingPage scenarios = Publish(Menu.scenariosTgl, Menu.scenariosView, "Border Dispute");
+        MenuTests.Press(scenarios.showcase.playButton);
+        Play.Frames(120);
+        UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");     // back in the menu, the scenarios page picks the item's row
+        Play.Frames(1);
+        MenuTests.Press(Menu.scenariosTgl);
+        DataCollection picked = Menu.scenariosView.GetComponent<ListingPage>().selectedRow.GetDataCollection();
+        Assert.Equal(("Border Dispute", 1ul), (picked.name, picked.workshopID));
+        Assert.Equal(picked.gameData.nations.Select(n => n.name), Main.instance.dataLibrary.loadedData.nations.Select(n => n.name));
     }
 
     [Fact]

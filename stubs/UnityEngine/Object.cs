@@ -142,6 +142,7 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => components.Where(c => !c.destroyed).OfType<T>().FirstOrDefault();
+        public bool TryGetComponent<T>(out T component) => (component = GetComponent<T>()) != null;
 
         public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
 
@@ -187,7 +188,7 @@ namespace UnityEngine
         public Component GetComponent(Type type) => owner.GetComponent(type);
         public T[] GetComponents<T>() => owner.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
-        public bool TryGetComponent<T>(out T component) => (component = GetComponent<T>()) != null;
+        public bool TryGetComponent<T>(out T component) => owner.TryGetComponent(out component);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
 
         /// <summary>The first T on this object or one of its parents that is active.</summary>

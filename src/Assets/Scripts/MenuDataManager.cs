@@ -86,7 +86,7 @@ public class MenuDataManager : MySingleton<MenuDataManager>
         LoadDefaultScenarios();
         LoadCustomScenarios();
         LoadWorkshopScenarios();
-        _onScenariosLoaded?.Invoke(defaultScenarios);
+        _onScenariosLoaded?.Invoke(defaultScenarios.Concat(customScenarios.Values).Concat(workshopScenarios.Values).ToList());
     }
 
     public void LoadDefaultMaps()

@@ -43,10 +43,10 @@ namespace BriveTor.ExtensionMethods
         }
 
         public static T GetOrAddComponent<T>(this Component component) where T : Component =>
-            component.GetComponent<T>() ?? component.gameObject.AddComponent<T>();
+            component.TryGetComponent(out T found) ? found : component.gameObject.AddComponent<T>();
 
         public static T GetOrAddComponent<T>(this GameObject gameObject) where T : Component =>
-            gameObject.GetComponent<T>() ?? gameObject.AddComponent<T>();
+            gameObject.TryGetComponent(out T found) ? found : gameObject.AddComponent<T>();
 
         public static void DestroyImmediate(this Object obj) => Object.DestroyImmediate(obj);
 

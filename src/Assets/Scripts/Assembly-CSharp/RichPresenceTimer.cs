@@ -41,6 +41,7 @@ public class RichPresenceTimer : MonoBehaviour
         if(!Settings.richPresence)
         {
             SteamFriends.ClearRichPresence();
+            startTimeSet = false;
             return;
         }
 

@@ -44,6 +44,9 @@ public partial class DataCollection
     /// <summary>Who sees its Workshop item, as the account's items were last listed.</summary>
     public VisibilityTypes Visibility => (VisibilityTypes)SteamWorkshop.publishedWorkshopItems.Find(item => item.m_nPublishedFileId.m_PublishedFileId == workshopID).m_eVisibility;
 
+    /// <summary>A copy to change apart from the listed collection (its data shared).</summary>
+    public DataCollection Copy() => (DataCollection)MemberwiseClone();
+
     public MapSize size
     {
         get

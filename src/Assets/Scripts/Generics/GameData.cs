@@ -30,15 +30,15 @@ public class GameData
         {
             p.SetValue(copiedData, p.GetValue((this)));
         }
-        copiedData.nations = nations.Select(nation => nation.DeepCopy()).ToList();
-        copiedData.cities = cities.Select(city => city.DeepCopy()).ToList();
-        copiedData.alliances = alliances.Select(alliance => alliance.DeepCopy()).ToList();
-        copiedData.wars = wars.Select(war => war.DeepCopy()).ToList();
-        copiedData.history = history.Select(logItem => logItem.DeepCopy()).ToList();
-        copiedData.achData = achData.DeepCopy();
-        copiedData.terrain2 = terrain2.DeepCopy();
-        copiedData.owner2 = owner2.DeepCopy();
-        copiedData.occupations = occupations.DeepCopy();
+        copiedData.nations = nations?.Select(nation => nation.DeepCopy()).ToList();
+        copiedData.cities = cities?.Select(city => city.DeepCopy()).ToList();
+        copiedData.alliances = alliances?.Select(alliance => alliance.DeepCopy()).ToList();
+        copiedData.wars = wars?.Select(war => war.DeepCopy()).ToList();
+        copiedData.history = history?.Select(logItem => logItem.DeepCopy()).ToList();
+        copiedData.achData = achData?.DeepCopy();
+        copiedData.terrain2 = terrain2?.DeepCopy();
+        copiedData.owner2 = owner2?.DeepCopy();
+        copiedData.occupations = occupations?.DeepCopy();
         return copiedData;
     }
 

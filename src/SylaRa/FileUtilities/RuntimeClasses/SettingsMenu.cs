@@ -102,7 +102,7 @@ public class SettingsMenu : MonoBehaviour
             }
             else if (General.useNewRandomNameGenerator)
             {
-                UpdateRandomNameCultureSetting(rnCustom.isOn, 3);
+                UpdateRandomNameCultureSetting(true, 3);
                 ModalRandomNames.Instance.Show();
             }
 

@@ -42,7 +42,6 @@ public static class SteamWorkshop
     {
 
         publishedWorkshopItems = new List<SteamUGCDetails_t>();
-        subscribedWorkshopItems = new List<SteamUGCDetails_t>();
         // May fail if user is not logged on, has not accepted latest Steam Subscriber Agreement, or must verify age
         Debug.Log(pCallback.m_eResult);
         if (pCallback.m_eResult == EResult.k_EResultOK)
@@ -238,8 +237,8 @@ public static class SteamWorkshop
                 }
             }
             #endregion
-            SteamAPICall_t call = SteamUGC.SubmitItemUpdate(itemUpdateHandle, null);
-            itemSubmittedResult.Set(call);
+            // Ready: CreateItem submits this handle once, with the title, description, content and these tags (a flag pack keeps its own)
+            if (itemToSubmit.type != WorkshopContentType.DefaultFlag) itemToSubmit.itemTags = stringList;
         }
     }
 
@@ -299,7 +298,6 @@ public static class SteamWorkshop
     public static void OnItemQueryCompleted(SteamUGCQueryCompleted_t pCallback, bool bIOFailure)
     {
 
-        publishedWorkshopItems = new List<SteamUGCDetails_t>();
         subscribedWorkshopItems = new List<SteamUGCDetails_t>();
         // May fail if user is not logged on, has not accepted latest Steam Subscriber Agreement, or must verify age
         Debug.Log(pCallback.m_eResult);

@@ -385,9 +385,9 @@ public class DataShowcase : MonoBehaviour
             if (Main.instance.dataLibrary.currentlyLoadedData?.workshopID > 0)
             {
                 // Clone all tile details
-                var tempCurrentTileDictionary = Main.instance.dataLibrary.loadedData?.DeepCopy();
+                var tempCurrentTileDictionary = dataCollection.scenarioData?.DeepCopy();
                 // Used to edit this Steam scenario after the game has started
-                Main.instance.dataLibrary.currentlyLoadedData = dataCollection;
+                Main.instance.dataLibrary.currentlyLoadedData = dataCollection.Copy();
                 Main.instance.dataLibrary.currentlyLoadedData.workshopID = 0;
                 Main.instance.dataLibrary.currentlyLoadedData.gameName += " (Community Modified)";
                 Main.instance.dataLibrary.loadedData = tempCurrentTileDictionary;

@@ -177,6 +177,7 @@ public class ListingPage : MonoBehaviour
             {
                 // Create New Map button
                 createNewMapButton.gameObject.SetActive(true);
+                createNewMapButton.onClick.RemoveAllListeners();
                 createNewMapButton.onClick.AddListener(() =>
                 {
                     Main.instance.dataLibrary.currentlyLoadedData = selectedRow.GetDataCollection();
@@ -202,6 +203,7 @@ public class ListingPage : MonoBehaviour
                         showcase.UpdateToggle(true);
                     });
 
+                    showcase.cancelUpdateButton.onClick.RemoveAllListeners();
                     showcase.cancelUpdateButton.onClick.AddListener(() =>
                     {
                         showcase.SetWorkshopPageOn(false);

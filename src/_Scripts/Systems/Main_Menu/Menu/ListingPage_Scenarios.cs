@@ -178,7 +178,7 @@ public class ListingPage_Scenarios : ListingPage
             
             if (ModalManager.isLoading)
             {
-                Main.instance.loadGameManager.CreateWorkshopItem((string)loadedMeta["Title"], (string)loadedMeta["Description"], selectedData, mods);
+                Main.instance.loadGameManager.CreateWorkshopItem(showcase.itemTitleInput.text, showcase.itemDescriptionInput.text, selectedData, mods);
             }
             else
             {

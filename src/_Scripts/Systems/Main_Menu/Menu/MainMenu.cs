@@ -69,7 +69,7 @@ public class MainMenu : MonoBehaviour
             {
                 var toggle = textLocalization.GetComponent<MyLocalizationToggle>();
                 Debug.Log(Application.systemLanguage.ToString());
-                if (Application.systemLanguage.ToString() == "Chinese") toggle.ChooseChinese();
+                if (Application.systemLanguage.ToString().StartsWith("Chinese")) toggle.ChooseChinese();
                 if (Application.systemLanguage.ToString() == "German") toggle.ChooseGerman();
                 if (Application.systemLanguage.ToString() == "Polish") toggle.ChoosePolish();
                 if (Application.systemLanguage.ToString() == "Russian") toggle.ChooseRussian();
