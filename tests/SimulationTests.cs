@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using BriveTor.DevTools.UndoRedoSystem;
 using UnityEngine;
 using Xunit;
 
@@ -54,6 +55,64 @@ public class SimulationTests
         Assert.Equal(200, a.tiles.Count + b.tiles.Count);
         Assert.True(a.income > 0 && b.income > 0);
         Assert.NotEqual(gold, new[] { a.gold, b.gold });
+    }
+
+    static NationLogic Logic(Nation nation) => Object.FindObjectsOfType<NationLogic>().First(l => l.me == nation);
+
+    [Fact]
+    public void B3_ABotBuysTheCoreItRecordsOnceItsGoldCoversIt()
+    {
+        Nation[] n = Worlds.Generate(2);
+        Nation me = n[0];
+        GameManager.instance.playerNation = n[1];                  // one bot buys
+        City city = TileManagerCity(me, me.tiles.First(t => t.city == null && t != me.capital));
+        int cost = Logic(me).CorePurchaseCost(), gold = Mathf.Max(200, cost);
+        me.gold = gold + cost;
+
+        for (int frame = 0; frame < 50 && !city.isCapital; frame++)
+            Play.Frames(1);
+
+        var bought = Assert.IsType<PurchaseCoreAction>(UndoRedo.history[^1]);
+        Assert.Equal((me, city), (bought.buyer, bought.city));
+        Play.Frames(5);                                            // no city left to core: no more gold goes
+        Assert.Equal(gold, me.gold);
+    }
+
+    [Fact]
+    public void B3_AStrongestBotWithManyPuppetsWeighsFullUnificationEachPuppetOnce()
+    {
+        Nation[] n = Worlds.Generate(17);
+        Nation me = n[0];
+        foreach (Nation puppet in n.Skip(1))
+        {
+            puppet.liege = me;
+            me.puppets.Add(puppet);
+            puppet.combatEfficiency = 0;
+        }
+        me.combatEfficiency = 100;                                 // the strongest
+        (me.personality.conquestUrge, me.personality.peace) = (1, 0);
+        me.checkFullUnificationTimer = 60 * 3;
+
+        long before = System.GC.GetAllocatedBytesForCurrentThread();
+        Logic(me).ShouldTryFullUnification();
+        Assert.True(System.GC.GetAllocatedBytesForCurrentThread() - before < 1_000_000);   // not a list doubled for each puppet
+    }
+
+    [Fact]
+    public void B3_ABotsCombatEfficiencyGrowsInPercentFromAFloorOfATenth()
+    {
+        Nation[] n = Worlds.Generate(2);
+        NationLogic logic = Logic(n[0]);
+        n[0].persMilitaryDescent.meanuess = 0.5f;
+        n[0].combatEfficiency = 40;
+        logic.UpdateCombatEfficiency();
+        Assert.Equal(46, n[0].combatEfficiency);                   // a tenth, 1.25 times at peace, by half the trait
+
+        n[0].persMilitaryDescent.meanuess = 0;
+        n[0].combatEfficiency = 2;
+        logic.combatEfficiencyTimer = 1;
+        logic.UpdateCombatEfficiency();
+        Assert.Equal(10, n[0].combatEfficiency);
     }
 
     [Fact]
@@ -154,6 +213,83 @@ public class SimulationTests
     }
 
     [Fact]
+    public void B4_APuppetLeftAloneInItsAllianceFollowsItsLiegeToWar()
+    {
+        Nation[] n = Worlds.Generate(4);
+        Events events = Events.instance;
+        Nation attacker = n[0], target = n[1], puppet = n[2], ally = n[3];
+        puppet.liege = attacker;
+        attacker.puppets.Add(puppet);
+        events.DoAlliance(puppet, ally);
+        events.DestroyNation(ally, target);                        // the puppet's alliance keeps only the puppet
+
+        events.TryWar(attacker, target);
+
+        War war = Assert.Single(Events.activeWars);
+        Assert.Contains(attacker.id, war.attackers);
+    }
+
+    [Fact]
+    public void B4_AWarsOnlyDefenderLeavingEndsItForItsAttackers()
+    {
+        Nation[] n = Worlds.Generate(3);
+        Nation leader = n[0], target = n[1], joiner = n[2];
+        Events.instance.TryWar(leader, target);
+        War war = Events.activeWars[0];
+        Events.instance.JoinWar(joiner, war, false, false, false);
+
+        Events.instance.DestroyNation(leader);                     // its defenders leave the war
+        Play.Frames(1);
+
+        Assert.DoesNotContain(war, Events.activeWars);
+        Assert.DoesNotContain(war, joiner.wars);
+    }
+
+    [Fact]
+    public void B4_ASavedWarKeepsItsTypeGoalProgressAndOwnTruces()
+    {
+        Nation[] n = Worlds.Generate(2);
+        Events.instance.TryWar(n[0], n[1]);
+        War war = Events.activeWars[0];
+        (war.warType, war.goal, war.progress) = (WarType.Rebel, 3, w => 2);
+        war.truces.Add(new Truce(n[0].id, n[1].id, 5));
+
+        var data = new GameData();
+        Events.instance.SaveData(data, false);
+
+        War saved = Assert.Single(data.wars);
+        Assert.Equal((WarType.Rebel, 3, 2), (saved.warType, saved.goal, saved.progress(saved)));
+        Truce truce = Assert.Single(saved.truces);
+        Assert.NotSame(war.truces[0], truce);
+        Assert.Equal((n[0], n[1], war.truces[0].endYear), (truce.na, truce.nb, truce.endYear));
+    }
+
+    [Fact]
+    public void B4_ABotIntegratesAPuppetOnlyWhileNoNationObjects()
+    {
+        Nation[] n = Worlds.Generate(13);
+        Nation me = n[0], liked = n[1], hated = n[2];
+        foreach (Nation puppet in new[] { liked, hated })
+        {
+            puppet.liege = me;
+            me.puppets.Add(puppet);
+        }
+        OpinionManager.UpdateOpinion(me, liked, 30);               // its liege would take it,
+        foreach (City city in liked.cities)
+            (city.borders, city.isBorder) = (me.cities.ToList(), true);   // it borders its liege alone,
+        foreach (Nation other in n.Skip(3))
+            OpinionManager.UpdateOpinion(other, liked, 10);        // and ten nations agree
+        OpinionManager.UpdateOpinion(n[3], hated, -50);            // one objects to taking the other
+        (me.persDistFear.meanuess, me.persInNonlover.meanuess) = (1000, 0);
+
+        Logic(me).IntegratePuppets();
+
+        Assert.True(liked.destroyed);
+        Assert.False(hated.destroyed);
+        Assert.Same(me, hated.liege);
+    }
+
+    [Fact]
     public void B4_AlliancesAndUnionsForm()
     {
         Nation[] n = Worlds.Generate(6);
@@ -248,6 +384,44 @@ public class SimulationTests
     }
 
     [Fact]
+    public void B4_AnnexUnionOverTwoWarsAnnexesEachPassAndResetsAfterThem()
+    {
+        Nation[] n = Worlds.Generate(4);
+        Nation attacker = n[0], vassal = n[1], older = n[2], newer = n[3];
+        TileManagerCity(older, older.tiles.First(t => t.city == null && t != older.capital));
+        vassal.leader = "Vassal King";
+        attacker.defeatedVassals.Add(new List<Nation> { vassal });
+        Events.instance.TryWar(attacker, older, true);
+        Events.instance.CreateWarObject(attacker, newer);
+        attacker.liegeWarDefenseCallCounter = 2;
+
+        Events.instance.AnnexUnion(attacker);
+
+        Assert.True(vassal.destroyed);
+        Assert.True(older.destroyed);                              // a city a pass: both of the older war's defender's
+        Assert.False(newer.destroyed);
+        Assert.Empty(attacker.defeatedVassals);
+        Assert.Equal(0, attacker.liegeWarDefenseCallCounter);
+    }
+
+    [Fact]
+    public void B4_AnnexUnionStopsOnceAnAnnexEndsAWarItCounts()
+    {
+        Nation[] n = Worlds.Generate(3);
+        Nation attacker = n[0], older = n[1], newer = n[2];
+        attacker.defeatedVassals.Add(new List<Nation>());
+        Events.instance.TryWar(attacker, older, true);
+        Events.instance.CreateWarObject(attacker, newer);
+        attacker.liegeWarDefenseCallCounter = 2;
+
+        Events.instance.AnnexUnion(attacker);                      // the first pass takes the older defender's one city
+
+        Assert.True(older.destroyed);
+        Assert.Equal(newer.id, Assert.Single(Events.activeWars).defenders[0]);
+        Assert.Empty(attacker.defeatedVassals);
+    }
+
+    [Fact]
     public void B5_ADestroyedNationKeepsItsRecordAndPassesItsLandOn()
     {
         Nation[] n = Worlds.Generate(3).OrderBy(x => x.tiles.Count).ToArray();
@@ -289,6 +463,42 @@ public class SimulationTests
         Assert.Empty(Events.activeWars);
         Assert.False(n[1].IsAtWar());
         Assert.Equal(-1, n[0].lives[^1].k);
+    }
+
+    [Fact]
+    public void B5_AGameWithFewerPuppetsKeepsTheStoredPuppetRecord()
+    {
+        Worlds.Generate(1);
+        var record = Events.instance.achievementData.customContributions.itsChopinTime;
+        (record.playerAchievement, record.playerName) = (40, "Earlier");
+        Events.instance.AddToEventLog(Events.activeNations[0], "won", TextType.CitySeize);
+
+        Events.instance.GetAchievementStats(false);
+
+        Assert.Equal((40, "Earlier"), (record.playerAchievement, record.playerName));
+    }
+
+    [Fact]
+    public void B5_ACopyOfTheAchievementDataKeepsItsOwnListsAndRecords()
+    {
+        Worlds.Generate(1);
+        AchievementData data = Events.instance.achievementData;
+        data.IncrementAchievement("level_up_actions", 2);
+        data.Unlock(Achievement.TOGETHER);
+        data.sessionHistory.Add(new Session { longestArmies = 5 });
+
+        AchievementData copy = data.DeepCopy();
+        copy.IncrementAchievement("level_up_actions", 3);
+        copy.unlocked.Clear();
+        copy.sessionHistory[0].longestArmies = 9;
+        copy.largestNationArmies.record = 7;
+
+        Assert.Equal(5, copy.progress["level_up_actions"]);
+        Assert.Equal(2, data.progress["level_up_actions"]);
+        Assert.Equal(new[] { Achievement.TOGETHER }, data.unlocked);
+        Assert.Equal(5, data.sessionHistory[0].longestArmies);
+        Assert.Equal(0, data.largestNationArmies.record);
+        Assert.Equal(float.MaxValue, copy.fastestNationDebuff.attributeTimeCutAchievement);
     }
 
     [Fact]

@@ -61,7 +61,11 @@ public class War
 			targetLength = targetLength,
 			startTime = startTime,
 			aInitArea = aInitArea,
-			dIntiArea = dIntiArea
+			dIntiArea = dIntiArea,
+			warType = warType,
+			goal = goal,
+			progress = progress,
+			truces = truces.ConvertAll(truce => truce.DeepCopy())
 		};
 	}
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
+using Newtonsoft.Json;
 
 [Serializable]
 public class AchievementData
@@ -15,7 +16,7 @@ public class AchievementData
         var copiedData = new AchievementData();
         foreach (var p in this.GetType().GetFields())
         {
-            p.SetValue(copiedData, p.GetValue((this)));
+            p.SetValue(copiedData, JsonConvert.DeserializeObject(JsonConvert.SerializeObject(p.GetValue(this)), p.FieldType));
         }
         return copiedData;
     }

@@ -224,6 +224,7 @@ public partial class Events
         war_global.attackersLeft.Remove(nation.id);
         war_global.defendersLeft.Remove(nation.id);
         nation.wars.Remove(war_global);
+        if (!war_global.atWar) activeWars.Remove(war_global);
     }
 
     /// <summary>Wars with a side gone are over for everyone.</summary>

@@ -275,7 +275,7 @@ public partial class Events : MySingleton<Events>
             {
                 Nation puppet = attacker.puppets[i];
 
-                if (puppet.alliance != null)
+                if (puppet.alliance != null && puppet.alliance.allies.Count > 1)
                 {
                     // Determine the other nation in the alliance
                     var otherNation = puppet.alliance.allies[0].id == puppet.id
@@ -408,7 +408,7 @@ public partial class Events : MySingleton<Events>
         
 
         bool independentPuppetsExist = false;
-        for (int i = 0; i < attacker.liegeWarDefenseCallCounter; i++)
+        for (int i = 0; i < attacker.liegeWarDefenseCallCounter && attacker.liegeWarDefenseCallCounter <= activeWars.Count; i++)   // until an annex ends one of the wars counted
         {
             independentPuppetsExist = CheckPuppetActions(activeWars[activeWars.Count - 1 - i]);
             // only annex when no independentPuppetsExist
@@ -459,12 +459,12 @@ public partial class Events : MySingleton<Events>
                 
 
             }
-            attacker.cashShortage = false;
-
-            // no annex, reset  (FOR NOW)
-            attacker.defeatedPuppets.Clear();
-            attacker.defeatedVassals.Clear();
         }
+        attacker.cashShortage = false;
+
+        // no annex, reset  (FOR NOW)
+        attacker.defeatedPuppets.Clear();
+        attacker.defeatedVassals.Clear();
 
         attacker.liegeWarDefenseCallCounter = 0;
         
@@ -1087,7 +1087,7 @@ public partial class Events : MySingleton<Events>
         if ((useSavefileData && lastWorldNation.removingPuppet) || !useSavefileData)
         {
             //CHECK FOR FUNNY PLAYER ACHIEVEMENTS
-            if (((lastWorldNation.puppets.Count >= 35 && eventHasOccured) || achievementData.customContributions.itsChopinTime.playerAchievement >= 35) && speedrunLastNationId == 0)
+            if (((lastWorldNation.puppets.Count >= 35 && eventHasOccured) || achievementData.customContributions.itsChopinTime.playerAchievement >= 35) && speedrunLastNationId == 0 && lastWorldNation.puppets.Count > achievementData.customContributions.itsChopinTime.playerAchievement)
             {
                 achievementData.customContributions.itsChopinTime.playerAchievement = lastWorldNation.puppets.Count;
                 achievementData.customContributions.itsChopinTime.playerName = PlayerPrefs.GetString("Player name", "Player");

@@ -79,15 +79,15 @@ public partial class NationLogic : MonoBehaviour
                 Nation weakest = me.IterateReachable().FirstOrDefault();
                 if (weakest != null)
                 {
-                    me.wars.Add(new War(me, weakest));
+                    Events.instance.TryWar(me, weakest);
                     UndoRedo.PerformedAction(new FullUnificationWarAction(WarPrompt.Instance, me, weakest), true);
                 }
             }
 
-            if (me.gold >= 200 && me.player.cores.Count < 4)
+            if (me.gold >= 200 && me.gold >= CorePurchaseCost() && me.player.cores.Count < 4 && me.cities.Random() is City core && !core.isCapital)
             {
-                me.player.TryCore(me.cities.Random());
-                UndoRedo.PerformedAction(new PurchaseCoreAction(null, me.cities.Random()), true);
+                me.player.TryCore(core);
+                UndoRedo.PerformedAction(new PurchaseCoreAction(me, core), true);
                 me.gold -= CorePurchaseCost();
             }
         }
@@ -241,7 +241,7 @@ public partial class NationLogic : MonoBehaviour
             attackable.Add(nation);
         }
         foreach (Nation puppet in me.puppets)
-            foreach (Nation nation in attackable.ToList())
+            if (!attackable.Contains(puppet))
                 attackable.Add(puppet);
         if (attackable.Count <= 0)
             return false;
@@ -316,7 +316,7 @@ public partial class NationLogic : MonoBehaviour
 
         foreach (Nation puppet in me.puppets)
         {
-            bool willIntegrate = Events.activeNations.Select(n => n.player).TakeWhile(_ => puppetsModified < 10).Where(p => p != puppet.player).All(player =>
+            bool willIntegrate = Events.activeNations.Select(n => n.player).Where(p => p != puppet.player).All(player =>
             {
                 Nation playerNation = player.nation;
                 bool opinion = playerNation.opinions[puppet] >= 5;
@@ -401,8 +401,8 @@ public partial class NationLogic : MonoBehaviour
 
         bool atWar = me.wars.Count > 0;
 
-        me.combatEfficiency += (int)(0.1f * (!atWar ? 1.25f : 1) * me.persMilitaryDescent.meanuess);
-        me.combatEfficiency = (int)Mathf.Max(me.combatEfficiency, 0.1f);
+        me.ModifyCE(Mathf.RoundToInt(0.1f * 100 * (!atWar ? 1.25f : 1) * me.persMilitaryDescent.meanuess));   // the nation keeps it in percent
+        me.combatEfficiency = Mathf.Max(me.combatEfficiency, 10);
     }
 
     public City FindCityToTake()

@@ -19,4 +19,6 @@ public class Truce
     }
 
     public Nation GetOther(Nation nation) => nation == na ? nb : na;
+
+    public Truce DeepCopy() => (Truce)MemberwiseClone();
 }
