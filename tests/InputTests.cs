@@ -21,12 +21,26 @@ public class InputTests
         Assert.Equal(released, Inputs.instance.cameraFollowPosition);   // a released move stops
 
         float zoom = Inputs.instance.zoom;
-        land.Move.Press(new Vector2(0, 1));                        // the move's vertical part zooms
+        land.Move.Press(new Vector2(0, 1));                        // a move up pans and does not zoom
         Play.Frames(1);
         land.Move.Release();
+        Assert.Equal(zoom, Inputs.instance.zoom);
+        land.Zoom.Press(new Vector2(0, 1));                        // the mouse wheel zooms
+        Play.Frames(1);
+        land.Zoom.Release();
         Play.Frames(1);
         Assert.True(Inputs.instance.zoom > zoom);
         Assert.Equal(Mathf.Max(Inputs.instance.zoom, 6.4024f), camera.orthographicSize, 3); // the game camera zooms in no closer
+
+        land.Mouse.Press((Vector2)camera.WorldToScreenPoint(new Vector3(10, 5, 0)));
+        land.Drag.Press();                                         // a drag moves the camera with the pointer, within the map
+        Play.Frames(1);
+        land.Mouse.Press((Vector2)camera.WorldToScreenPoint(new Vector3(10, 4, 0)));
+        Play.Frames(1);
+        Vector3 dragged = Inputs.instance.dragOrigin - Inputs.instance.cameraDifference;
+        land.Drag.Release();
+        Assert.InRange(dragged.y, 0f, 9f);
+        Assert.Equal(dragged.y, Inputs.instance.cameraFollowPosition.y, 3);
 
         LandTile target = nations[1].capital;
         land.Mouse.Press((Vector2)camera.WorldToScreenPoint(new Vector3(target.x, target.y, 0)));

@@ -80,7 +80,7 @@ public partial class Inputs : MySingleton<Inputs>
     public void InitializeCamera(int width, int height, Vector2 mapCenter, float cellSize)
     {
         moveLimitX = new Vector2(-(cellSize * (width - 1)) / 2 + mapCenter.x, (cellSize * (width - 1)) / 2 + mapCenter.x);
-        moveLimitY = new Vector2((cellSize * (height - 1)) / 2 + mapCenter.y, -(cellSize * (height - 1)) / 2 + mapCenter.y);
+        moveLimitY = new Vector2(-(cellSize * (height - 1)) / 2 + mapCenter.y, (cellSize * (height - 1)) / 2 + mapCenter.y);
         zoomLimit = new Vector2(5f, cellSize * Mathf.Max(width, height) * 0.4f);
     }
 
@@ -470,6 +470,6 @@ public partial class Inputs : MySingleton<Inputs>
         Debug.Log("c(rep({'" + ColorUtility.ToHtmlStringRGB(GameManager.instance.playerNation.color) + "', '#ffffff'}, times =" + (Events.activeNations.Count - 1) + "/2), '#ffffff')");
     }
 
-    public Vector3 my() => inputs.Land.Move.ReadValue<Vector2>();
+    public Vector3 my() => inputs.Land.Zoom.ReadValue<Vector2>();
     public float mz() => inputs.Land.Move.ReadValue<float>();
 }
