@@ -85,6 +85,7 @@ public static partial class Scenes
         actions._self_color = Switching(a, "Colour", actions.Recolor);
         actions._self_color.onValueChanged.AddListener(actions.Package);
         actions._self_die = Pressing(a, "Die", actions.Die);
+        actions._self_revolt = Child<Toggle>(view.gameObject, "Revolt");   // on the nation panel: it shows and hides the actions view
         actions.turnOnBtn = Labelled(a, "Turn On", () => TempManager.instance.TurnOnActions(true));
         actions.turnOffBtn = Labelled(a, "Turn Off", () => TempManager.instance.TurnOnActions(false));
         var picker = actions.colorPicker = Child<ColorPicker>(a, "Color Picker");

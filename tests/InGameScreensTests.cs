@@ -1,7 +1,9 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -42,6 +44,7 @@ public class InGameScreensTests
         Assert.Equal(me.name, view.nationName.text);
         Assert.Same(me.flag, view.puppetMaster.flagImage.image.sprite.texture);       // its link shows it with its flag
         Assert.True(view.puppetMaster.gameObject.activeSelf && view.puppetMaster.flagImage.gameObject.activeSelf);
+        Assert.True(view.flagOverlayImage.sprite.texture != null);                  // the overlay over the flag is whole
         Assert.Equal(me.tiles.Count.ToString("N0") + " km²", view.area.text);
 
         int gold = me.gold, luck = me.luck;
@@ -56,6 +59,8 @@ public class InGameScreensTests
 
         view.goldInput.text = "250";
         Assert.Equal(250, me.gold);
+        Select(Events.activeNations[1]);                   // and over the next nation's flag
+        Assert.True(view.flagOverlayImage.sprite.texture != null);
         Select(null);
         Assert.False(view.panelObject.activeSelf);
     }
@@ -112,12 +117,39 @@ public class InGameScreensTests
         Assert.Equal(target.id, broke.originId);
         Assert.Contains(broke, Events.activeNations);
         Play.Frames(1);
-        RevoltNationRow row = actions.revoltList.GetComponentsInChildren<RevoltNationRow>().Single();
+        RevoltNationRow row = actions.revoltList.GetComponentsInChildren<RevoltNationRow>()   // the dead one whose capital is still its killer's
+            .Single(r => Map.grid[r.nation.originalPos.x, r.nation.originalPos.y].owner == target);
         Nation risen = row.nation;
         Press(row.button);
         Assert.False(risen.destroyed);
         Assert.Same(risen, Map.grid[risen.originalPos.x, risen.originalPos.y].owner);
         Assert.Equal(new[] { broke.id, risen.id }, target.revoltIds);
+    }
+
+    [Fact]
+    public void F2_TheRevoltToggleOpensAndClosesItsScreenAndTheActionsViewShownAgainTakesMapClicks()
+    {
+        Nation[] n = Game(5);
+        Select(n[1]);
+        NationActionsView actions = NationActionsView.instance;
+        Toggle revolt = actions._self_revolt;
+        revolt.isOn = !revolt.isOn;                        // a click opens the revolt screen
+        Assert.True(actions.revoltScreen.activeInHierarchy);
+        revolt.isOn = !revolt.isOn;                        // the next closes it, and the actions view with it
+        Assert.False(actions.revoltScreen.activeInHierarchy || actions.gameObject.activeSelf);
+        Assert.True(revolt.gameObject.activeInHierarchy);
+        revolt.isOn = !revolt.isOn;
+        Assert.True(actions.revoltScreen.activeInHierarchy && actions.gameObject.activeSelf);
+        var clickHandlers = (System.Delegate)typeof(Inputs).GetField("leftClickWhileToggleOn", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        Assert.Contains(actions, clickHandlers.GetInvocationList().Select(h => h.Target));   // the view shown listens (earlier tests' views linger here)
+
+        Nation foe = n.Skip(2).First(x => Events.instance.NationsCanFight(n[1], x, true));
+        actions._wars_attack.isOn = true;                  // and its attack takes the next click on the map
+        LandTile tile = foe.tiles.First(t => t != foe.capital);
+        Inputs.instance.inputs.Land.Mouse.Press((Vector2)Camera.main.WorldToScreenPoint(new Vector3(tile.x, tile.y, 0)));
+        Play.Frames(1);
+        Inputs.instance.inputs.Land.Click.Trigger();
+        Assert.True(n[1].IsWarEnemyOf(foe));
     }
 
     [Fact]
@@ -203,6 +235,8 @@ public class InGameScreensTests
         {
             bar.settingsToggle.isOn = true;
             Assert.True(bar.displayOptionsBox.activeSelf && PauseManager.instance.paused);
+            bar.OnPointerExit(new PointerEventData());     // the pointer leaving the bar leaves the game paused
+            Assert.True(bar.displayOptionsBox.activeSelf && PauseManager.instance.paused);
             bar.do_gold.isOn = true;
             Assert.True(Settings.displayGold);             // at once
             Assert.True(bar.pu_wars.isOn);                  // loaded from the settings
@@ -272,6 +306,7 @@ public class InGameScreensTests
         Press(BottomCanvas.instance.pause);
         float year = Timeline.year;
         Play.Frames(60);
+        BottomCanvas.instance.OnPointerExit(new PointerEventData());   // the pointer leaving the bar resumes nothing
         Assert.True(pause.paused && pause.pauseIcon.activeSelf);
         Assert.Equal(year, Timeline.year);
         Press(BottomCanvas.instance.pause);

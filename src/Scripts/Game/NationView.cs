@@ -124,7 +124,6 @@ public partial class NationView : MySingleton<NationView>
     {
         flagImage.sprite = flag.ToSprite();
         flagOverlayImage.sprite = flagOverlayTexture.ToSprite();
-        flagOverlayTexture.DestroyImmediate();
     }
     public void SubmitGoldInput(string _ = "")
     {
@@ -134,7 +133,7 @@ public partial class NationView : MySingleton<NationView>
         if (int.TryParse(goldInput.text, out int newAmount))
             ScreenSpaceCameraManager.Instance.selectedPlayer.SetSelectedGold(newAmount);
         else
-            goldInput.text = newAmount.ToString();
+            goldInput.SetTextWithoutNotify(newAmount.ToString());
     }
 
     public void OnSelectedNationChanged(Nation nation)

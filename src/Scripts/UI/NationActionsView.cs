@@ -97,7 +97,7 @@ public class NationActionsView : MySingleton<NationActionsView> {
   public bool isAttacking => selectedNation == null ? false : selectedNation.IsAtWarWith(Player.current);
 
 
-  public void Start() {	
+  public void OnEnable() {	
     Inputs.leftClickWhileToggleOn += PerformOrCancelAction;
     selectedNation?.onDiplomacyChanges.AddListener(FollowNationChanges);
     selectedNation?.onRevolt.AddListener(OnSelectedNationChanged);
@@ -215,11 +215,11 @@ public class NationActionsView : MySingleton<NationActionsView> {
     nuke.gameObject.SetActive(!AchievementsManager.Instance.HasAchievement("new_word") && selectedNation.definition != null &&  selectedNation.definition.name == "Poland");
 
     bool revoltReady = TempManager.Instance.canRevoltAnyNation && revoltScreen.activeSelf;
-    _self_revolt.isOn = revoltReady;
+    _self_revolt.SetIsOnWithoutNotify(revoltReady);
     _self_revolt.onValueChanged.RemoveAllListeners();
     _self_revolt.onValueChanged.AddListener((isOn) => {
       RevoltButtonClicked(revoltScreen.activeSelf);
-      _self_revolt.isOn = revoltReady;
+      _self_revolt.SetIsOnWithoutNotify(revoltReady);
     });
   }
 

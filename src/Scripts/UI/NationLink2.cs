@@ -39,7 +39,7 @@ public class NationLink2 : MonoBehaviour {
 
     if (nation.flag != null) flagImage.UpdateFlag(nation.flag);
 
-    flagImage.gameObject.SetActive(nation.flag != null);
+    if (flagImage.TryGetComponent(out Image flag)) flag.enabled = nation.flag != null;
 
     if (onClickAction != null) {
       button.interactable = true;
@@ -67,7 +67,7 @@ public class NationLink2 : MonoBehaviour {
     } else
     {
         if (nation.flag != null) flagImage.UpdateFlag(nation.flag);
-        flagImage.gameObject.SetActive(nation.flag != null);
+        if (flagImage.TryGetComponent(out Image flag)) flag.enabled = nation.flag != null;
         initialized = true;
     }
   }

@@ -238,7 +238,6 @@ public class BottomCanvas : MySingleton<BottomCanvas>, IPointerEnterHandler, IPo
 
     public void OnPointerExit(PointerEventData eventData)
     {
-        GameplayController.instance.pause = false;
         GameplayController.instance.StopLostBallCounter();
     }
     public void OnDestroy()
