@@ -25,9 +25,9 @@ public class InputTests
         Play.Frames(1);
         land.Move.Release();
         Assert.Equal(zoom, Inputs.instance.zoom);
-        land.Zoom.Press(new Vector2(0, 1));                        // the mouse wheel zooms
+        UnityEngine.Input.SetAxis("Mouse ScrollWheel", 1);         // the mouse wheel zooms
         Play.Frames(1);
-        land.Zoom.Release();
+        UnityEngine.Input.SetAxis("Mouse ScrollWheel", 0);
         Play.Frames(1);
         Assert.True(Inputs.instance.zoom > zoom);
         Assert.Equal(Mathf.Max(Inputs.instance.zoom, 6.4024f), camera.orthographicSize, 3); // the game camera zooms in no closer

@@ -28,7 +28,6 @@ public class @InputControls : IInputActionCollection2, IDisposable
         m_Land_Control2 = m_Land.AddAction("Control2");
         m_Land_Z = m_Land.AddAction("Z");
         m_Land_ScreenshotF11 = m_Land.AddAction("ScreenshotF11");
-        m_Land_Zoom = m_Land.AddAction("Zoom");
     }
     public void Dispose()
     {
@@ -306,7 +305,7 @@ public class @InputControls : IInputActionCollection2, IDisposable
     // Land: the map screen's pointer, camera and shortcut actions
     public readonly InputActionMap m_Land;
     public readonly InputAction m_Land_Mouse, m_Land_Move, m_Land_Drag, m_Land_Click, m_Land_Hold, m_Land_Tap, m_Land_RightClick,
-        m_Land_FocusNation, m_Land_Esc, m_Land_Alt, m_Land_Control1, m_Land_Control2, m_Land_Z, m_Land_ScreenshotF11, m_Land_Zoom;
+        m_Land_FocusNation, m_Land_Esc, m_Land_Alt, m_Land_Control1, m_Land_Control2, m_Land_Z, m_Land_ScreenshotF11;
     public struct LandActions
     {
         public InputControls m_Wrapper;
@@ -328,7 +327,6 @@ public class @InputControls : IInputActionCollection2, IDisposable
         public InputAction @Control2 => m_Wrapper.m_Land_Control2;
         public InputAction @Z => m_Wrapper.m_Land_Z;
         public InputAction @ScreenshotF11 => m_Wrapper.m_Land_ScreenshotF11;
-        public InputAction @Zoom => m_Wrapper.m_Land_Zoom;
     }
     public LandActions @Land => new LandActions(this);
     public int m_MobileSchemeIndex = -1;

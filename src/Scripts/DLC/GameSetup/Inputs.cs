@@ -470,6 +470,7 @@ public partial class Inputs : MySingleton<Inputs>
         Debug.Log("c(rep({'" + ColorUtility.ToHtmlStringRGB(GameManager.instance.playerNation.color) + "', '#ffffff'}, times =" + (Events.activeNations.Count - 1) + "/2), '#ffffff')");
     }
 
-    public Vector3 my() => inputs.Land.Zoom.ReadValue<Vector2>();
+    /// <summary>The scroll wheel: y zooms.</summary>
+    public Vector3 my() => new Vector2(0f, Input.GetAxis("Mouse ScrollWheel"));
     public float mz() => inputs.Land.Move.ReadValue<float>();
 }
