@@ -1,6 +1,6 @@
 using UnityEngine;
 
-/// <summary>The other half of AreaPainter: the first click of a stroke, and the draw tools' state (DrawTools is another name).</summary>
+/// <summary>The draw tools' state, the tool a panel's toggles select, and the first click of a stroke.</summary>
 public partial class AreaPainter
 {
     /// <summary>How far the draw tools reach around the pointer, 1 to 3000, changed by scrolling.</summary>

@@ -4,8 +4,8 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 
-// The other half of SetupUI: the views' missing steps, the flag and colour of the nation view, the puppet and
-// alliance boxes, the war rows, the start of the game and the messages.
+// The nation view's flag and colour, its puppet and alliance boxes and war rows, the start and saving of the
+// scenario, and the setup screen's messages and confirm dialogs.
 public partial class SetupUI {
     /// <summary>The host lets a scenario be saved or played only once its requirements are met.</summary>
     public bool hostCheckRequirements = true;

@@ -5,7 +5,7 @@ public static class Settings
 {
     public static bool fullVersion = false;
 
-    /// <summary>The settings under their older per-instance names.</summary>
+    /// <summary>The settings under their per-instance names.</summary>
     public static readonly SettingsInstance instance = new SettingsInstance();
 
     public enum InitState

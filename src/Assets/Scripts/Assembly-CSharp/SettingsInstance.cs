@@ -1,4 +1,4 @@
-/// <summary>The older, per-instance names of the display and popup settings, each forwarded to static Settings.</summary>
+/// <summary>The per-instance names of the display and popup settings, each forwarded to static Settings.</summary>
 public partial class SettingsInstance
 {
     public bool display_crossings { get => Settings.displayCrossings; set => Settings.displayCrossings = value; }

@@ -1,4 +1,4 @@
-/// <summary>The setup screen's city view names (the lobby model's city data and its map object), forwarded to the city.</summary>
+/// <summary>Who holds the city and who should, by id; its core and capital state; its removal from the map.</summary>
 public partial class City
 {
     public City cityData => this;

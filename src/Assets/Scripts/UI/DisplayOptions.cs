@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The display options of the bottom bar (the game's Input held them): each takes its setting, and those the map
+/// The display options of the bottom bar: each takes its setting, and those the map
 /// shows draw it again. Crossings and terrain also set their toggles, which the bar does not load itself.
 /// </summary>
 public class DisplayOptions : MySingleton<DisplayOptions>

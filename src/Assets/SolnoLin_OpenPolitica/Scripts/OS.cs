@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-/// <summary>Older names for the player's nation, the living nations and the current selection.</summary>
+/// <summary>The player's nation, the living nations and the current selection.</summary>
 public class OS
 {
     public static readonly OS Inst = new OS();
