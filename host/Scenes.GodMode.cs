@@ -40,7 +40,7 @@ public static partial class Scenes
         // The cities' labels on the map, and the popup a press on one opens.
         manager.cityLabelPrefab = Prefab("City Label", typeof(CityLogic)).GetComponent<CityLogic>();
         manager.cityLabelParent = new GameObject("City Labels", typeof(Canvas)).transform;
-        var menu = new GameObject("City Menu").AddComponent<városMenü>();
+        var menu = new GameObject("City Menu").AddComponent<CityMenu>();
         menu.popupPrefab = Prefab("City Popup", typeof(CityPopup)).GetComponent<CityPopup>();
         menu.popupPrefab.nationLink = LinkRow<NationLink>(menu.popupPrefab.gameObject, "Rightful Owner");
         menu.popupParent = canvas.transform;

@@ -289,7 +289,7 @@ public class CityLogic : MonoBehaviour, IPointerDownHandler, IPointerEnterHandle
 
     public void OnPointerDown(PointerEventData eventData)
     {
-        városMenü.instance.AbreInfoVáros(city);
+        CityMenu.instance.OpenPopup(city);
     }
 
     public void OnPointerEnter(PointerEventData eventData)
