@@ -5,8 +5,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using GameMenu = PauseManager;
-using Input = DisplayOptions;
 
 public class BottomCanvas : MySingleton<BottomCanvas>, IPointerEnterHandler, IPointerExitHandler
 {
@@ -172,16 +170,16 @@ public class BottomCanvas : MySingleton<BottomCanvas>, IPointerEnterHandler, IPo
     public void LoadSettings()
     {
         // To set stuff that don't run automatically on Toogle.OnChange
-        if (GameMenu.instance)
+        if (PauseManager.instance)
         {
-            Input.instance.display_crossingsToggle(Settings.instance.display_crossings);
-            Input.instance.display_terrainToggle(Settings.instance.display_terrain);
-            Input.instance.display_gold(Settings.instance.display_gold);
-            Input.instance.display_spritepopups(Settings.instance.display_spritePopups);
-            Input.instance.display_puppet_colors(Settings.instance.display_puppet_colors);
+            DisplayOptions.instance.display_crossingsToggle(Settings.instance.display_crossings);
+            DisplayOptions.instance.display_terrainToggle(Settings.instance.display_terrain);
+            DisplayOptions.instance.display_gold(Settings.instance.display_gold);
+            DisplayOptions.instance.display_spritepopups(Settings.instance.display_spritePopups);
+            DisplayOptions.instance.display_puppet_colors(Settings.instance.display_puppet_colors);
 
-            Input.instance.display_faint_boarders(Settings.instance.display_faint_borders);
-            Input.instance.display_hideBottomRowCharts(Settings.instance.hideBottomRowCharts);
+            DisplayOptions.instance.display_faint_boarders(Settings.instance.display_faint_borders);
+            DisplayOptions.instance.display_hideBottomRowCharts(Settings.instance.hideBottomRowCharts);
 
             do_icons.SetIsOnWithoutNotify(Settings.instance.display_icons);
             do_gold.SetIsOnWithoutNotify(Settings.instance.display_gold);
@@ -242,16 +240,16 @@ public class BottomCanvas : MySingleton<BottomCanvas>, IPointerEnterHandler, IPo
     }
     public void OnDestroy()
     {
-        if (Input.instance)
+        if (DisplayOptions.instance)
         {
-            do_terrain.onValueChanged.RemoveListener(Input.instance.display_terrainToggle);
-            do_crossings.onValueChanged.RemoveListener(Input.instance.display_crossingsToggle);
-            do_icons.onValueChanged.RemoveListener(Input.instance.display_gold);
-            do_gold.onValueChanged.RemoveListener(Input.instance.display_gold);
-            do_spritePopups.onValueChanged.RemoveListener(Input.instance.display_spritepopups);
-            do_puppet_colors.onValueChanged.RemoveListener(Input.instance.display_puppet_colors);
-            do_faint_borders.onValueChanged.RemoveListener(Input.instance.display_faint_boarders);
-            do_hideBottomRow.onValueChanged.RemoveListener(Input.instance.display_hideBottomRowCharts);
+            do_terrain.onValueChanged.RemoveListener(DisplayOptions.instance.display_terrainToggle);
+            do_crossings.onValueChanged.RemoveListener(DisplayOptions.instance.display_crossingsToggle);
+            do_icons.onValueChanged.RemoveListener(DisplayOptions.instance.display_gold);
+            do_gold.onValueChanged.RemoveListener(DisplayOptions.instance.display_gold);
+            do_spritePopups.onValueChanged.RemoveListener(DisplayOptions.instance.display_spritepopups);
+            do_puppet_colors.onValueChanged.RemoveListener(DisplayOptions.instance.display_puppet_colors);
+            do_faint_borders.onValueChanged.RemoveListener(DisplayOptions.instance.display_faint_boarders);
+            do_hideBottomRow.onValueChanged.RemoveListener(DisplayOptions.instance.display_hideBottomRowCharts);
         }
     }
 }
