@@ -6,7 +6,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
 using UnityEngine.Rendering;
 using UnityEngine.UI;
-using Settlement = City;
 
 public partial class AreaPainter : MySingleton<AreaPainter>
 {
@@ -256,7 +255,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
 
                 if (t.nation.capital == null)
                 {
-                    Settlement settlement = null;
+                    City settlement = null;
                     if (spawnCitiesAsCores)
                     {
                         settlement = GameLogic.instance.CreateCityAtTile(t, Vector2.one);
@@ -280,9 +279,9 @@ public partial class AreaPainter : MySingleton<AreaPainter>
                         .Where(landTile => landTile.HasSufficientDistanceFromSettlements(spawnSize, inNation: true))
                         .Where(landTile => 
                             (!landTile.HasSettlementAt() && spawnCitiesAsCores == false) || 
-                            (landTile.HasSettlementAt() && landTile.AsBrilanixTile().GetCurrentSettlement().settlementType == Settlement.SettlementType.City && spawnCitiesAsCores == true));
+                            (landTile.HasSettlementAt() && landTile.AsBrilanixTile().GetCurrentSettlement().settlementType == City.SettlementType.City && spawnCitiesAsCores == true));
 
-                    Debug.Log("It is " + ((t.HasSettlementAt() && t.AsBrilanixTile().GetCurrentSettlement().settlementType == Settlement.SettlementType.City && spawnCitiesAsCores == true) ? "valid tile!":"Not a valid tile") + ", hasSettlementAt is " + t.HasSettlementAt().ToString() + ", currentSettlement type is " + ((t.HasSettlementAt()) ? t.AsBrilanixTile().GetCurrentSettlement().type.ToString() : "-"));
+                    Debug.Log("It is " + ((t.HasSettlementAt() && t.AsBrilanixTile().GetCurrentSettlement().settlementType == City.SettlementType.City && spawnCitiesAsCores == true) ? "valid tile!":"Not a valid tile") + ", hasSettlementAt is " + t.HasSettlementAt().ToString() + ", currentSettlement type is " + ((t.HasSettlementAt()) ? t.AsBrilanixTile().GetCurrentSettlement().type.ToString() : "-"));
 
                     // Check if this landtile is directly one of the valid tiles.
                     if (validTiles.Contains(t))
@@ -290,12 +289,12 @@ public partial class AreaPainter : MySingleton<AreaPainter>
                         // If it is, spawn the city directly
                         if (spawnCitiesAsCores == false)
                         {
-                            Settlement settlement = GameLogic.instance.CreateCoreAtTile(t, Vector2.one, false, false);
+                            City settlement = GameLogic.instance.CreateCoreAtTile(t, Vector2.one, false, false);
                             Debug.Log("Ive settled this core at: " + settlement.GetTile().name);
                         }
-                        else if (t.AsBrilanixTile().GetCurrentSettlement().settlementType == Settlement.SettlementType.Core)
+                        else if (t.AsBrilanixTile().GetCurrentSettlement().settlementType == City.SettlementType.Core)
                         {
-                            Settlement settlement = GameLogic.instance.CreateCityAtTile(t, Vector2.one);
+                            City settlement = GameLogic.instance.CreateCityAtTile(t, Vector2.one);
                             Debug.Log("Ive settled this city at: " + settlement.GetTile().name);
                         }
                         else
@@ -311,7 +310,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
                         {
                             LandTile randomTile = validTiles.ElementAt(Random.Range(0, validTiles.Count()));
 
-                            Settlement settlement = GameLogic.instance.CreateCityAtTile(randomTile, Vector2.one);
+                            City settlement = GameLogic.instance.CreateCityAtTile(randomTile, Vector2.one);
                         }
                         else
                         {
@@ -435,9 +434,9 @@ public partial class AreaPainter : MySingleton<AreaPainter>
         {
             if (tile.nation == GameLogic.instance.selectedNation)
             {
-                foreach (Settlement city in tile.AsBrilanixTile().currentSettlements)
+                foreach (City city in tile.AsBrilanixTile().currentSettlements)
                 {
-                    if (city.settlementType == Settlement.SettlementType.City)
+                    if (city.settlementType == City.SettlementType.City)
                     {
                         city.trainTime = 0;
                     }
