@@ -301,7 +301,7 @@ public class Map : MySingleton<Map>
 
     public void LateUpdateMap()
     {
-        if (updateWholeMap || GM.isYeah || GM.outcomeWar)
+        if (updateWholeMap || GM.redrawWholeMap || GM.outcomeWar)
         {
             foreach (LandTile tile in grid.allTheList)
                 tile.AbnormalMapUpdate();
@@ -702,13 +702,13 @@ public class Map : MySingleton<Map>
 
         foreach (LandTile tile in grid.allTheList)
         {
-            if (tile.isNearBlackList.Contains(selection.huiColoLandTile))
+            if (tile.isNearBlackList.Contains(selection.selectedLandTile))
             {
                 tile.tileRendering.zoom3Color = black;
                 continue;
             }
 
-            if (tile.isNearList.Contains(selection.huiColoLandTile))
+            if (tile.isNearList.Contains(selection.selectedLandTile))
             {
                 if (tile.hostNation.IsWarEnemyOf(selection.country))
                 {

@@ -5,7 +5,7 @@ using UnityEngine;
 public static class GM
 {
     /// <summary>Either one set redraws the whole map on the next map update.</summary>
-    public static bool isYeah, outcomeWar;
+    public static bool redrawWholeMap, outcomeWar;
     /// <summary>The era a tile gets when the god mode gives it back.</summary>
     public static int era;
     public static readonly GameOptions game = new GameOptions();

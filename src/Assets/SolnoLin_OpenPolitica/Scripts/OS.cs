@@ -13,6 +13,6 @@ public class OS
 /// <summary>The clicked tile and the selected nation.</summary>
 public class SelectionInformation
 {
-    public LandTile huiColoLandTile => Map.instance.selectedLand;
+    public LandTile selectedLandTile => Map.instance.selectedLand;
     public Nation country => GameLogic.instance.selectedNation;
 }
