@@ -253,14 +253,14 @@ public class Map : MySingleton<Map>
     public void SetupRanks()
     {
         ////Setup Territorial Rank indexes
-        foreach (var res in OS.Inst.allLRCountries)
+        foreach (var res in Events.activeNations)
         {
             if (res == OS.Inst.country || !res.IsLivingNation()) continue;
 
             res.UpdateTerritorialRank(true);
         }
         OS.Inst.country?.UpdateTerritorialRank(true);
-        foreach (var res in OS.Inst.allLRCountries)
+        foreach (var res in Events.activeNations)
         {
             if (res == OS.Inst.country || !res.IsLivingNation()) continue;
 

@@ -1,12 +1,9 @@
-using System.Collections.Generic;
-
-/// <summary>The player's nation, the living nations and the current selection.</summary>
+/// <summary>The player's nation and the current selection.</summary>
 public class OS
 {
     public static readonly OS Inst = new OS();
 
     public Nation country => GameManager.instance.playerNation;
-    public List<Nation> allLRCountries => Events.activeNations;
     public SelectionInformation selectionInformation => new SelectionInformation();
 }
 
