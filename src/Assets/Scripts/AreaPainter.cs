@@ -82,7 +82,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
         Vector2 mousePosition = mouse.position.ReadValue();
 
         bool isOverCanvas = EventSystem.current.IsPointerOverGameObject();
-        bool overadeMode = Inputs.instance.godModeArmed;
+        bool godModeArmed = Inputs.instance.godModeArmed;
 
         Vector3 worldPosition = MapManager.instance.worldCam.ScreenToWorldPoint(mousePosition);
 
@@ -117,7 +117,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
         }
 
         // Painting logic
-        if ((overadeMode || paintType != PaintType.None)) 
+        if ((godModeArmed || paintType != PaintType.None)) 
         {
             if (Mouse.current.leftButton.wasPressedThisFrame)
             {

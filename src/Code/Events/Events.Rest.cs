@@ -260,7 +260,7 @@ public partial class Events
         if (b.capital == city.tile)
             b.capital = (b.cities.FirstOrDefault(c => c.isCapital) ?? b.cities.FirstOrDefault())?.tile;
         city.UpdateLandValue();
-        city.OnOnwerChanged();
+        city.OnOwnerChanged();
     }
 
     /// <summary>The nation leaves its alliance.</summary>

@@ -872,7 +872,7 @@ public partial class Events : MySingleton<Events>
 
                 (a.liege ?? a).allianceHistory.Add(b.liege ?? b);
 
-                newAlliance.namer(true);
+                newAlliance.NameAfterLeader(true);
 
                 SpawnAllianceName(newAlliance);
                 HistoryLogManager.instance?.AddEvent(HistoryLogItem.HistoryLogType.FormedAlliance, newAlliance.name, a.id, b.id, a.id);

@@ -162,7 +162,7 @@ public partial class NationView : MySingleton<NationView>
         yesAllianceSection.SetActive(nation.nationsAlliedWith.Count > 0);
         bool hasAlliance = nation.alliance != null;
         allianceName.text = hasAlliance ? nation.alliance.name : "";
-        allianceTooltip.content = hasAlliance ? nation.alliance.warmongerer == nation ? "You are the warmonger in " + nation.alliance.name.format() + " alliance." : "You are a non-warmonger in " + nation.alliance.name.format() + " alliance." : "";
+        allianceTooltip.content = hasAlliance ? nation.alliance.warmonger == nation ? "You are the warmonger in " + nation.alliance.name.format() + " alliance." : "You are a non-warmonger in " + nation.alliance.name.format() + " alliance." : "";
         unityBar.fillAmount = hasAlliance ? (float)nation.alliance.unity / Const.MAX_ALLIANCE_UNITY : 0;
 
         unityWarning1.gameObject.SetActive(hasAlliance ? nation.countAllianceUnityWarnings(1) : false);

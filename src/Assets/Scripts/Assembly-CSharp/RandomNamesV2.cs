@@ -24,7 +24,7 @@ public class RandomNameSettings
         return !firstNames.Contains("{cultureDefault}") && !lastNames.Contains("{cultureDefault}") && !fullNames.Contains("{cultureDefault}");
     }
 
-    public string GetFistLastCombination()
+    public string GetFirstLastCombination()
     {
         return firstNames.GetRandom() + " " + lastNames.GetRandom();
     }
@@ -35,7 +35,7 @@ public class RandomNameSettings
 
         if (i == 0)
         {
-            return GetFistLastCombination();
+            return GetFirstLastCombination();
         }
         else
         {

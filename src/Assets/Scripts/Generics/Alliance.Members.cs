@@ -36,7 +36,7 @@ public partial class Alliance
     [JsonIgnore] public TMPro.TextMeshProUGUI displayName;
 
     /// <summary>Names the alliance after its leader, as an alliance or as a union.</summary>
-    public void namer(bool asAlliance)
+    public void NameAfterLeader(bool asAlliance)
     {
         name = asAlliance ? RandomNamesV2.Instance.GetAllianceName(leader) : RandomNamesV2.Instance.GetUnionName(leader);
         EventManager.Instance.InvokeOnAllianceNameChanged(this);

@@ -25,7 +25,7 @@ public partial class Alliance
     }
 
     /// <summary>The member fighting the most wars.</summary>
-    [JsonIgnore] public Nation warmongerer => members.OrderByDescending(n => n.wars.Count).FirstOrDefault();
+    [JsonIgnore] public Nation warmonger => members.OrderByDescending(n => n.wars.Count).FirstOrDefault();
 
     public void ProcessTiles(Action<LandTile> action, IEnumerable<LandTile> tiles)
     {

@@ -43,7 +43,7 @@ public partial class City
         return tile.name == "City";
     }
 
-    public void OnOnwerChanged()
+    public void OnOwnerChanged()
     {
         if (type == City.CityType.Political && this.rightfulOwner != null)
         {
