@@ -22,12 +22,12 @@ public class PopupCommands : MonoBehaviour
 
     [SerializeField] public GameObject smoke;
 
-    public static PopupCommands ud;
+    public static PopupCommands instance;
 
     public static PopupCommands Instance
     {
-        get => ud;
-        set => ud = value;
+        get => instance;
+        set => instance = value;
     }
 
     public void Awake()
