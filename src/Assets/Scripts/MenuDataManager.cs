@@ -107,13 +107,13 @@ public class MenuDataManager : MySingleton<MenuDataManager>
         MoveSoloFilesToFolders();
 
         customMaps.Clear();
-        DataCollection duh;
+        DataCollection collection;
         foreach (string map in loader.GetStoredMapNames(false, false))
         {
             try
             {
-                duh = loader.LoadMap(map, false, false);
-                customMaps.Add(duh.name, duh);
+                collection = loader.LoadMap(map, false, false);
+                customMaps.Add(collection.name, collection);
             }
             catch (SoloDirectoryException e) { Debug.LogWarning(Localization.Format("Log_Warning_MapDirectoryMissingFiles", map)); continue; }
             catch (Exception e) { Debug.LogError(Localization.Format("Log_Warning_MapLoadingFailed", map)); continue; }
@@ -123,8 +123,8 @@ public class MenuDataManager : MySingleton<MenuDataManager>
         {
             try
             {
-                duh = loader.LoadMapDirectory(map, false, false);
-                customMaps.Add(duh.name, duh);
+                collection = loader.LoadMapDirectory(map, false, false);
+                customMaps.Add(collection.name, collection);
             }
             catch (SoloDirectoryException e) { Debug.LogWarning(Localization.Format("Log_Warning_MapDirectoryMissingFiles", map)); continue; }
             catch (Exception e) { Debug.LogError(Localization.Format("Log_Warning_MapLoadingFailed_Folder", map)); continue; }
@@ -142,13 +142,13 @@ public class MenuDataManager : MySingleton<MenuDataManager>
         MoveSoloFilesToFolders();
 
         workshopMaps.Clear();
-        DataCollection duh;
+        DataCollection collection;
         foreach (string map in loader.GetStoredMapNames(false, true))
         {
             try
             {
-                duh = loader.LoadMap(map, false, true);
-                workshopMaps.Add(duh.name, duh);
+                collection = loader.LoadMap(map, false, true);
+                workshopMaps.Add(collection.name, collection);
             }
             catch (SoloDirectoryException e) { Debug.LogWarning(Localization.Format("Log_Warning_MapDirectoryMissingFiles", map)); continue; }
             catch (Exception e) { Debug.LogError(Localization.Format("Log_Warning_MapLoadingFailed", map)); continue; }
@@ -158,8 +158,8 @@ public class MenuDataManager : MySingleton<MenuDataManager>
         {
             try
             {
-                duh = loader.LoadMapDirectory(map, false, true);
-                workshopMaps.Add(duh.name, duh);
+                collection = loader.LoadMapDirectory(map, false, true);
+                workshopMaps.Add(collection.name, collection);
             }
             catch (SoloDirectoryException e) { Debug.LogWarning(Localization.Format("Log_Warning_MapDirectoryMissingFiles", map)); continue; }
             catch (Exception e) { Debug.LogError(Localization.Format("Log_Warning_MapLoadingFailed_Folder", map)); continue; }
@@ -184,13 +184,13 @@ public class MenuDataManager : MySingleton<MenuDataManager>
         MoveSoloFilesToFolders();
 
         saves.Clear();
-        DataCollection duh;
+        DataCollection collection;
         foreach (string save in loader.GetStoredSaveNames())
         {
             try
             {
-                duh = loader.LoadSave(save, false);
-                saves.Add(duh.name, duh);
+                collection = loader.LoadSave(save, false);
+                saves.Add(collection.name, collection);
             }
             catch (SoloDirectoryException e) { Debug.LogWarning(Localization.Format("Log_Warning_SaveDirectoryMissingFiles", save)); continue; }
             catch (Exception e) { Debug.LogError(Localization.Format("Log_Warning_SaveLoadingFailed", save)); continue; }
@@ -200,8 +200,8 @@ public class MenuDataManager : MySingleton<MenuDataManager>
         {
             try
             {
-                duh = loader.LoadSaveDirectory(save, false);
-                saves.Add(duh.name, duh);
+                collection = loader.LoadSaveDirectory(save, false);
+                saves.Add(collection.name, collection);
             }
             catch (SoloDirectoryException e) { Debug.LogWarning(Localization.Format("Log_Warning_SaveDirectoryMissingFiles", save)); continue; }
             catch (Exception e) { Debug.LogError(Localization.Format("Log_Warning_SaveLoadingFailed_Folder", save)); continue; }
@@ -221,13 +221,13 @@ public class MenuDataManager : MySingleton<MenuDataManager>
         MoveSoloFilesToFolders();
 
         customScenarios.Clear();
-        DataCollection duh;
+        DataCollection collection;
         foreach (string scenario in loader.GetStoredScenarioNames(false))
         {
             try
             {
-                duh = loader.LoadScenario(scenario, false, false);
-                customScenarios.Add(duh.name, duh);
+                collection = loader.LoadScenario(scenario, false, false);
+                customScenarios.Add(collection.name, collection);
             }
             catch (SoloDirectoryException e) { Debug.LogWarning(Localization.Format("Log_Warning_ScenarioDirectoryMissingFiles", scenario)); continue; }
             catch (Exception e) { Debug.LogError(Localization.Format("Log_Warning_ScenarioLoadingFailed", scenario)); continue; }
@@ -237,8 +237,8 @@ public class MenuDataManager : MySingleton<MenuDataManager>
         {
             try
             {
-                duh = loader.LoadScenarioDirectory(scenario, false, false);
-                customScenarios.Add(duh.name, duh);
+                collection = loader.LoadScenarioDirectory(scenario, false, false);
+                customScenarios.Add(collection.name, collection);
             }
             catch (SoloDirectoryException e) { Debug.LogWarning(Localization.Format("Log_Warning_ScenarioDirectoryMissingFiles", scenario)); continue; }
             catch (Exception e) { Debug.LogError(Localization.Format("Log_Warning_ScenarioLoadingFailed_Folder", scenario)); continue; }
@@ -256,13 +256,13 @@ public class MenuDataManager : MySingleton<MenuDataManager>
         MoveSoloFilesToFolders();
 
         workshopScenarios.Clear();
-        DataCollection duh;
+        DataCollection collection;
         foreach (string scenario in loader.GetStoredScenarioNames(true))
         {
             try
             {
-                duh = loader.LoadScenario(scenario, false, true);
-                workshopScenarios.Add(duh.name, duh);
+                collection = loader.LoadScenario(scenario, false, true);
+                workshopScenarios.Add(collection.name, collection);
             }
             catch (SoloDirectoryException e) { Debug.LogWarning(Localization.Format("Log_Warning_ScenarioDirectoryMissingFiles", scenario)); continue; }
             catch (Exception e) { Debug.LogError(Localization.Format("Log_Warning_ScenarioLoadingFailed", scenario)); continue; }
@@ -272,8 +272,8 @@ public class MenuDataManager : MySingleton<MenuDataManager>
         {
             try
             {
-                duh = loader.LoadScenarioDirectory(scenario, false, true);
-                workshopScenarios.Add(duh.name, duh);
+                collection = loader.LoadScenarioDirectory(scenario, false, true);
+                workshopScenarios.Add(collection.name, collection);
             }
             catch (SoloDirectoryException e) { Debug.LogWarning(Localization.Format("Log_Warning_ScenarioDirectoryMissingFiles", scenario)); continue; }
             catch (Exception e) { Debug.LogError(Localization.Format("Log_Warning_ScenarioLoadingFailed_Folder", scenario)); continue; }
