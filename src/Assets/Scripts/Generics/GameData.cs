@@ -95,8 +95,7 @@ public class GameData
 
     public bool IsVersionOrNewerThan(string _version)
     {
-        string v = _version;
-        return VersionToInt(version) >= VersionToInt(v);
+        return VersionToInt(version) >= VersionToInt(_version);
     }
 
     public int VersionToInt(string version)

@@ -20,14 +20,13 @@ public class BiggestNationHighlight : MonoBehaviour
 
                 if (spriteRenderer.name != ("Highlight of " + biggest.name) && spriteRenderer.gameObject.activeSelf == false) // While disabled
                 {
-                    LandTile t = newTile;
-                    float heightOffset = 0.02f * (t.city != null ? 1 : 0);
+                    float heightOffset = 0.02f * (newTile.city != null ? 1 : 0);
 
                     spriteRenderer.name = "Highlight of " + biggest.name;
                     spriteRenderer.color = biggest.DisplayColor;
                     spriteRenderer.enabled = !biggest.IsEmpty(); // To hide highlight when all cities of the nation are sold.
 
-                    spriteRenderer.transform.position = t.GetCenter();
+                    spriteRenderer.transform.position = newTile.GetCenter();
                     spriteRenderer.transform.localPosition += Vector3.up * 0.35f + Vector3.up * heightOffset; //Apply Heightoffset to Sprite
                     spriteRenderer.material = MapManager.instance.flagMaterial;
 
@@ -39,8 +38,7 @@ public class BiggestNationHighlight : MonoBehaviour
 
                     spriteRenderer.transform.position = newTile.GetCenter();
 
-                    LandTile t = newTile;
-                    float zOffset = 0.35f + (0.02f * (t.city != null ? 1 : 0)); // Fix Z Offset values for tiles with a city
+                    float zOffset = 0.35f + (0.02f * (newTile.city != null ? 1 : 0)); // Fix Z Offset values for tiles with a city
                     spriteRenderer.transform.position += Vector3.up * zOffset;
                 }
                 else // Another nation has become the biggest: set up again while disabled

@@ -422,14 +422,12 @@ public class TerrainEditor : MySingleton<TerrainEditor>
 
     public Color GetTileColor()
     {
-        Color c = beautifulColorsTgl.isOn ? chosenTerrain.GetBeautifulColor() : chosenTerrain.GetColor();
-        return c;
+        return beautifulColorsTgl.isOn ? chosenTerrain.GetBeautifulColor() : chosenTerrain.GetColor();
     }
 
     public Color GetTileColor(Terrain terrain)
     {
-        Color c = beautifulColorsTgl.isOn ? terrain.GetBeautifulColor() : terrain.GetColor();
-        return c;
+        return beautifulColorsTgl.isOn ? terrain.GetBeautifulColor() : terrain.GetColor();
     }
 
     public void Bucket(Vector3 worldPosition)
@@ -497,9 +495,6 @@ public class TerrainEditor : MySingleton<TerrainEditor>
         {
             for (int j = 0; j < grid.MAX_POS; j++)
             {
-                int x2 = (int)worldPosition.x;
-                int y2 = (int)worldPosition.z;
-
                 if (tex.GetPixel(i, j) == drawTexture.GetPixel(i, j)) continue;
 
                 if (!section.ContainsKey(new Vector2Int(i, j))) section.Add(new Vector2Int(i, j), grid[i, j]);
