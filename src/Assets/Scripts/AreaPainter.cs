@@ -193,7 +193,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
         else if ((currentPaintType == PaintType.Nation || currentPaintType == PaintType.Territory) && GameLogic.instance.selectedNation != null && t.nation != GameLogic.instance.selectedNation && !GameLogic.instance.AreAllied(t.nation, GameLogic.instance.selectedNation) && PersistentDataManager.Instance.loadingGame == false &&
               (!LandTile.CheckIsBorder(t, ref t.area.borders) || MapManager.instance.owner.landForm == MapManager.LandForm.Circle || MapManager.instance.owner.landForm == MapManager.LandForm.Hexagon) && t.neighbours.Where(x => x.nation == t.nation).Count() > 1)
         {
-            LandArea newArea = LandArea.JoinAreas(new List<LandArea>() { GameLogic.instance.selectedNation.areas.Last(), t.area }, currentPaintType == PaintType.Nation ? true : false); // To prevent vanilla lands breaking, set containsSeaTiles if Nation paintType, this is to prevent vanilla nations acquiring seas in "islands"
+            LandArea newArea = LandArea.JoinAreas(new List<LandArea>() { GameLogic.instance.selectedNation.areas.Last(), t.area }, currentPaintType == PaintType.Nation); // To prevent vanilla lands breaking, set containsSeaTiles if Nation paintType, this is to prevent vanilla nations acquiring seas in "islands"
             newArea.center = newArea.landTiles.Where(x => x.nation != null).ClosestToWorld(newArea.center);
 
             // To prevent spawning on Lost Bal nations that have been cut off by snake-like areas
@@ -622,7 +622,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
             return;
         }
 
-        float size2 = (float)size * 2 + 4;
+        float size2 = size * 2 + 4;
 
         for (int i = 0; i < border.childCount; i++)
         {

@@ -441,8 +441,8 @@ public partial class SetupUI : MySingleton<SetupUI> {
         _goldInput.text = $"{(int)Math.Round(Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].treasury):n0}";
 
         _ceText.text = $"{Math.Round((double)Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].combatEfficiency, 1):g}";
-        _ceMinus.interactable = (double)Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].combatEfficiency > -1000;
-        _cePlus.interactable = (double)Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].combatEfficiency < 1000;
+        _ceMinus.interactable = Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].combatEfficiency > -1000;
+        _cePlus.interactable = Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].combatEfficiency < 1000;
         ceLock.interactable = Database.i.lobbyData.currentLocalPlayer.isLobbyLeader;
 
         bool isMine = Database.i.lobbyData.currentLocalPlayer.nationId == PlayerSetup.i.selectedNation.nationId;
