@@ -296,12 +296,12 @@ public partial class Nation : NationBase {
         if (GetCoreCount() == 0) {
             City chosen = cities.GetRandom();
             chosen.isCapital = true;
-            capital = chosen.GetTileCitiesWithin()[0];
+            capital = chosen.tilesWithin[0];
             return;
         }
         if (capital != null && capital.city != null && !capital.city.isCapital) {
             foreach (City city in cities) {
-                if (city.isCapital && city.GetTileCitiesWithin()[0] != capital) {
+                if (city.isCapital && city.tilesWithin[0] != capital) {
                     Map.instance.fillAmount--;
                     if (GetCoreCount() == 1)
                         Events.instance.achievementData.Unlock(Achievement.COME_HOME);

@@ -154,7 +154,7 @@ public partial class Events : MySingleton<Events>
             foreach (City city in nation.cities)
             {
                 attacker.annexedCities.Add(city);
-                attacker.annexedKlout += city.klout;
+                attacker.annexedKlout += city.landValue;
             }
 
 

@@ -77,8 +77,6 @@ public partial class City
     public List<LandTile> tilesWithin;
     public List<string> buildings = new List<string>();
 
-    public List<LandTile> GetTileCitiesWithin() => tilesWithin;
-
     /// <summary>What the tiles within the city that its nation holds are worth, by their terrain.</summary>
     public void UpdateLandValue()
     {
@@ -106,7 +104,6 @@ public partial class City
 
     // Other names for the city's facts
     public string cityName => name;
-    public int klout => landValue;
     public int ownerId { get => nation == null ? -1 : nation.id; set => nation = Events.GetN(value); }
     public UnityEngine.Vector2Int pos => tile.position;
     /// <summary>The soldiers of its nation's army that stand in this city.</summary>
