@@ -1,15 +1,9 @@
 using TMPro;
 using UnityEngine;
 
-/// <summary>The settings menu's names for the display settings (forwarded to static Settings), the font texts use and the joysticks.</summary>
+/// <summary>The screen's safe zone, the font texts use and the joysticks.</summary>
 public partial class GUIManager
 {
-    public static bool uiScreenSafeZone { get => Settings.safeZone; set => Settings.safeZone = value; }
-    public static bool hideMobileJoysticks { get => Settings.hideMobileJoysticks; set => Settings.hideMobileJoysticks = value; }
-    public static bool useAltFont { get => Settings.usePixelFont; set => Settings.usePixelFont = value; }
-    public static bool usePerformanceBoost { get => Settings.performanceBoost; set => Settings.performanceBoost = value; }
-    public static bool showFlagOverlay { get => Settings.flagOverlay; set => Settings.flagOverlay = value; }
-
     /// <summary>The height at the screen's top that a notch or bar covers.</summary>
     public static float SafeZoneHeight => Screen.height - Screen.safeArea.yMax;
 
@@ -20,6 +14,6 @@ public partial class GUIManager
 
     public void LoadStandardFont()
     {
-        fontStandard = useAltFont ? pixelFont : FontManager.Instance.GetFontFamily().normalTextFont;
+        fontStandard = Settings.usePixelFont ? pixelFont : FontManager.Instance.GetFontFamily().normalTextFont;
     }
 }

@@ -170,9 +170,9 @@ public class SettingsMenu : MonoBehaviour
         this.uiVolume.value = Settings.uiVolume;
         this.musicVolume.value = Settings.musicVolume;
 
-        SetScreenSafeZone(GUIManager.uiScreenSafeZone);
-        SetHideMobileJoysticks(GUIManager.hideMobileJoysticks);
-        SetPixelFont(GUIManager.useAltFont);
+        SetScreenSafeZone(Settings.safeZone);
+        SetHideMobileJoysticks(Settings.hideMobileJoysticks);
+        SetPixelFont(Settings.usePixelFont);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -328,7 +328,7 @@ public class SettingsMenu : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetScreenSafeZone(bool isOn)
     {
-        GUIManager.uiScreenSafeZone = isOn;
+        Settings.safeZone = isOn;
 
         if (isOn)
         {
@@ -352,18 +352,18 @@ public class SettingsMenu : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetHideMobileJoysticks(bool isOn)
     {
-        GUIManager.hideMobileJoysticks = isOn;
+        Settings.hideMobileJoysticks = isOn;
 
         if (GUIManager.Instance != null)
         {
-            GUIManager.Instance.mobileJoysticks.SetActive(!GUIManager.hideMobileJoysticks);
+            GUIManager.Instance.mobileJoysticks.SetActive(!Settings.hideMobileJoysticks);
         }
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetPerformanceBoost(bool isOn)
     {
-        GUIManager.usePerformanceBoost = isOn;
+        Settings.performanceBoost = isOn;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -378,7 +378,7 @@ public class SettingsMenu : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetPixelFont(bool isOn)
     {
-        GUIManager.useAltFont = isOn;
+        Settings.usePixelFont = isOn;
         GUIManager.Instance.LoadStandardFont();
 
         var v = Resources.FindObjectsOfTypeAll(typeof(TextMeshProUGUI));
@@ -391,7 +391,7 @@ public class SettingsMenu : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetFlagOverlay(bool isOn)
     {
-        GUIManager.showFlagOverlay = isOn;
+        Settings.flagOverlay = isOn;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
