@@ -52,7 +52,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
     [SerializeField]
     public Transform terrainColorSprite;
 
-    public System.Action<Terrain> onTerrainRightCLicked;
+    public System.Action<Terrain> onTerrainRightClicked;
 
     public void Start()
     {
@@ -127,7 +127,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
             if (Mouse.current.rightButton.wasPressedThisFrame && type == PaintType.Terrain && t.nation == null)
             {
                  selectedTerrain = t.terrain;
-                 onTerrainRightCLicked?.Invoke(selectedTerrain);
+                 onTerrainRightClicked?.Invoke(selectedTerrain);
             }
 
             if (Mouse.current.leftButton.isPressed && type != PaintType.None && !isOverCanvas && (type != PaintType.City || Mouse.current.leftButton.wasPressedThisFrame)) // a city a press

@@ -68,7 +68,7 @@ public class ScenarioGenerator : MonoBehaviour
         data.wars = new List<War>();
 
         // Setup puppets
-        data.nations.ForEach(_ => { _.puppetIds = new List<int>(0); });
+        data.nations.ForEach(nation => { nation.puppetIds = new List<int>(0); });
 
 
         // Setup cities

@@ -82,15 +82,15 @@ public partial class Alliance
     public int GetArea()
     {
         int area = 0;
-        foreach (Nation land in Events.activeNations)
+        foreach (Nation nation in Events.activeNations)
         {
-            if (land.destroyed)
+            if (nation.destroyed)
             {
                 continue;
             }
-            if (ids.Contains(land.id))
+            if (ids.Contains(nation.id))
             {
-                area += land.tiles.Count;
+                area += nation.tiles.Count;
             }
         }
         return area;
