@@ -6,7 +6,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
 using UnityEngine.Rendering;
 using UnityEngine.UI;
-using Settlement = City;
 
 public partial class AreaPainter : MySingleton<AreaPainter>
 {
@@ -53,7 +52,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
     [SerializeField]
     public Transform terrainColorSprite;
 
-    public System.Action<Terrain> onTerrainRightCLicked;
+    public System.Action<Terrain> onTerrainRightClicked;
 
     public void Start()
     {
@@ -83,7 +82,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
         Vector2 mousePosition = mouse.position.ReadValue();
 
         bool isOverCanvas = EventSystem.current.IsPointerOverGameObject();
-        bool overadeMode = Inputs.instance.godModeArmed;
+        bool godModeArmed = Inputs.instance.godModeArmed;
 
         Vector3 worldPosition = MapManager.instance.worldCam.ScreenToWorldPoint(mousePosition);
 
@@ -118,7 +117,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
         }
 
         // Painting logic
-        if ((overadeMode || paintType != PaintType.None)) 
+        if ((godModeArmed || paintType != PaintType.None)) 
         {
             if (Mouse.current.leftButton.wasPressedThisFrame)
             {
@@ -128,7 +127,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
             if (Mouse.current.rightButton.wasPressedThisFrame && type == PaintType.Terrain && t.nation == null)
             {
                  selectedTerrain = t.terrain;
-                 onTerrainRightCLicked?.Invoke(selectedTerrain);
+                 onTerrainRightClicked?.Invoke(selectedTerrain);
             }
 
             if (Mouse.current.leftButton.isPressed && type != PaintType.None && !isOverCanvas && (type != PaintType.City || Mouse.current.leftButton.wasPressedThisFrame)) // a city a press
@@ -194,7 +193,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
         else if ((currentPaintType == PaintType.Nation || currentPaintType == PaintType.Territory) && GameLogic.instance.selectedNation != null && t.nation != GameLogic.instance.selectedNation && !GameLogic.instance.AreAllied(t.nation, GameLogic.instance.selectedNation) && PersistentDataManager.Instance.loadingGame == false &&
               (!LandTile.CheckIsBorder(t, ref t.area.borders) || MapManager.instance.owner.landForm == MapManager.LandForm.Circle || MapManager.instance.owner.landForm == MapManager.LandForm.Hexagon) && t.neighbours.Where(x => x.nation == t.nation).Count() > 1)
         {
-            LandArea newArea = LandArea.JoinAreas(new List<LandArea>() { GameLogic.instance.selectedNation.areas.Last(), t.area }, currentPaintType == PaintType.Nation ? true : false); // To prevent vanilla lands breaking, set containsSeaTiles if Nation paintType, this is to prevent vanilla nations acquiring seas in "islands"
+            LandArea newArea = LandArea.JoinAreas(new List<LandArea>() { GameLogic.instance.selectedNation.areas.Last(), t.area }, currentPaintType == PaintType.Nation); // To prevent vanilla lands breaking, set containsSeaTiles if Nation paintType, this is to prevent vanilla nations acquiring seas in "islands"
             newArea.center = newArea.landTiles.Where(x => x.nation != null).ClosestToWorld(newArea.center);
 
             // To prevent spawning on Lost Bal nations that have been cut off by snake-like areas
@@ -256,7 +255,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
 
                 if (t.nation.capital == null)
                 {
-                    Settlement settlement = null;
+                    City settlement = null;
                     if (spawnCitiesAsCores)
                     {
                         settlement = GameLogic.instance.CreateCityAtTile(t, Vector2.one);
@@ -280,9 +279,9 @@ public partial class AreaPainter : MySingleton<AreaPainter>
                         .Where(landTile => landTile.HasSufficientDistanceFromSettlements(spawnSize, inNation: true))
                         .Where(landTile => 
                             (!landTile.HasSettlementAt() && spawnCitiesAsCores == false) || 
-                            (landTile.HasSettlementAt() && landTile.AsBrilanixTile().GetCurrentSettlement().settlementType == Settlement.SettlementType.City && spawnCitiesAsCores == true));
+                            (landTile.HasSettlementAt() && landTile.GetCurrentSettlement().settlementType == City.SettlementType.City && spawnCitiesAsCores == true));
 
-                    Debug.Log("It is " + ((t.HasSettlementAt() && t.AsBrilanixTile().GetCurrentSettlement().settlementType == Settlement.SettlementType.City && spawnCitiesAsCores == true) ? "valid tile!":"Not a valid tile") + ", hasSettlementAt is " + t.HasSettlementAt().ToString() + ", currentSettlement type is " + ((t.HasSettlementAt()) ? t.AsBrilanixTile().GetCurrentSettlement().type.ToString() : "-"));
+                    Debug.Log("It is " + ((t.HasSettlementAt() && t.GetCurrentSettlement().settlementType == City.SettlementType.City && spawnCitiesAsCores == true) ? "valid tile!":"Not a valid tile") + ", hasSettlementAt is " + t.HasSettlementAt().ToString() + ", currentSettlement type is " + ((t.HasSettlementAt()) ? t.GetCurrentSettlement().type.ToString() : "-"));
 
                     // Check if this landtile is directly one of the valid tiles.
                     if (validTiles.Contains(t))
@@ -290,18 +289,18 @@ public partial class AreaPainter : MySingleton<AreaPainter>
                         // If it is, spawn the city directly
                         if (spawnCitiesAsCores == false)
                         {
-                            Settlement settlement = GameLogic.instance.CreateCoreAtTile(t, Vector2.one, false, false);
+                            City settlement = GameLogic.instance.CreateCoreAtTile(t, Vector2.one, false, false);
                             Debug.Log("Ive settled this core at: " + settlement.GetTile().name);
                         }
-                        else if (t.AsBrilanixTile().GetCurrentSettlement().settlementType == Settlement.SettlementType.Core)
+                        else if (t.GetCurrentSettlement().settlementType == City.SettlementType.Core)
                         {
-                            Settlement settlement = GameLogic.instance.CreateCityAtTile(t, Vector2.one);
+                            City settlement = GameLogic.instance.CreateCityAtTile(t, Vector2.one);
                             Debug.Log("Ive settled this city at: " + settlement.GetTile().name);
                         }
                         else
                         {
                             Debug.Log("City exists here");
-                            Debug.Log((t.HasSettlementAt()) ? t.AsBrilanixTile().GetCurrentSettlement().type.ToString() : "-");
+                            Debug.Log((t.HasSettlementAt()) ? t.GetCurrentSettlement().type.ToString() : "-");
                         }
                     }
                     else
@@ -311,7 +310,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
                         {
                             LandTile randomTile = validTiles.ElementAt(Random.Range(0, validTiles.Count()));
 
-                            Settlement settlement = GameLogic.instance.CreateCityAtTile(randomTile, Vector2.one);
+                            City settlement = GameLogic.instance.CreateCityAtTile(randomTile, Vector2.one);
                         }
                         else
                         {
@@ -319,7 +318,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
                             Debug.Log("No valid tiles");
                             Debug.Log(t + ": " + t.HasSettlementAt() + " value leading to this");
                             Debug.Log(validTiles.Count());
-                            Debug.Log((t.HasSettlementAt()) ? t.AsBrilanixTile().GetCurrentSettlement().type.ToString() : "-");
+                            Debug.Log((t.HasSettlementAt()) ? t.GetCurrentSettlement().type.ToString() : "-");
                             ModalAlertPanel.instance.Show(t.nation.name, "The province is too big to rebel.", true);
                         }
                     }
@@ -435,9 +434,9 @@ public partial class AreaPainter : MySingleton<AreaPainter>
         {
             if (tile.nation == GameLogic.instance.selectedNation)
             {
-                foreach (Settlement city in tile.AsBrilanixTile().currentSettlements)
+                foreach (City city in tile.currentSettlements)
                 {
-                    if (city.settlementType == Settlement.SettlementType.City)
+                    if (city.settlementType == City.SettlementType.City)
                     {
                         city.trainTime = 0;
                     }
@@ -623,7 +622,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
             return;
         }
 
-        float size2 = (float)size * 2 + 4;
+        float size2 = size * 2 + 4;
 
         for (int i = 0; i < border.childCount; i++)
         {

@@ -154,7 +154,7 @@ public partial class Events : MySingleton<Events>
             foreach (City city in nation.cities)
             {
                 attacker.annexedCities.Add(city);
-                attacker.annexedKlout += city.klout;
+                attacker.annexedKlout += city.landValue;
             }
 
 
@@ -872,7 +872,7 @@ public partial class Events : MySingleton<Events>
 
                 (a.liege ?? a).allianceHistory.Add(b.liege ?? b);
 
-                newAlliance.namer(true);
+                newAlliance.NameAfterLeader(true);
 
                 SpawnAllianceName(newAlliance);
                 HistoryLogManager.instance?.AddEvent(HistoryLogItem.HistoryLogType.FormedAlliance, newAlliance.name, a.id, b.id, a.id);

@@ -253,14 +253,14 @@ public class Map : MySingleton<Map>
     public void SetupRanks()
     {
         ////Setup Territorial Rank indexes
-        foreach (var res in OS.Inst.allLRCountries)
+        foreach (var res in Events.activeNations)
         {
             if (res == OS.Inst.country || !res.IsLivingNation()) continue;
 
             res.UpdateTerritorialRank(true);
         }
         OS.Inst.country?.UpdateTerritorialRank(true);
-        foreach (var res in OS.Inst.allLRCountries)
+        foreach (var res in Events.activeNations)
         {
             if (res == OS.Inst.country || !res.IsLivingNation()) continue;
 
@@ -301,7 +301,7 @@ public class Map : MySingleton<Map>
 
     public void LateUpdateMap()
     {
-        if (updateWholeMap || GM.isYeah || GM.outcomeWar)
+        if (updateWholeMap || GM.redrawWholeMap || GM.outcomeWar)
         {
             foreach (LandTile tile in grid.allTheList)
                 tile.AbnormalMapUpdate();
@@ -702,13 +702,13 @@ public class Map : MySingleton<Map>
 
         foreach (LandTile tile in grid.allTheList)
         {
-            if (tile.isNearBlackList.Contains(selection.huiColoLandTile))
+            if (tile.isNearBlackList.Contains(selection.selectedLandTile))
             {
                 tile.tileRendering.zoom3Color = black;
                 continue;
             }
 
-            if (tile.isNearList.Contains(selection.huiColoLandTile))
+            if (tile.isNearList.Contains(selection.selectedLandTile))
             {
                 if (tile.hostNation.IsWarEnemyOf(selection.country))
                 {
