@@ -5,8 +5,6 @@ using DG.Tweening;
 using TMPro;
 using System;
 using System.Linq;
-using MainPanelView = NationView;
-using ProposeWindow = ModalWindowPanel;
 
 public class NationActionsView : MySingleton<NationActionsView> {
   [SerializeField]
@@ -233,11 +231,11 @@ public class NationActionsView : MySingleton<NationActionsView> {
   }
 
   public void LeaveAlliance() {
-    MainPanelView.current.dontListenToNationChanges = true;
-    MainPanelView.current.OpenView(false);
+    NationView.current.dontListenToNationChanges = true;
+    NationView.current.OpenView(false);
 
     Player.current.StopBeingAlly(selectedNation);
-    MainPanelView.current.dontListenToNationChanges = false;
+    NationView.current.dontListenToNationChanges = false;
   }
 
   public void Rename() {
@@ -343,7 +341,7 @@ public class NationActionsView : MySingleton<NationActionsView> {
 
   public void RandomRevolt() {
     if(TempManager.Instance.canRevoltAnyNation == false) {
-      if(donatingPopup.current.gameObject.activeSelf && ProposeWindow.current.gameObject.activeSelf) {
+      if(donatingPopup.current.gameObject.activeSelf && ModalWindowPanel.current.gameObject.activeSelf) {
         donatingPopup.current.TryingTocloseWindow();
       }
     } else {
