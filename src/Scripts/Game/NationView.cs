@@ -97,8 +97,8 @@ public partial class NationView : MySingleton<NationView>
 
     public void SetupButtons()
     {
-        gold.transform.parent.GetComponent<Button>().onClick.AddListener(() => LogManager.Instance.AddLog($"Gold equals to <b>{MapManager.Instance.selectedNation.gold} <sprite name=\"G\"></b>, tap again to encourage penance [..]"));
-        flagButton.onClick.AddListener(() => LogManager.Instance.AddLog("<size=175%><b> FLAG </b></size>Each nation has a uniquely generated emblem, <color=#" + ColorUtility.ToHtmlStringRGB(MapManager.Instance.nationToDev.color.Inverted()) + ">" + MapManager.Instance.nationToDev.name + "'s</color> is fully original. <b>How're yours?</b>"));
+        gold.transform.parent.GetComponent<Button>().onClick.AddListener(() => Logger.Log($"Gold equals to <b>{MapManager.Instance.selectedNation.gold} <sprite name=\"G\"></b>, tap again to encourage penance [..]", Logger.Category.GameEvents));
+        flagButton.onClick.AddListener(() => Logger.Log("<size=175%><b> FLAG </b></size>Each nation has a uniquely generated emblem, <color=#" + ColorUtility.ToHtmlStringRGB(MapManager.Instance.nationToDev.color.Inverted()) + ">" + MapManager.Instance.nationToDev.name + "'s</color> is fully original. <b>How're yours?</b>", Logger.Category.GameEvents));
         goldEdit.onClick.AddListener(() => goldEditView.SetActive(true));
         gold.text = MapManager.Instance.nationToDev.gold.ToString("N0");
         goldPlus.onClick.AddListener(() => GameSetup.Instance.player.ModifySelectedGold(+1));
@@ -265,9 +265,9 @@ public partial class NationView : MySingleton<NationView>
     public void ClickName() => ScreenSpaceCameraManager.Instance.FocusOn(MapManager.Instance.nationToDev);
     public void SetCultureEnforcementLock(bool isOn)
     {
-        if (PlayerManager.Instance.selectedPlayer == null)
+        if (GameLogic.instance.selectedNation?.player == null)
             return;
-        PlayerManager.Instance.selectedPlayer.cultureEnforcementLocked = isOn;
+        GameLogic.instance.selectedNation.player.cultureEnforcementLocked = isOn;
     }
     public void UpdateResource(string name) => CombineInfo(MapManager.Instance.nationToDev);
 

@@ -1,16 +1,7 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
 // Older names the in-game screens call things by, each sent to the one holder of that thing.
-
-/// <summary>The world's nations: Events holds them.</summary>
-public class NationsData
-{
-    public static readonly NationsData current = new NationsData();
-    public List<Nation> nations => Events.allNations;
-    public Nation GetNation(int id) => Events.GetN(id);
-}
 
 /// <summary>The game being played: its session record, and the player of the nation the player has selected.</summary>
 public class GameSetup
@@ -22,31 +13,6 @@ public class GameSetup
 
     /// <summary>The first value while the game runs at its paced time scale (the default), the second otherwise.</summary>
     public object CurrentConditionalSetting(object paced, object free) => Settings.timeScale == TimeScale.SlowestWithPause ? paced : free;
-}
-
-/// <summary>The player of the selected nation.</summary>
-public class PlayerManager
-{
-    public static readonly PlayerManager Instance = new PlayerManager();
-    public Player selectedPlayer => GameLogic.instance.selectedNation?.player;
-}
-
-/// <summary>Lines for the game's log.</summary>
-public class LogManager
-{
-    public static readonly LogManager Instance = new LogManager();
-    public void AddLog(string text) => Logger.Log(text, Logger.Category.GameEvents);
-}
-
-/// <summary>The achievements' progress: AchievementData holds it.</summary>
-public static class AchievementsManager
-{
-    public static AchievementData Instance => Events.instance.achievementData;
-}
-
-public static class GameAchievementCollection
-{
-    public static AchievementData Instance => Events.instance.achievementData;
 }
 
 /// <summary>The player's character: custom nations in play and the achievement of losing a nation to a revolt.</summary>

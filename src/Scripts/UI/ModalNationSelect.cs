@@ -66,7 +66,7 @@ public class ModalNationSelect : MySingleton<ModalNationSelect> {
     }
 
     if (Player.current.hegemony != null) {
-      Nation hegemonEmperor = NationsData.current.GetNation(Player.current.hegemony.historicalNationId);
+      Nation hegemonEmperor = Events.GetN(Player.current.hegemony.historicalNationId);
       if (hegemonEmperor != null && hegemonEmperor.isDestroyed) {
         hegemonEmperor = Events.activeNations.GetRandom();
       }
@@ -82,7 +82,7 @@ public class ModalNationSelect : MySingleton<ModalNationSelect> {
       SetNationData(currentOwner, Instantiate(nationRowPrefab, grid));
     }
 
-    List<Nation> searchResult = NationsData.current.nations.FindAll(
+    List<Nation> searchResult = Events.allNations.FindAll(
       (n) => !n.isDestroyed && filterText != "" && n.demonym.ToLower().Contains(filterText.ToLower())
     );
 
@@ -137,7 +137,7 @@ public class ModalNationSelect : MySingleton<ModalNationSelect> {
   }
 
   public void PresetRevolt() {
-    Nation presetOwner = NationsData.current.GetNation(Player.current.hegemony.historicalNationId);
+    Nation presetOwner = Events.GetN(Player.current.hegemony.historicalNationId);
     onConfirmAction.Invoke(presetOwner);
     Close();
   }

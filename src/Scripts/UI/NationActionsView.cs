@@ -138,7 +138,7 @@ public class NationActionsView : MySingleton<NationActionsView> {
 
   public void IncrementActionAchievement() {
     Loc achievement = new Loc("achievement_attack");
-    AchievementsManager.Instance.IncrementAchievementLocalized(achievement, 1);
+    Events.instance.achievementData.IncrementAchievementLocalized(achievement, 1);
   }
 
   public void CancelManualAction() {
@@ -173,7 +173,7 @@ public class NationActionsView : MySingleton<NationActionsView> {
 
     _puppet_release.gameObject.SetActive(false);
 
-    if (AchievementsManager.Instance.HasAchievement("don_diego")) {
+    if (Events.instance.achievementData.HasAchievement("don_diego")) {
       _wars_toDeath.gameObject.SetActive(true);
       _wars_toDeath.isOn = TempManager.Instance.isDeathsToAll;
       _puppet_release.gameObject.SetActive(true);
@@ -184,7 +184,7 @@ public class NationActionsView : MySingleton<NationActionsView> {
     _alliance_donate.isOn = TempManager.Instance.canPlayAnyNation;
     _self_color.isOn = TempManager.Instance.canColorAnyNation;
 
-    _alliance_ally.gameObject.SetActive(!AchievementsManager.Instance.HasAchievement("new_word"));
+    _alliance_ally.gameObject.SetActive(!Events.instance.achievementData.HasAchievement("new_word"));
 
     //kingpin badge
     if (selectedNation.isKingpinOf.Count == 0 && selectedNation.tiles.Exists((LandTile t) => !selectedNation.isKingpinOf.Contains(t.city))) {
@@ -210,7 +210,7 @@ public class NationActionsView : MySingleton<NationActionsView> {
       TempManager.Instance.canPlayAnyNation = on;
     });
 
-    nuke.gameObject.SetActive(!AchievementsManager.Instance.HasAchievement("new_word") && selectedNation.definition != null &&  selectedNation.definition.name == "Poland");
+    nuke.gameObject.SetActive(!Events.instance.achievementData.HasAchievement("new_word") && selectedNation.definition != null &&  selectedNation.definition.name == "Poland");
 
     bool revoltReady = TempManager.Instance.canRevoltAnyNation && revoltScreen.activeSelf;
     _self_revolt.SetIsOnWithoutNotify(revoltReady);
@@ -286,7 +286,7 @@ public class NationActionsView : MySingleton<NationActionsView> {
 
     donatingPopup.current.AssignCostToEachMegaCity(cost, 10, () => {
       selectedNation.DieRiseAndFightAgain(true);
-      GameAchievementCollection.Instance.IncrementAchievement("nation_released", 1);
+      Events.instance.achievementData.IncrementAchievement("nation_released", 1);
     });
   }
 
@@ -311,23 +311,23 @@ public class NationActionsView : MySingleton<NationActionsView> {
           Nation selectedNation = TempManager.Instance.clickedNation;
 
           selectedNation.StartRevolting(candidate, revoltedNation => {
-            GameAchievementCollection.Instance.IncrementAchievement("nation_revolted", 1);
-            AchievementsManager.Instance.IncrementAchievementLocalized(new Loc("des_liberte"), 1);
-            AchievementsManager.Instance.IncrementAchievementLocalized(new Loc("it_can_be"), 1);
+            Events.instance.achievementData.IncrementAchievement("nation_revolted", 1);
+            Events.instance.achievementData.IncrementAchievementLocalized(new Loc("des_liberte"), 1);
+            Events.instance.achievementData.IncrementAchievementLocalized(new Loc("it_can_be"), 1);
             CharacterManager.Instance.YouLoseAchievement(revoltedNation);
             if (!CharacterManager.Instance.customNationsCheck) {
               if (Loc.t("admin_rename_revolt_status") != "0") {
-                AchievementsManager.Instance.IncrementAchievementLocalized(
+                Events.instance.achievementData.IncrementAchievementLocalized(
                 new Loc("admin_rename_revolt_status"),
                 1
                 );
               }
             }
-            if (AchievementsManager.Instance.HasAchievement("united_nations") == false) {
-              AchievementsManager.Instance.IncrementAchievementLocalized(new Loc("new_order_step_1"), 1);
+            if (Events.instance.achievementData.HasAchievement("united_nations") == false) {
+              Events.instance.achievementData.IncrementAchievementLocalized(new Loc("new_order_step_1"), 1);
             }
             else {
-              AchievementsManager.Instance.IncrementAchievementLocalized(new Loc("new_order_step_3"), 1);
+              Events.instance.achievementData.IncrementAchievementLocalized(new Loc("new_order_step_3"), 1);
             }
 
             revoltList.DestroyAllChildren();

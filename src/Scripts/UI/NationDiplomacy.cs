@@ -132,11 +132,11 @@ public class NationDiplomacy : MySingleton<NationDiplomacy> {
       for (int i=0; i<ids.Count; i++) {
         int nationId = ids[i];
         GameObject row = Instantiate(rowPrefab, kingdomListContent);
-        row.GetComponent<NationLink>().SetNation(NationsData.current.GetNation(nationId), () => {
+        row.GetComponent<NationLink>().SetNation(Events.GetN(nationId), () => {
           if (ModalWindowPanel.current.isActive && ModalWindowPanel.current.modalWindow.localScale == Vector3.one) {
             ModalWindowPanel.current.Close();
           };
-          TempManager.Instance.SetClickedNation(NationsData.current.GetNation(nationId));
+          TempManager.Instance.SetClickedNation(Events.GetN(nationId));
         });
       }
     }

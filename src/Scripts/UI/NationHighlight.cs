@@ -11,6 +11,6 @@ public class NationHighlight: MonoBehaviour {
     self = GetComponent<CanvasGroup>();
   }
   public void Update() {
-    blackCircle.SetActive(!AchievementsManager.Instance.HasAchievement("new_word"));
+    blackCircle.SetActive(!Events.instance.achievementData.HasAchievement("new_word"));
   }
 }
