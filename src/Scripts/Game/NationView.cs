@@ -101,14 +101,14 @@ public partial class NationView : MySingleton<NationView>
         flagButton.onClick.AddListener(() => Logger.Log("<size=175%><b> FLAG </b></size>Each nation has a uniquely generated emblem, <color=#" + ColorUtility.ToHtmlStringRGB(MapManager.Instance.nationToDev.color.Inverted()) + ">" + MapManager.Instance.nationToDev.name + "'s</color> is fully original. <b>How're yours?</b>", Logger.Category.GameEvents));
         goldEdit.onClick.AddListener(() => goldEditView.SetActive(true));
         gold.text = MapManager.Instance.nationToDev.gold.ToString("N0");
-        goldPlus.onClick.AddListener(() => GameSetup.Instance.player.ModifySelectedGold(+1));
-        goldMinus.onClick.AddListener(() => GameSetup.Instance.player.ModifySelectedGold(-1));
+        goldPlus.onClick.AddListener(() => GameLogic.instance.selectedNation.player.ModifySelectedGold(+1));
+        goldMinus.onClick.AddListener(() => GameLogic.instance.selectedNation.player.ModifySelectedGold(-1));
         goldEditAccept.onClick.AddListener(() => SubmitGoldInput());
         goldInput.onValueChanged.AddListener(SubmitGoldInput);
-        luckPlus.onClick.AddListener(() => GameSetup.Instance.player.ModifyLuck(+1));
-        luckMinus.onClick.AddListener(() => GameSetup.Instance.player.ModifyLuck(-1));
-        revoltChancePlus.onClick.AddListener(() => GameSetup.Instance.player.ModifyRevoltChance(+1));
-        revoltChanceMinus.onClick.AddListener(() => GameSetup.Instance.player.ModifyRevoltChance(-1));
+        luckPlus.onClick.AddListener(() => GameLogic.instance.selectedNation.player.ModifyLuck(+1));
+        luckMinus.onClick.AddListener(() => GameLogic.instance.selectedNation.player.ModifyLuck(-1));
+        revoltChancePlus.onClick.AddListener(() => GameLogic.instance.selectedNation.player.ModifyRevoltChance(+1));
+        revoltChanceMinus.onClick.AddListener(() => GameLogic.instance.selectedNation.player.ModifyRevoltChance(-1));
         killerButton.onClick.AddListener(() => MapManager.Instance.selectedNation.killedBy.ForEach(nation => ScreenSpaceCameraManager.Instance.FocusOn(nation)));
         originButton.onClick.AddListener(() => ScreenSpaceCameraManager.Instance.FocusOn(MapManager.Instance.nationToDev.capital));
         removeMasterBtn.onClick.AddListener(RemoveLiege);
@@ -127,11 +127,11 @@ public partial class NationView : MySingleton<NationView>
     }
     public void SubmitGoldInput(string _ = "")
     {
-        if (ScreenSpaceCameraManager.Instance.selectedPlayer == null)
+        if (GameLogic.instance.selectedNation?.player == null)
             return;
 
         if (int.TryParse(goldInput.text, out int newAmount))
-            ScreenSpaceCameraManager.Instance.selectedPlayer.SetSelectedGold(newAmount);
+            GameLogic.instance.selectedNation.player.SetSelectedGold(newAmount);
         else
             goldInput.SetTextWithoutNotify(newAmount.ToString());
     }

@@ -30,12 +30,10 @@ public class BoarderManager : MySingleton<BoarderManager>
     }
 }
 
-/// <summary>The older name for the camera's focus (Inputs holds it) and for the selected nation's player.</summary>
+/// <summary>The camera's focus (Inputs holds it).</summary>
 public class ScreenSpaceCameraManager
 {
     public static readonly ScreenSpaceCameraManager Instance = new ScreenSpaceCameraManager();
-
-    public Player selectedPlayer => GameLogic.instance.selectedNation?.player;
 
     public void FocusOn(Nation nation) => Inputs.instance.FocusNationCamera(nation);
 

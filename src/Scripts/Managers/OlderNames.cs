@@ -3,13 +3,12 @@ using UnityEngine;
 
 // Older names the in-game screens call things by, each sent to the one holder of that thing.
 
-/// <summary>The game being played: its session record, and the player of the nation the player has selected.</summary>
+/// <summary>The game being played: its session record and how its time runs.</summary>
 public class GameSetup
 {
     public static readonly GameSetup Instance = new GameSetup();
 
     public Session session => Events.instance?.achievementData.sessionHistory.LastOrDefault();
-    public Player player => GameLogic.instance.selectedNation?.player;
 
     /// <summary>The first value while the game runs at its paced time scale (the default), the second otherwise.</summary>
     public object CurrentConditionalSetting(object paced, object free) => Settings.timeScale == TimeScale.SlowestWithPause ? paced : free;
