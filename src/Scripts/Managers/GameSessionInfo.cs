@@ -1,7 +1,8 @@
 using System.Linq;
 using UnityEngine;
 
-// Older names the in-game screens call things by, each sent to the one holder of that thing.
+// What the in-game screens ask of the game being played: its session, the player's character, its statistics and
+// its clock, each passed to the one holder of that thing.
 
 /// <summary>The game being played: its session record and how its time runs.</summary>
 public class GameSetup
