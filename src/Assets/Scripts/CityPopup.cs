@@ -183,7 +183,7 @@ public class CityPopup : MySingleton<CityPopup>, IPointerEnterHandler, IPointerE
         cityToFollow.ChangeCapital(true);
         cityToFollow.type = (City.CityType.Political);
 
-        s.Pulse(transform, 1.3f, 0.225f);
+        UIEffects.Pulse(transform, 1.3f, 0.225f);
         GameSounds.instance.PlayCoinSound();
         EventManager.Instance.InvokeOnCityDataChanged(cityToFollow);
         EventManager.Instance.InvokeOnMapChanged();
