@@ -476,8 +476,8 @@ public class LandTile : ILandTileListener {
                         Events.instance.achievementData.Unlock(Achievement.OUTCAST);
                 attacker.stress += penalty;
                 if (attacker == GameManager.instance.playerNation) NotificationOverlay.Instance.AddStressGained(penalty);
-                if (attacker == GameManager.instance.playerNation && OBSOLETE_NationTransfer.instance.gameObject.activeSelf) {
-                    OBSOLETE_NationTransfer.instance.RevinitTable();
+                if (attacker == GameManager.instance.playerNation && NationTransfer.instance.gameObject.activeSelf) {
+                    NationTransfer.instance.ReinitTable();
                 }
 
                 if (attacker == GameManager.instance.playerNation) {

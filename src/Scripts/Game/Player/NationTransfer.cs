@@ -2,11 +2,11 @@ using System.Collections.Generic;
 using System.Linq;
 
 /// <summary>The old nation-transfer table: living nations, largest first.</summary>
-public class OBSOLETE_NationTransfer : MySingleton<OBSOLETE_NationTransfer>
+public class NationTransfer : MySingleton<NationTransfer>
 {
     public List<Nation> rows = new List<Nation>();
 
-    public void RevinitTable()
+    public void ReinitTable()
     {
         rows = Events.activeNations.OrderByDescending(n => n.tiles.Count).ToList();
     }
