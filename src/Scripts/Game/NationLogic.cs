@@ -366,7 +366,7 @@ public partial class NationLogic : MonoBehaviour
         if (me.player.who != Who.Bot)
             return;
 
-        me.gold += ((int)me.combatEfficiency) * me.puppets.Where(puppet => puppet.allegiance[me] >= 20f).Count();
+        me.gold += me.combatEfficiency * me.puppets.Where(puppet => puppet.allegiance[me] >= 20f).Count();
 
         float cruelty = me.loyalistPeopleImportance; // Super strong resistance
         float compassion = -me.loyalistPeopleImportance; // Enables treason chance

@@ -170,7 +170,7 @@ public class ModalNationSelect : MySingleton<ModalNationSelect> {
     _sequence.Insert(0f, _background.gameObject.TweenColor(new Color(0f, 0f, 0f, 0.9f*0.9f * TempManager.Instance.redDarknessModifier), Color.clear, UI_TRANSITION_TIME * revScaleTime));
     _sequence.Insert(0f, _modalWindow.transform.TweenLocalScale(_modalWindow.localScale, Vector3.one * 0.75f, UI_TRANSITION_TIME * revScaleTime));
 
-    _sequence.InsertCallback(((Tween)_sequence).Duration() - 0.0001f, () => {
+    _sequence.InsertCallback(_sequence.Duration() - 0.0001f, () => {
         _background.gameObject.SetActive(false);
         TempManager.Instance.ModalClosed();
         OnDisable();

@@ -158,7 +158,7 @@ public class ModalWorkshopShare : MySingleton<ModalWorkshopShare> {
     _sequence.Insert(0f, darkBackground.gameObject.TweenColor(new Color(0f, 0f, 0f, 0.9f*0.9f * TempManager.Instance.redDarknessModifier), Color.clear, UI_TRANSITION_TIME * revScaleTime));
     _sequence.Insert(0f, modalWindow.transform.TweenLocalScale(modalWindow.localScale, Vector3.one * 0.75f, UI_TRANSITION_TIME * revScaleTime));
 
-    _sequence.InsertCallback(((Tween)_sequence).Duration() - 0.0001f, () => {
+    _sequence.InsertCallback(_sequence.Duration() - 0.0001f, () => {
         darkBackground.gameObject.SetActive(false);
         TempManager.Instance.ModalClosed();
         OnDisable();

@@ -53,7 +53,7 @@ public class NationDiplomacy : MySingleton<NationDiplomacy> {
     }
 
     public void ListRevolts(bool isOn) {
-      List<int> revoltIds = new List<int> { (int) TempManager.Instance.clickedNation.historicalNationId };
+      List<int> revoltIds = new List<int> { TempManager.Instance.clickedNation.historicalNationId };
 
       revoltIds = revoltIds.Concat(TempManager.Instance.clickedNation.revolts).ToList();
 
@@ -72,7 +72,7 @@ public class NationDiplomacy : MySingleton<NationDiplomacy> {
       List<int> killIds = new List<int> {};
 
       foreach (Nation kill in TempManager.Instance.clickedNation.kills) {
-        killIds.Add((int)kill.historicalNationId);
+        killIds.Add(kill.historicalNationId);
       }
 
       if (isOn){
@@ -90,7 +90,7 @@ public class NationDiplomacy : MySingleton<NationDiplomacy> {
       List<int> enemyIds = new List<int> {};
 
       foreach (Nation enemy in TempManager.Instance.clickedNation.enemies) {
-        enemyIds.Add((int)enemy.historicalNationId);
+        enemyIds.Add(enemy.historicalNationId);
       }
 
       if (isOn){
@@ -108,7 +108,7 @@ public class NationDiplomacy : MySingleton<NationDiplomacy> {
       List<int> allyIds = new List<int> {};
 
       foreach (Nation ally in TempManager.Instance.clickedNation.allies) {
-        allyIds.Add((int)ally.historicalNationId);
+        allyIds.Add(ally.historicalNationId);
       }
 
       if (isOn){

@@ -39,7 +39,7 @@ public class ImageScalerEditor : MonoBehaviour
         mapTextureLongSide = width;
         // Let us make it such that the width will dominate over the possible size. 
         // The scale is compared to the size of the map texture right now. 
-        MapScale = width / (float)(maskWidth);
+        MapScale = width / maskWidth;
 
         InputWidth = (int)(width / MapScale);
         InputHeight = (int)(height / MapScale);
