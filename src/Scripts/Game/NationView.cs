@@ -162,7 +162,7 @@ public partial class NationView : MySingleton<NationView>
         yesAllianceSection.SetActive(nation.nationsAlliedWith.Count > 0);
         bool hasAlliance = nation.alliance != null;
         allianceName.text = hasAlliance ? nation.alliance.name : "";
-        allianceTooltip.content = hasAlliance ? nation.alliance.warmongerer == nation ? "You are the warmonger in " + nation.alliance.name.format() + " alliance." : "You are a non-warmonger in " + nation.alliance.name.format() + " alliance." : "";
+        allianceTooltip.content = hasAlliance ? nation.alliance.warmongerer == nation ? "You are the warmonger in " + nation.alliance.name.Bold() + " alliance." : "You are a non-warmonger in " + nation.alliance.name.Bold() + " alliance." : "";
         unityBar.fillAmount = hasAlliance ? (float)nation.alliance.unity / Const.MAX_ALLIANCE_UNITY : 0;
 
         unityWarning1.gameObject.SetActive(hasAlliance ? nation.countAllianceUnityWarnings(1) : false);
@@ -194,7 +194,7 @@ public partial class NationView : MySingleton<NationView>
         
         area.text = nation.landArea.ToString("N0")+" km²";
         gold.text = nation.gold.ToString("N0") + " <color=#"+ColorUtility.ToHtmlStringRGB(nation.color)+">●</color>";
-        luck.text = nation.me.luck.isPercentage(100).Signed();
+        luck.text = nation.me.luck.ToPercentage(100).Signed();
         revoltChance.text = (int)nation.revoltPercentage + "%";
         ceLock.transition = nation.player.cultureEnforcementLocked ? Selectable.Transition.None : Selectable.Transition.ColorTint;
         ceLock.interactable = nation.player.cultureEnforcementLocked;

@@ -5,10 +5,10 @@ using UnityEngine;
 public static class ScreenExtensions
 {
     /// <summary>A name in bold, as the screens set names in their sentences.</summary>
-    public static string format(this string text) => "<b>" + text + "</b>";
+    public static string Bold(this string text) => "<b>" + text + "</b>";
 
     /// <summary>The value as a percentage of <paramref name="whole"/>.</summary>
-    public static string isPercentage(this int value, int whole) => Mathf.RoundToInt(value * 100f / whole) + "%";
+    public static string ToPercentage(this int value, int whole) => Mathf.RoundToInt(value * 100f / whole) + "%";
 
     /// <summary>A number's text with its sign, plus included.</summary>
     public static string Signed(this string number) => number.StartsWith("-") ? number : "+" + number;
