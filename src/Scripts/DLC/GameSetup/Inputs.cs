@@ -399,9 +399,9 @@ public partial class Inputs : MySingleton<Inputs>
 
     public void HandleCameraZoomInput()
     {
-        if (my().y != 0)
+        if (ScrollWheel().y != 0)
         {
-            SetZoom(zoom += my().y * 0.1f);
+            SetZoom(zoom += ScrollWheel().y * 0.1f);
             Analytics.LogZoom(cameraMovement.zoom > 0 ? cameraMovement.zoom : (cameraMovement.zoomDefault+8), Time.timeSinceLevelLoad);
             if(GameManager.IsCurrentlyMultiplayer() && MultiplayerTracker.Instance != null)
             {
@@ -471,6 +471,6 @@ public partial class Inputs : MySingleton<Inputs>
     }
 
     /// <summary>The scroll wheel: y zooms.</summary>
-    public Vector3 my() => new Vector2(0f, Input.GetAxis("Mouse ScrollWheel"));
+    public Vector3 ScrollWheel() => new Vector2(0f, Input.GetAxis("Mouse ScrollWheel"));
     public float mz() => inputs.Land.Move.ReadValue<float>();
 }

@@ -134,9 +134,9 @@ public class MapEditorCameraControl : MySingleton<MapEditorCameraControl>
 
     public void HandleCameraZoomInput()
     {
-        if (my().y != 0)
+        if (ScrollWheel().y != 0)
         {
-            SetZoom(zoom += my().y * 0.1f);
+            SetZoom(zoom += ScrollWheel().y * 0.1f);
             Analytics.LogZoom(cameraFollowZoom.zoom > 0 ? cameraFollowZoom.zoom : (cameraFollowZoom.zoomDefault + 8), Time.timeSinceLevelLoad);
         }
     }
@@ -153,6 +153,6 @@ public class MapEditorCameraControl : MySingleton<MapEditorCameraControl>
     #endregion
 
     /// <summary>The scroll wheel: y zooms.</summary>
-    public Vector3 my() => new Vector2(0f, Input.GetAxis("Mouse ScrollWheel"));
+    public Vector3 ScrollWheel() => new Vector2(0f, Input.GetAxis("Mouse ScrollWheel"));
     public float mz() => inputs.Land.Move.ReadValue<float>();
 }
