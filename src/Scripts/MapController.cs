@@ -1,4 +1,4 @@
-/// <summary>The older name of the map: what it calls a nation in the history log.</summary>
+/// <summary>What the history log calls a nation: its name.</summary>
 public static class MapController
 {
     public static string CountryRiskString(int nationId) => Events.GetN(nationId)?.name;

@@ -1,4 +1,4 @@
-/// <summary>The nation panel's other half: when it waits, and opening it on the selected nation.</summary>
+/// <summary>The nation panel: when it waits, and opening it on the selected nation.</summary>
 public partial class NationView
 {
     /// <summary>While true (the actions view is changing the nation) the panel does not follow its changes.</summary>

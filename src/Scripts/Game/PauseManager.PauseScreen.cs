@@ -1,4 +1,4 @@
-/// <summary>The pause menu's other half: its screen, and whether the game stands still.</summary>
+/// <summary>The pause menu's screen, and whether the game stands still.</summary>
 public partial class PauseManager
 {
     public bool paused => GameController.Instance.runMode == Mode.Paused;

@@ -16,7 +16,7 @@ public partial class PlayerPrefsManager
     }
 }
 
-/// <summary>The older name for the random-name cultures setting (Settings.randomNameCultures), as the text PlayerPrefs keeps.</summary>
+/// <summary>The random-name cultures setting (Settings.randomNameCultures) as the text PlayerPrefs keeps.</summary>
 public static class RandomNameManager
 {
     public static string allCultures

@@ -34,7 +34,7 @@ public static class Localization
     public static string Format(string key, params object[] values) => string.Format(Get(key), values);
 }
 
-/// <summary>The older name for Localization: a table name, a key, and values for its {0}, {1}...</summary>
+/// <summary>Localization as the history log calls it: a table name, a key, and values for its {0}, {1}...</summary>
 public class LocalisationSystem
 {
     public static readonly LocalisationSystem Instance = new LocalisationSystem();

@@ -1,5 +1,5 @@
 /// <summary>
-/// The older name for the pause (PauseManager holds it): whether the game stands still and the press that
+/// The pause as the game's screens reach it (PauseManager holds it): whether the game stands still and the press that
 /// pauses or resumes it; and whether the pointer rests on the bottom bar.
 /// </summary>
 public partial class GameplayController

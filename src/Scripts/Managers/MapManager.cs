@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The older name for the map screen's state: the selected nation (GameLogic holds it), the camera's zoom
+/// The map screen's state: the selected nation (GameLogic holds it), the camera's zoom
 /// borders (BoarderManager) and the material the map's flags are drawn with.
 /// </summary>
 public partial class MapManager : MySingleton<MapManager>

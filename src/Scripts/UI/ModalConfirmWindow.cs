@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-/// <summary>The older name for a confirm dialog: the ModalWindowPanel with its confirm and decline buttons.</summary>
+/// <summary>A confirm dialog: the ModalWindowPanel with its confirm and decline buttons.</summary>
 public static class ModalConfirmWindow
 {
     public static void Show(string title, string description, Action confirmAction, Action declineAction = null, Sprite image = null, string confirmText = "CONFIRM", string declineText = "CANCEL")

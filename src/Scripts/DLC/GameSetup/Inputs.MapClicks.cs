@@ -1,7 +1,7 @@
 using DLCV2;
 using UnityEngine;
 
-/// <summary>The other half of Inputs: what a tap or click on the map does, the map hit test, and the start-up.</summary>
+/// <summary>What a tap or click on the map does, the map hit test, and the start-up.</summary>
 public partial class Inputs
 {
     /// <summary>How a left click paints in god mode.</summary>
