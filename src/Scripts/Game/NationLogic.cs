@@ -407,9 +407,7 @@ public partial class NationLogic : MonoBehaviour
 
     public City FindCityToTake()
     {
-        City selectedCity = me.puppets.Random()?.cities.MinObject(c => (c.pos - me.pos).sqrMagnitude);
-
-        return selectedCity;
+        return me.puppets.Random()?.cities.MinObject(c => (c.pos - me.pos).sqrMagnitude);
     }
 
     public bool PuppetWillRevolt(Nation puppet)

@@ -48,8 +48,7 @@ public partial class PlayerPrefsManager : MySingletonPersistent<PlayerPrefsManag
     }
     public string GetDefaultCultures()
     {
-        string savedString = PlayerPrefs.HasKey("Default_Cultures") ? PlayerPrefs.GetString("Default_Cultures") : RandomNameManager.CulturesToString();
-        return savedString;
+        return PlayerPrefs.HasKey("Default_Cultures") ? PlayerPrefs.GetString("Default_Cultures") : RandomNameManager.CulturesToString();
     }
     public void SaveSettings()
     {

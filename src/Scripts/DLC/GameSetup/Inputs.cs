@@ -414,8 +414,7 @@ public partial class Inputs : MySingleton<Inputs>
         cameraMovement.SetZoom(zoomAmount);
         if(onZoom != null)
         {
-            float zoom = cameraMovement.zoom;
-            Vector2 velocity = zoom * Vector2.one * Settings.scrollSensitivity; 
+            Vector2 velocity = cameraMovement.zoom * Vector2.one * Settings.scrollSensitivity; 
             onZoom(cameraMovement.zoom, velocity);  
         }
     }

@@ -145,8 +145,7 @@ public class MapEditorCameraControl : MySingleton<MapEditorCameraControl>
         cameraFollowZoom.SetZoom(zoomAmount);
         if (onZoom != null)
         {
-            float zoom = cameraFollowZoom.zoom;
-            Vector2 velocity = zoom * Vector2.one * Settings.scrollSensitivity / 10f;
+            Vector2 velocity = cameraFollowZoom.zoom * Vector2.one * Settings.scrollSensitivity / 10f;
             onZoom(cameraFollowZoom.zoom, velocity);
         }
     }
