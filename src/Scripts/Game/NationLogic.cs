@@ -396,7 +396,7 @@ public partial class NationLogic : MonoBehaviour
         // Military power related
         if (me.player.who != Who.Bot)
             return;
-        if (TimerManager.Instance.DoesNotPass(ref combatEfficiencyTimer, 1))
+        if (TimerManager.Instance.DoesNotPass(ref combatEfficiencyTimer, Const.BASE_TIME_TO_INCREASE_COMBAT_EFFICIENCY))
             return;
 
         bool atWar = me.wars.Count > 0;
