@@ -110,7 +110,7 @@ public class CityPopup : MySingleton<CityPopup>, IPointerEnterHandler, IPointerE
     public void DeleteCity()
     {
         TerrainChanger.DeleteCity(cityToFollow);
-        ScreenSpaceCameraManager.Instance.FocusOn(cityToFollow.tile);
+        Inputs.instance.FocusPoint(cityToFollow.tile.position);
         GameSounds.instance.PlayDeathSound();
     }
 

@@ -109,8 +109,8 @@ public partial class NationView : MySingleton<NationView>
         luckMinus.onClick.AddListener(() => GameLogic.instance.selectedNation.player.ModifyLuck(-1));
         revoltChancePlus.onClick.AddListener(() => GameLogic.instance.selectedNation.player.ModifyRevoltChance(+1));
         revoltChanceMinus.onClick.AddListener(() => GameLogic.instance.selectedNation.player.ModifyRevoltChance(-1));
-        killerButton.onClick.AddListener(() => MapManager.Instance.selectedNation.killedBy.ForEach(nation => ScreenSpaceCameraManager.Instance.FocusOn(nation)));
-        originButton.onClick.AddListener(() => ScreenSpaceCameraManager.Instance.FocusOn(MapManager.Instance.nationToDev.capital));
+        killerButton.onClick.AddListener(() => MapManager.Instance.selectedNation.killedBy.ForEach(nation => Inputs.instance.FocusNationCamera(nation)));
+        originButton.onClick.AddListener(() => Inputs.instance.FocusPoint(MapManager.Instance.nationToDev.capital.position));
         removeMasterBtn.onClick.AddListener(RemoveLiege);
     }
     public void RemoveLiege() => MapManager.Instance.selectedPlayer.RemoveLiege(MapManager.Instance.selectedNation);
@@ -262,7 +262,7 @@ public partial class NationView : MySingleton<NationView>
     public void PuppetGifted() => CombineInfo(MapManager.Instance.nationToDev);
     public void Conquered() => CombineInfo(MapManager.Instance.nationToDev);
     public void PuppetSeized() => CombineInfo(MapManager.Instance.nationToDev);
-    public void ClickName() => ScreenSpaceCameraManager.Instance.FocusOn(MapManager.Instance.nationToDev);
+    public void ClickName() => Inputs.instance.FocusNationCamera(MapManager.Instance.nationToDev);
     public void SetCultureEnforcementLock(bool isOn)
     {
         if (GameLogic.instance.selectedNation?.player == null)

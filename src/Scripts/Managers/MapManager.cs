@@ -29,13 +29,3 @@ public class BoarderManager : MySingleton<BoarderManager>
         OnZoom?.Invoke(lastZoom, new Vector2(zoomMin, zoomMax));
     }
 }
-
-/// <summary>The camera's focus (Inputs holds it).</summary>
-public class ScreenSpaceCameraManager
-{
-    public static readonly ScreenSpaceCameraManager Instance = new ScreenSpaceCameraManager();
-
-    public void FocusOn(Nation nation) => Inputs.instance.FocusNationCamera(nation);
-
-    public void FocusOn(LandTile tile) => Inputs.instance.FocusPoint(tile.position);
-}
