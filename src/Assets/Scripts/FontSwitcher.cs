@@ -23,7 +23,7 @@ public class FontSwitcher : MonoBehaviour
     public void UpdateFont()
     {
         FontManager fontManager = FontManager.Instance;
-        if (fontManager == null || fontManager.baseFontFamily == null || fontManager.chineseFontFamily == null || fontManager.japaneseFontFamily == null || LocalizationManager.Instance == null || Localization.language == null)
+        if (fontManager == null || fontManager.baseFontFamily == null || fontManager.chineseFontFamily == null || fontManager.japaneseFontFamily == null || MyLocalizationToggle.instance == null || Localization.language == null)
             return;
 
         if (text == null)
@@ -67,7 +67,7 @@ public class FontSwitcher : MonoBehaviour
     {
         if (text == null)
             text = GetComponent<TextMeshProUGUI>();
-        if (!LocalizationManager.Instance.timesUpdated.Equals(1))
+        if (!MyLocalizationToggle.instance.timesUpdated.Equals(1))
             UpdateFont();
     }
 

@@ -75,9 +75,3 @@ public static class AllLanguages
 {
     public const string Chinese = nameof(LocalizationSystem.Language.Chinese_simplified), Chinese_Traditional = "Chinese_traditional", Japanese = nameof(LocalizationSystem.Language.Japanese);
 }
-
-/// <summary>The fonts' name for the language switch: MyLocalizationToggle, which counts the times it put the texts in a language.</summary>
-public static class LocalizationManager
-{
-    public static MyLocalizationToggle Instance => MyLocalizationToggle.instance;
-}
