@@ -113,7 +113,7 @@ public partial class NationView : MySingleton<NationView>
         originButton.onClick.AddListener(() => Inputs.instance.FocusPoint(MapManager.Instance.nationToDev.capital.position));
         removeMasterBtn.onClick.AddListener(RemoveLiege);
     }
-    public void RemoveLiege() => MapManager.Instance.selectedPlayer.RemoveLiege(MapManager.Instance.selectedNation);
+    public void RemoveLiege() => GameLogic.instance.selectedNation.player.RemoveLiege(MapManager.Instance.selectedNation);
 
     public void UpdateFlag()
     {

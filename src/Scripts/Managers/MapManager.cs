@@ -9,7 +9,6 @@ public partial class MapManager : MySingleton<MapManager>
 {
     public Nation selectedNation => GameLogic.instance.selectedNation;
     public Nation nationToDev => GameLogic.instance.selectedNation;
-    public Player selectedPlayer => selectedNation?.player;
     public BoarderManager cameraBoarders => BoarderManager.instance;
     [SerializeField] public Material flagMaterial;
 }
