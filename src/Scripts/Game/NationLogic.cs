@@ -366,7 +366,7 @@ public partial class NationLogic : MonoBehaviour
         if (me.player.who != Who.Bot)
             return;
 
-        me.gold += ((int)me.combatEfficiency) * me.puppets.Where(puppet => puppet.allegiance[me] >= 20f).Count();
+        me.gold += me.combatEfficiency * me.puppets.Where(puppet => puppet.allegiance[me] >= 20f).Count();
 
         float cruelty = me.loyalistPeopleImportance; // Super strong resistance
         float compassion = -me.loyalistPeopleImportance; // Enables treason chance
@@ -396,7 +396,7 @@ public partial class NationLogic : MonoBehaviour
         // Military power related
         if (me.player.who != Who.Bot)
             return;
-        if (TimerManager.Instance.DoesNotPass(ref combatEfficiencyTimer, 1))
+        if (TimerManager.Instance.DoesNotPass(ref combatEfficiencyTimer, Const.BASE_TIME_TO_INCREASE_COMBAT_EFFICIENCY))
             return;
 
         bool atWar = me.wars.Count > 0;
@@ -407,9 +407,7 @@ public partial class NationLogic : MonoBehaviour
 
     public City FindCityToTake()
     {
-        City selectedCity = me.puppets.Random()?.cities.MinObject(c => (c.pos - me.pos).sqrMagnitude);
-
-        return selectedCity;
+        return me.puppets.Random()?.cities.MinObject(c => (c.pos - me.pos).sqrMagnitude);
     }
 
     public bool PuppetWillRevolt(Nation puppet)

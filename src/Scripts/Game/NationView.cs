@@ -97,23 +97,23 @@ public partial class NationView : MySingleton<NationView>
 
     public void SetupButtons()
     {
-        gold.transform.parent.GetComponent<Button>().onClick.AddListener(() => LogManager.Instance.AddLog($"Gold equals to <b>{MapManager.Instance.selectedNation.gold} <sprite name=\"G\"></b>, tap again to encourage penance [..]"));
-        flagButton.onClick.AddListener(() => LogManager.Instance.AddLog("<size=175%><b> FLAG </b></size>Each nation has a uniquely generated emblem, <color=#" + ColorUtility.ToHtmlStringRGB(MapManager.Instance.nationToDev.color.Inverted()) + ">" + MapManager.Instance.nationToDev.name + "'s</color> is fully original. <b>How're yours?</b>"));
+        gold.transform.parent.GetComponent<Button>().onClick.AddListener(() => Logger.Log($"Gold equals to <b>{MapManager.Instance.selectedNation.gold} <sprite name=\"G\"></b>, tap again to encourage penance [..]", Logger.Category.GameEvents));
+        flagButton.onClick.AddListener(() => Logger.Log("<size=175%><b> FLAG </b></size>Each nation has a uniquely generated emblem, <color=#" + ColorUtility.ToHtmlStringRGB(MapManager.Instance.nationToDev.color.Inverted()) + ">" + MapManager.Instance.nationToDev.name + "'s</color> is fully original. <b>How're yours?</b>", Logger.Category.GameEvents));
         goldEdit.onClick.AddListener(() => goldEditView.SetActive(true));
         gold.text = MapManager.Instance.nationToDev.gold.ToString("N0");
-        goldPlus.onClick.AddListener(() => GameSetup.Instance.player.ModifySelectedGold(+1));
-        goldMinus.onClick.AddListener(() => GameSetup.Instance.player.ModifySelectedGold(-1));
+        goldPlus.onClick.AddListener(() => GameLogic.instance.selectedNation.player.ModifySelectedGold(+1));
+        goldMinus.onClick.AddListener(() => GameLogic.instance.selectedNation.player.ModifySelectedGold(-1));
         goldEditAccept.onClick.AddListener(() => SubmitGoldInput());
         goldInput.onValueChanged.AddListener(SubmitGoldInput);
-        luckPlus.onClick.AddListener(() => GameSetup.Instance.player.ModifyLuck(+1));
-        luckMinus.onClick.AddListener(() => GameSetup.Instance.player.ModifyLuck(-1));
-        revoltChancePlus.onClick.AddListener(() => GameSetup.Instance.player.ModifyRevoltChance(+1));
-        revoltChanceMinus.onClick.AddListener(() => GameSetup.Instance.player.ModifyRevoltChance(-1));
-        killerButton.onClick.AddListener(() => MapManager.Instance.selectedNation.killedBy.ForEach(nation => ScreenSpaceCameraManager.Instance.FocusOn(nation)));
-        originButton.onClick.AddListener(() => ScreenSpaceCameraManager.Instance.FocusOn(MapManager.Instance.nationToDev.capital));
+        luckPlus.onClick.AddListener(() => GameLogic.instance.selectedNation.player.ModifyLuck(+1));
+        luckMinus.onClick.AddListener(() => GameLogic.instance.selectedNation.player.ModifyLuck(-1));
+        revoltChancePlus.onClick.AddListener(() => GameLogic.instance.selectedNation.player.ModifyRevoltChance(+1));
+        revoltChanceMinus.onClick.AddListener(() => GameLogic.instance.selectedNation.player.ModifyRevoltChance(-1));
+        killerButton.onClick.AddListener(() => MapManager.Instance.selectedNation.killedBy.ForEach(nation => Inputs.instance.FocusNationCamera(nation)));
+        originButton.onClick.AddListener(() => Inputs.instance.FocusPoint(MapManager.Instance.nationToDev.capital.position));
         removeMasterBtn.onClick.AddListener(RemoveLiege);
     }
-    public void RemoveLiege() => MapManager.Instance.selectedPlayer.RemoveLiege(MapManager.Instance.selectedNation);
+    public void RemoveLiege() => GameLogic.instance.selectedNation.player.RemoveLiege(MapManager.Instance.selectedNation);
 
     public void UpdateFlag()
     {
@@ -127,11 +127,11 @@ public partial class NationView : MySingleton<NationView>
     }
     public void SubmitGoldInput(string _ = "")
     {
-        if (ScreenSpaceCameraManager.Instance.selectedPlayer == null)
+        if (GameLogic.instance.selectedNation?.player == null)
             return;
 
         if (int.TryParse(goldInput.text, out int newAmount))
-            ScreenSpaceCameraManager.Instance.selectedPlayer.SetSelectedGold(newAmount);
+            GameLogic.instance.selectedNation.player.SetSelectedGold(newAmount);
         else
             goldInput.SetTextWithoutNotify(newAmount.ToString());
     }
@@ -162,7 +162,7 @@ public partial class NationView : MySingleton<NationView>
         yesAllianceSection.SetActive(nation.nationsAlliedWith.Count > 0);
         bool hasAlliance = nation.alliance != null;
         allianceName.text = hasAlliance ? nation.alliance.name : "";
-        allianceTooltip.content = hasAlliance ? nation.alliance.warmonger == nation ? "You are the warmonger in " + nation.alliance.name.format() + " alliance." : "You are a non-warmonger in " + nation.alliance.name.format() + " alliance." : "";
+        allianceTooltip.content = hasAlliance ? nation.alliance.warmonger == nation ? "You are the warmonger in " + nation.alliance.name.Bold() + " alliance." : "You are a non-warmonger in " + nation.alliance.name.Bold() + " alliance." : "";
         unityBar.fillAmount = hasAlliance ? (float)nation.alliance.unity / Const.MAX_ALLIANCE_UNITY : 0;
 
         unityWarning1.gameObject.SetActive(hasAlliance ? nation.countAllianceUnityWarnings(1) : false);
@@ -194,7 +194,7 @@ public partial class NationView : MySingleton<NationView>
         
         area.text = nation.landArea.ToString("N0")+" km²";
         gold.text = nation.gold.ToString("N0") + " <color=#"+ColorUtility.ToHtmlStringRGB(nation.color)+">●</color>";
-        luck.text = nation.me.luck.isPercentage(100).Signed();
+        luck.text = nation.me.luck.ToPercentage(100).Signed();
         revoltChance.text = (int)nation.revoltPercentage + "%";
         ceLock.transition = nation.player.cultureEnforcementLocked ? Selectable.Transition.None : Selectable.Transition.ColorTint;
         ceLock.interactable = nation.player.cultureEnforcementLocked;
@@ -262,12 +262,12 @@ public partial class NationView : MySingleton<NationView>
     public void PuppetGifted() => CombineInfo(MapManager.Instance.nationToDev);
     public void Conquered() => CombineInfo(MapManager.Instance.nationToDev);
     public void PuppetSeized() => CombineInfo(MapManager.Instance.nationToDev);
-    public void ClickName() => ScreenSpaceCameraManager.Instance.FocusOn(MapManager.Instance.nationToDev);
+    public void ClickName() => Inputs.instance.FocusNationCamera(MapManager.Instance.nationToDev);
     public void SetCultureEnforcementLock(bool isOn)
     {
-        if (PlayerManager.Instance.selectedPlayer == null)
+        if (GameLogic.instance.selectedNation?.player == null)
             return;
-        PlayerManager.Instance.selectedPlayer.cultureEnforcementLocked = isOn;
+        GameLogic.instance.selectedNation.player.cultureEnforcementLocked = isOn;
     }
     public void UpdateResource(string name) => CombineInfo(MapManager.Instance.nationToDev);
 

@@ -34,7 +34,7 @@ public static class Localization
     public static string Format(string key, params object[] values) => string.Format(Get(key), values);
 }
 
-/// <summary>The older name for Localization: a table name, a key, and values for its {0}, {1}...</summary>
+/// <summary>Localization as the history log calls it: a table name, a key, and values for its {0}, {1}...</summary>
 public class LocalisationSystem
 {
     public static readonly LocalisationSystem Instance = new LocalisationSystem();
@@ -74,10 +74,4 @@ public class LocalizationSystem
 public static class AllLanguages
 {
     public const string Chinese = nameof(LocalizationSystem.Language.Chinese_simplified), Chinese_Traditional = "Chinese_traditional", Japanese = nameof(LocalizationSystem.Language.Japanese);
-}
-
-/// <summary>The fonts' name for the language switch: MyLocalizationToggle, which counts the times it put the texts in a language.</summary>
-public static class LocalizationManager
-{
-    public static MyLocalizationToggle Instance => MyLocalizationToggle.instance;
 }

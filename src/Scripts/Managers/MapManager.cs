@@ -2,14 +2,13 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The older name for the map screen's state: the selected nation (GameLogic holds it), the camera's zoom
+/// The map screen's state: the selected nation (GameLogic holds it), the camera's zoom
 /// borders (BoarderManager) and the material the map's flags are drawn with.
 /// </summary>
 public partial class MapManager : MySingleton<MapManager>
 {
     public Nation selectedNation => GameLogic.instance.selectedNation;
     public Nation nationToDev => GameLogic.instance.selectedNation;
-    public Player selectedPlayer => selectedNation?.player;
     public BoarderManager cameraBoarders => BoarderManager.instance;
     [SerializeField] public Material flagMaterial;
 }
@@ -28,16 +27,4 @@ public class BoarderManager : MySingleton<BoarderManager>
         lastZoom = camera.orthographicSize;
         OnZoom?.Invoke(lastZoom, new Vector2(zoomMin, zoomMax));
     }
-}
-
-/// <summary>The older name for the camera's focus (Inputs holds it) and for the selected nation's player.</summary>
-public class ScreenSpaceCameraManager
-{
-    public static readonly ScreenSpaceCameraManager Instance = new ScreenSpaceCameraManager();
-
-    public Player selectedPlayer => GameLogic.instance.selectedNation?.player;
-
-    public void FocusOn(Nation nation) => Inputs.instance.FocusNationCamera(nation);
-
-    public void FocusOn(LandTile tile) => Inputs.instance.FocusPoint(tile.position);
 }

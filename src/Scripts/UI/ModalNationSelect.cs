@@ -66,7 +66,7 @@ public class ModalNationSelect : MySingleton<ModalNationSelect> {
     }
 
     if (Player.current.hegemony != null) {
-      Nation hegemonEmperor = NationsData.current.GetNation(Player.current.hegemony.historicalNationId);
+      Nation hegemonEmperor = Events.GetN(Player.current.hegemony.historicalNationId);
       if (hegemonEmperor != null && hegemonEmperor.isDestroyed) {
         hegemonEmperor = Events.activeNations.GetRandom();
       }
@@ -82,7 +82,7 @@ public class ModalNationSelect : MySingleton<ModalNationSelect> {
       SetNationData(currentOwner, Instantiate(nationRowPrefab, grid));
     }
 
-    List<Nation> searchResult = NationsData.current.nations.FindAll(
+    List<Nation> searchResult = Events.allNations.FindAll(
       (n) => !n.isDestroyed && filterText != "" && n.demonym.ToLower().Contains(filterText.ToLower())
     );
 
@@ -137,7 +137,7 @@ public class ModalNationSelect : MySingleton<ModalNationSelect> {
   }
 
   public void PresetRevolt() {
-    Nation presetOwner = NationsData.current.GetNation(Player.current.hegemony.historicalNationId);
+    Nation presetOwner = Events.GetN(Player.current.hegemony.historicalNationId);
     onConfirmAction.Invoke(presetOwner);
     Close();
   }
@@ -170,7 +170,7 @@ public class ModalNationSelect : MySingleton<ModalNationSelect> {
     _sequence.Insert(0f, _background.gameObject.TweenColor(new Color(0f, 0f, 0f, 0.9f*0.9f * TempManager.Instance.redDarknessModifier), Color.clear, UI_TRANSITION_TIME * revScaleTime));
     _sequence.Insert(0f, _modalWindow.transform.TweenLocalScale(_modalWindow.localScale, Vector3.one * 0.75f, UI_TRANSITION_TIME * revScaleTime));
 
-    _sequence.InsertCallback(((Tween)_sequence).Duration() - 0.0001f, () => {
+    _sequence.InsertCallback(_sequence.Duration() - 0.0001f, () => {
         _background.gameObject.SetActive(false);
         TempManager.Instance.ModalClosed();
         OnDisable();

@@ -134,9 +134,9 @@ public class MapEditorCameraControl : MySingleton<MapEditorCameraControl>
 
     public void HandleCameraZoomInput()
     {
-        if (my().y != 0)
+        if (ScrollWheel().y != 0)
         {
-            SetZoom(zoom += my().y * 0.1f);
+            SetZoom(zoom += ScrollWheel().y * 0.1f);
             Analytics.LogZoom(cameraFollowZoom.zoom > 0 ? cameraFollowZoom.zoom : (cameraFollowZoom.zoomDefault + 8), Time.timeSinceLevelLoad);
         }
     }
@@ -145,14 +145,13 @@ public class MapEditorCameraControl : MySingleton<MapEditorCameraControl>
         cameraFollowZoom.SetZoom(zoomAmount);
         if (onZoom != null)
         {
-            float zoom = cameraFollowZoom.zoom;
-            Vector2 velocity = zoom * Vector2.one * Settings.scrollSensitivity / 10f;
+            Vector2 velocity = cameraFollowZoom.zoom * Vector2.one * Settings.scrollSensitivity / 10f;
             onZoom(cameraFollowZoom.zoom, velocity);
         }
     }
     #endregion
 
     /// <summary>The scroll wheel: y zooms.</summary>
-    public Vector3 my() => new Vector2(0f, Input.GetAxis("Mouse ScrollWheel"));
+    public Vector3 ScrollWheel() => new Vector2(0f, Input.GetAxis("Mouse ScrollWheel"));
     public float mz() => inputs.Land.Move.ReadValue<float>();
 }
