@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-/// <summary>The setup screen's names for the nation's facts (the lobby model's), forwarded to what the nation holds.</summary>
+/// <summary>The setup screen's names for the nation's facts, forwarded to what the nation holds.</summary>
 public partial class Nation
 {
     public int nationId => id;

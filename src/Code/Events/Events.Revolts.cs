@@ -3,8 +3,8 @@ using TMPro;
 using UnityEngine;
 
 /// <summary>
-/// The deeds the in-game screens ask of the world that Events did not hold yet: a dead nation rising
-/// again and a part of a nation breaking away, each a bot-played nation in the registries.
+/// A dead nation rising again and a part of a nation breaking away, each a bot-played nation in the
+/// registries, as the in-game screens ask; and the living nations' names on the map.
 /// </summary>
 public partial class Events
 {

@@ -4,8 +4,8 @@ using UnityEngine;
 using static EventUtils;
 
 /// <summary>
-/// The other half of Events: spawning the nations, the clock, and the war, alliance and annexation steps
-/// that Events.cs calls.
+/// Spawning the nations, the clock, and the war, gold, city, alliance and death steps that the rest of
+/// Events calls.
 /// </summary>
 public partial class Events
 {

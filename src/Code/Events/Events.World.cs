@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The world's registries: every nation, the living ones, wars, alliances and cities, and the
-/// achievement record. Moved here from Events.cs so the world model builds before the event logic.
+/// achievement record.
 /// </summary>
 public partial class Events : MySingleton<Events>
 {

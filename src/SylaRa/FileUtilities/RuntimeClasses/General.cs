@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-/// <summary>The settings menu's older names for settings, each forwarded to static Settings (and the player's custom names).</summary>
+/// <summary>The settings menu's names for settings, each forwarded to static Settings (and the player's custom names).</summary>
 public static class General
 {
     public static bool doRichPresence { get => Settings.richPresence; set => Settings.richPresence = value; }

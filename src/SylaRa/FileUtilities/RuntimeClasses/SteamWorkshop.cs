@@ -385,8 +385,7 @@ public static class SteamWorkshop
         return "";
     }
 
-    // ---- What the game's other names for the Workshop ask of it (SteamManager, LevelManager.BeginUpload,
-    // SteamWorkshopController's status line): the same items and calls, kept here.
+    // ---- What the menu's Workshop (SteamManager), the flag pack share (BeginUpload) and the status line ask of it ----
 
     /// <summary>The Workshop's last word to the player ("Uploading...", "Submission has failed!"), shown on the alert banner.</summary>
     public static string statusMessage;

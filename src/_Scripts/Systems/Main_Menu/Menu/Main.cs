@@ -44,7 +44,7 @@ public class DataLibrary
     public DataContainer_ViewCustomMap loadedDataContainer;
 }
 
-/// <summary>The menu's older name for the dialogs: a notice is the alert banner.</summary>
+/// <summary>The menu's dialogs: a notice is the alert banner.</summary>
 public class ModalManager
 {
     public enum ModalType { BigNotification, BigNotificationWithNoElements }

@@ -8,7 +8,7 @@ using UnityEngine;
 public enum DataState { None, InQueue, Fetching, Found }
 
 /// <summary>
-/// The menu's older name for the files on disk (Main.instance.saveManager): MenuDataManager lists them, reading
+/// The menu's view of the files on disk (Main.instance.saveManager): MenuDataManager lists them, reading
 /// them through FileDataHandler, and keeps the lists.
 /// </summary>
 public class SaveManager

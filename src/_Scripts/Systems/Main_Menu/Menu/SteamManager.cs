@@ -6,7 +6,7 @@ using TMPro;
 using UnityEngine;
 
 /// <summary>
-/// The older names for the Workshop (SteamManager.Instance, Main.instance.steamManager): each member forwards to
+/// The menu's Workshop (SteamManager.Instance, Main.instance.steamManager): each member forwards to
 /// SteamWorkshop, which keeps the account's items and makes the calls.
 /// </summary>
 public class SteamManager
