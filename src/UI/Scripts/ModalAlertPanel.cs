@@ -75,25 +75,25 @@ public class ModalAlertPanel : MySingleton<ModalAlertPanel>
             _sequence.Kill(complete: false);
         }
         _sequence = DOTween.Sequence();
-        _sequence.Insert(0f, _modalWindow.DOLocalMoveY(177f, (float)D.testSpeed(0.4f)).SetEase(Ease.OutCubic));
-        _sequence.Insert(0f, _headerArea.DORawJustifyHeight(47f, (float)D.testSpeed(0.4f)).SetEase(Ease.OutCubic));
-        _sequence.Insert(0f, _contentArea.DORawJustifyHeight(47f, (float)D.testSpeed(0.4f)).SetEase(Ease.OutCubic));
-        _sequence.Insert(0f, _titleText.DOFade(1f, (float)D.testSpeed(0.4f)).SetEase(Ease.Linear));
-        _sequence.Insert(0f, _description.DOFade(1f, (float)D.testSpeed(0.4f)).SetEase(Ease.Linear));
+        _sequence.Insert(0f, _modalWindow.DOLocalMoveY(177f, (float)DebugSwitches.testSpeed(0.4f)).SetEase(Ease.OutCubic));
+        _sequence.Insert(0f, _headerArea.DORawJustifyHeight(47f, (float)DebugSwitches.testSpeed(0.4f)).SetEase(Ease.OutCubic));
+        _sequence.Insert(0f, _contentArea.DORawJustifyHeight(47f, (float)DebugSwitches.testSpeed(0.4f)).SetEase(Ease.OutCubic));
+        _sequence.Insert(0f, _titleText.DOFade(1f, (float)DebugSwitches.testSpeed(0.4f)).SetEase(Ease.Linear));
+        _sequence.Insert(0f, _description.DOFade(1f, (float)DebugSwitches.testSpeed(0.4f)).SetEase(Ease.Linear));
         _sequence.Play();
-        yield return new WaitForSeconds((float)D.testSpeed(showTime, 100f));
+        yield return new WaitForSeconds((float)DebugSwitches.testSpeed(showTime, 100f));
         if (_sequence != null)
         {
             _sequence.Kill(complete: false);
         }
         _sequence = DOTween.Sequence();
-        _sequence.Insert(0f, _modalWindow.DOLocalMoveY(227f, (float)D.testSpeed(0.4f)).SetEase(Ease.OutCubic));
-        _sequence.Insert(0f, _headerArea.DORawJustifyHeight(0f, (float)D.testSpeed(0.4f)).SetEase(Ease.OutCubic));
-        _sequence.Insert(0f, _contentArea.DORawJustifyHeight(0f, (float)D.testSpeed(0.4f)).SetEase(Ease.OutCubic));
-        _sequence.Insert(0f, _titleText.DOFade(0f, (float)D.testSpeed(0.4f)).SetEase(Ease.Linear));
-        _sequence.Insert(0f, _description.DOFade(0f, (float)D.testSpeed(0.4f)).SetEase(Ease.Linear));
+        _sequence.Insert(0f, _modalWindow.DOLocalMoveY(227f, (float)DebugSwitches.testSpeed(0.4f)).SetEase(Ease.OutCubic));
+        _sequence.Insert(0f, _headerArea.DORawJustifyHeight(0f, (float)DebugSwitches.testSpeed(0.4f)).SetEase(Ease.OutCubic));
+        _sequence.Insert(0f, _contentArea.DORawJustifyHeight(0f, (float)DebugSwitches.testSpeed(0.4f)).SetEase(Ease.OutCubic));
+        _sequence.Insert(0f, _titleText.DOFade(0f, (float)DebugSwitches.testSpeed(0.4f)).SetEase(Ease.Linear));
+        _sequence.Insert(0f, _description.DOFade(0f, (float)DebugSwitches.testSpeed(0.4f)).SetEase(Ease.Linear));
         _sequence.Play();
-        yield return new WaitForSeconds((float)D.testSpeed(0.4f, 50f));
+        yield return new WaitForSeconds((float)DebugSwitches.testSpeed(0.4f, 50f));
         _modalWindow.GetComponent<Image>().enabled = false;
         _titleText.enabled = false;
         _description.enabled = false;

@@ -85,7 +85,7 @@ public class SettingsMenu : MonoBehaviour
         {
             General.doRichPresence = this.richPresence.isOn;
 
-            if (D.isV()) { ModalAlertPanel.Instance.ShowLoc("notice", $"Updates will not be pushed to discord untill reattempt", false); }
+            if (DebugSwitches.verbose) { ModalAlertPanel.Instance.ShowLoc("notice", $"Updates will not be pushed to discord untill reattempt", false); }
 
         });
 
