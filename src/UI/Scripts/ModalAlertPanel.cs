@@ -75,11 +75,11 @@ public class ModalAlertPanel : MySingleton<ModalAlertPanel>
             _sequence.Kill(complete: false);
         }
         _sequence = DOTween.Sequence();
-        _sequence.Insert(0f, _modalWindow.DOLocalMoveY(177f, (float)DebugSwitches.testSpeed(0.4f)).SetEase(Ease.OutCubic));
-        _sequence.Insert(0f, _headerArea.DORawJustifyHeight(47f, (float)DebugSwitches.testSpeed(0.4f)).SetEase(Ease.OutCubic));
-        _sequence.Insert(0f, _contentArea.DORawJustifyHeight(47f, (float)DebugSwitches.testSpeed(0.4f)).SetEase(Ease.OutCubic));
-        _sequence.Insert(0f, _titleText.DOFade(1f, (float)DebugSwitches.testSpeed(0.4f)).SetEase(Ease.Linear));
-        _sequence.Insert(0f, _description.DOFade(1f, (float)DebugSwitches.testSpeed(0.4f)).SetEase(Ease.Linear));
+        _sequence.Insert(0f, _modalWindow.DOLocalMoveY(177f, (float)DebugSwitches.testSpeed(UI_TRANSITION_TIME)).SetEase(Ease.OutCubic));
+        _sequence.Insert(0f, _headerArea.DORawJustifyHeight(47f, (float)DebugSwitches.testSpeed(UI_TRANSITION_TIME)).SetEase(Ease.OutCubic));
+        _sequence.Insert(0f, _contentArea.DORawJustifyHeight(47f, (float)DebugSwitches.testSpeed(UI_TRANSITION_TIME)).SetEase(Ease.OutCubic));
+        _sequence.Insert(0f, _titleText.DOFade(1f, (float)DebugSwitches.testSpeed(UI_TRANSITION_TIME)).SetEase(Ease.Linear));
+        _sequence.Insert(0f, _description.DOFade(1f, (float)DebugSwitches.testSpeed(UI_TRANSITION_TIME)).SetEase(Ease.Linear));
         _sequence.Play();
         yield return new WaitForSeconds((float)DebugSwitches.testSpeed(showTime, 100f));
         if (_sequence != null)
@@ -87,13 +87,13 @@ public class ModalAlertPanel : MySingleton<ModalAlertPanel>
             _sequence.Kill(complete: false);
         }
         _sequence = DOTween.Sequence();
-        _sequence.Insert(0f, _modalWindow.DOLocalMoveY(227f, (float)DebugSwitches.testSpeed(0.4f)).SetEase(Ease.OutCubic));
-        _sequence.Insert(0f, _headerArea.DORawJustifyHeight(0f, (float)DebugSwitches.testSpeed(0.4f)).SetEase(Ease.OutCubic));
-        _sequence.Insert(0f, _contentArea.DORawJustifyHeight(0f, (float)DebugSwitches.testSpeed(0.4f)).SetEase(Ease.OutCubic));
-        _sequence.Insert(0f, _titleText.DOFade(0f, (float)DebugSwitches.testSpeed(0.4f)).SetEase(Ease.Linear));
-        _sequence.Insert(0f, _description.DOFade(0f, (float)DebugSwitches.testSpeed(0.4f)).SetEase(Ease.Linear));
+        _sequence.Insert(0f, _modalWindow.DOLocalMoveY(227f, (float)DebugSwitches.testSpeed(UI_TRANSITION_TIME)).SetEase(Ease.OutCubic));
+        _sequence.Insert(0f, _headerArea.DORawJustifyHeight(0f, (float)DebugSwitches.testSpeed(UI_TRANSITION_TIME)).SetEase(Ease.OutCubic));
+        _sequence.Insert(0f, _contentArea.DORawJustifyHeight(0f, (float)DebugSwitches.testSpeed(UI_TRANSITION_TIME)).SetEase(Ease.OutCubic));
+        _sequence.Insert(0f, _titleText.DOFade(0f, (float)DebugSwitches.testSpeed(UI_TRANSITION_TIME)).SetEase(Ease.Linear));
+        _sequence.Insert(0f, _description.DOFade(0f, (float)DebugSwitches.testSpeed(UI_TRANSITION_TIME)).SetEase(Ease.Linear));
         _sequence.Play();
-        yield return new WaitForSeconds((float)DebugSwitches.testSpeed(0.4f, 50f));
+        yield return new WaitForSeconds((float)DebugSwitches.testSpeed(UI_TRANSITION_TIME, 50f));
         _modalWindow.GetComponent<Image>().enabled = false;
         _titleText.enabled = false;
         _description.enabled = false;
