@@ -507,7 +507,7 @@ public class SimulationTests
         Assert.Contains(dead.id, killer.killedIds);
         Assert.All(land, t => Assert.Same(killer, t.owner));
         Assert.All(cities, c => Assert.Same(killer, c.nation));
-        Assert.Equal(Events.instance.lastOrCrocketStandingNation.name, Events.instance.achievementData.fastestNationDebuff.attributeTimeCut);
+        Assert.Equal(Events.instance.lastWorldNation.name, Events.instance.achievementData.fastestNationDebuff.attributeTimeCut);
 
         Events.instance.AddToEventLog(killer, "won", TextType.CitySeize);
         Events.instance.GetAchievementStats(false);

@@ -23,8 +23,7 @@ public partial class Events
 
     public float currentTimeDouble => inGameTime;
     /// <summary>The last nation standing, or else the largest.</summary>
-    public Nation lastOrCrocketStandingNation => activeNations.OrderByDescending(n => n.tiles.Count).FirstOrDefault();
-    public Nation lastWorldNation => lastOrCrocketStandingNation;
+    public Nation lastWorldNation => activeNations.OrderByDescending(n => n.tiles.Count).FirstOrDefault();
     public int speedrunLastNationId => lastWorldNation?.id ?? -1;
     public List<Nation> enemyNations => lastWorldNation == null ? new List<Nation>() : lastWorldNation.wars.Select(w => w.EnemyOf(lastWorldNation)).Where(n => n != null).Distinct().ToList();
 

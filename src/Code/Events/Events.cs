@@ -253,7 +253,7 @@ public partial class Events : MySingleton<Events>
         {
             if (activeNations.Count > 0 && inGameTime < achievementData.fastestNationDebuff.attributeTimeCutAchievement)
             {
-                achievementData.fastestNationDebuff.attributeTimeCut = lastOrCrocketStandingNation.data_displayName;
+                achievementData.fastestNationDebuff.attributeTimeCut = lastWorldNation.data_displayName;
                 achievementData.fastestNationDebuff.attributeTimeCutAchievement = inGameTime;
             } 
         }
