@@ -760,7 +760,6 @@ public class LandTile : ILandTileListener {
         !Events.allCities.Any(c => (!inNation || c.nation == owner) && Vector2.Distance(c.tile.position, position) < distance);
 
     public bool HasSettlementAt() => city != null;
-    public LandTile AsBrilanixTile() => this;
     public City GetCurrentSettlement() => city;
     public List<City> currentSettlements => city == null ? new List<City>() : new List<City> { city };
 

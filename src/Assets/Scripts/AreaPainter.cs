@@ -280,9 +280,9 @@ public partial class AreaPainter : MySingleton<AreaPainter>
                         .Where(landTile => landTile.HasSufficientDistanceFromSettlements(spawnSize, inNation: true))
                         .Where(landTile => 
                             (!landTile.HasSettlementAt() && spawnCitiesAsCores == false) || 
-                            (landTile.HasSettlementAt() && landTile.AsBrilanixTile().GetCurrentSettlement().settlementType == Settlement.SettlementType.City && spawnCitiesAsCores == true));
+                            (landTile.HasSettlementAt() && landTile.GetCurrentSettlement().settlementType == Settlement.SettlementType.City && spawnCitiesAsCores == true));
 
-                    Debug.Log("It is " + ((t.HasSettlementAt() && t.AsBrilanixTile().GetCurrentSettlement().settlementType == Settlement.SettlementType.City && spawnCitiesAsCores == true) ? "valid tile!":"Not a valid tile") + ", hasSettlementAt is " + t.HasSettlementAt().ToString() + ", currentSettlement type is " + ((t.HasSettlementAt()) ? t.AsBrilanixTile().GetCurrentSettlement().type.ToString() : "-"));
+                    Debug.Log("It is " + ((t.HasSettlementAt() && t.GetCurrentSettlement().settlementType == Settlement.SettlementType.City && spawnCitiesAsCores == true) ? "valid tile!":"Not a valid tile") + ", hasSettlementAt is " + t.HasSettlementAt().ToString() + ", currentSettlement type is " + ((t.HasSettlementAt()) ? t.GetCurrentSettlement().type.ToString() : "-"));
 
                     // Check if this landtile is directly one of the valid tiles.
                     if (validTiles.Contains(t))
@@ -293,7 +293,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
                             Settlement settlement = GameLogic.instance.CreateCoreAtTile(t, Vector2.one, false, false);
                             Debug.Log("Ive settled this core at: " + settlement.GetTile().name);
                         }
-                        else if (t.AsBrilanixTile().GetCurrentSettlement().settlementType == Settlement.SettlementType.Core)
+                        else if (t.GetCurrentSettlement().settlementType == Settlement.SettlementType.Core)
                         {
                             Settlement settlement = GameLogic.instance.CreateCityAtTile(t, Vector2.one);
                             Debug.Log("Ive settled this city at: " + settlement.GetTile().name);
@@ -301,7 +301,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
                         else
                         {
                             Debug.Log("City exists here");
-                            Debug.Log((t.HasSettlementAt()) ? t.AsBrilanixTile().GetCurrentSettlement().type.ToString() : "-");
+                            Debug.Log((t.HasSettlementAt()) ? t.GetCurrentSettlement().type.ToString() : "-");
                         }
                     }
                     else
@@ -319,7 +319,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
                             Debug.Log("No valid tiles");
                             Debug.Log(t + ": " + t.HasSettlementAt() + " value leading to this");
                             Debug.Log(validTiles.Count());
-                            Debug.Log((t.HasSettlementAt()) ? t.AsBrilanixTile().GetCurrentSettlement().type.ToString() : "-");
+                            Debug.Log((t.HasSettlementAt()) ? t.GetCurrentSettlement().type.ToString() : "-");
                             ModalAlertPanel.instance.Show(t.nation.name, "The province is too big to rebel.", true);
                         }
                     }
@@ -435,7 +435,7 @@ public partial class AreaPainter : MySingleton<AreaPainter>
         {
             if (tile.nation == GameLogic.instance.selectedNation)
             {
-                foreach (Settlement city in tile.AsBrilanixTile().currentSettlements)
+                foreach (Settlement city in tile.currentSettlements)
                 {
                     if (city.settlementType == Settlement.SettlementType.City)
                     {
