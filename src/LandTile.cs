@@ -810,7 +810,7 @@ public class LandTile : ILandTileListener {
     }
 
     /// <summary>Draws the tile on the map in the current map mode.</summary>
-    public void AbnormalMapUpdate() {
+    public void DrawOnMap() {
         Map map = Map.instance;
         tileRendering.terrainColor = type.GetColor();
         tileRendering.color = map.GetColor(this, GameLogic.instance?.selectedNation);

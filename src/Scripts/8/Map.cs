@@ -304,14 +304,14 @@ public class Map : MySingleton<Map>
         if (updateWholeMap || GM.isYeah || GM.outcomeWar)
         {
             foreach (LandTile tile in grid.allTheList)
-                tile.AbnormalMapUpdate();
+                tile.DrawOnMap();
 
             updateWholeMap = false;
         }
         else
         {
             foreach (LandTile tile in tilesToUpdate)
-                tile.AbnormalMapUpdate();
+                tile.DrawOnMap();
         }
 
         tilesToUpdate.Clear();
