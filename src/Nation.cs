@@ -411,7 +411,7 @@ public partial class Nation : NationBase {
 
     public bool IsWarEnemyOf(Nation b) {
         foreach (War w in wars)
-            if (w.war == b || w.Opposes(this, b)) return true;
+            if (w.target == b || w.Opposes(this, b)) return true;
         return false;
     }
 

@@ -230,7 +230,7 @@ public partial class Events
     public void DropEndedWars()
     {
         foreach (Nation nation in allNations)
-            nation.wars.RemoveAll(w => w.attackers.Count == 0 ? w.war == null || w.war.destroyed : !activeWars.Contains(w));
+            nation.wars.RemoveAll(w => w.attackers.Count == 0 ? w.target == null || w.target.destroyed : !activeWars.Contains(w));
     }
 
     // ========================

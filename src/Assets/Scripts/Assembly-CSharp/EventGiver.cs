@@ -49,7 +49,7 @@ public class EventGiver : MySingleton<EventGiver>
 				if (other != origin && events.NationsCanFight(origin, other, false)) events.DoAlliance(origin, other);
 				break;
 			case EventType.JoinAttacker:
-				if (war != null && events.NationsCanFight(origin, war.war, false)) events.TryWar(origin, war.war);
+				if (war != null && events.NationsCanFight(origin, war.target, false)) events.TryWar(origin, war.target);
 				break;
 			case EventType.JoinDefender:
 				if (war != null && war.attackers.Count > 0) events.TryWar(origin, Events.GetN(war.attackers[0]));

@@ -106,7 +106,7 @@ public class War
 
 	/// <summary>The enemy: the nation this war is against.</summary>
 	[Newtonsoft.Json.JsonIgnore]
-	public Nation war => Events.GetN(defenders[0]);
+	public Nation target => Events.GetN(defenders[0]);
 
 	public WarType warType;
 
@@ -127,5 +127,5 @@ public class War
 
 	/// <summary>Who <paramref name="nation"/> fights in this war: the first of the other side.</summary>
 	public Nation EnemyOf(Nation nation) =>
-		attackers.Contains(nation.id) || attackers.Count == 0 ? war : Events.GetN(attackers[0]);
+		attackers.Contains(nation.id) || attackers.Count == 0 ? target : Events.GetN(attackers[0]);
 }
