@@ -58,7 +58,7 @@ public class MenuDataManager : MySingleton<MenuDataManager>
         defaultScenarios = new List<DataCollection>();
         customScenarios = new Dictionary<string, DataCollection>();
         workshopScenarios = new Dictionary<string, DataCollection>();
-        combatableVersions = FileDataHandler.GetCombatableVersions();
+        combatableVersions = FileDataHandler.GetCompatibleVersions();
 
         cancellationTokenSource = new CancellationTokenSource();
         cancellationToken = cancellationTokenSource.Token;

@@ -367,7 +367,7 @@ public class FileDataHandler
 
 
     /// <summary>The game versions whose saves this version reads: its own.</summary>
-    public static string[] GetCombatableVersions() => new[] { Application.version };
+    public static string[] GetCompatibleVersions() => new[] { Application.version };
 
     public string[] GetStoredSaveNames() => Stored("Saves", false, false);
     public string[] GetStoredSaveDirectoryNames() => Stored("Saves", false, true);

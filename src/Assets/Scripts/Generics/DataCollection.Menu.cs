@@ -25,7 +25,7 @@ public partial class DataCollection
     /// <summary>The mods the data needs to be played.</summary>
     public List<string> requiredMods = new List<string>();
     /// <summary>Made by a version of the game this one reads.</summary>
-    public bool hashIsValid => gameData?.version == null || FileDataHandler.GetCombatableVersions().Contains(gameData.version);
+    public bool hashIsValid => gameData?.version == null || FileDataHandler.GetCompatibleVersions().Contains(gameData.version);
     public int unixDateCreated => lastEdited == default ? 0 : (int)new System.DateTimeOffset(lastEdited).ToUnixTimeSeconds();
 
     /// <summary>The file it is kept in: under Saves/, Scenarios/ or Maps/ (the Workshop's under workshop/), in its folder when it has one.</summary>
