@@ -7,8 +7,6 @@ using Newtonsoft.Json;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Formatting = Newtonsoft.Json.Formatting;
-using JsonConvert = Newtonsoft.Json.JsonConvert;
 
 public class HistoryLogManager : MySingleton<HistoryLogManager> {
     [SerializeField] public Transform modalWindow;
