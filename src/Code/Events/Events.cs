@@ -67,9 +67,9 @@ public partial class Events : MySingleton<Events>
         {
             Session session = achievementData.sessionHistory[i];
             List<int> damagedNationData = session.damagedNationData[nation.id];
-            if ((int)damagedNationData[1] >= 0)
+            if (damagedNationData[Stats.ATTACKER] >= 0)
             {
-                int attackerNationId = (int)damagedNationData[1];
+                int attackerNationId = damagedNationData[Stats.ATTACKER];
                 if (session.damagedNationData[attackerNationId][Stats.ARMYSIZE] <= 0)    // MAKE SURE WE DONT REMOVE PUPPETS OF NATIONS WE HE ATTACKED (BUT ATTACKER HAS ALREADY BITTEN THE DUST (Morroco burning Spain))
                 {
                     session.RemoveFromSessionHistory(this, nation.id); // invoked with the attacker id
