@@ -195,7 +195,7 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
     {
         Vector2Int canvasSize = new Vector2Int(flagCanvas.width, flagCanvas.height);
         int pixelOffset = canvasSize.x * canvasSize.y / 12 * ((index % 2) + (((index/2) % 3) * 2)) + (canvasSize.x / 11) * (index/6);
-        Color[] colorArray = flagCanvas.GetPixelData<Color32>(0).Select(c => ((Color32)c).ToColor()).ToArray();
+        Color[] colorArray = flagCanvas.GetPixelData<Color32>(0).Select(c => c.ToColor()).ToArray();
         colorArray = colorArray.Skip(pixelOffset).Take(canvasSize.x*canvasSize.y).ToArray();
         Color[] flag = new Color[canvasSize.x * canvasSize.y];
         for (int i = 0; i < canvasSize.y; i++)
@@ -215,8 +215,8 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
             Color[] slice = colors.Skip(i * canvasSize.x).Take(canvasSize.x).ToArray();
             Array.Copy(slice, 0, newFlag, i * canvasSize.x, canvasSize.x);
         }
-        newFlag = flagCanvas.GetPixelData<Color32>(0).Select(c => ((Color32)c).ToColor()).ToArray().Take(pixelOffset).ToArray()
-            .Concat(newFlag).Concat(flagCanvas.GetPixelData<Color32>(0).Select(c => ((Color32)c).ToColor()).ToArray().Skip(pixelOffset + newFlag.Length)).ToArray();
+        newFlag = flagCanvas.GetPixelData<Color32>(0).Select(c => c.ToColor()).ToArray().Take(pixelOffset).ToArray()
+            .Concat(newFlag).Concat(flagCanvas.GetPixelData<Color32>(0).Select(c => c.ToColor()).ToArray().Skip(pixelOffset + newFlag.Length)).ToArray();
         flagCanvas.SetPixelData(newFlag.Select(c => (Color32)c).ToArray(), 0);
         flagCanvas.Apply();
     }
@@ -235,9 +235,9 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
         );
         newTexture.filterMode = FilterMode.Point;
         Color[] newPixels = new Color[nextSize];
-        for (int i = 0; i < packTexture.GetPixelData<Color32>(0).Select(c => ((Color32)c).ToColor()).ToArray().Length; ++i)
+        for (int i = 0; i < packTexture.GetPixelData<Color32>(0).Select(c => c.ToColor()).ToArray().Length; ++i)
         {
-            newPixels[((nextSize - currentSize)/2 + i) % newPixels.Length] = packTexture.GetPixelData<Color32>(0).Select(c => ((Color32)c).ToColor()).ToArray()[i];
+            newPixels[((nextSize - currentSize)/2 + i) % newPixels.Length] = packTexture.GetPixelData<Color32>(0).Select(c => c.ToColor()).ToArray()[i];
         }
         for (int i = 0; i < (nextSize - currentSize); i++)
         {

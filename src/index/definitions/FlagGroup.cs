@@ -33,7 +33,7 @@ public class FlagGroup
     }
     public int FlagCount()
     {
-        return (int)Math.Sqrt(groupTexture.GetPixelData<Color32>(0).Select(c => ((Color32)c).ToColor()).ToArray().Length) / 32;
+        return (int)Math.Sqrt(groupTexture.GetPixelData<Color32>(0).Select(c => c.ToColor()).ToArray().Length) / 32;
     }
     public void UnsavedChanges(bool newState)
     {
