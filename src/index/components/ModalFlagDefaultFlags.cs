@@ -171,7 +171,7 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
     {
         if (selectedName != "")
         {
-            defaultFlag = (Texture2D)Land.deprecatedFlags[Land.DEFAULT_PACK].texture;
+            defaultFlag = Land.deprecatedFlags[Land.DEFAULT_PACK].texture;
             Nation selectedEntry = ModalFlagWindow.instance.nation;
             selectedEntry.SetFlag(defaultFlag);
             if (selectedEntry == GameManager.instance.playerNation)
@@ -261,7 +261,7 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
 
         foreach (string key in Land.defaultFlags.Keys)
         {
-            DefaultFlagPack flags = (DefaultFlagPack)Land.defaultFlags[key];
+            DefaultFlagPack flags = Land.defaultFlags[key];
             DefaultFlagPack newFlags = ScriptableObject.CreateInstance<DefaultFlagPack>();
 
             newFlags.a1 = flags.a1;
@@ -331,7 +331,7 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
         Land.ApplyDefaultFlag(selectedGroup.groupName + "_" + flagGroups.IndexOf(selectedGroup), selectedName);
         if (ModalFlagWindow.instance.nation == GameManager.instance.playerNation)
         {
-            defaultFlag = (Texture2D)Land.deprecatedFlags[selectedName].texture;
+            defaultFlag = Land.deprecatedFlags[selectedName].texture;
             painter.OverrideFlag(defaultFlag);
         }
     }
@@ -344,11 +344,11 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
         groupListContent.transform.DestroyAllChildren();
         for (int i = 0; i < Land.defaultFlags.Count; ++i)
         {
-            DefaultFlagPack flags = (DefaultFlagPack)Land.defaultFlags.Values.ToList()[i];
+            DefaultFlagPack flags = Land.defaultFlags.Values.ToList()[i];
             FlagGroup newGroup = new FlagGroup
             {
                 groupName = flags.name,
-                groupTexture = Land.defaultFlags[flags.name].texture != null ? (Texture2D)Land.defaultFlags[flags.name].texture : new Texture2D(1, 1),
+                groupTexture = Land.defaultFlags[flags.name].texture != null ? Land.defaultFlags[flags.name].texture : new Texture2D(1, 1),
                 dataSource = flags.dataSource,
                 flagNames = new List<string>()
             };
@@ -492,7 +492,7 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
                 selectedGroup.groupName == "WORKSHOP_FLAG" ?
                 painter.baseFlagTexture :
                 Land.deprecatedFlags[name].texture != null ?
-                (Texture2D)Land.deprecatedFlags[name].texture :
+                Land.deprecatedFlags[name].texture :
                 new Texture2D(1, 1, TextureFormat.ARGB32, false, false)
             );
 

@@ -56,7 +56,7 @@ public class FlagGroup
     Texture2D Flag(string name)
     {
         int added = addedNames.IndexOf(name);
-        return added >= 0 ? addedFlags[added] : (Texture2D)Land.deprecatedFlags[name].texture;
+        return added >= 0 ? addedFlags[added] : Land.deprecatedFlags[name].texture;
     }
 
     /// <summary>Writes the group, without its deleted flags, to persistentDataPath/FlagPacks and lists it as saved.</summary>

@@ -93,7 +93,7 @@ public static class Land
     public static void ApplyDefaultFlag(string pack = DEFAULT_PACK, string flag = null)
     {
         Nation player = GameManager.instance.playerNation;
-        if (player != null) player.SetFlag((Texture2D)deprecatedFlags[flag ?? pack].texture);
+        if (player != null) player.SetFlag(deprecatedFlags[flag ?? pack].texture);
     }
 
     /// <summary>Black text on light backgrounds, white on dark ones.</summary>
