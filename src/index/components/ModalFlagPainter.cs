@@ -298,8 +298,8 @@ public class ModalFlagPainter : MonoBehaviour
             (pos.y - 0.5f) * (flagImage.rectTransform.sizeDelta.y / flag.height) - flagImage.rectTransform.sizeDelta.y / 2 + (uint)(brushSize & 1) * flagImage.rectTransform.sizeDelta.y / flag.height * 0.5f, 
             -5
         ) - new Vector3(
-            ((int)(brushSize & 1)) * 0.1f * Mathf.Sign((pos.x + (0.5f - flagImage.rectTransform.pivot.x)) * (flagImage.rectTransform.sizeDelta.x / flag.width) - flagImage.rectTransform.sizeDelta.x / 2),
-            ((int)(brushSize & 1)) * 0.1f * Mathf.Sign((pos.y - 0.5f) * (flagImage.rectTransform.sizeDelta.y / flag.height) - flagImage.rectTransform.sizeDelta.y / 2),
+            (brushSize & 1) * 0.1f * Mathf.Sign((pos.x + (0.5f - flagImage.rectTransform.pivot.x)) * (flagImage.rectTransform.sizeDelta.x / flag.width) - flagImage.rectTransform.sizeDelta.x / 2),
+            (brushSize & 1) * 0.1f * Mathf.Sign((pos.y - 0.5f) * (flagImage.rectTransform.sizeDelta.y / flag.height) - flagImage.rectTransform.sizeDelta.y / 2),
             0
         );
         brush.sizeDelta = new Vector2(
