@@ -58,7 +58,7 @@ public class ModalFlagPainter : MonoBehaviour
 
     public void RandomFlag()
     {
-        int seed = Land.v;
+        int seed = Land.newSeed;
         UnityEngine.Random.seed = seed;
         int w = flag.width, h = flag.height;
         Texture2D randomFlag = new Texture2D(w, h);

@@ -24,7 +24,7 @@ public static class Land
     public static Dictionary<string, DefaultFlagPack> deprecatedFlags { get { LoadIfNeeded(); return flags; } }
 
     /// <summary>A fresh seed for the next random flag.</summary>
-    public static int v => Random.Range(0, int.MaxValue);
+    public static int newSeed => Random.Range(0, int.MaxValue);
 
     public static string CustomPackPath(string name) => Path.Combine(Application.persistentDataPath, "FlagPacks", name + ".json");
 
