@@ -58,8 +58,7 @@ public class ModalFlagPainter : MonoBehaviour
 
     public void RandomFlag()
     {
-        int seed = Land.newSeed;
-        UnityEngine.Random.seed = seed;
+        UnityEngine.Random.seed = Land.newSeed;
         int w = flag.width, h = flag.height;
         Texture2D randomFlag = new Texture2D(w, h);
 
