@@ -412,8 +412,8 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
     public void SelectGroup(FlagGroup group)
     {
         if (group == null) return;
-        Nation castleInfo = ModalFlagWindow.instance.nation;
-        if ((castleInfo == GameManager.instance.playerNation))
+        Nation nation = ModalFlagWindow.instance.nation;
+        if ((nation == GameManager.instance.playerNation))
             switch (group.groupName)
             {
                 case "LE FLAG":
