@@ -40,7 +40,6 @@ public partial class Nation {
     public List<int> neighbourIds => neighbours.Select(n => n.id).ToList();
     public bool isIndependent => liege == null;
     public City capitalCity => capital?.city;
-    public List<City> src => cities;
     public List<City> borderCities => cities.Where(c => c.isBorder).ToList();
     public IEnumerable<War> attackingWars => wars.Where(w => w.attackers.Contains(id));
     public IEnumerable<int> attackingWarIds => Enumerable.Range(0, Events.activeWars.Count).Where(i => Events.activeWars[i].attackers.Contains(id));

@@ -95,10 +95,10 @@ public partial class NationLogic : MonoBehaviour
 
     public void Attack()
     {
-        if (ShouldWait(ref attackTimer) || me.wars.Count <= 0 || me.src.Count <= 0 || me.armySize <= 4 || me.player.isCrushing)
+        if (ShouldWait(ref attackTimer) || me.wars.Count <= 0 || me.cities.Count <= 0 || me.armySize <= 4 || me.player.isCrushing)
             return;
 
-        List<City> cities = me.src.Where(city => city.isBorder && !city.nation.HasTruceWith(me, out _) && city.nation.borderCities.Count >= 2 || true).ToList();
+        List<City> cities = me.cities.Where(city => city.isBorder && !city.nation.HasTruceWith(me, out _) && city.nation.borderCities.Count >= 2 || true).ToList();
 
         if (cities.Count <= 0 || cities == null)
             return;
