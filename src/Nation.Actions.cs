@@ -22,7 +22,6 @@ public partial class Nation {
     public string demonym => name;
     public string SelectedTransliteratedName => name;
     public string providersString => name;
-    public Texture2D flagTexture => flag;
     public int landArea => tiles.Count;
     public float effectiveness => combatEfficiency / 50f;
     public bool debuffIsCrushing => player.isCrushing;

@@ -117,7 +117,7 @@ public partial class NationView : MySingleton<NationView>
 
     public void UpdateFlag()
     {
-        NationFlagManager.Instance.Overlay(MapManager.Instance.nationToDev?.flagTexture, out Texture2D oldFlagOverlay);
+        NationFlagManager.Instance.Overlay(MapManager.Instance.nationToDev?.flag, out Texture2D oldFlagOverlay);
         oldFlagOverlay.DestroyImmediate();
     }
     public void ApplyOverlay(Texture2D flag)
