@@ -1,6 +1,6 @@
 using System.Linq;
 
-/// <summary>The setup screen's steps on the world.</summary>
+/// <summary>Peace between two nations, as the setup screen makes it.</summary>
 public partial class Events
 {
     /// <summary>The wars between <paramref name="a"/> and <paramref name="b"/> end for everyone in them, and the two keep a truce of 8 years.</summary>
