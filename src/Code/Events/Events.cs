@@ -67,9 +67,9 @@ public partial class Events : MySingleton<Events>
         {
             Session session = achievementData.sessionHistory[i];
             List<int> damagedNationData = session.damagedNationData[nation.id];
-            if ((int)damagedNationData[1] >= 0)
+            if (damagedNationData[Stats.ATTACKER] >= 0)
             {
-                int attackerNationId = (int)damagedNationData[1];
+                int attackerNationId = damagedNationData[Stats.ATTACKER];
                 if (session.damagedNationData[attackerNationId][Stats.ARMYSIZE] <= 0)    // MAKE SURE WE DONT REMOVE PUPPETS OF NATIONS WE HE ATTACKED (BUT ATTACKER HAS ALREADY BITTEN THE DUST (Morroco burning Spain))
                 {
                     session.RemoveFromSessionHistory(this, nation.id); // invoked with the attacker id
@@ -253,7 +253,7 @@ public partial class Events : MySingleton<Events>
         {
             if (activeNations.Count > 0 && inGameTime < achievementData.fastestNationDebuff.attributeTimeCutAchievement)
             {
-                achievementData.fastestNationDebuff.attributeTimeCut = lastOrCrocketStandingNation.data_displayName;
+                achievementData.fastestNationDebuff.attributeTimeCut = lastWorldNation.data_displayName;
                 achievementData.fastestNationDebuff.attributeTimeCutAchievement = inGameTime;
             } 
         }

@@ -171,7 +171,7 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
     {
         if (selectedName != "")
         {
-            defaultFlag = (Texture2D)Land.deprecatedFlags[Land.DEFAULT_PACK].texture;
+            defaultFlag = Land.deprecatedFlags[Land.DEFAULT_PACK].texture;
             Nation selectedEntry = ModalFlagWindow.instance.nation;
             selectedEntry.SetFlag(defaultFlag);
             if (selectedEntry == GameManager.instance.playerNation)
@@ -195,7 +195,7 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
     {
         Vector2Int canvasSize = new Vector2Int(flagCanvas.width, flagCanvas.height);
         int pixelOffset = canvasSize.x * canvasSize.y / 12 * ((index % 2) + (((index/2) % 3) * 2)) + (canvasSize.x / 11) * (index/6);
-        Color[] colorArray = flagCanvas.GetPixelData<Color32>(0).Select(c => ((Color32)c).ToColor()).ToArray();
+        Color[] colorArray = flagCanvas.GetPixelData<Color32>(0).Select(c => c.ToColor()).ToArray();
         colorArray = colorArray.Skip(pixelOffset).Take(canvasSize.x*canvasSize.y).ToArray();
         Color[] flag = new Color[canvasSize.x * canvasSize.y];
         for (int i = 0; i < canvasSize.y; i++)
@@ -215,8 +215,8 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
             Color[] slice = colors.Skip(i * canvasSize.x).Take(canvasSize.x).ToArray();
             Array.Copy(slice, 0, newFlag, i * canvasSize.x, canvasSize.x);
         }
-        newFlag = flagCanvas.GetPixelData<Color32>(0).Select(c => ((Color32)c).ToColor()).ToArray().Take(pixelOffset).ToArray()
-            .Concat(newFlag).Concat(flagCanvas.GetPixelData<Color32>(0).Select(c => ((Color32)c).ToColor()).ToArray().Skip(pixelOffset + newFlag.Length)).ToArray();
+        newFlag = flagCanvas.GetPixelData<Color32>(0).Select(c => c.ToColor()).ToArray().Take(pixelOffset).ToArray()
+            .Concat(newFlag).Concat(flagCanvas.GetPixelData<Color32>(0).Select(c => c.ToColor()).ToArray().Skip(pixelOffset + newFlag.Length)).ToArray();
         flagCanvas.SetPixelData(newFlag.Select(c => (Color32)c).ToArray(), 0);
         flagCanvas.Apply();
     }
@@ -235,9 +235,9 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
         );
         newTexture.filterMode = FilterMode.Point;
         Color[] newPixels = new Color[nextSize];
-        for (int i = 0; i < packTexture.GetPixelData<Color32>(0).Select(c => ((Color32)c).ToColor()).ToArray().Length; ++i)
+        for (int i = 0; i < packTexture.GetPixelData<Color32>(0).Select(c => c.ToColor()).ToArray().Length; ++i)
         {
-            newPixels[((nextSize - currentSize)/2 + i) % newPixels.Length] = packTexture.GetPixelData<Color32>(0).Select(c => ((Color32)c).ToColor()).ToArray()[i];
+            newPixels[((nextSize - currentSize)/2 + i) % newPixels.Length] = packTexture.GetPixelData<Color32>(0).Select(c => c.ToColor()).ToArray()[i];
         }
         for (int i = 0; i < (nextSize - currentSize); i++)
         {
@@ -261,7 +261,7 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
 
         foreach (string key in Land.defaultFlags.Keys)
         {
-            DefaultFlagPack flags = (DefaultFlagPack)Land.defaultFlags[key];
+            DefaultFlagPack flags = Land.defaultFlags[key];
             DefaultFlagPack newFlags = ScriptableObject.CreateInstance<DefaultFlagPack>();
 
             newFlags.a1 = flags.a1;
@@ -331,7 +331,7 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
         Land.ApplyDefaultFlag(selectedGroup.groupName + "_" + flagGroups.IndexOf(selectedGroup), selectedName);
         if (ModalFlagWindow.instance.nation == GameManager.instance.playerNation)
         {
-            defaultFlag = (Texture2D)Land.deprecatedFlags[selectedName].texture;
+            defaultFlag = Land.deprecatedFlags[selectedName].texture;
             painter.OverrideFlag(defaultFlag);
         }
     }
@@ -344,11 +344,11 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
         groupListContent.transform.DestroyAllChildren();
         for (int i = 0; i < Land.defaultFlags.Count; ++i)
         {
-            DefaultFlagPack flags = (DefaultFlagPack)Land.defaultFlags.Values.ToList()[i];
+            DefaultFlagPack flags = Land.defaultFlags.Values.ToList()[i];
             FlagGroup newGroup = new FlagGroup
             {
                 groupName = flags.name,
-                groupTexture = Land.defaultFlags[flags.name].texture != null ? (Texture2D)Land.defaultFlags[flags.name].texture : new Texture2D(1, 1),
+                groupTexture = Land.defaultFlags[flags.name].texture != null ? Land.defaultFlags[flags.name].texture : new Texture2D(1, 1),
                 dataSource = flags.dataSource,
                 flagNames = new List<string>()
             };
@@ -412,8 +412,8 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
     public void SelectGroup(FlagGroup group)
     {
         if (group == null) return;
-        Nation castleInfo = ModalFlagWindow.instance.nation;
-        if ((castleInfo == GameManager.instance.playerNation))
+        Nation nation = ModalFlagWindow.instance.nation;
+        if ((nation == GameManager.instance.playerNation))
             switch (group.groupName)
             {
                 case "LE FLAG":
@@ -492,7 +492,7 @@ public partial class ModalFlagDefaultFlags : MonoBehaviour
                 selectedGroup.groupName == "WORKSHOP_FLAG" ?
                 painter.baseFlagTexture :
                 Land.deprecatedFlags[name].texture != null ?
-                (Texture2D)Land.deprecatedFlags[name].texture :
+                Land.deprecatedFlags[name].texture :
                 new Texture2D(1, 1, TextureFormat.ARGB32, false, false)
             );
 

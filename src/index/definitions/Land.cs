@@ -24,7 +24,7 @@ public static class Land
     public static Dictionary<string, DefaultFlagPack> deprecatedFlags { get { LoadIfNeeded(); return flags; } }
 
     /// <summary>A fresh seed for the next random flag.</summary>
-    public static int v => Random.Range(0, int.MaxValue);
+    public static int newSeed => Random.Range(0, int.MaxValue);
 
     public static string CustomPackPath(string name) => Path.Combine(Application.persistentDataPath, "FlagPacks", name + ".json");
 
@@ -93,7 +93,7 @@ public static class Land
     public static void ApplyDefaultFlag(string pack = DEFAULT_PACK, string flag = null)
     {
         Nation player = GameManager.instance.playerNation;
-        if (player != null) player.SetFlag((Texture2D)deprecatedFlags[flag ?? pack].texture);
+        if (player != null) player.SetFlag(deprecatedFlags[flag ?? pack].texture);
     }
 
     /// <summary>Black text on light backgrounds, white on dark ones.</summary>

@@ -4,8 +4,8 @@ using UnityEngine;
 using static EventUtils;
 
 /// <summary>
-/// The other half of Events: spawning the nations, the clock, and the war, alliance and annexation steps
-/// that Events.cs calls.
+/// Spawning the nations, the clock, and the war, gold, city, alliance and death steps that the rest of
+/// Events calls.
 /// </summary>
 public partial class Events
 {
@@ -23,8 +23,7 @@ public partial class Events
 
     public float currentTimeDouble => inGameTime;
     /// <summary>The last nation standing, or else the largest.</summary>
-    public Nation lastOrCrocketStandingNation => activeNations.OrderByDescending(n => n.tiles.Count).FirstOrDefault();
-    public Nation lastWorldNation => lastOrCrocketStandingNation;
+    public Nation lastWorldNation => activeNations.OrderByDescending(n => n.tiles.Count).FirstOrDefault();
     public int speedrunLastNationId => lastWorldNation?.id ?? -1;
     public List<Nation> enemyNations => lastWorldNation == null ? new List<Nation>() : lastWorldNation.wars.Select(w => w.EnemyOf(lastWorldNation)).Where(n => n != null).Distinct().ToList();
 
@@ -231,7 +230,7 @@ public partial class Events
     public void DropEndedWars()
     {
         foreach (Nation nation in allNations)
-            nation.wars.RemoveAll(w => w.attackers.Count == 0 ? w.war == null || w.war.destroyed : !activeWars.Contains(w));
+            nation.wars.RemoveAll(w => w.attackers.Count == 0 ? w.target == null || w.target.destroyed : !activeWars.Contains(w));
     }
 
     // ========================
