@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.Serialization;
@@ -184,19 +183,16 @@ public partial class SetupUI : MySingleton<SetupUI> {
 
     #region CITY VIEW
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void InitCityViewUI() {
         cityView.SetActive(true);
 
         UpdateCityViewUI();
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void DisableCityViewUI() {
         cityView.SetActive(false);
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void UpdateCityViewUI() {
         if (PlayerSetup.i.selectedCity == null || PlayerSetup.i.selectedCity.cityData == null) {
             CloseCityView();
@@ -241,14 +237,12 @@ public partial class SetupUI : MySingleton<SetupUI> {
         }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void ActivateCityView(City cityLogic) {
         PlayerSetup.i.selectedCity = cityLogic;
 
         InitCityViewUI();
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void CheckRightfulOwnerUI() {
         switch (PlayerSetup.i.selectedCity.cityData.nationId) {
             case -1:
@@ -263,14 +257,12 @@ public partial class SetupUI : MySingleton<SetupUI> {
         }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void CloseCityView() {
         DisableCityViewUI();
 
         PlayerSetup.i.selectedCity = null;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void SelectRightfulOwner() {
         if (Database.i.lobbyData.currentLocalPlayer.isLobbyLeader == false)
             return;
@@ -290,7 +282,6 @@ public partial class SetupUI : MySingleton<SetupUI> {
         });
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void ReviveNation() {
         List<Nation> nations = new List<Nation>();
         bool found = false;
@@ -326,7 +317,6 @@ public partial class SetupUI : MySingleton<SetupUI> {
         });
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void UncoreCity() {
         PlayerSetup.i.selectedCity.GetCored(-1);
         UpdateCityViewUI();
@@ -334,19 +324,16 @@ public partial class SetupUI : MySingleton<SetupUI> {
             PlayerSetup.i.clickCityTimes[cityLogic] = Time.time + 30;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void DeleteCity() {
         PlayerSetup.i.selectedCity.PickForDeletion();
         CloseCityView();
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void RenameCity() {
         if (Database.i.lobbyData.currentLocalPlayer.isLobbyLeader == false)
             return;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void TurnIntoCapital() {
         if (Database.i.lobbyData.currentLocalPlayer.isLobbyLeader == false)
             return;
@@ -358,7 +345,6 @@ public partial class SetupUI : MySingleton<SetupUI> {
 
     #endregion
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void InitNationViewUI() {
         _nationView.SetActive(true);
 
@@ -367,7 +353,6 @@ public partial class SetupUI : MySingleton<SetupUI> {
         saveAvailable = false;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void UpdateFlag() {
 
         if (Database.i.lobbyData.currentLocalPlayer.isLobbyLeader == false)
@@ -388,7 +373,6 @@ public partial class SetupUI : MySingleton<SetupUI> {
             ApplyFlags(Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].flag, null);
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void ApplyOverlay(Texture2D flag) {
         if (flag != null) {
             this.flagOverlayImage.sprite = Sprite.Create(flag, new UnityEngine.Rect(0f, 0f, flag.width, flag.height), new Vector2(0.5f, 0.5f));
@@ -399,7 +383,6 @@ public partial class SetupUI : MySingleton<SetupUI> {
         }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void ToggleColorPicker(bool isOn) {
         if (PlayerSetup.i.selectedNation.nationId < 0) return;
 
@@ -407,7 +390,6 @@ public partial class SetupUI : MySingleton<SetupUI> {
         _colorPicker.OverhaulColor(PlayerSetup.i.selectedNation.color);
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void DisableNationViewUI() {
         _nationView.SetActive(false);
         if (createJoinAllianceToggle)
@@ -421,7 +403,6 @@ public partial class SetupUI : MySingleton<SetupUI> {
         recolorToggle.isOn = false;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void UpdateNationViewUI() {
         if (PlayerSetup.i.selectedNation == null) {
             CloseAnySetupUI();
@@ -459,14 +440,12 @@ public partial class SetupUI : MySingleton<SetupUI> {
         CheckPuppetView();
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void ActivateNationView(Nation nation) {
         PlayerSetup.i.selectedNation = nation;
 
         InitNationViewUI();
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void ClearPuppets() {
         List<Nation> targetNations = new List<Nation>(Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].puppets);
         targetNations.RemoveAll((n) => n.liege != Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId]);
@@ -479,7 +458,6 @@ public partial class SetupUI : MySingleton<SetupUI> {
             });
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void RemoveLiege() {
         $"Are you sure you want to revolt against your liege ({PlayerSetup.i.selectedNation.liege.name})? This will weaken your relations and cost you 50 prestige.".AlertCondition(
             condition: Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].HasWars() == false,
@@ -490,7 +468,6 @@ public partial class SetupUI : MySingleton<SetupUI> {
             });
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void DisbandAlliance() {
         $"Are you sure you want to leave <color=#{ColorUtility.ToHtmlStringRGB(PlayerSetup.i.selectedNation.ally.backgroundColor)}>{PlayerSetup.i.selectedNation.ally.name}</color>'s alliance?".AlertCondition(
             condition: Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].HasFriendlyWars(Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].ally) == false,
@@ -501,7 +478,6 @@ public partial class SetupUI : MySingleton<SetupUI> {
             });
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void LeaveAlliance() {
         if (Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].ally.liege != Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].ally) {
             $"Are you sure you want to leave <color=#{ColorUtility.ToHtmlStringRGB(PlayerSetup.i.selectedNation.ally.backgroundColor)}>{PlayerSetup.i.selectedNation.ally.name}</color>'s alliance?".AlertCondition(
@@ -523,7 +499,6 @@ public partial class SetupUI : MySingleton<SetupUI> {
             });
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void RenameAlliance() {
         if (Database.i.lobbyData.currentLocalPlayer.isLobbyLeader == false)
             return;
@@ -538,7 +513,6 @@ public partial class SetupUI : MySingleton<SetupUI> {
         });
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void GoldInputSubmit(string a = "") {
         if (Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].rank > 2 && Database.i.lobbyData.currentLocalPlayer.nationId != -1)
             return;
@@ -556,7 +530,6 @@ public partial class SetupUI : MySingleton<SetupUI> {
         _goldInput.text = $"{(int)Math.Round(Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].treasury):n0}";
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void DeleteNation() {
         $"Are you sure you want to remove '{Database.i.worldData.nations[PlayerSetup.i.selectedNation.nationId].name}'? This is irreversible, and all the nation's cities will be released.".AlertCondition(
             condition: Database.i.lobbyData.phase < 4,
@@ -567,7 +540,6 @@ public partial class SetupUI : MySingleton<SetupUI> {
             });
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void RenameNation() {
         if (Database.i.lobbyData.currentLocalPlayer.isLobbyLeader == false)
             return;
@@ -582,19 +554,16 @@ public partial class SetupUI : MySingleton<SetupUI> {
 
     #region RANDOM MAP SIMULATION
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void InitRandomSimulationUI() {
         _randomSimulationView.SetActive(true);
 
         _playRandomButton.interactable = Events.instance.GenerateNations();
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void DisableRandomSimulationUI() {
         _randomSimulationView.SetActive(false);
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void BeginRandomSetup() {
         sceneName.text = "Random Simulation";
         sceneColors[0] = new Color(0.62f, 0.62f, 0.62f);
@@ -606,7 +575,6 @@ public partial class SetupUI : MySingleton<SetupUI> {
 
     #region SCENARIO TOOLS UI
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void InitScenarioToolsUI() {
         _scenarioView.SetActive(true);
 
@@ -618,7 +586,6 @@ public partial class SetupUI : MySingleton<SetupUI> {
         TerritorySizeChanged(PlayerSetup.i.scenarioToolBrushSize);
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public List<string> GetMonths() {
         return new List<string>() {
             "January",
@@ -636,14 +603,12 @@ public partial class SetupUI : MySingleton<SetupUI> {
         };
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void ToggleAutoSave() {
         if (_scenarioName != "") {
             autoSaveOn = !autoSaveOn;
         }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void FillEmptyFlags() {
         if (Database.i.lobbyData.currentLocalPlayer.isLobbyLeader == false)
             return;
@@ -671,7 +636,6 @@ public partial class SetupUI : MySingleton<SetupUI> {
         ScenarioAssetBuilder.i.SetupAssetBuilder();
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void DisableScenarioToolsUI() {
         autosaveBarFill.transform.localScale = Vector3.one;
         
@@ -682,7 +646,6 @@ public partial class SetupUI : MySingleton<SetupUI> {
         AreaPainter.instance.SelectPaintTool(AreaPainter.PaintType.None);
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void UpdateScenarioViewUI() {
         _spawnToggle.isOn = ActiveScenarioInitializer.i.spawnNations;
         _spawnSize.value = Database.i.networkData.nationBrushSize / 500f;
@@ -722,24 +685,20 @@ public partial class SetupUI : MySingleton<SetupUI> {
         _renameButton.gameObject.SetActive(Database.i.lobbyData.phase != 5);
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void UncoreAllCities() {
         ScenarioAssetBuilder.i.UncoreAllCities();
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void CoreAllCities() {
         ScenarioAssetBuilder.i.CoreAllCities();
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void BeginScenarioSetup() {
         sceneName.text = "Scenario Creator";
         sceneColors[0] = new Color(1f, 0.6f, 0f);
         sceneColors[1] = new Color(0.7f, 0.49f, 0.1f);
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void ToolSwitched(bool a = true) {
         _territoryBrushSize.gameObject.SetActive(false);
 
@@ -759,7 +718,6 @@ public partial class SetupUI : MySingleton<SetupUI> {
             ActiveScenarioInitializer.i.spawnCities, EditTerrainTool.Instance.editTerrainTool));
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void TurnOffAllScenarioTools() {
         NationManager.i.showDiplomacy = false;
         _diploView.isOn = false;
@@ -780,12 +738,10 @@ public partial class SetupUI : MySingleton<SetupUI> {
         _terrainToggle.isOn = false;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public bool ScenarioToolsActive() {
         return NationManager.i.showDiplomacy || NationManager.i.showPuppetNetwork || ActiveScenarioInitializer.i.spawnNations || NationManager.i.territoryTool || ActiveScenarioInitializer.i.spawnCities || EditTerrainTool.Instance.editTerrainTool;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void TerrainSizeChanged(float size) {
         if (Database.i.lobbyData.currentLocalPlayer.isLobbyLeader == false)
             return;
@@ -796,7 +752,6 @@ public partial class SetupUI : MySingleton<SetupUI> {
         EditTerrainTool.Instance.ResetTool();
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void TerritorySizeChanged(float size) {
         if (Database.i.lobbyData.currentLocalPlayer.isLobbyLeader == false)
             return;
@@ -806,7 +761,6 @@ public partial class SetupUI : MySingleton<SetupUI> {
         _territoryBrushSize.value = PlayerSetup.i.scenarioToolBrushSize;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void BucketToolSwitched(bool isOn) {
         if (Database.i.lobbyData.currentLocalPlayer.isLobbyLeader == false)
             return;
@@ -814,7 +768,6 @@ public partial class SetupUI : MySingleton<SetupUI> {
         PaintTerritoryTool.Instance.bucketTool = isOn;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void PlayScenario() {
         var actionList = new List<string>();
         if (Database.i.networkData.localMaskCount < Database.i.networkData.allCitiesCount)
@@ -845,7 +798,6 @@ public partial class SetupUI : MySingleton<SetupUI> {
         }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void TrySaveScenario() {
         var actionList = new List<string>();
         if (Database.i.networkData.localMaskCount < Database.i.networkData.allCitiesCount)
@@ -875,7 +827,6 @@ public partial class SetupUI : MySingleton<SetupUI> {
         }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void TrySaveMap() {
         "Are you sure you want to save this as a map?".AlertCondition(
             condition: true,
@@ -892,7 +843,6 @@ public partial class SetupUI : MySingleton<SetupUI> {
             });
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void SaveMap(string name) {
         var mapName = StepManager.i.MakeFileNameSafeString(StepManager.i.RemoveRichTxt(name), true);
         SaveToDisk(mapName, false);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.CompilerServices;
 
 [Serializable]
 public class War
@@ -22,7 +21,6 @@ public class War
 
 	public int dIntiArea;
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	public IEnumerable<Nation> GetInvolvedNations()
 	{
 		List<Nation> list = new List<Nation>();
@@ -37,19 +35,16 @@ public class War
 		return list;
 	}
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	public IEnumerable<Nation> GetAttackers()
 	{
 		return attackers.Select(id => Events.GetN(id));
 	}
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	public IEnumerable<Nation> GetDefenders()
 	{
 		return defenders.Select(id => Events.GetN(id));
 	}
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	public War DeepCopy()
 	{
 		return new War
