@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Runtime.CompilerServices;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
@@ -40,7 +39,6 @@ public class ModalAlertPanel : MySingleton<ModalAlertPanel>
 
     public Sequence _sequence;
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void ShowLoc(string title_key, string description_key, bool isError, float showTime = 2f)
     {
         new System.Action<string>(delegate(string value)
@@ -53,7 +51,6 @@ public class ModalAlertPanel : MySingleton<ModalAlertPanel>
         })(Localization.Get(title_key));
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void Show(string title, string description, bool isError, float showTime = 2f)
     {
         _titleText.text = title;
@@ -63,7 +60,6 @@ public class ModalAlertPanel : MySingleton<ModalAlertPanel>
         StartCoroutine(PullDown(showTime));
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public IEnumerator PullDown(float showTime)
     {
         _modalWindow.GetComponent<Image>().enabled = true;
@@ -99,7 +95,6 @@ public class ModalAlertPanel : MySingleton<ModalAlertPanel>
         _description.enabled = false;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnDisable()
     {
         _modalWindow.transform.localPosition = new Vector3(0f, 227f, 0f);

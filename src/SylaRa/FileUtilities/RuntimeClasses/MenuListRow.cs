@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using System.Runtime.CompilerServices;
 
 public class MenuListRow : MonoBehaviour
 {
@@ -52,7 +51,6 @@ public class MenuListRow : MonoBehaviour
         gameObject.SetActive(title.text.ToLower().Contains(searchText.ToLower()));
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void SelectNeighbour_And_UpdateTheirNeighbours()
     {
         MenuListRow row;
@@ -75,7 +73,6 @@ public class MenuListRow : MonoBehaviour
         };
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnDestroy()
     {
         MenuListRow previous = this.previous;
@@ -102,7 +99,6 @@ public class MenuListRow : MonoBehaviour
         GetComponent<MenuListRow>().Init(collection);
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void Init(DataCollection collection)
     {
         this.collection = collection;

@@ -4,7 +4,6 @@ using TMPro;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using System.Runtime.CompilerServices;
 
 public class SettingsMenu : MonoBehaviour
 {
@@ -77,7 +76,6 @@ public class SettingsMenu : MonoBehaviour
     [SerializeField]
     public Slider musicVolume;
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void Start()
     {
         this.richPresence.isOn = General.doRichPresence;
@@ -175,7 +173,6 @@ public class SettingsMenu : MonoBehaviour
         SetPixelFont(Settings.usePixelFont);
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void UpdateRandomNameCultureSetting(bool isOn, int index)
     {
         General.useNewRandomNameGenerator = isOn;
@@ -236,86 +233,73 @@ public class SettingsMenu : MonoBehaviour
         }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetColorScheme(int value)
     {
         ColorCache.colorScheme = value;
         colorSchemeDropdown.SetValueWithoutNotify(ColorCache.colorScheme);
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetTimeScale(int value)
     {
         DayCycles.cachedScale = value;
         timescaleDropdown.SetValueWithoutNotify(DayCycles.cachedScale);
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void Set60fps(bool isOn)
     {
         General.Is60fpsActive = isOn;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetUIScale(float value)
     {
         FindObjectOfType<CanvasScaler>().scaleFactor = value;
         Settings.uiScale = value;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetScrollSensitivity(float value)
     {
         Settings.scrollSensitivity = value;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetMusicVolume(float value)
     {
         Settings.musicVolume = value;
         AudioLevelManager.Apply();
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetUIVolume(float value)
     {
         Settings.uiVolume = value;
         AudioLevelManager.Apply();
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetGameVolume(float value)
     {
         Settings.gameVolume = value;
         AudioLevelManager.Apply();
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnCancel()
     {
         UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetFullScreen(bool isOn)
     {
         Screen.fullScreen = isOn;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetResolution(int resolutionIndex)
     {
         Resolution resolution = this.resolutions[resolutionIndex];
         Screen.SetResolution(resolution.width, resolution.height, Screen.fullScreen);
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetFullScreenToggle(bool isOn)
     {
         Screen.fullScreen = isOn;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void Enable60fps(bool isOn)
     {
         if (isOn)
@@ -325,7 +309,6 @@ public class SettingsMenu : MonoBehaviour
         }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetScreenSafeZone(bool isOn)
     {
         Settings.safeZone = isOn;
@@ -349,7 +332,6 @@ public class SettingsMenu : MonoBehaviour
         }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetHideMobileJoysticks(bool isOn)
     {
         Settings.hideMobileJoysticks = isOn;
@@ -360,13 +342,11 @@ public class SettingsMenu : MonoBehaviour
         }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetPerformanceBoost(bool isOn)
     {
         Settings.performanceBoost = isOn;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetColorSchemeEnabled(bool isOn)
     {
         if (isOn)
@@ -375,7 +355,6 @@ public class SettingsMenu : MonoBehaviour
         }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetPixelFont(bool isOn)
     {
         Settings.usePixelFont = isOn;
@@ -388,19 +367,16 @@ public class SettingsMenu : MonoBehaviour
         }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetFlagOverlay(bool isOn)
     {
         Settings.flagOverlay = isOn;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetRandomCityNames(bool isOn)
     {
         General.useNewRandomNameGenerator = isOn;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetOldRandomNameGenerator(bool isOn)
     {
     }

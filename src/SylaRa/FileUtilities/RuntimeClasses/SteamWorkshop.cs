@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Runtime.CompilerServices;
 using Steamworks;
 using UnityEngine;
 using Newtonsoft.Json;
@@ -29,7 +28,6 @@ public static class SteamWorkshop
 
     public static UGCUpdateHandle_t itemUpdateHandle;
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public static void LoadCreatedItems()
     {
         UGCQueryHandle_t handle = SteamUGC.CreateQueryUserUGCRequest(SteamUser.GetSteamID().GetAccountID(), EUserUGCList.k_EUserUGCList_Published, EUGCMatchingUGCType.k_EUGCMatchingUGCType_All, EUserUGCListSortOrder.k_EUserUGCListSortOrder_TitleAsc, SteamUtils.GetAppID(), SteamUtils.GetAppID(), 1);
@@ -37,7 +35,6 @@ public static class SteamWorkshop
         Steamworks.CallResult<SteamUGCQueryCompleted_t>.Create(OnQueryCompleted).Set(call);
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public static void OnQueryCompleted(SteamUGCQueryCompleted_t pCallback, bool bIOFailure)
     {
 
@@ -61,7 +58,6 @@ public static class SteamWorkshop
         }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public static void UpdateWorkshopItem(PublishedFileId_t itemId)
     {
         UGCQueryHandle_t handle = SteamUGC.CreateQueryUGCDetailsRequest(new PublishedFileId_t[1] { itemId }, 1);
@@ -70,7 +66,6 @@ public static class SteamWorkshop
     }
 
     public static WorkshopItemContent itemToSubmit;
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public static void SubmitToWorkshop(WorkshopItemContent item, bool update, int itemIndex)
     {
         if (!HasRequiredFiles(item)) return;
@@ -103,13 +98,11 @@ public static class SteamWorkshop
         }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public static bool HasRequiredFiles(WorkshopItemContent item)
     {
         return true;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public static void OnCreateItem(CreateItemResult_t pCallback, bool bIOFailure)
     {
         if (pCallback.m_eResult == EResult.k_EResultOK)
@@ -242,7 +235,6 @@ public static class SteamWorkshop
         }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public static void OnSubmitItem(SubmitItemUpdateResult_t pCallback, bool bIOFailure)
     {
         if (pCallback.m_eResult == EResult.k_EResultOK)
@@ -258,7 +250,6 @@ public static class SteamWorkshop
         LoadCreatedItems();
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public static List<string> GetDownloadedItemPaths(DataType dataType)
     {
         string metaPath;
@@ -294,7 +285,6 @@ public static class SteamWorkshop
 
     private static Action<List<SteamUGCDetails_t>> onItemRequestComplete;
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public static void OnItemQueryCompleted(SteamUGCQueryCompleted_t pCallback, bool bIOFailure)
     {
 
@@ -318,7 +308,6 @@ public static class SteamWorkshop
         }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public static string GetCreatedByUser(ulong workshopItemId)
     {
 
@@ -346,7 +335,6 @@ public static class SteamWorkshop
         return "";
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public static bool GetItemName(ulong workshopItemId, out string name)
     {
         SteamUGC.RequestUGCDetails((PublishedFileId_t)workshopItemId, 333);
@@ -366,7 +354,6 @@ public static class SteamWorkshop
         return false;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public static string GetLastEdited(ulong workshopItemId)
     {
         bool installed = SteamUGC.GetItemInstallInfo((PublishedFileId_t)workshopItemId, out ulong size, out string path, 256, out uint timeStamp);
@@ -375,7 +362,6 @@ public static class SteamWorkshop
             return DateTimeOffset.FromUnixTimeSeconds(timeStamp).UtcDateTime.ToString("yyyy/MM/dd-HH:mm");
         return "";
     }
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public static string GetLongDescription(ulong workshopItemId)
     {
         bool installed = SteamUGC.GetItemInstallInfo((PublishedFileId_t)workshopItemId, out ulong size, out string path, 256, out uint timeStamp);
@@ -398,7 +384,6 @@ public static class SteamWorkshop
     }
 
     /// <summary>Creates a new item for the content; once created, OnCreateItem readies it, its title, description, content, preview, visibility and tags are submitted, and the caller learns its id.</summary>
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public static void CreateItem(WorkshopItemContent item, Action<PublishedFileId_t> onCreated = null)
     {
         itemToSubmit = item;
@@ -422,7 +407,6 @@ public static class SteamWorkshop
     /// Shares content made in the game (a flag pack): its file and preview go in an upload folder, the share modal
     /// lists the account's items, and its confirm creates a new item from the folder, or updates the item picked.
     /// </summary>
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public static void BeginUpload(string folderName, string content, Texture2D preview)
     {
         string upload = Path.Combine(Application.persistentDataPath, "WorkshopUploads", folderName);
@@ -449,7 +433,6 @@ public static class SteamWorkshop
     }
 
     /// <summary>Lists the items this account is subscribed to (installed), into subscribedWorkshopItems.</summary>
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public static void LoadSubscribedItems()
     {
         UGCQueryHandle_t handle = SteamUGC.CreateQueryUserUGCRequest(SteamUser.GetSteamID().GetAccountID(), EUserUGCList.k_EUserUGCList_Subscribed, EUGCMatchingUGCType.k_EUGCMatchingUGCType_All, EUserUGCListSortOrder.k_EUserUGCListSortOrder_TitleAsc, SteamUtils.GetAppID(), SteamUtils.GetAppID(), 1);
@@ -457,7 +440,6 @@ public static class SteamWorkshop
     }
 
     /// <summary>Unsubscribes from the item (its content leaves the disk) and deletes it from the Workshop.</summary>
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public static void UnsubscribeAndDelete(PublishedFileId_t itemId)
     {
         SteamUGC.UnsubscribeItem(itemId);
@@ -465,7 +447,6 @@ public static class SteamWorkshop
     }
 
     /// <summary>Gives the item the tags of a comma-separated list.</summary>
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public static void UpdateTags(PublishedFileId_t itemId, string tags)
     {
         UGCUpdateHandle_t handle = SteamUGC.StartItemUpdate(SteamUtils.GetAppID(), itemId);
