@@ -1,5 +1,4 @@
 using DLCV2;
-using System.Runtime.ConstrainedExecution;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using DLCV2;
 using DLCV2.Modals;
-using System.Runtime.ConstrainedExecution;
 using System.IO;
 using UnityEngine;
 using UnityEngine.Serialization;
